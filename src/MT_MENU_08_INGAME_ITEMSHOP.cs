@@ -1,0 +1,77 @@
+using UnityEngine;
+
+[System.Serializable]
+public class MT_MENU_08_INGAME_ITEMSHOP : MenuTutorialSequence 
+{
+	public GameObject	 Play_Btn;
+	public GameObject	 Start_Btn;
+
+	public override System.Collections.IEnumerator Flow(NPCDialogControl[] dialog_Arr)
+	{
+		NPCDialog.instance.ChangeNpc( NPC_NAME.NPC_lucy );
+
+		// Unlike the other steps, the shadow comes on before the delay, because the first prompt
+		// is a button, not dialog.
+		MenuTutorialManager.instance.ShadowOn();
+
+		yield return new WaitForSeconds(1.0f);
+
+		// 플레이 버튼
+		UserInputGuide.instance.SetPosition_TouchGuide( true, new Vector3( -100f, -253, 0 ) );
+		var _Click = MenuTutorialManager.instance.ModifyButtonLayer( Play_Btn );
+		while (_Click.IsButtonClick == false)
+		{
+			yield return null;
+		}
+		MenuTutorialManager.instance.ModifyButtonLayer( Play_Btn );
+		UserInputGuide.instance.SetPosition_TouchGuide( false );
+
+		// The pause gives the screen opened by the play button time to appear before the dialog.
+		yield return new WaitForSeconds(1.0f);
+
+		for( int i = 0; i < dialog_Arr.Length; i++ )
+		{
+			NPCDialog.instance.BalloonText( dialog_Arr[i].m_strText, dialog_Arr[i].m_iFontSize );
+			NPCDialog.instance.EmotionOn( dialog_Arr[i].emotionType );
+
+			if( dialog_Arr[i].m_bAutoDialog == true )
+			{
+				yield return new WaitForSeconds( dialog_Arr[i].m_fTextUpdateTime );
+			}
+			else
+			{
+				yield return new WaitForSeconds( 0.3f );
+
+				bool bMouseButtonDown = Input.GetMouseButtonDown( 0 );
+
+				while( bMouseButtonDown == false )
+				{
+					yield return null;
+
+					bMouseButtonDown = Input.GetMouseButtonDown( 0 );
+				}
+
+				yield return new WaitForSeconds( 0.2f );
+			}
+		}
+
+		NPCDialog.instance.DialogOff();
+
+		yield return new WaitForSeconds(1.0f);
+		
+		// 스타트 버튼
+		UserInputGuide.instance.SetPosition_TouchGuide( true, new Vector3( 87, -180, 0 ), Quaternion.AngleAxis(180, new Vector3 (0, 0, 1)) );
+		_Click = MenuTutorialManager.instance.ModifyButtonLayer( Start_Btn );
+		while (_Click.IsButtonClick == false)
+		{
+			yield return null;
+		}
+		MenuTutorialManager.instance.ModifyButtonLayer( Start_Btn );
+		MenuTutorialManager.instance.ShadowOff();
+		UserInputGuide.instance.SetPosition_TouchGuide( false );
+
+		// Ends with no delay after the start tap, unlike the other steps.
+		EndSequence();
+	}
+
+}
