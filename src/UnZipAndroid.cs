@@ -5,8 +5,8 @@ using System.Threading;
 using System;
 
 using ICSharpCode.SharpZipLib.Zip;
-using SharpCompress.Archive;
-using SharpCompress.Archive.SevenZip;
+using SharpCompress.Archives;
+using SharpCompress.Archives.SevenZip;
 using SharpCompress.Common;
 using SharpCompress.Common.SevenZip;
 /// <summary>
