@@ -247,6 +247,7 @@ public class Acting_Gacha : MonoSingleton<Acting_Gacha> {
 	}
 
 	private void _EndActing() {
+		MonoSingleton<FadeShadow>.instance.FadeOut(_EndShadowTweenEnd, 0.7f);
 		MonoSingleton<SoundListener>.instance.ChangeBGM(BGMLIST_.LOBBY_);
 	}
 	

@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 
 using CodeStage.AntiCheat.ObscuredTypes;
-using UI.ResourceManager;
+using static UI.ResourceManager;
 
 /// <summary>
 /// Type_Max is the count of coin kinds.

@@ -1,5 +1,5 @@
 using UnityEngine;
-using UI.ResourceManager;
+using static UI.ResourceManager;
 
 /// <summary>
 /// Order sets each track's index, and BGM_MAX_ is the count.
@@ -16,5 +16,6 @@ public enum BGMLIST_ : int
 	INGAME_CATACOMB_,
 	TITLE_,
 	RAID_BOSS_,
-	BGM_MAX_
+	BGM_MAX_,
+	BGM_MENU_1_ = LOBBY_
 }

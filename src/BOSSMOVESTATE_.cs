@@ -1,8 +1,8 @@
-using UI.ResourceManager;
+using static UI.ResourceManager;
 
 using Map;
 
-using Boss;
+using static Boss;
 
 using DDGAMEMODEInterface;
 

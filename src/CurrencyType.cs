@@ -1,4 +1,4 @@
-using UI.ResourceManager;
+using static UI.ResourceManager;
 using UI.CS.Controller.Common;
 
 
@@ -13,5 +13,6 @@ public enum CurrencyType : int
 	Gems,
 	Energy,
 	Friendship,
-	Type_Max
+	Type_Max,
+	Ton = Gold
 }

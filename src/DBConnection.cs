@@ -91,7 +91,7 @@ public class DBConnection
 		}
 	}
 
-	public void Load(string strFileName, bool bOverWrite, bool bEncrypt = true)
+	public void Load(string strFileName, bool bOverWrite = false, bool bEncrypt = true)
 	{
 		string strPath	= GString.Append("Binary/DB/{0}", strFileName);
 		string strFinalPath = string.Empty;

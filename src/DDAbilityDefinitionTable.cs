@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public enum ABILITY_EVENT_ : int
 {
-	NONE_ = 0,
+	NONE_ = 0, NONE = NONE_,
 	PASSIVE_UPDATE_ = 1,				// 패시브 갱신
 	MELEEATTACK_,						// 기본공격
 	RANGEATTACK_,						// 원거리공격
@@ -31,6 +31,7 @@ public enum ABILITY_EVENT_ : int
 	END_COMBO_,							// 콤보 끝
 	MONSTER_DEAD_,						// 몬스터 사망 판정 체크
 	PRE_HIT_,							// 직전 피격
+	EVENT_MOVE_ENEMY,
 	EVENT_MAX_,
 };
 

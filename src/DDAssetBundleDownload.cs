@@ -29,13 +29,7 @@ class DDAssetBundleDownload : MonoBehaviour
 	public UILabel m_ErrorLabel; 	// 에러 메시지.
 	public GameObject m_RelaunchButton;
 
-	public string m_strZipPath
-	{
-		get
-		{
-			return "https://";
-		}
-	}
+	public string m_strZipPath = "https://";
 
 	public static int assetVersion
 	{
@@ -394,6 +388,7 @@ class DDAssetBundleDownload : MonoBehaviour
 			}
 
 			m_DownloadTargetLabel.text = GString.Append("Extract \n\n Additional Data \n ...");
+			new ICSharpCode.SharpZipLib.Zip.FastZip().ExtractZip(strZipPath, strZipFolderPath, null);
 			m_ProgressBar.value = 1f;
 
 			CLogger.Log(strZipPath);

@@ -13,5 +13,6 @@ public enum DDCHARACTERCLASS_ : int
 	DWARF_,
 	MAGE_,
 	COMMON_,
-	CLASS_MAX_
+	CLASS_MAX_,
+	MAX_ = CLASS_MAX_
 }

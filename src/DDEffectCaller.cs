@@ -27,7 +27,7 @@ public class DDEffectCaller
 		m_vOffset = vOffset;
 	}
 
-	public void InitEffectCaller(string strEffectName, EFFECTCALLTYPE_ callType, Transform targetTransform)
+	public void InitEffectCaller(string strEffectName, EFFECTCALLTYPE_ callType, Transform targetTransform = null)
 	{
 		InitEffectCaller(strEffectName, callType, targetTransform, false);
 	}

@@ -603,7 +603,7 @@ public class DDGame : MonoSingleton<DDGame>
         _EndProcessGameStart();
     }
 
-    private void EndProcessGameStart()
+    public void EndProcessGameStart()
     {
         m_strSelectSocialID = String.Empty;
 

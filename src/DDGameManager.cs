@@ -932,7 +932,7 @@ public class DDGameManager : MonoSingleton<DDGameManager>
 		}
     }
 
-	public Monster CallSpawnBoss(bool bBurglarSpawnReady, Transform refTransform, bool bRespawn)
+	public Monster CallSpawnBoss(bool bBurglarSpawnReady, Transform refTransform = null, bool bRespawn = false)
 	{
 		int iBossID = m_stageInfoList[m_iStageProgressNumber].bossID;
 		// A bossID of 0 means the view has no boss. Callers get null.

@@ -10,4 +10,6 @@ public enum DDGAMEMODE : int
     INFINITE_	,
     PVP_		,
     MODE_MAX_	,
+    TIMEATTACK_	,
+    DEFAULT_ = STAGE_,
 }

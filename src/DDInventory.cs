@@ -218,7 +218,7 @@ public class DDInventory : MonoSingleton<DDInventory>
         equip.UnMount();
 		this.m_EquipIndex_Dic.Remove( iIndex );
         this.m_EquipInvenList.Remove( equip );
-        Destroy( equip );
+        Destroy( (Component)equip );
     }
 	private void DeleteEquip_ForChange( int iIndex )
 	{
@@ -227,7 +227,7 @@ public class DDInventory : MonoSingleton<DDInventory>
 		this.m_EquipIndex_Dic.Remove( iIndex );
 		this.m_iDeletedEquipIndex = this.m_EquipInvenList.IndexOf( equip );
         this.m_EquipInvenList.Remove( equip );
-        Destroy( equip );
+        Destroy( (Component)equip );
 	}
 	
 	public bool CheckCanDeleteItem( IEquip _Item )

@@ -291,12 +291,12 @@ public class DDPlayerBullet : DDObject
 			{
 				attackData.bCritical = true;
 				attackData.iDamage *= 2;
-				m_Player.OnCriticalRange(mon.GetHitEffectPoint());
+				m_Player.OnCriticalRange(mon.GetHitEffectPoint(), m_bAddSkillGage);
 			}
 			else if (num == 2)
 			{
 				attackData.iDamage *= 5;
-				m_Player.OnFatalRange(mon.GetHitEffectPoint());
+				m_Player.OnFatalRange(mon.GetHitEffectPoint(), m_bAddSkillGage);
 			}
 		}
 		float num2 = attackData.iDamage;

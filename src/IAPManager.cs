@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using UI.ResourceManager;
+using static UI.ResourceManager;
 
 
 public class IAPManager : MonoBehaviour

@@ -1,7 +1,7 @@
 using UnityEngine;
 using LitJson;
 
-using UI.ResourceManager;
+using static UI.ResourceManager;
 using CodeStage.AntiCheat.ObscuredTypes;
 
 /// <summary>
@@ -11,5 +11,7 @@ public enum LEVEL__ : int
 {
 	DEFAULT_ = 0,	// 가로모드 기본
 	VIEW_,			// 조각모드	(-)제한 없음
+	FOWARD_ = 0, SIDE_, SIDE_BG1_, SIDE_BG2_, HELICAL_, BOSS_,
+	BOSS_IN_, BOSS_OUT_, HC_IN_, HC_OUT_, BRIDGE_UP_, BRIDGE_DOWN_,
 	MAX_
 }

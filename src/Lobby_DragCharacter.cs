@@ -67,7 +67,7 @@ public class Lobby_DragCharacter : MonoBehaviour
 
     private bool _CheckCharacter()
     {
-        CHARACTERSLOT_NUMBER_ num = MonoSingleton<DDPlayer>.instance.m_charSlotNumber[m_iSlot];
+        CHARACTERSLOT_NUMBER_ num = (CHARACTERSLOT_NUMBER_)MonoSingleton<DDPlayer>.instance.m_charSlotNumber[m_iSlot];
 
         if (num == CHARACTERSLOT_NUMBER_.NONE_)
         {

@@ -597,7 +597,7 @@ public class Monster_Normal : Monster
         if (MonoSingleton<DDGame>.instance.m_iStageID == 1)
         {
 
-            if (this.m_MonsterType == MONSTER_TYPE.NORMAL)
+            if (this.m_MonsterType == DDMONSTER_TYPE_.Orc)
             {
                 Vector3 ScreenPoint = MainCamera.st_MainCam.WorldToViewportPoint(transform.position);
 

@@ -1,5 +1,5 @@
 using UnityEngine;
-using UI.ResourceManager;
+using static UI.ResourceManager;
 using DeviceAdapter;
 
 public class NetName : MonoBehaviour

@@ -13,6 +13,7 @@ public class OldAssetBundleManager : MonoSingleton<OldAssetBundleManager>
 	}
 
 	Dictionary <string,string> dic_atlasAddress;
+	public string m_strAtlasUrl = "https://files.example/atlas/";
 
 	protected override void Awake()
 	{
@@ -27,41 +28,41 @@ public class OldAssetBundleManager : MonoSingleton<OldAssetBundleManager>
 		string atlasMatName = string.Empty;
 		string atlasAddress = string.Empty;
 		atlasMatName = "BGUI";
-		atlasAddress = "https://files.example/atlas/BGUI.unity3d?dl=1";
+		atlasAddress = m_strAtlasUrl + "BGUI.unity3d?dl=1";
 		// Each key must equal the name of a UIAtlas asset under Resources/Atlas. Dictionary.Add
 		// throws on a duplicate key, so a repeated name stops Start.
 		dic_atlasAddress.Add(atlasMatName,atlasAddress);
 
 		atlasMatName = "CutIn";
-		atlasAddress = "https://files.example/atlas/CutIn.unity3d?dl=1";
+		atlasAddress = m_strAtlasUrl + "CutIn.unity3d?dl=1";
 		dic_atlasAddress.Add(atlasMatName,atlasAddress);
 
 		atlasMatName = "InGameUI";
-		atlasAddress = "https://files.example/atlas/InGameUI.unity3d?dl=1";
+		atlasAddress = m_strAtlasUrl + "InGameUI.unity3d?dl=1";
 		dic_atlasAddress.Add(atlasMatName,atlasAddress);
 
 		atlasMatName = "MenuUI";
-		atlasAddress = "https://files.example/atlas/MenuUI.unity3d?dl=1";
+		atlasAddress = m_strAtlasUrl + "MenuUI.unity3d?dl=1";
 		dic_atlasAddress.Add(atlasMatName,atlasAddress);
 
 		atlasMatName = "NPC_Portrait";
-		atlasAddress = "https://files.example/atlas/NPC_Portrait.unity3d?dl=1";
+		atlasAddress = m_strAtlasUrl + "NPC_Portrait.unity3d?dl=1";
 		dic_atlasAddress.Add(atlasMatName,atlasAddress);
 
 		atlasMatName = "SelectStage";
-		atlasAddress = "https://files.example/atlas/SelectStage.unity3d?dl=1";
+		atlasAddress = m_strAtlasUrl + "SelectStage.unity3d?dl=1";
 		dic_atlasAddress.Add(atlasMatName,atlasAddress);
 
 		atlasMatName = "UI_Equip";
-		atlasAddress = "https://files.example/atlas/UI_Equip.unity3d?dl=1";
+		atlasAddress = m_strAtlasUrl + "UI_Equip.unity3d?dl=1";
 		dic_atlasAddress.Add(atlasMatName,atlasAddress);
 		
 		atlasMatName = "UI_Icon_Atlas";
-		atlasAddress = "https://files.example/atlas/UI_Icon_Atlas.unity3d?dl=1";
+		atlasAddress = m_strAtlasUrl + "UI_Icon_Atlas.unity3d?dl=1";
 		dic_atlasAddress.Add(atlasMatName,atlasAddress);
 		
 		atlasMatName = "UI_StageInfo";
-		atlasAddress = "https://files.example/atlas/UI_StageInfo.unity3d?dl=1";
+		atlasAddress = m_strAtlasUrl + "UI_StageInfo.unity3d?dl=1";
 		dic_atlasAddress.Add(atlasMatName,atlasAddress);
 	}
 	

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-using UI.ResourceManager;
+using static UI.ResourceManager;
 
 
 /// <summary>
@@ -13,6 +13,7 @@ public enum CHARSELECT_BUTTONSTATE_ : int
 	JoinParty,
 	LeaveParty,
 	ButtonState_Max_,
+	COUNT = ButtonState_Max_,
 }
 
 /// <summary>

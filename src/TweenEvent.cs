@@ -141,7 +141,7 @@ public class TweenEvent : MonoBehaviour {
 				
 				//---调用 lua 层ondone 方法
 				if(!string.IsNullOrEmpty(action.callLuaFun)){
-					Game.LuaState.CallFunc(action.callLuaFun, action.LuaState);
+					Game.LuaState.CallFunc(action.callLuaFun, action.LuaState, 0);
 				}
 				break;
 			}

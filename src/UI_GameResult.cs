@@ -781,7 +781,7 @@ public class UI_GameResult : MonoSingleton<UI_GameResult>
         MonoSingleton<DDPlayer>.instance.VerifyPurchase((uint)m_ReselectRewardCurrency, 
             new EventDelegate.Callback(() => { _ShowReselectRewardButton(); }),
             "额外奖励",//Extra Reward
-            m_iReselectRewardPrice);
+            m_iReselectRewardPrice, null);
     }
     
     /// <summary>

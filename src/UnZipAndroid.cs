@@ -198,8 +198,8 @@ public class UnZipAndroid : MonoBehaviour
         List<SevenZipArchiveEntry> entrys = new List<SevenZipArchiveEntry>(sevenZip.Entries);
         foreach (SevenZipArchiveEntry item in entrys)
         {
-            string directoryName = Path.GetDirectoryName(item.FilePath);
-            string fileName = Path.GetFileName(item.FilePath);
+            string directoryName = Path.GetDirectoryName(item.Key);
+            string fileName = Path.GetFileName(item.Key);
             if (fileName != string.Empty)
             {
                 size += item.Size;
@@ -245,8 +245,8 @@ public class UnZipAndroid : MonoBehaviour
 
                 foreach (SevenZipArchiveEntry item in entrys1)
                 {
-                    string directoryName = Path.GetDirectoryName(item.FilePath);
-                    string fileName = Path.GetFileName(item.FilePath);
+                    string directoryName = Path.GetDirectoryName(item.Key);
+                    string fileName = Path.GetFileName(item.Key);
 
 
 
@@ -266,7 +266,7 @@ public class UnZipAndroid : MonoBehaviour
                         {
                             continue;
                         }
-                        string strpath = directoryPath + "/" + item.FilePath;
+                        string strpath = directoryPath + "/" + item.Key;
                         if (File.Exists(strpath))
                         {
                             File.Delete(strpath);

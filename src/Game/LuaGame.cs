@@ -1820,7 +1820,7 @@ namespace Game
             {
                 level = (int)lua.luaL_checknumber(L, 3);
             }
-            UI.EventFetch.GetInstance().AddEvent(cmd, key, L,level);
+            EventFetch.GetInstance().AddEvent(cmd, key, L,level);
             return 0;
         }
 
@@ -1829,7 +1829,7 @@ namespace Game
         {
             uint cmd = (uint)lua.luaL_checknumber(L, 1);
             string key = lua.IntPtr2String(lua.lua_tostring(L, 2));
-            UI.EventFetch.GetInstance().DeleteEvent(cmd, key);
+            EventFetch.GetInstance().DeleteEvent(cmd, key);
             return 0;
         }
 
@@ -1843,7 +1843,7 @@ namespace Game
             if (lua.lua_isnoneornil(L, 2))
             {
                 ByteArray pByteArray = null;
-                UI.EventFetch.GetInstance().SendEvent(cmd, pByteArray, false);
+                EventFetch.GetInstance().SendEvent(cmd, pByteArray, false);
             }
             else
             {
@@ -1854,7 +1854,7 @@ namespace Game
                 if (data is ByteArray)
                 {
                     ByteArray pByteArray = (ByteArray)data;
-                    UI.EventFetch.GetInstance().SendEvent(cmd, pByteArray, false);
+                    EventFetch.GetInstance().SendEvent(cmd, pByteArray, false);
                 }
                 else
                 {
@@ -1876,7 +1876,7 @@ namespace Game
             IntPtr aString = lua.lua_tolstring(L, 2, out aLen);
             byte[] data = new byte[aLen];
             Marshal.Copy(aString, data, 0, aLen);
-            UI.EventFetch.GetInstance().SendNetEvent(cmd, data, true);
+            EventFetch.GetInstance().SendNetEvent(cmd, data, true);
             return 0;
         }
 

@@ -1,5 +1,5 @@
 using UnityEngine;
-using lua;
+using static Game.lua;
 using System.Runtime.InteropServices;
 using System;
 using AOT;
@@ -381,7 +381,7 @@ namespace Game
                 {
                     // Child and parent are taken in the order argument 1 then argument 2, as
                     // passed to AddChild.
-                    Game.Lua.DataCentre.AddChild((GameObject)dataHash1.obj, (GameObject)dataHash.obj);
+                    Lua.DataCentre.AddChild((GameObject)dataHash1.obj, (GameObject)dataHash.obj);
                 }
             }
 

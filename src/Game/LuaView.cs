@@ -1,5 +1,5 @@
 using UnityEngine;
-using lua;
+using static Game.lua;
 using System.Runtime.InteropServices;
 using System;
 using AOT;

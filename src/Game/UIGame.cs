@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using lua;
+using static Game.lua;
 using Game;
 using AOT;
 using System.Runtime.InteropServices;
@@ -802,7 +802,7 @@ namespace  Game
         public static int GetBehaviorStatisticsManager(System.IntPtr L)
         {
 
-            luaData luaData1 = new lua.luaData();
+            luaData luaData1 = new luaData();
             luaData1.obj = Game.BehaviorStatisticsManager.GetInstance();
             luaData1.calssName = Game.BehaviorStatisticsManager.GetInstance().GetType().ToString();
 

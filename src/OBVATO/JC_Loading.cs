@@ -59,7 +59,7 @@ namespace OBVATO
                 // Progress is pushed every frame while loading, only while it is below 1.
                 if (luastate != null && www.progress < 1f)
                 {
-                    luastate.PushArg((object)www.progress);
+                    luastate.PushArg(www.progress);
                     luastate.CallFunc(luafunction, 0);
                 }
             }
@@ -72,7 +72,7 @@ namespace OBVATO
                 {
                     // A final 1 tells the script the load finished, even if the last progress it
                     // saw was below 1.
-                    luastate.PushArg((object)1);
+                    luastate.PushArg(1);
                     luastate.CallFunc(luafunction, 0);
                 }
                 CLogger.Log("del JC_Loading===>");

@@ -6,6 +6,7 @@ using System.Runtime.ExceptionServices;
 using UnityEngine;
 
 /// <summary>A callback or a (target, method name) pair, kept in lists such as UIButton.onClick.</summary>
+[System.Serializable]
 public class EventDelegate
 {
     public delegate void Callback();

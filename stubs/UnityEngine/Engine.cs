@@ -1,7 +1,7 @@
 // Stand-in for the Unity player's frame loop (the Engine class is the stand-in's own, the host's
 // handle on it), with the engine's Time, Application, Debug, Input, Screen and SystemInfo. A frame
 // runs Start, FixedUpdate, Update, due Invokes, coroutines, LateUpdate, end-of-frame coroutines,
-// deferred Destroy and scene loads, with a fixed time step so runs repeat exactly.
+// deferred Destroy, scene loads and, after Application.Quit, OnApplicationQuit, with a fixed time step so runs repeat exactly.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -44,7 +44,7 @@ namespace UnityEngine
             foreach (var go in s_Objects.ToArray()) if (go.transform.parent == null) DestroyNow(go);
             s_Objects.Clear(); s_Coroutines.Clear(); s_DestroyQueue.Clear(); s_TimedDestroy.Clear(); s_Invokes.Clear();
             s_Scenes.Clear(); s_Prefabs.Clear(); s_PrefabCache.Clear(); Errors.Clear();
-            s_PendingScene = null; s_PendingOp = null; QuitRequested = false;
+            s_PendingScene = null; s_PendingOp = null; QuitRequested = false; s_QuitNotified = false;
             Time.Reset(); Input.Reset(); Application.loadedLevelName = ""; Application.loadedLevel = 0;
             PlayerPrefs.Reload();
         }
@@ -76,7 +76,13 @@ namespace UnityEngine
                 foreach (var o in list) DestroyNow(o);
             }
             if (s_PendingScene != null) DoSceneLoad();
+            if (QuitRequested && !s_QuitNotified)
+            {
+                s_QuitNotified = true;
+                foreach (var mb in Behaviours()) if (mb.m_Awoken && !mb.m_Destroyed) Call(mb, "OnApplicationQuit", null, false);
+            }
         }
+        static bool s_QuitNotified;
 
         internal static IEnumerable<GameObject> SceneObjects() { return s_Objects.Where(o => !o.m_Destroyed).ToArray(); }
         static MonoBehaviour[] Behaviours()
@@ -184,9 +190,16 @@ namespace UnityEngine
             foreach (var c in src.m_Components)
             {
                 if (c is Transform || c.m_Destroyed) continue;
-                var copy = (Component)c.CloneRaw();
+                Component copy;
+                if (c.GetType().Assembly == typeof(Object).Assembly && c.GetType().Namespace == "UnityEngine") copy = (Component)c.CloneRaw();
+                else
+                {
+                    // As Unity does: a new script object, then its serialized fields copied by value.
+                    copy = (Component)Activator.CreateInstance(c.GetType(), true);
+                    CopySerialized(c, copy, c.GetType(), typeof(Component), 0);
+                }
                 copy.m_GameObject = go;
-                if (copy is Behaviour b) { b.m_Awoken = false; b.m_Started = false; b.m_OnEnableCalled = false; }
+                if (copy is Behaviour b) { b.m_Enabled = ((Behaviour)c).m_Enabled; b.m_Awoken = false; b.m_Started = false; b.m_OnEnableCalled = false; }
                 go.m_Components.Add(copy);
                 map[c] = copy;
             }
@@ -198,26 +211,75 @@ namespace UnityEngine
             }
             return go;
         }
+        const BindingFlags InstanceFields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+
+        /// <summary>Unity's serialization rule: public or [SerializeField] fields of serializable types.</summary>
+        static bool Serialized(FieldInfo f)
+        {
+            return (f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !f.IsNotSerialized && !f.IsInitOnly && !f.IsLiteral && SerializableType(f.FieldType);
+        }
+        static bool SerializableType(Type t)
+        {
+            if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)) return true;
+            if (t.IsArray) return t.GetArrayRank() == 1 && SerializableType(t.GetElementType());
+            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return SerializableType(t.GetGenericArguments()[0]);
+            return t.IsValueType || (t.IsClass && !t.IsAbstract && t.IsSerializable && !typeof(Delegate).IsAssignableFrom(t));
+        }
+        static void CopySerialized(object from, object to, Type type, Type stop, int depth)
+        {
+            for (var t = type; t != null && t != stop && t != typeof(object); t = t.BaseType)
+                foreach (var f in t.GetFields(InstanceFields))
+                    if (Serialized(f)) f.SetValue(to, DeepCopy(f.GetValue(from), depth + 1));
+        }
+        static object DeepCopy(object v, int depth)
+        {
+            if (v == null || v is Object || v is string || depth > 7) return v;
+            var t = v.GetType();
+            if (t.IsValueType) return v;
+            if (v is Array arr)
+            {
+                var copy = Array.CreateInstance(t.GetElementType(), arr.Length);
+                for (int i = 0; i < arr.Length; i++) copy.SetValue(DeepCopy(arr.GetValue(i), depth), i);
+                return copy;
+            }
+            if (v is IList list && t.IsGenericType)
+            {
+                var copy = (IList)Activator.CreateInstance(t);
+                foreach (var e in list) copy.Add(DeepCopy(e, depth));
+                return copy;
+            }
+            var obj = t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+                ? Activator.CreateInstance(t, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
+            CopySerialized(v, obj, t, typeof(object), depth);
+            return obj;
+        }
+        /// <summary>Points references to objects of the cloned tree at their clones, as Unity does.</summary>
         static void Remap(Component c, Dictionary<Object, Object> map)
         {
-            for (var t = c.GetType(); t != null && t != typeof(Component); t = t.BaseType)
-                foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            if (c.GetType().Assembly != typeof(Object).Assembly || c.GetType().Namespace != "UnityEngine") { RemapFields(c, c.GetType(), typeof(Component), map, 0); return; }
+            // The engine's own components were copied member by member: only their direct references move.
+            for (var t = c.GetType(); t != typeof(Component); t = t.BaseType)
+                foreach (var f in t.GetFields(InstanceFields))
+                    if (f.GetValue(c) is Object uo && map.TryGetValue(uo, out var n)) f.SetValue(c, n);
+        }
+        static void RemapFields(object o, Type type, Type stop, Dictionary<Object, Object> map, int depth)
+        {
+            for (var t = type; t != null && t != stop && t != typeof(object); t = t.BaseType)
+                foreach (var f in t.GetFields(InstanceFields))
                 {
-                    var v = f.GetValue(c);
-                    if (v is Object o && map.TryGetValue(o, out var n)) f.SetValue(c, n);
-                    else if (v is Array arr && typeof(Object).IsAssignableFrom(arr.GetType().GetElementType()))
+                    var v = f.GetValue(o);
+                    if (v is Object uo) { if (map.TryGetValue(uo, out var n)) f.SetValue(o, n); }
+                    else if (v is IList list && !(v is Array a && !typeof(Object).IsAssignableFrom(a.GetType().GetElementType()) && a.GetType().GetElementType().IsValueType))
                     {
-                        var copy = (Array)arr.Clone();
-                        for (int i = 0; i < copy.Length; i++)
-                            if (copy.GetValue(i) is Object e && map.TryGetValue(e, out var ne)) copy.SetValue(ne, i);
-                        f.SetValue(c, copy);
+                        for (int i = 0; i < list.Count; i++)
+                        {
+                            if (list[i] is Object e) { if (map.TryGetValue(e, out var ne)) list[i] = ne; }
+                            else if (list[i] != null && depth < 7 && list[i].GetType().IsClass && list[i].GetType().IsSerializable && !(list[i] is string))
+                                RemapFields(list[i], list[i].GetType(), typeof(object), map, depth + 1);
+                        }
                     }
-                    else if (v is IList list && v.GetType().IsGenericType && typeof(Object).IsAssignableFrom(v.GetType().GetGenericArguments()[0]))
-                    {
-                        var copy = (IList)Activator.CreateInstance(v.GetType());
-                        foreach (var e in list) copy.Add(e is Object eo && map.TryGetValue(eo, out var ne) ? ne : e);
-                        f.SetValue(c, copy);
-                    }
+                    else if (v != null && depth < 7 && v.GetType().IsClass && v.GetType().IsSerializable && !(v is string) && Serialized(f))
+                        RemapFields(v, v.GetType(), typeof(object), map, depth + 1);
                 }
         }
 
@@ -540,5 +602,23 @@ namespace UnityEngine
         public static string deviceName { get { return Environment.MachineName; } }
         public static string operatingSystem { get { return Environment.OSVersion.ToString(); } }
         public static int systemMemorySize { get { return 4096; } }
+    }
+}
+
+namespace UnityEngine
+{
+    /// <summary>
+    /// Unity's scripts find engine and NGUI types by bare name (Type.GetType("UILabel")) and by the
+    /// engine assembly's name ("..., UnityEngine"); here those types live in this assembly.
+    /// </summary>
+    static class TypeNames
+    {
+        [System.Runtime.CompilerServices.ModuleInitializer]
+        internal static void Init()
+        {
+            var asm = typeof(TypeNames).Assembly;
+            AppDomain.CurrentDomain.TypeResolve += (s, e) => asm.GetType(e.Name) != null ? asm : null;
+            AppDomain.CurrentDomain.AssemblyResolve += (s, e) => new AssemblyName(e.Name).Name == "UnityEngine" ? asm : null;
+        }
     }
 }

@@ -1,0 +1,7 @@
+/// <summary>
+/// Something held in a CollectPrision (Prisoner, DDPlayerCharacter); Escape frees it.
+/// </summary>
+public interface IPrisonable
+{
+	void Escape();
+}

@@ -1,0 +1,288 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Enchanting and composing at the blacksmith, through src's own UI_Enchant, UI_Compose, their
+/// confirm popups, the inventory they pick from and the forging scene (Acting_BlackSmith), on
+/// the engine loop.
+/// </summary>
+public class LobbyBlacksmithTests : EngineTest
+{
+	public LobbyBlacksmithTests()
+	{
+		Singleton.DisposeAllSingletonObject();
+		LobbyHost.RegisterPrefabs();
+	}
+
+	public override void Dispose()
+	{
+		Singleton.DisposeAllSingletonObject();
+		base.Dispose();
+	}
+
+	UI_Inventory_Main m_Inven;
+
+	static Button_InventoryEquip IconOf(UI_Inventory_Main inven, IEquip equip)
+	{
+		// Icons show the item's icon; the tests use pieces with distinct icons.
+		return LobbyHost.InventoryIcons(inven).Single(i => i.m_EquipIconSpr.spriteName == equip.m_EquipInfo.iconName);
+	}
+
+	UI_Enchant MakeEnchant()
+	{
+		MessageBoxController box = LobbyHost.MakeMessageBox();
+		LobbyHost.MakeFadeShadow();
+		m_Inven = LobbyHost.MakeInventoryMain(30);
+
+		GameObject root = new GameObject("UI_Enchant");
+		root.SetActive(false);
+		UI_Enchant enchant = root.AddComponent<UI_Enchant>();
+		enchant.m_NameLabel = LobbyHost.Add<UILabel>(root, "Name");
+		enchant.m_GradeStarSprList = new UISprite[6];
+		for (int i = 0; i < 6; i++) enchant.m_GradeStarSprList[i] = LobbyHost.Add<UISprite>(root, "Star" + i);
+		enchant.m_LevelLabel = LobbyHost.Add<UILabel>(root, "Level");
+		enchant.m_ExpLabel = LobbyHost.Add<UILabel>(root, "Exp");
+		enchant.m_MaxExpLabel = LobbyHost.Add<UILabel>(root, "MaxExp");
+		enchant.m_ExpSlider = LobbyHost.Add<UISlider>(root, "ExpSlider");
+		enchant.m_ItemFrameSpr = LobbyHost.Add<UISprite>(root, "Frame");
+		enchant.m_ItemIconSpr = LobbyHost.Add<UISprite>(root, "Icon");
+		enchant.m_ClassSprite = LobbyHost.Add<UISprite>(root, "Class");
+		enchant.m_ExpectedExpSlider = LobbyHost.Add<UISlider>(root, "ExpectedSlider");
+		enchant.m_ExpectedExpLabel = LobbyHost.Add<UILabel>(root, "Expected");
+		enchant.m_MaterialIconList = new Button_ItemIcon[4];
+		for (int i = 0; i < 4; i++) enchant.m_MaterialIconList[i] = LobbyHost.MakeItemIcon(root, "Material" + i);
+		enchant.m_GoldLabel = LobbyHost.Add<UILabel>(root, "Gold");
+		enchant.m_CurrencyIcon = LobbyHost.Add<UISprite>(root, "Currency");
+		enchant.m_EnchantStartLabel = LobbyHost.Add<UISprite>(root, "Start");
+		enchant.m_EnchantDisableLabel = LobbyHost.Add<UISprite>(root, "Disable");
+		enchant.m_PopupConfirmWindow = LobbyHost.Add<Popup_EnchantConfirm>(root, "Confirm").gameObject;
+		enchant.m_PopupConfirmWindow.SetActive(false);
+		root.SetActive(true);
+		return enchant;
+	}
+
+	UI_Compose MakeCompose()
+	{
+		LobbyHost.MakeMessageBox();
+		LobbyHost.MakeFadeShadow();
+		m_Inven = LobbyHost.MakeInventoryMain(30);
+
+		GameObject root = new GameObject("UI_Compose");
+		root.SetActive(false);
+		UI_Compose compose = root.AddComponent<UI_Compose>();
+		compose.m_EquipIconList = new[] { LobbyHost.MakeItemIcon(root, "Slot0"), LobbyHost.MakeItemIcon(root, "Slot1") };
+		compose.m_GoldLabel = LobbyHost.Add<UILabel>(root, "Gold");
+		compose.m_CurrencyIcon = LobbyHost.Add<UISprite>(root, "Currency");
+		compose.m_StartComposeSpr = LobbyHost.Add<UISprite>(root, "Start");
+		compose.m_DisableStartComposeSpr = LobbyHost.Add<UISprite>(root, "Disable");
+		compose.m_ConfirmPopup = LobbyHost.Add<Popup_ComposeConfirm>(root, "Confirm").gameObject;
+		compose.m_ConfirmPopup.SetActive(false);
+		root.SetActive(true);
+		return compose;
+	}
+
+	[Fact]
+	public void EnchantingPicksMaterialsFromTheInventoryPaysPerMaterialAndConfirmsBeforeForging()
+	{
+		DDPlayer player = MonoSingleton<DDPlayer>.instance;
+		player.m_PlayerInfo.coin = 5000;
+		IEquip sword = LobbyHost.AddToInventory(35131, 1, 1);	// grade 5: 500 gold a material
+		IEquip helm = LobbyHost.AddToInventory(31101, 1, 2);	// grade 1 materials: 50 exp each
+		IEquip hood = LobbyHost.AddToInventory(31201, 1, 3);
+		UI_Enchant enchant = MakeEnchant();
+		Engine.Frame();
+
+		enchant.UpdateEnchantUI(sword);
+		Assert.Equal("Crusader Sword", enchant.m_NameLabel.text);
+		Assert.Equal("UI_Icon_Iteminfo_Knight", enchant.m_ClassSprite.spriteName);
+		// The target is marked and cannot be picked; the others can.
+		Assert.False(IconOf(m_Inven, sword).m_ButtonCollider.enabled);
+		Assert.True(IconOf(m_Inven, sword).m_EnchantIconSpr.gameObject.activeSelf);
+
+		LobbyHost.Click(IconOf(m_Inven, helm));
+		LobbyHost.Click(IconOf(m_Inven, hood));
+		Assert.Equal(new[] { helm, hood }, enchant.enchantMaterials.ToArray());
+		Assert.True(IconOf(m_Inven, hood).m_SelectedSpr.gameObject.activeSelf);
+		Assert.Equal("1000", enchant.m_GoldLabel.text);
+		Assert.Equal("100 点", enchant.m_ExpectedExpLabel.text);
+		Assert.Equal("UI_Icon_Gold", enchant.m_CurrencyIcon.spriteName);
+		Assert.True(enchant.m_EnchantStartLabel.gameObject.activeSelf);
+
+		// A second click puts the material back.
+		LobbyHost.Click(IconOf(m_Inven, hood));
+		Assert.Equal("500", enchant.m_GoldLabel.text);
+
+		enchant.PopupConfirm();
+		Popup_EnchantConfirm confirm = enchant.m_PopupConfirmWindow.GetComponent<Popup_EnchantConfirm>();
+		Assert.True(confirm.gameObject.activeSelf);
+		confirm.Close();
+		Assert.False(confirm.gameObject.activeSelf);
+
+		enchant.PopupConfirm();
+		confirm.ClickOK();
+		// OK starts the forging: the screen fades out.
+		Assert.True(MonoSingleton<FadeShadow>.instance.isActive);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void AnEnchantTakesAtMostFourMaterialsAndNeedsOneAndTheMoneyForThem()
+	{
+		DDPlayer player = MonoSingleton<DDPlayer>.instance;
+		player.m_PlayerInfo.coin = 400;
+		IEquip sword = LobbyHost.AddToInventory(30101, 1, 1);	// grade 1: 100 gold a material
+		for (int i = 0; i < 5; i++) LobbyHost.AddToInventory(31101, 1, 2 + i);
+		UI_Enchant enchant = MakeEnchant();
+		Engine.Frame();
+		enchant.UpdateEnchantUI(sword);
+
+		enchant.PopupConfirm();
+		Assert.False(enchant.m_PopupConfirmWindow.activeSelf);
+		Assert.True(enchant.m_EnchantDisableLabel.gameObject.activeSelf);
+
+		IEquip[] materials = MonoSingleton<DDInventory>.instance.inven.Where(e => e != sword).ToArray();
+		for (int i = 0; i < 4; i++) Assert.True(enchant.AddMaterial(materials[i]));
+		Assert.False(enchant.AddMaterial(materials[4]));
+		Assert.Equal("400", enchant.m_GoldLabel.text);
+
+		// 400 gold pays for four; one gold short, nothing opens.
+		player.m_PlayerInfo.coin = 399;
+		enchant.PopupConfirm();
+		Assert.False(enchant.m_PopupConfirmWindow.activeSelf);
+		player.m_PlayerInfo.coin = 400;
+		enchant.PopupConfirm();
+		Assert.True(enchant.m_PopupConfirmWindow.activeSelf);
+	}
+
+	[Fact]
+	public void APieceAtItsMaxLevelCannotBeEnchantedAndTheScreenClosesInstead()
+	{
+		IEquip sword = LobbyHost.AddToInventory(30101, 10, 1);	// grade 1 tops out at level 10
+		UI_Enchant enchant = MakeEnchant();
+		Engine.Frame();
+
+		enchant.UpdateEnchantUI(sword);
+		Assert.False(enchant.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void ComposingListsOnlyMaxLevelPiecesOfTheTargetsGradeTakesTwoAndPaysTheFirstsPrice()
+	{
+		DDPlayer player = MonoSingleton<DDPlayer>.instance;
+		player.m_PlayerInfo.coin = 50;
+		IEquip sword = LobbyHost.AddToInventory(30101, 10, 1);	// grade 1 at max level 10
+		IEquip helm = LobbyHost.AddToInventory(31101, 10, 2);
+		IEquip hood = LobbyHost.AddToInventory(31201, 10, 3);
+		LobbyHost.AddToInventory(31301, 3, 4);					// grade 1 below max
+		LobbyHost.AddToInventory(35121, 30, 5);					// grade 5 at max
+		UI_Compose compose = MakeCompose();
+		Engine.Frame();
+
+		compose.EnableComposeUI(sword);
+		Assert.Equal(3, LobbyHost.InventoryIcons(m_Inven).Length);
+		Assert.True(IconOf(m_Inven, sword).m_SelectedSpr.gameObject.activeSelf);
+		Assert.False(compose.m_StartComposeSpr.gameObject.activeSelf);
+
+		LobbyHost.Click(IconOf(m_Inven, helm));
+		Assert.Equal(new[] { sword, helm }, compose.composeEquipList.ToArray());
+		Assert.True(compose.m_StartComposeSpr.gameObject.activeSelf);
+		// The price is the first piece's: 100 gold for grade 1 at level 10.
+		Assert.Equal("100", compose.m_GoldLabel.text);
+
+		LobbyHost.Click(IconOf(m_Inven, hood));
+		Assert.Equal(2, compose.composeEquipList.Count);
+		Assert.False(IconOf(m_Inven, hood).m_SelectedSpr.gameObject.activeSelf);
+
+		compose.PopupConfirm();
+		Assert.False(compose.m_ConfirmPopup.activeSelf);
+		player.m_PlayerInfo.coin = 100;
+		compose.PopupConfirm();
+		Assert.True(compose.m_ConfirmPopup.activeSelf);
+
+		compose.m_ConfirmPopup.GetComponent<Popup_ComposeConfirm>().ClickOK();
+		Assert.True(MonoSingleton<FadeShadow>.instance.isActive);
+		Assert.Empty(Engine.Errors);
+	}
+
+	Acting_BlackSmith MakeForge()
+	{
+		GameObject root = new GameObject("Acting_BlackSmith");
+		root.SetActive(false);
+		Acting_BlackSmith forge = root.AddComponent<Acting_BlackSmith>();
+		forge.m_CameraList = new[] { LobbyHost.Add<Camera>(root, "LobbyCam") };
+		forge.m_ActCameraList = new[] { LobbyHost.Add<Camera>(root, "ForgeCam") };
+		forge.m_ActCameraList[0].enabled = false;
+		forge.m_EquipIconList = new Button_ItemIcon[4];
+		forge.m_IconTwincleParticle = new ParticleSystem[4];
+		for (int i = 0; i < 4; i++)
+		{
+			forge.m_EquipIconList[i] = LobbyHost.MakeItemIcon(root, "Material" + i);
+			forge.m_IconTwincleParticle[i] = LobbyHost.Add<ParticleSystem>(root, "Twinkle" + i);
+		}
+		forge.m_TargetEquipIcon = LobbyHost.MakeItemIcon(root, "Target");
+		forge.m_TargetEquipIcon.gameObject.SetActive(false);
+		forge.m_MoruHitParticle = LobbyHost.Add<ParticleSystem>(root, "Anvil");
+		forge.m_Collider = root.AddComponent<BoxCollider>();
+		forge.m_Collider.enabled = false;
+		forge.m_NPC = LobbyHost.Child(root, "Smith");
+		forge.m_NPC.AddComponent<Animation>();
+		forge.m_NPCHammer = LobbyHost.Child(forge.m_NPC, "Hammer");
+		forge.m_OKButton = LobbyHost.Add<UIButton>(root, "OK");
+		forge.m_EnchantResultLabel = LobbyHost.Add<UILabel>(root, "Result");
+		forge.m_EnchantExpLabel = LobbyHost.Add<UILabel>(root, "GotExp");
+		forge.m_EquipExpLabel = LobbyHost.Add<UILabel>(root, "NeedExp");
+		forge.m_ExpSlider = LobbyHost.Add<UISlider>(root, "ExpSlider");
+		forge.FB_COMPOSE_SHARE = LobbyHost.Add<UISprite>(root, "Share");
+		forge.m_CharacterPivot = LobbyHost.Child(root, "CharacterPivot").transform;
+		root.SetActive(true);
+		return forge;
+	}
+
+	[Fact]
+	public void TheForgingSceneStrikesOncePerMaterialShowsTheResultAndOkHandsTheCharacterBack()
+	{
+		LobbyHost.MakeFadeShadow();
+		SoundListener sound = LobbyHost.MakeSoundListener();
+		DDPlayerCharacter knight = LobbyHost.MakeParty(501)[0];
+		IEquip sword = LobbyHost.AddToInventory(35131, 2, 1);
+		sword.Mount(knight);
+		Transform stand = knight.transform.parent;
+		Acting_BlackSmith forge = MakeForge();
+		Engine.Frame();
+		sound.ChangeBGM(BGMLIST_.LOBBY_);
+		int ended = 0;
+
+		Button_Item_Info[] materials = new Button_Item_Info[2];
+		materials[0].grade = 1; materials[0].level = 1; materials[0].iconPath = "Icon_Helm01";
+		materials[1].grade = 1; materials[1].level = 1; materials[1].iconPath = "Icon_Hood01";
+		forge.StartActing(sword, materials, true, () => ended++, 100, 1, 0.5f);
+
+		Assert.True(forge.m_ActCameraList[0].enabled);
+		Assert.False(forge.m_CameraList[0].enabled);
+		Assert.Same(forge.m_CharacterPivot, knight.transform.parent);
+		Assert.Equal("Icon_Hood01", forge.m_EquipIconList[1].m_IconSpr.spriteName);
+
+		// Fade in, a pause, then two strikes of about 1.5 s each: the result shows on the last.
+		RunSeconds(0.7f + 0.5f + 16 / 30f + 29 / 30f);
+		Assert.False(forge.m_TargetEquipIcon.gameObject.activeSelf);
+		Assert.Equal("ENCHANT_", sound.m_BGMAudio.clip.name);
+		RunSeconds(16 / 30f + 0.1f);
+		Assert.True(forge.m_TargetEquipIcon.gameObject.activeSelf);
+		Assert.Equal("+100 点", forge.m_EnchantExpLabel.text);
+		Assert.False(forge.m_OKButton.gameObject.activeSelf);
+
+		RunSeconds(29 / 30f + 2f);
+		Assert.True(forge.m_OKButton.gameObject.activeSelf);
+
+		forge.ClickEndActing();
+		forge.ClickEndActing();
+		RunSeconds(1.5f);
+		Assert.Equal(1, ended);
+		Assert.True(forge.m_CameraList[0].enabled);
+		Assert.False(forge.m_ActCameraList[0].enabled);
+		Assert.Same(stand, knight.transform.parent);
+		Assert.Equal("LOBBY_", sound.m_BGMAudio.clip.name);
+		Assert.Empty(Engine.Errors);
+	}
+}

@@ -1,0 +1,156 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Choosing characters in the lobby's character list, through src's own UI_CharacterSelect, its
+/// pooled UIButton_CharacterSelect entries and their action buttons (UIButton_CharFunc), with
+/// the background focus they open, on the engine loop.
+/// </summary>
+public class LobbyCharacterTests : EngineTest
+{
+	public LobbyCharacterTests()
+	{
+		Singleton.DisposeAllSingletonObject();
+		LobbyHost.RegisterPrefabs();
+	}
+
+	public override void Dispose()
+	{
+		Singleton.DisposeAllSingletonObject();
+		base.Dispose();
+	}
+
+	static UIButton_CharFunc Func(GameObject parent, string strName, CHARSELECT_BUTTONSTATE_ func)
+	{
+		UISprite spr = LobbyHost.Add<UISprite>(parent, strName);
+		spr.gameObject.AddComponent<UIButton>();
+		LobbyHost.Add<UILabel>(spr.gameObject, "Label");
+		UIButton_CharFunc button = spr.gameObject.AddComponent<UIButton_CharFunc>();
+		button.m_Func = func;
+		return button;
+	}
+
+	UI_CharacterSelect MakeCharacterList()
+	{
+		Engine.RegisterPrefab("Prefabs/UI/UIButton_CharacterSelect", go =>
+		{
+			UIButton_CharacterSelect entry = go.AddComponent<UIButton_CharacterSelect>();
+			entry.m_PortraitSpr = LobbyHost.Add<UISprite>(go, "Portrait");
+			entry.m_GradeStarSprList = Enumerable.Range(0, 6).Select(i => LobbyHost.Add<UISprite>(go, "Star" + i)).ToArray();
+			foreach (var f in new[] { "m_LevelLabel", "m_MaxLevelLabel", "m_AliasLabel", "m_NameLabel", "m_HpLabel", "m_AddHpLabel", "m_AttLabel",
+				"m_AddAttLabel", "m_SkillAttLabel", "m_AddSkillAttLabel", "m_RecoveryLabel", "m_AddRecoveryLabel", "m_LeaderLabel", "m_BuyGoldLabel", "m_BuyCashLabel", "Description" })
+				typeof(UIButton_CharacterSelect).GetField(f).SetValue(entry, LobbyHost.Add<UILabel>(go, f));
+			entry.m_SkillSpr = LobbyHost.Add<UISprite>(go, "Skill");
+			entry.m_AbilitySpr = LobbyHost.Add<UISprite>(go, "Ability");
+			entry.m_SkillToolTip = LobbyHost.Add<SkillToolTip>(go, "SkillTip");
+			entry.m_SkillToolTip.m_Label = LobbyHost.Add<UILabel>(entry.m_SkillToolTip.gameObject, "Label");
+			entry.m_AbilityToolTip = LobbyHost.Add<SkillToolTip>(go, "AbilityTip");
+			entry.m_AbilityToolTip.m_Label = LobbyHost.Add<UILabel>(entry.m_AbilityToolTip.gameObject, "Label");
+			entry.m_SelectedSprite = LobbyHost.Add<UISprite>(go, "Selected");
+			entry.m_MainButton = LobbyHost.Add<UISprite>(go, "Main");
+			entry.m_MainButton.gameObject.AddComponent<UIButton>();
+			entry.LockSprite = LobbyHost.Child(go, "Lock");
+			GameObject buttons = LobbyHost.Child(go, "Buttons");
+			entry.m_ButtonList = new[]
+			{
+				Func(buttons, "Button_BuyGold", CHARSELECT_BUTTONSTATE_.BuyGold),
+				Func(buttons, "Button_BuyCash", CHARSELECT_BUTTONSTATE_.BuyCash),
+				Func(buttons, "Button_Join", CHARSELECT_BUTTONSTATE_.JoinParty),
+				Func(buttons, "Button_Leave", CHARSELECT_BUTTONSTATE_.LeaveParty),
+			};
+		});
+		ObjectSpawner.CreateObjectPool<UIButton_CharacterSelect>("Prefabs/UI/UIButton_CharacterSelect", 0, "UIButton_CharacterSelect");
+
+		GameObject focus = new GameObject("Background_Focus");
+		focus.SetActive(false);
+		Background_Focus background = focus.AddComponent<Background_Focus>();
+		background.m_Sprite = focus.AddComponent<UISprite>();
+		background.m_Collider = focus.AddComponent<BoxCollider>();
+		background.m_SelectCharBoxCollider = new[] { LobbyHost.Add<BoxCollider>(focus, "Slot0") };
+		// It wakes with the lobby and hides until asked for.
+		focus.SetActive(true);
+		background.Hide();
+
+		GameObject root = new GameObject("UI_CharacterSelect");
+		root.SetActive(false);
+		UI_CharacterSelect list = root.AddComponent<UI_CharacterSelect>();
+		LobbyHost.Add<UIScrollView>(root, "ScrollView");
+		list.m_ButtonPivot = LobbyHost.Add<UIGrid>(root.transform.Find("ScrollView").gameObject, "Grid");
+		root.SetActive(true);
+		return list;
+	}
+
+	static UIButton_CharacterSelect EntryOf(UI_CharacterSelect list, string strName)
+	{
+		return list.m_ButtonPivot.GetComponentsInChildren<UIButton_CharacterSelect>().Single(e => e.m_NameLabel.text == strName);
+	}
+
+	static string Shown(UIButton_CharacterSelect entry)
+	{
+		return entry.m_ButtonList.Single(b => b.gameObject.activeSelf).name;
+	}
+
+	[Fact]
+	public void TheCharacterListOffersEachCharacterTheOneActionItsStateAllowsAndJoinAsksForASlot()
+	{
+		DDPlayer player = MonoSingleton<DDPlayer>.instance;
+		player.LoadBuyCharacterInfo();
+		DDPlayerCharacter[] party = LobbyHost.MakeParty(501);
+		DDGameDataParser parser = Singleton<DDGameDataParser>.instance;
+		DDPlayerCharacter rogue = parser.CreatePlayerCharacter(502, 1);
+		rogue.Purchase();
+		player.m_HoldsCharacterList.Add(502, rogue);
+		player.m_HoldsCharacterList.Add(503, parser.CreatePlayerCharacter(503, 1));
+		player.m_HoldsCharacterList.Add(504, parser.CreatePlayerCharacter(504, 1));
+		player.m_PlayerInfo.level = 5;
+		UI_CharacterSelect list = MakeCharacterList();
+		Engine.Frame();
+
+		Assert.Equal(4, list.m_ButtonPivot.GetComponentsInChildren<UIButton_CharacterSelect>().Length);
+		UIButton_CharacterSelect knight = EntryOf(list, "Crusader");
+		Assert.Equal("Button_Leave", Shown(knight));
+		Assert.True(knight.m_LeaderLabel.gameObject.activeSelf);
+		// The leader cannot leave.
+		Assert.False(knight.m_ButtonList[(int)CHARSELECT_BUTTONSTATE_.LeaveParty].GetComponent<UIButton>().isEnabled);
+		Assert.Equal("10", knight.m_LevelLabel.text);
+		Assert.Equal("/45", knight.m_MaxLevelLabel.text);
+
+		Assert.Equal("Button_Join", Shown(EntryOf(list, "Rogue")));
+		UIButton_CharacterSelect hunter = EntryOf(list, "Hunter");
+		Assert.Equal("Button_BuyGold", Shown(hunter));
+		Assert.Equal("123", hunter.m_BuyGoldLabel.text);
+		Assert.False(hunter.LockSprite.activeSelf);
+		// The Smith opens at player level 10: below it, it can only be bought with cash.
+		UIButton_CharacterSelect smith = EntryOf(list, "Smith");
+		Assert.Equal("Button_BuyCash", Shown(smith));
+		Assert.True(smith.LockSprite.activeSelf);
+		Assert.Equal("A dwarf with a hammer.", smith.Description.text);
+
+		// Join dims the lobby and opens the party slots; a tap on the dim goes back to the button.
+		LobbyHost.Click(EntryOf(list, "Rogue").m_ButtonList[(int)CHARSELECT_BUTTONSTATE_.JoinParty]);
+		Background_Focus background = MonoSingleton<Background_Focus>.instance;
+		Assert.True(background.gameObject.activeSelf);
+		Assert.True(background.m_SelectCharBoxCollider[0].enabled);
+		LobbyHost.Click(background);
+		Assert.False(background.gameObject.activeSelf);
+		Assert.False(background.m_SelectCharBoxCollider[0].enabled);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void ReachingTheUnlockLevelTurnsTheCashOnlyCharacterIntoAGoldPurchase()
+	{
+		DDPlayer player = MonoSingleton<DDPlayer>.instance;
+		player.LoadBuyCharacterInfo();
+		LobbyHost.MakeParty(501);
+		player.m_HoldsCharacterList.Add(504, Singleton<DDGameDataParser>.instance.CreatePlayerCharacter(504, 1));
+		player.m_PlayerInfo.level = 10;
+		UI_CharacterSelect list = MakeCharacterList();
+		Engine.Frame();
+
+		UIButton_CharacterSelect smith = EntryOf(list, "Smith");
+		Assert.Equal("Button_BuyGold", Shown(smith));
+		Assert.False(smith.LockSprite.activeSelf);
+	}
+}

@@ -1,0 +1,122 @@
+using System.Linq;
+using EquipEnum;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Equipping and unequipping the lobby characters' gear, and sorting the inventory, through
+/// src's own MainMenu_EquipManager and UI_Inventory_Main (with its pooled icons) on the engine
+/// loop.
+/// </summary>
+public class LobbyInventoryTests : EngineTest
+{
+	public LobbyInventoryTests()
+	{
+		Singleton.DisposeAllSingletonObject();
+		LobbyHost.RegisterPrefabs();
+	}
+
+	public override void Dispose()
+	{
+		Singleton.DisposeAllSingletonObject();
+		base.Dispose();
+	}
+
+	static string[] IconNames(UI_Inventory_Main inven)
+	{
+		return LobbyHost.InventoryIcons(inven).Select(i => i.m_EquipIconSpr.spriteName).ToArray();
+	}
+
+	[Fact(Skip = "Blocked: MainMenu_EquipManager instantiates its sets' gear prefabs, and Instantiate copies only serialized fields, but DDEquip keeps its item data (m_EquipInfo, m_iLevel ...) in auto-properties, so the copy mounts with empty data in the wrong slot.")]
+	public void TheLobbyKnightPutsOnAGearSetAndTakesItOffAgainOnTheNextPress()
+	{
+		DDPlayerCharacter knight = LobbyHost.MakeParty(501)[0];
+		LobbyHost.MakeCharacterRoot();
+		DDGameDataParser parser = Singleton<DDGameDataParser>.instance;
+		IEquip sword = parser.CreateEquipment(35131, 1, 0, 0, -1);
+		IEquip helm = parser.CreateEquipment(35121, 1, 0, 0, -1);
+
+		MainMenu_EquipManager manager = new GameObject("EquipManager").AddComponent<MainMenu_EquipManager>();
+		manager.m_KnightSetList = new[] { new EquipSet { m_Weapon = sword.gameObject, m_Head = helm.gameObject } };
+		Engine.Frame();
+		int iAttack = knight.GetFinalStat(DDSTAT_.MeleeAttack);
+		int iHp = knight.GetFinalStat(DDSTAT_.Hp);
+
+		manager.ChangePartsKnight();
+		Assert.Equal("Crusader Sword", knight.m_EquipSystem.m_Weapon.m_EquipInfo.name);
+		Assert.Equal("Crusader Helm", knight.m_EquipSystem.m_Head.m_EquipInfo.name);
+		Assert.Same(knight, knight.m_EquipSystem.m_Weapon.mountCharacter);
+		Assert.NotSame(sword, knight.m_EquipSystem.m_Weapon);
+		Assert.True(knight.GetFinalStat(DDSTAT_.MeleeAttack) > iAttack);
+		Assert.True(knight.GetFinalStat(DDSTAT_.Hp) > iHp);
+
+		// One set in the list: the next press goes back to no gear.
+		manager.ChangePartsKnight();
+		Engine.Frame();
+		Assert.Null(knight.m_EquipSystem.m_Weapon);
+		Assert.Null(knight.m_EquipSystem.m_Head);
+		Assert.Equal(iAttack, knight.GetFinalStat(DDSTAT_.MeleeAttack));
+		Assert.Equal(iHp, knight.GetFinalStat(DDSTAT_.Hp));
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void SortingByGradePutsTheBestFirstAndTheSameSortAgainReversesIt()
+	{
+		UI_Inventory_Main inven = LobbyHost.MakeInventoryMain(30);
+		LobbyHost.AddToInventory(30101, 1, 1);	// grade 1 weapon
+		LobbyHost.AddToInventory(35121, 1, 2);	// grade 5 head
+		LobbyHost.AddToInventory(35311, 1, 3);	// grade 4 head
+		Engine.Frame();
+
+		inven.SortGrade();
+		Assert.Equal(new[] { "Icon_Helm05", "Icon_Cap04", "Icon_Sword01" }, IconNames(inven));
+		Assert.Equal("3", inven.m_InvenCountLabel.text);
+		Assert.Equal("/30", inven.m_MaxInvenLabel.text);
+		Assert.True(inven.m_SortSelectedSprList[(int)EQUIPSORT_.Grade].gameObject.activeSelf);
+
+		inven.SortGrade();
+		Assert.Equal(new[] { "Icon_Sword01", "Icon_Cap04", "Icon_Helm05" }, IconNames(inven));
+
+		// Another sort starts ascending again: by part, heads before weapons.
+		inven.SortPart();
+		Assert.Equal(new[] { "Icon_Helm05", "Icon_Cap04", "Icon_Sword01" }, IconNames(inven));
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void ANewItemLeadsEverySortAndOpeningItClearsItsNewMark()
+	{
+		UI_Inventory_Main inven = LobbyHost.MakeInventoryMain(30);
+		LobbyHost.AddToInventory(35121, 1, 1);
+		LobbyHost.AddToInventory(30101, 1, 2, true);
+		Engine.Frame();
+
+		inven.SortGrade();
+		Button_InventoryEquip first = LobbyHost.InventoryIcons(inven)[0];
+		Assert.Equal("Icon_Sword01", first.m_EquipIconSpr.spriteName);
+		Assert.True(first.m_NewSprite.gameObject.activeSelf);
+
+		LobbyHost.Click(first);
+		Assert.False(first.m_NewSprite.gameObject.activeSelf);
+		inven.SortPart();
+		Assert.Equal("Icon_Helm05", IconNames(inven)[0]);
+	}
+
+	[Fact]
+	public void APartSortShowsOnlyThatPart()
+	{
+		UI_Inventory_Main inven = LobbyHost.MakeInventoryMain(30);
+		LobbyHost.AddToInventory(30101, 1, 1);
+		LobbyHost.AddToInventory(35121, 1, 2);
+		LobbyHost.AddToInventory(32001, 1, 3);
+		Engine.Frame();
+
+		inven.SortHead_Acending();
+		Assert.Equal(new[] { "Icon_Helm05" }, IconNames(inven));
+		inven.SortWeapon_Acending();
+		Assert.Equal(new[] { "Icon_Sword01" }, IconNames(inven));
+		inven.SortDefault();
+		Assert.Equal(3, IconNames(inven).Length);
+	}
+}

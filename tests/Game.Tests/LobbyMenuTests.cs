@@ -1,0 +1,268 @@
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The lobby's menus: the daily gift stamp, quests, the message box and the options (sound and
+/// language), run through src's own screens on the engine loop. Each test builds what the
+/// screen's prefab would hold.
+/// </summary>
+public class LobbyMenuTests : EngineTest
+{
+	public LobbyMenuTests()
+	{
+		Singleton.DisposeAllSingletonObject();
+	}
+
+	public override void Dispose()
+	{
+		Singleton.DisposeAllSingletonObject();
+		GameInit.Self = null;
+		base.Dispose();
+	}
+
+	UI_Option MakeOptions()
+	{
+		var root = new GameObject("UI_Option");
+		root.SetActive(false);
+		var option = root.AddComponent<UI_Option>();
+		option.SoundSpr = new[] { LobbyHost.Add<UISprite>(root, "BGM"), LobbyHost.Add<UISprite>(root, "Effect") };
+		option.SoundBtn = new[] { option.SoundSpr[0].gameObject.AddComponent<UIButton>(), option.SoundSpr[1].gameObject.AddComponent<UIButton>() };
+		option.ExitGameButton = LobbyHost.Child(root, "Exit");
+		option.ID = LobbyHost.Add<UILabel>(root, "ID");
+		option.tr_NoticePanel = LobbyHost.Child(root, "Notice");
+		root.SetActive(true);
+		return option;
+	}
+
+	static GameObject Child(GameObject parent, string name)
+	{
+		var go = new GameObject(name);
+		go.transform.parent = parent.transform;
+		return go;
+	}
+
+	DailyGift MakeDailyGift()
+	{
+		var root = new GameObject("DailyGift");
+		var gift = root.AddComponent<DailyGift>();
+		gift.ui_stamp = Child(root, "Stamp");
+		gift.ui_Popup = Child(root, "Popup");
+		Child(gift.ui_Popup, "Sprite_Accept").AddComponent<BoxCollider>();
+		gift.ui_Popup.SetActive(false);
+		gift.AcceptButton = Child(root, "Accept");
+		return gift;
+	}
+
+	[Fact]
+	public void TakingTheDailyGiftShowsThePopupAndClosingItPutsTheStampAway()
+	{
+		var gift = MakeDailyGift();
+		Engine.Frame();
+
+		gift.StampAccept();
+		Assert.True(gift.ui_Popup.activeSelf);
+		Assert.False(gift.IsStampClose);
+
+		gift.Close();
+		Assert.False(gift.ui_Popup.activeSelf);
+		Assert.False(gift.ui_stamp.activeSelf);
+		Assert.True(gift.IsStampClose);
+		// The accept button cannot be tapped again once the popup is closed.
+		Assert.False(gift.ui_Popup.transform.FindChild("Sprite_Accept").GetComponent<BoxCollider>().enabled);
+	}
+
+	[Fact]
+	public void QuittingFromTheOptionsAsksFirstAndOnlyOkQuits()
+	{
+		MessageBoxController box = LobbyHost.MakeMessageBox();
+		LobbyHost.MakeSoundListener();
+		UI_Option option = MakeOptions();
+		Engine.Frame();
+
+		option.ClickExitGame();
+		Assert.True(box.m_MessageBoxPopup.activeSelf);
+		Assert.Equal("Are you sure you want to quit the game?", box.m_MessageLabel.text);
+		Assert.True(box.m_CancelButton.activeSelf);
+
+		box.ClickCancel();
+		Assert.False(box.m_MessageBoxPopup.activeSelf);
+		Assert.False(Engine.QuitRequested);
+
+		option.ClickExitGame();
+		box.ClickOK();
+		Assert.False(box.m_MessageBoxPopup.activeSelf);
+		Assert.True(Engine.QuitRequested);
+	}
+
+	[Fact]
+	public void APurchaseThePlayerCannotPayAsksNothingAndOneTheyCanAsksWithThePriceAndRunsOnlyOnOk()
+	{
+		Singleton<GameDB>.instance.ForceAwake();
+		MessageBoxController box = LobbyHost.MakeMessageBox();
+		DDPlayer player = MonoSingleton<DDPlayer>.instance;
+		player.m_PlayerInfo.coin = 500;
+		UISprite icon = LobbyHost.Add<UISprite>(new GameObject("shop"), "icon");
+		icon.spriteName = "UI_Icon_Sword";
+		int bought = 0;
+
+		player.VerifyPurchase((uint)CurrencyType.Gold, () => bought++, "Sword", 1000, icon);
+		Assert.False(box.m_MessageBoxPopup.activeSelf);
+
+		player.m_PlayerInfo.coin = 2000;
+		player.VerifyPurchase((uint)CurrencyType.Gold, () => bought++, "Sword", 1000, icon);
+		Assert.True(box.m_MessageBoxPopup.activeSelf);
+		Assert.Contains("1000", box.m_MessageLabel.text);
+		Assert.Contains("Sword", box.m_MessageLabel.text);
+		Assert.Equal("确认购买", box.m_DescLabel.text);
+		Assert.Equal("UI_Icon_Sword", box.m_IconSprite.spriteName);
+
+		box.ClickCancel();
+		Assert.Equal(0, bought);
+
+		player.VerifyPurchase((uint)CurrencyType.Gold, () => bought++, "Sword", 1000, icon);
+		box.ClickOK();
+		box.ClickOK();
+		Assert.Equal(1, bought);
+
+		// Without a confirmation the purchase runs at once.
+		player.VerifyPurchase((uint)CurrencyType.Gold, () => bought++, "Sword", 1000, icon, false);
+		Assert.Equal(2, bought);
+	}
+
+	[Fact]
+	public void AnAlertHasOnlyOkRunsItsCallbackWhenClosedAndCanComeUpLater()
+	{
+		MessageBoxController box = LobbyHost.MakeMessageBox();
+		int closed = 0;
+
+		box.AlertPop("Inventory is full.", null, "Notice", () => closed++);
+		Assert.True(box.m_MessageBoxPopup.activeSelf);
+		Assert.False(box.m_CancelButton.activeSelf);
+		Assert.False(box.m_IconSprite.gameObject.activeSelf);
+		Assert.Equal("Notice", box.m_TitleLabel.text);
+		box.ClickOK();
+		Assert.Equal(1, closed);
+
+		box.AlertPop("Later", null, null, null, 1f, false);
+		RunSeconds(0.5f);
+		Assert.False(box.m_MessageBoxPopup.activeSelf);
+		RunSeconds(0.6f);
+		Assert.True(box.m_MessageBoxPopup.activeSelf);
+		Assert.Equal("Later", box.m_MessageLabel.text);
+	}
+
+	[Fact]
+	public void MusicAndEffectsSwitchOffAndOnInTheOptionsAndTheChoiceIsKept()
+	{
+		LobbyHost.MakeMessageBox();
+		SoundListener sound = LobbyHost.MakeSoundListener();
+		LobbyHost.MakeGameInitSettings(true);
+		UI_Option option = MakeOptions();
+		Engine.Frame();
+
+		// With nothing saved, sound counts as on, so the first click turns it off.
+		option.ClickBGM();
+		Assert.Equal(0f, sound.m_BGMAudio.volume);
+		Assert.Equal("UI_Button_BGM_Off", option.SoundSpr[0].spriteName);
+		Assert.Equal("False", PlayerPrefs.GetString("BGM"));
+
+		option.ClickBGM();
+		Assert.Equal(0.5f, sound.m_BGMAudio.volume);
+		Assert.Equal("UI_Button_BGM_On", option.SoundSpr[0].spriteName);
+		Assert.Equal("True", PlayerPrefs.GetString("BGM"));
+
+		option.ClickEffect();
+		Assert.Equal(0f, sound.GetComponent<AudioSource>().volume);
+		Assert.Equal("UI_Button_Sound_Off", option.SoundSpr[1].spriteName);
+		Assert.False(sound.isPlaySndEffect);
+
+		// The next start of the sound listener keeps the saved choice.
+		option.ClickBGM();
+		SoundListener next = LobbyHost.MakeSoundListener();
+		Engine.Frame();
+		Assert.Equal(0f, next.m_BGMAudio.volume);
+		Assert.Equal(0f, next.GetComponent<AudioSource>().volume);
+	}
+
+	[Fact]
+	public void MusicIsSavedOnlyWhenTheGameSavesTheSoundStateAndTheIconsFollowTheSavedValueOnReopen()
+	{
+		LobbyHost.MakeMessageBox();
+		SoundListener sound = LobbyHost.MakeSoundListener();
+		LobbyHost.MakeGameInitSettings(false);
+		UI_Option option = MakeOptions();
+		Engine.Frame();
+
+		option.ClickBGM();
+		Assert.Equal(0f, sound.m_BGMAudio.volume);
+		Assert.False(PlayerPrefs.HasKey("BGM"));
+
+		option.gameObject.SetActive(false);
+		option.gameObject.SetActive(true);
+		Assert.Equal("UI_Button_BGM_On", option.SoundSpr[0].spriteName);
+	}
+
+	[Fact]
+	public void TheLanguageControllerLoadsItsLanguagesTextsAtStart()
+	{
+		var go = new GameObject("Language");
+		go.AddComponent<LanguageController>();
+		Engine.Frame();
+		Assert.Equal("Exit the game?", LanguageManager.GetText("ExitGame"));
+		// A key the language has no text for shows as itself.
+		Assert.Equal("NoSuchKey", LanguageManager.GetText("NoSuchKey"));
+	}
+
+	[Fact]
+	public void OpeningTheNoticesFromTheOptionsDownloadsEachNoticesPicture()
+	{
+		LobbyHost.MakeMessageBox();
+		LobbyHost.MakeSoundListener();
+		UI_Option option = MakeOptions();
+		string strPicture = System.IO.Path.Combine(PersistentDir, "notice.png");
+		byte[] png = new byte[24];
+		new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }.CopyTo(png, 0);
+		png[19] = 4; png[23] = 2;
+		System.IO.File.WriteAllBytes(strPicture, png);
+		UI_Notice notice = new GameObject("UI_Notice").AddComponent<UI_Notice>();
+		notice.m_PictureUrlList = new[] { "file://" + strPicture, "file://" + strPicture + ".missing" };
+		Engine.Frame();
+
+		option.ClickNotice();
+		Assert.False(option.gameObject.activeSelf);
+		Assert.True(option.tr_NoticePanel.activeSelf);
+		Assert.True(notice.m_bNoticePanelOn);
+
+		Engine.Frame();
+		Assert.True(notice.pictureData[0].IsDownLoadedComplete);
+		Assert.Equal(4, notice.pictureData[0].picture.width);
+		// A picture that cannot be had stays loading.
+		Assert.False(notice.pictureData[1].IsDownLoadedComplete);
+	}
+
+	[Fact]
+	public void OpeningAMailShowsItsItemAndIcon()
+	{
+		GameObject root = new GameObject("UI_MailBox");
+		UI_MailBox mailBox = root.AddComponent<UI_MailBox>();
+		mailBox.m_MailPopup = LobbyHost.Child(root, "Popup");
+		mailBox.m_ItemNameLabel = LobbyHost.Add<UILabel>(mailBox.m_MailPopup, "Name");
+		mailBox.m_ItemIconSpr = LobbyHost.Add<UISprite>(mailBox.m_MailPopup, "Icon");
+		mailBox.m_MailPopup.SetActive(false);
+
+		Button_Mail row = new GameObject("Button_Mail").AddComponent<Button_Mail>();
+		row.m_ItemNameLabel = LobbyHost.Add<UILabel>(row.gameObject, "Item");
+		row.m_ItemNameLabel.text = "500 Gold";
+		row.m_ResourceIcon = LobbyHost.Add<UISprite>(row.gameObject, "Icon");
+		row.m_ResourceIcon.spriteName = "UI_Icon_Gold";
+		Engine.Frame();
+
+		row.ClickButton();
+		Assert.True(mailBox.m_MailPopup.activeSelf);
+		Assert.Equal("500 Gold", mailBox.m_ItemNameLabel.text);
+		Assert.Equal("UI_Icon_Gold", mailBox.m_ItemIconSpr.spriteName);
+
+		mailBox.CloseMail();
+		Assert.False(mailBox.m_MailPopup.activeSelf);
+	}
+}
