@@ -14,7 +14,7 @@ public class Button_Notice : MonoBehaviour {
 	private int			Index;
 	
 	void Start () {
-	
+		StartCoroutine(GetFriendPicture());
 	}
 	
 	void Update () {

@@ -75,7 +75,31 @@ public class Button_Quest : Actor {
 	}
 	
 	// Button
+	/// <summary>
+	/// Takes the reward of a quest whose reward is ready: its item_cnt of the currency its
+	/// reward_item names is added, the quest is cleared, and the list reloads.
+	/// </summary>
 	public void ClickRewardButton() {
+		DDPlayer player = MonoSingleton<DDPlayer>.instance;
+		DDPlayer.DD_QUEST_INFO info = player.DD_Quest_Data[m_ID];
+		if(info.IsCleared || !info.IsReward)
+			return;
+		
+		BeginReward();
+		
+		SQLiteQuery Data = Singleton<GameDB>.instance.GetDBConnection(DDDBLIST_.Reference)
+			.GetQuary(GString.Append("SELECT reward_item, item_cnt FROM Quest_QuestList WHERE quest_id={0}", m_ID));
+		Data.Step();
+		CurrencyType reward = (CurrencyType)Data.GetInt32(0);
+		player.UpdateResources(reward, player.GetCurrencyValue(reward) + Data.GetInt32(1));
+		Data.Close();
+		
+		info.IsCleared = true;
+		info.IsReward = false;
+		player.DD_Quest_Data[m_ID] = info;
+		player.ClearQuestList.Add(m_ID);
+		
+		EndReward();
 	}
 	
 	public void BeginReward() {

@@ -28,6 +28,8 @@ public class Button_Stage : Actor
 
 	public void UpdateStageButton( StageData data )
 	{
+		m_StageData = data;
+		m_NameLabel.text = data.name;
 	}
 
 	public void ClickJoinButton()

@@ -6,17 +6,17 @@ using UnityEngine;
 // adds its ability to the character and rebuilds the character's stats, and UnMount undoes that.
 public class DDEquip : MonoBehaviour, IEquip
 {
-	public DDEquipInfo m_EquipInfo { get; set; } = new DDEquipInfo(true);
-	public int m_iLevel { get; set; } = 1;
-	public int m_iExp { get; set; }
+	[field: SerializeField] public DDEquipInfo m_EquipInfo { get; set; } = new DDEquipInfo(true);
+	[field: SerializeField] public int m_iLevel { get; set; } = 1;
+	[field: SerializeField] public int m_iExp { get; set; }
 	// Exp at which the next level and the current one start.
-	public int m_iReqExp { get; set; }
-	public int m_iLastReqExp { get; set; }
+	[field: SerializeField] public int m_iReqExp { get; set; }
+	[field: SerializeField] public int m_iLastReqExp { get; set; }
 	// Price of one enchant material for this piece, paid in m_UpgradeCurrency.
-	public int m_iUseCoin { get; set; }
-	public CurrencyType m_UpgradeCurrency { get; set; } = CurrencyType.Gold;
-	public bool m_bNewItem { get; set; }
-	public DDAbility m_Ability { get; set; }
+	[field: SerializeField] public int m_iUseCoin { get; set; }
+	[field: SerializeField] public CurrencyType m_UpgradeCurrency { get; set; } = CurrencyType.Gold;
+	[field: SerializeField] public bool m_bNewItem { get; set; }
+	[field: SerializeField] public DDAbility m_Ability { get; set; }
 	public SetEquipInfo m_SetEquipInfo { get; set; }
 
 	public DDPlayerCharacter mountCharacter { get; private set; }

@@ -156,6 +156,20 @@ public class DDGame : MonoSingleton<DDGame>
         // Overwrites the field's default of 1 before the drop rates are read.
         m_iRequireIngameContinueCash = 123;
 
+        SQLiteQuery quary = GameDB.instance.GetDBConnection(DDDBLIST_.Reference).GetQuary("SELECT * FROM System_Parameter");
+
+        while (quary.Step())
+        {
+            systemParam param = new systemParam();
+            param.param1 = quary.GetString(quary.GetOrdinal("param1"));
+            param.param2 = quary.GetString(quary.GetOrdinal("param2"));
+            param.param3 = quary.GetString(quary.GetOrdinal("param3"));
+            param.param4 = quary.GetString(quary.GetOrdinal("param4"));
+            m_SystemParam_Dic[quary.GetString(quary.GetOrdinal("code"))] = param;
+        }
+
+        quary.Close();
+
         LoadDropItemRate();
     }
 

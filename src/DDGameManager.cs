@@ -1179,6 +1179,7 @@ public class DDGameManager : MonoSingleton<DDGameManager>
 
 	void _LoadStageInfo_StageMode()
 	{
+		Singleton<DDGameDataParser>.instance.SetStageMonsterData(MonoSingleton<DDGame>.instance.m_iStageID);
 		SQLiteQuery reader = m_referenceDB.GetQuary("SELECT * FROM Stage WHERE stage_id=" + MonoSingleton<DDGame>.instance.m_iStageID);
 
 		// Each row is one view of the stage, and rows are taken in query order as the view order.

@@ -230,6 +230,41 @@ public class DDInventory : MonoSingleton<DDInventory>
         Destroy( (Component)equip );
 	}
 	
+	/// <summary>
+	/// An enchant's or a compose's result: the materials other than the target are deleted (their
+	/// icons kept in m_MaterialEquipList for the forging scene), and the target becomes iItemID at
+	/// iLevel and iExp under its own key, list place, effect and wearer; the new piece is
+	/// m_UpgradeEquip.
+	/// </summary>
+	public void UpgradeEquip( IEquip target, List<IEquip> materials, int iItemID, int iLevel, int iExp )
+	{
+		this.m_MaterialEquipList = new Button_Item_Info[ materials.Count ];
+		for( int i = 0; i < materials.Count; i++ )
+		{
+			IEquip material = materials[ i ];
+			this.m_MaterialEquipList[ i ].grade = material.m_EquipInfo.grade;
+			this.m_MaterialEquipList[ i ].level = material.m_iLevel;
+			this.m_MaterialEquipList[ i ].iconPath = material.m_EquipInfo.iconName;
+			this.m_MaterialEquipList[ i ].itemName = material.m_EquipInfo.name;
+			this.m_MaterialEquipList[ i ].item_id = material.m_EquipInfo.id;
+			this.m_MaterialEquipList[ i ].equipIndex = material.m_EquipInfo.index;
+			this.m_MaterialEquipList[ i ].equipClass = material.m_EquipInfo.equipClass;
+			if( material != target )
+				this.DeleteEquip( material.m_EquipInfo.index );
+		}
+
+		DDPlayerCharacter character = target.mountCharacter;
+		int iIndex = target.m_EquipInfo.index;
+		int iEffectID = target.m_Ability == null ? 0 : target.m_Ability.m_AbilityInfo.id;
+		this.DeleteEquip_ForChange( iIndex );
+
+		this.m_UpgradeEquip = this.CreateEquipment( iItemID, iLevel, iExp, iEffectID, iIndex );
+		this.m_EquipInvenList.Remove( this.m_UpgradeEquip );
+		this.m_EquipInvenList.Insert( this.m_iDeletedEquipIndex, this.m_UpgradeEquip );
+		if( character != null )
+			this.m_UpgradeEquip.Mount( character );
+	}
+
 	public bool CheckCanDeleteItem( IEquip _Item )
 	{
 		// Non-weapons can always be deleted; a weapon only when another of the same class and part

@@ -36,8 +36,22 @@ public class DailyGift : MonoSingleton<DailyGift>
 
     }
 
+    /// <summary>
+    /// Each day's slot holds its gift's Item sprite, Currency label and Check stamp; the stamp of
+    /// today's slot then plays.
+    /// </summary>
     private void Start()
     {
+        for (int i = 0; i < dailyItems_Arr.Length; i++)
+        {
+            DAILY_ITEM item = new DAILY_ITEM();
+            item.Item = dailyItems_Arr[i].FindChild("Item").GetComponent<UISprite>();
+            item.Currency = dailyItems_Arr[i].FindChild("Currency").GetComponent<UILabel>();
+            item.Check = dailyItems_Arr[i].FindChild("Check").GetComponent<UISprite>();
+            daily_Item_Info.Add(item);
+        }
+
+        StartCoroutine(OpenProcess());
     }
 
     private void Update()

@@ -55,7 +55,7 @@ public class LoadingAdController : MonoBehaviour
     {
         if (isDefault)
         {
-            CGBG.SetActive(true);
+            DefaultBG.SetActive(true);
         }
         else
         {

@@ -297,12 +297,19 @@ public class UI_Inventory_ItemInfo : MonoBehaviour
         base.gameObject.SetActive(false);
     }
 
+    /// <summary>
+    /// Puts the piece on the character open in the equip screen.
+    /// </summary>
     public void Mount()
     {
+        this.m_Item.Mount(MonoSingleton<UI_CharacterEquip>.instance.m_TargetCharacter);
+        this._EndMount();
     }
 
     public void Unmount()
     {
+        this.m_Item.UnMount();
+        this._EndUnmount();
     }
 
     public void Enchant()
@@ -320,12 +327,22 @@ public class UI_Inventory_ItemInfo : MonoBehaviour
         MonoSingleton<MessageBoxController>.instance.MessageBox(new EventDelegate.Callback(this._ProcessRelease), GString.Append("Are you sure you want to delete the '{0}'?", this.m_Item.m_EquipInfo.name), 0, null);
     }
 
+    /// <summary>
+    /// A weapon that is the last of its class and part is kept.
+    /// </summary>
     private void _ProcessRelease()
     {
+        if (!MonoSingleton<DDInventory>.instance.CheckCanDeleteItem(this.m_Item))
+        {
+            return;
+        }
+        this._BeginRelease();
     }
 
     private void _BeginRelease()
     {
+        MonoSingleton<DDInventory>.instance.DeleteEquip(this.m_Item.m_EquipInfo.index);
+        this._EndRelease();
     }
 
     /// <summary>

@@ -76,10 +76,23 @@ public class UIButton_CharFunc : MonoBehaviour, IBackgroundFocusListener {
 		}
 	}
 	
+	/// <summary>
+	/// Asks to pay the gold price; OK pays it, makes the character the player's and refreshes the
+	/// list (its button becomes Join). A player short of gold is asked nothing.
+	/// </summary>
 	public void BuyGold() {
+		MonoSingleton<DDPlayer>.instance.VerifyPurchase((uint)CurrencyType.Gold, delegate {
+			MonoSingleton<DDPlayer>.instance.SubtractResources(CurrencyType.Gold, m_iPay);
+			m_TargetCharacter.Purchase();
+			MonoSingleton<UI_CharacterSelect>.instance.UpdateInfo();
+		}, m_TargetCharacter.m_CharacterInfo.name, m_iPay, null);
 	}
 	
+	/// <summary>
+	/// A cash price is paid through the platform's billing; the order names the character's id.
+	/// </summary>
 	public void BuyCash() {
+		IAPManager.GetInstance().ToPay(m_TargetCharacter.m_CharacterInfo.id.ToString(), ((int)m_iPay).ToString(), "RMB", m_TargetCharacter.m_CharacterInfo.name, "1", string.Empty, string.Empty);
 	}
 	
 	/// <summary>
@@ -90,9 +103,23 @@ public class UIButton_CharFunc : MonoBehaviour, IBackgroundFocusListener {
 		MonoSingleton<Background_Focus>.instance.ShowBackground(this);
 	}
 	
+	/// <summary>
+	/// A tap on one of the party slot boxes the background opened puts the character in that
+	/// slot; a tap on the background itself only closes it.
+	/// </summary>
 	public void ClickBackground() {
+		int iSlot = System.Array.IndexOf(MonoSingleton<Background_Focus>.instance.m_SelectCharBoxCollider, UICamera.lastHit.collider);
+		if(iSlot < 0)
+			return;
+		MonoSingleton<CharacterRoot>.instance.SetCharacter(iSlot, m_TargetCharacter);
+		MonoSingleton<UI_CharacterSelect>.instance.UpdateInfo();
 	}
 	
+	/// <summary>
+	/// Empties the character's party slot and refreshes the list (its button becomes Join).
+	/// </summary>
 	public void LeaveParty() {
+		MonoSingleton<CharacterRoot>.instance.SetCharacter(MonoSingleton<DDPlayer>.instance.m_charSlotNumber.IndexOf(m_TargetCharacter.m_iCharID), null);
+		MonoSingleton<UI_CharacterSelect>.instance.UpdateInfo();
 	}
 }

@@ -116,10 +116,29 @@ public class UI_Compose : MonoSingleton<UI_Compose>
 
 	void _StartCompose()
 	{
+		_BeginCompose() ;
 	}
 
+	/// <summary>
+	/// Behind the faded screen: pays, and the two pieces become one piece of the next grade, drawn
+	/// from Item_Equipment with every piece of that grade as likely, at level 1.
+	/// </summary>
 	void _BeginCompose()
 	{
+		IEquip target	= m_ComposeEquipList[0] ;
+
+		List<int> itemIDs	= new List<int>() ;
+		SQLiteQuery query	= Singleton<GameDB>.instance.GetDBConnection(DDDBLIST_.Reference).GetQuary(GString.Append("SELECT item_id FROM Item_Equipment WHERE grade={0}", target.m_EquipInfo.grade + 1)) ;
+		while( query.Step() )
+		{
+			itemIDs.Add(query.GetInt32(0)) ;
+		}
+		query.Close() ;
+
+		MonoSingleton<DDPlayer>.instance.SubtractResources(m_Currency, m_iGold) ;
+		MonoSingleton<DDInventory>.instance.UpgradeEquip(target, m_ComposeEquipList, itemIDs[Random.Range(0, itemIDs.Count)], 1, 0) ;
+
+		_EndCompose() ;
 	}
 	
 	/// <summary>

@@ -218,8 +218,31 @@ public class UI_Enchant : MonoSingleton<UI_Enchant>
 		MonoSingleton<FadeShadow>.instance.FadeOut(EndTweenScreen, 0.7f) ;
 	}
 
+	/// <summary>
+	/// Behind the faded screen: pays for the materials and feeds their exp to the target, whose
+	/// level is the first whose next-level exp lies above the new exp (the max level past the
+	/// table), then goes on to the result.
+	/// </summary>
 	public void EndTweenScreen()
 	{
+		m_EquipEnchantLastExp		= m_Target.m_iExp ;
+		m_EquipEnchantLastLev		= m_Target.m_iLevel ;
+		m_EquipEncahntLastExpRate	= m_Target.GetExpValue() ;
+
+		int iExp	= m_Target.m_iExp ;
+		for( int i = 0 ; i < m_MaterialEquipList.Count ; i++ )
+		{
+			iExp	+= Singleton<DDGameDataParser>.instance.GetExpectedExp(m_MaterialEquipList[i].m_EquipInfo.grade) ;
+		}
+
+		SQLiteQuery query	= Singleton<GameDB>.instance.GetDBConnection(DDDBLIST_.Reference).GetQuary(GString.Append("SELECT level FROM Item_Level WHERE grade={0} AND req_exp>{1} ORDER BY level", m_Target.m_EquipInfo.grade, iExp)) ;
+		int iLevel	= query.Step() ? query.GetInt32(0) : Singleton<DDGameDataParser>.instance.GetItemMaxLevel(m_Target.m_EquipInfo.grade) ;
+		query.Close() ;
+
+		MonoSingleton<DDPlayer>.instance.SubtractResources(m_Currency, m_iGold) ;
+		MonoSingleton<DDInventory>.instance.UpgradeEquip(m_Target, m_MaterialEquipList, m_Target.m_EquipInfo.id, iLevel, iExp) ;
+
+		_EndEnchant() ;
 	}
 
 	void _EndEnchant()

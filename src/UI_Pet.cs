@@ -343,20 +343,43 @@ public class UI_Pet : MonoSingleton<UI_Pet>
         }
     }
 
+    /// <summary>
+    /// Only when the price shows (a copy gathered, below level 9): asks to pay it, and OK spends
+    /// the price and one copy for a level, then plays the upgrade scene before the book refreshes.
+    /// </summary>
     public void ClickUpgradeButton()
     {
+        if (m_PetInfo == null || m_PetInfo.level == 0 || m_PetInfo.level == 9 || m_PetInfo.upgradeStack == 0)
+            return;
+
+        MonoSingleton<DDPlayer>.instance.VerifyPurchase((uint)m_UpgradeCurrency, delegate
+        {
+            MonoSingleton<DDPlayer>.instance.SubtractResources(m_UpgradeCurrency, m_iUpgradeCost);
+            m_PetInfo.level++;
+            m_PetInfo.upgradeStack--;
+            m_PetInfo.UpdateStatRate();
+            Acting_PetUpgrade.StartPetUpgradeAct(m_PetInfo, _EndProcess);
+        }, m_PetInfo.name, m_iUpgradeCost, m_IconSprite);
     }
 
     public void ClickUseButton()
     {
+        if (m_bEquiped)
+            _BeginRemove();
+        else
+            _BeginMount();
     }
 
     void _BeginMount()
     {
+        MonoSingleton<DDPlayer>.instance.MountPet(m_PetInfo.globalID);
+        _EndProcess();
     }
 
     void _BeginRemove()
     {
+        MonoSingleton<DDPlayer>.instance.MountPet(0);
+        _EndProcess();
     }
 
 

@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine's asset and storage services: Resources and TextAsset (files under
 // Assets/Resources), PlayerPrefs (kept in a file under Application.persistentDataPath), WWW/WWWForm
-// (real HTTP and file://), AssetBundle (a zip of named assets), Caching, and the Android bridge
+// (real HTTP and file://), AssetBundle (a zip of named assets, typed by extension), Caching, and the Android bridge
 // (AndroidJavaClass: there is no Java platform here, so calls are recorded and answer nothing).
 using System;
 using System.Collections;
@@ -192,14 +192,24 @@ namespace UnityEngine
                         m_Bytes = await resp.Content.ReadAsByteArrayAsync();
                         foreach (var h in resp.Headers.Concat(resp.Content.Headers)) responseHeaders[h.Key.ToUpperInvariant()] = string.Join(",", h.Value);
                         if (!resp.IsSuccessStatusCode) error = (int)resp.StatusCode + " " + resp.ReasonPhrase;
+                        else if (m_CacheAs != null) { Directory.CreateDirectory(Path.GetDirectoryName(m_CacheAs)); File.WriteAllBytes(m_CacheAs, m_Bytes); }
                     }
                 }
                 catch (Exception e) { error = e.InnerException?.Message ?? e.Message; }
                 finally { m_Done = true; }
             });
         }
-        public static WWW LoadFromCacheOrDownload(string url, int version) { return new WWW(url); }
-        public static WWW LoadFromCacheOrDownload(string url, int version, uint crc) { return new WWW(url); }
+        /// <summary>The cached copy when this file name has been downloaded at this version, else a download that is cached once it succeeds.</summary>
+        public static WWW LoadFromCacheOrDownload(string url, int version)
+        {
+            var cached = Caching.PathOf(url, version);
+            if (File.Exists(cached)) return new WWW("file://" + cached);
+            var www = new WWW(url);
+            www.m_CacheAs = cached;
+            return www;
+        }
+        public static WWW LoadFromCacheOrDownload(string url, int version, uint crc) { return LoadFromCacheOrDownload(url, version); }
+        internal string m_CacheAs;
 
         public bool isDone { get { return m_Done; } }
         public float progress { get { return m_Done ? 1f : 0f; } }
@@ -254,23 +264,42 @@ namespace UnityEngine
             return m_Entries.Keys.FirstOrDefault(k => Path.GetFileNameWithoutExtension(k).Equals(Path.GetFileName(name), StringComparison.OrdinalIgnoreCase)
                 || k.StartsWith(name + ".", StringComparison.OrdinalIgnoreCase));
         }
+        /// <summary>What an entry is, by its file extension: a prefab, a material, a texture, a sound, a clip, or else text.</summary>
+        static Type KindOf(string key)
+        {
+            switch (Path.GetExtension(key).ToLowerInvariant())
+            {
+                case ".prefab": return typeof(GameObject);
+                case ".mat": return typeof(Material);
+                case ".png": case ".jpg": case ".tga": return typeof(Texture2D);
+                case ".wav": case ".ogg": case ".mp3": return typeof(AudioClip);
+                case ".anim": return typeof(AnimationClip);
+                default: return typeof(TextAsset);
+            }
+        }
         Object Make(string key, Type type)
         {
+            var kind = KindOf(key);
+            if (!type.IsAssignableFrom(kind)) return null;
             var name = Path.GetFileNameWithoutExtension(key);
-            if (type == typeof(Object) || type == typeof(TextAsset)) return new TextAsset(m_Entries[key]) { name = name };
-            if (type == typeof(GameObject)) return Engine.Prefab(key);
-            if (type.IsAbstract || typeof(Component).IsAssignableFrom(type)) return null;
-            var o = (Object)Activator.CreateInstance(type);
+            if (kind == typeof(TextAsset)) return new TextAsset(m_Entries[key]) { name = name };
+            if (kind == typeof(GameObject)) return Engine.Prefab(key);
+            if (kind == typeof(Material)) return new Material(Shader.Find(System.Text.Encoding.UTF8.GetString(m_Entries[key]).Trim())) { name = name };
+            if (kind == typeof(Texture2D)) { var t = new Texture2D(2, 2) { name = name }; t.LoadImage(m_Entries[key]); return t; }
+            var o = (Object)Activator.CreateInstance(kind);
             o.name = name;
             return o;
         }
     }
 
+    /// <summary>The download cache: one file per file name and version under Application.temporaryCachePath.</summary>
     public static class Caching
     {
+        static string Root { get { return Path.Combine(Application.temporaryCachePath, "WWWCache"); } }
+        internal static string PathOf(string url, int version) { return Path.Combine(Root, version.ToString(), Path.GetFileName(new Uri(url).AbsolutePath)); }
         public static bool ready { get { return true; } }
-        public static bool CleanCache() { return true; }
-        public static bool IsVersionCached(string url, int version) { return false; }
+        public static bool CleanCache() { if (Directory.Exists(Root)) Directory.Delete(Root, true); return true; }
+        public static bool IsVersionCached(string url, int version) { return File.Exists(PathOf(url, version)); }
     }
 
     /// <summary>The Android bridge. There is no Java platform here: each call is recorded, and calls that return a value answer the type's default.</summary>

@@ -16,6 +16,9 @@ public abstract class EngineTest : IDisposable
         Application.persistentDataPath = PersistentDir;
         Directory.CreateDirectory(PersistentDir);
         Engine.Reset();
+        // A run of the game starts with no data singletons and no battle record.
+        Singleton.DisposeAllSingletonObject();
+        typeof(GameManager).GetField("st_Instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
     }
 
     public virtual void Dispose()

@@ -74,13 +74,6 @@ public static class InGameHost
 		return c is DoubleLabels ? Wire(c) : c;
 	}
 
-	// Pooled objects the stage loads whose rows the shipped pool table (ObjPSize) does not have.
-	static readonly string[] st_BulletTypes =
-	{
-		"BOW_ARROW_", "BOW_ARROW_BIG_", "PENENTRATE_ARROW_", "GRENADE_ARROW_", "HUNGERING_ARROW_", "GUIDED_ARROW_",
-		"BULLET_THIEF_NORMAL1_", "PET_SPEAR_", "BOW_ARROW_TRAIL_", "THIEF_TRAIL_",
-	};
-
 	/// <summary>A prefab whose root carries the script T (with its scene references wired).</summary>
 	public static void Prefab<T>(string strPath) where T : Component
 	{
@@ -91,18 +84,6 @@ public static class InGameHost
 			go.AddComponent<Rigidbody>();
 			Wire(go.AddComponent<T>());
 		});
-	}
-
-	/// <summary>Adds the pool rows the stage needs to the game's copy of the pool table.</summary>
-	public static void AddPoolRows()
-	{
-		DBConnection db = new DBConnection();
-		db.Load("ObjPSize");
-		foreach (string b in st_BulletTypes)
-			db.ExcuteNonQuary("INSERT OR IGNORE INTO ObjectPoolSize VALUES ('" + b + "', 'Prefabs/DynamicLoad/Bullet/" + b + "', 2)");
-		db.ExcuteNonQuary("INSERT OR IGNORE INTO ObjectPoolSize VALUES ('BOSS_OGRE_', 'Prefabs/DynamicLoad/Monster/Ogre', 1)");
-		db.ExcuteNonQuary("INSERT OR IGNORE INTO ObjectPoolSize VALUES ('OGRE_BARICATE_TOWN_', 'Prefabs/DynamicLoad/Prop/Town/Ogre_Baricate', 5)");
-		db.Close();
 	}
 
 	// The effects the game plays by name; each prefab's root is a particle system.
@@ -177,31 +158,52 @@ public static class InGameHost
 		}
 		for (int i = 1; i <= 5; i++)
 			Prefab<DDPlayerBullet>("Prefabs/DynamicLoad/Bullet/Archer_Weapon_Arrow_0" + i);
-		foreach (string b in st_BulletTypes)
+		foreach (string b in new[] { "Bow_Arrow", "Bow_Arrow_Big", "Penetrate_Arrow", "Grenade_Arrow", "Hungering_Arrow", "Guided_Arrow", "Thief_Knife", "Pet_Spear" })
 			Prefab<DDPlayerBullet>("Prefabs/DynamicLoad/Bullet/" + b);
-		Engine.RegisterPrefab("Prefabs/DynamicLoad/Monster/Orc", go =>
+		foreach (string b in new[] { "Spear_Monster", "Spear_Monster_2" })
+			Prefab<MonsterBullet>("Prefabs/DynamicLoad/Bullet/" + b);
+		foreach (string t in new[] { "Bow_Arrow_Trail", "Thief_Trail", "Balista_Spear_Trail" })
+			Engine.RegisterPrefab("Prefabs/DynamicLoad/Bullet/" + t, go => { go.AddComponent<TrailRenderer>(); go.AddComponent<DDTrail>(); });
+		Monster<Monster_Normal>("Orc", DDMONSTER_TYPE_.Orc);
+		Monster<Monster_Normal>("Skeleton", DDMONSTER_TYPE_.Skeleton);
+		// The tutorial's targets.
+		Monster<Monster_Wanted>("SkeletonArcher", DDMONSTER_TYPE_.SkeletonArcher);
+		Monster<Monster_Wanted>("Gargoyle", DDMONSTER_TYPE_.Gargoyle);
+		Monster<Monster_Wanted>("Bat", DDMONSTER_TYPE_.Bat);
+		Monster<Boss_Spector>("Spector", DDMONSTER_TYPE_.Spector);
+		// The side and helical views' props (the tutorial's town); the catapult's own script is
+		// not among src/, so a plain DDObject stands for it.
+		Prefab<StoneSpring>("Prefabs/DynamicLoad/Prop/Town/Town_Spring");
+		Prefab<DDObject>("Prefabs/DynamicLoad/Prop/Town/Town_Captapult");
+		Engine.RegisterPrefab("Prefabs/DynamicLoad/Prop/Town/Town_Ballista", go =>
 		{
-			go.tag = "MONSTER_FORWARD";
 			go.AddComponent<Animation>();
-			go.AddComponent<BoxCollider>();
-			go.AddComponent<Rigidbody>();
-			Wire(go.AddComponent<Monster_Normal>()).m_MonsterType = DDMONSTER_TYPE_.Orc;
+			Balista balista = go.AddComponent<Balista>();
+			balista.m_Spear = Wire(Add<BalistaSpear>(go, "Spear"));
+			Wire(balista);
 		});
 		Prefab<UI_FloatingCombatText>("Prefabs/UI/DamageText");
 		Engine.RegisterPrefab("Prefabs/UI/HitDamage", go => { go.AddComponent<UILabel>(); go.AddComponent<TweenPosition>(); });
 		Prefab<Button_LobbyShop>("Prefabs/UI/Lobby/Button_LobbyShopItem");
 		Prefab<Baricate_Boss>("Prefabs/DynamicLoad/Prop/Town/Ogre_Baricate");
-		Engine.RegisterPrefab("Prefabs/DynamicLoad/Monster/Ogre", go =>
+		Prefab<Baricate_Boss>("Prefabs/DynamicLoad/Prop/Catacomb/Spector_Baricate");
+		Monster<Boss_Ogre>("Ogre", DDMONSTER_TYPE_.Ogre, ogre => ogre.m_OgreHammerList = new OgreHammer[0]);
+	}
+
+	/// <summary>A monster's prefab: its script (scene references wired) on a body that animates and collides.</summary>
+	static void Monster<T>(string strName, DDMONSTER_TYPE_ type, Action<T> setUp = null) where T : Monster
+	{
+		Engine.RegisterPrefab("Prefabs/DynamicLoad/Monster/" + strName, go =>
 		{
 			go.AddComponent<Animation>();
 			go.AddComponent<BoxCollider>();
+			go.AddComponent<Rigidbody>();
 			go.AddComponent<AudioSource>();
-			Boss_Ogre ogre = go.AddComponent<Boss_Ogre>();
-			ogre.m_OgreHammerList = new OgreHammer[0];
-			ogre.m_MonsterType = DDMONSTER_TYPE_.Ogre;
-			ogre.m_bBoss = true;
-			go.tag = "BOSS";
-			Wire(ogre);
+			T mon = Wire(go.AddComponent<T>());
+			mon.m_MonsterType = type;
+			mon.m_bBoss = mon is Boss;
+			go.tag = mon.m_bBoss ? "BOSS" : "MONSTER_FORWARD";
+			setUp?.Invoke(mon);
 		});
 	}
 
@@ -219,11 +221,10 @@ public static class InGameHost
 		}
 	}
 
-	/// <summary>Builds the battle scene of a stage and wakes it.</summary>
-	public static DDGameManager BuildStage(int iStageID)
+	/// <summary>Builds the battle scene of a stage (or the tutorial scene: the same with the tutorial's manager and NPC) and wakes it.</summary>
+	public static DDGameManager BuildStage(int iStageID, bool bTutorial = false)
 	{
 		MonoSingleton<DDGameConfig>.instance.m_bFullAssetMode = true;
-		AddPoolRows();
 		SoundListener sound = Wire(MonoSingleton<SoundListener>.instance);
 		sound.m_BGMClipList = new AudioClip[(int)BGMLIST_.BGM_MAX_];
 		MonoSingleton<DDGame>.instance.m_GameMode = DDGAMEMODE.STAGE_;
@@ -271,7 +272,22 @@ public static class InGameHost
 		Wire(Add<InGameUIController>(Root, "InGameUIController"));
 		Wire(Add<UI_SkillGage>(Root, "UI_SkillGage")).gameObject.AddComponent<Animation>();
 
+		if (bTutorial)
+		{
+			// The tutorial runs in the town; its scene sets the theme the stages take from their data.
+			MonoSingleton<ThemeInfo>.instance.m_Theme = LEVELTHEME__.Town;
+			Wire(Add<NPCDialog>(Root, "NPCDialog"));
+			Child(Root, "TutorialUI");
+			TutorialManager tutorial = Add<TutorialManager>(Root, "TutorialManager");
+			tutorial.monsterPrefab = Resources.Load("Prefabs/DynamicLoad/Monster/Skeleton") as GameObject;
+			// Each step's NPC says one line, named after the step, that goes on by itself.
+			foreach (var f in typeof(TutorialManager).GetFields())
+				if (f.GetValue(tutorial) is TutorialSequence step)
+					step.m_Dialog_Arr = new[] { new NPCDialogControl { m_strText = f.Name, m_bAutoDialog = true, m_fTextUpdateTime = 0.5f } };
+			Wire(tutorial);
+		}
 		DDGameManager gm = Add<DDGameManager>(Root, "GameManager");
+		gm.m_bTutorial = bTutorial;
 		gm.m_Party = party;
 		gm.m_LevelSpawner = level;
 		gm.m_ObjectSpawner = spawner;

@@ -4,8 +4,9 @@ using Xunit;
 
 /// <summary>
 /// The in-game run through src/'s own code on the engine loop: the test plays the host, building
-/// the battle scene of stage 3 (Town: a forward hunt of ten orcs, then the ogre) as the scene and
-/// its prefabs hold it (InGameHost), and calling the collision callbacks where the engine would.
+/// the battle scene of stage 3 (Town: a forward hunt of ten orcs, then the ogre), or the tutorial's,
+/// as the scene and its prefabs hold it (InGameHost), and calling the collision callbacks where the
+/// engine would. Then the rules the run rests on: damage, stats, monster states, time.
 /// </summary>
 public class InGameStageTests : EngineTest
 {
@@ -33,8 +34,18 @@ public class InGameStageTests : EngineTest
 		Engine.RunFrames(2);
 		m_Manager.UIResumeGame();
 		RunSeconds(0.5f);
-		// Hits land exactly: no random spread around the attack.
+		// Hits land exactly: no random spread around the attack, and no critical or fatal roll.
 		MonoSingleton<DDGame>.instance.m_fDamageRandomRange = 0f;
+		SetChances(-10000, -10000);
+	}
+
+	// The hero's critical and fatal chances out of 10000 (10000: every roll, -10000: none).
+	void SetChances(int iCritical, int iFatal)
+	{
+		DDPlayerCharacter hero = m_Party.activeCharacter;
+		hero.m_CharacterInfo.originalStats.SetStat(DDSTAT_.Critical, iCritical);
+		hero.m_CharacterInfo.originalStats.SetStat(DDSTAT_.Fatal, iFatal);
+		hero.AccureStats();
 	}
 
 	Monster PlaceOrc(float fAhead)
@@ -73,20 +84,27 @@ public class InGameStageTests : EngineTest
 	}
 
 	[Fact]
-	public void AnOrcTheHeroStrikesLosesTheHerosAttackInHpAndFalls()
+	public void AnOrcTheHeroStrikesLosesTheHerosAttackInHpAndFallsForTheScoreAndTheHunt()
 	{
 		StartStage();
 		Monster_Normal orc = (Monster_Normal)PlaceOrc(3f);
 		int iHp = orc.hp;
 		int iAttack = m_Party.activeCharacter.GetFinalStat(DDSTAT_.MeleeAttack);
 		Assert.Contains(orc, Monster.ActiveMonsterList);
+		// The orc has stage 3's values (normal_hp), not the first stage's.
+		Assert.Equal(130, iHp);
 
 		Strike(orc);
 
-		// Knight attack 159 (level 10) against an orc of stage 3 (130 HP): one blow fells it.
+		// The knight's attack in the run (181) against an orc of stage 3 (130 HP): one blow fells it.
 		Assert.Equal(iHp - iAttack, orc.hp);
 		Assert.Equal(MONSTERFWDSTATE_.DEAD_, orc.GetFSM().currentStateFlag);
+		Assert.True(orc.IsDead());
+		Assert.DoesNotContain(orc, Monster.ActiveMonsterList);
 		Assert.Equal(1, (int)GameManager.getInstance().MaxCombo);
+		// A normal monster is worth 10 points, and an orc is the target of the stage's hunt.
+		Assert.Equal(10, (int)GameManager.getInstance().Integration);
+		Assert.Equal(1, HUD_BossStatePanel.instance.m_CurrentCount);
 	}
 
 	[Fact]
@@ -213,5 +231,156 @@ public class InGameStageTests : EngineTest
 		RunSeconds(2f);
 		Assert.False(GameManager.getInstance().InBattleFlage);
 		Assert.False(GameManager.getInstance().isBattleSucced);
+	}
+
+	[Fact]
+	public void ACriticalBlowDoublesTheHerosAttackAndAFatalOneMultipliesItByFive()
+	{
+		StartStage();
+		SetChances(10000, -10000);
+		int iAttack = m_Party.activeCharacter.GetFinalStat(DDSTAT_.MeleeAttack);
+		Monster orc = PlaceOrc(3f);
+		Strike(orc);
+		Assert.Equal(2 * iAttack, orc.actualDamage);
+		Assert.True(orc.Critical);
+
+		SetChances(-10000, 10000);
+		orc = PlaceOrc(4f);
+		Strike(orc);
+		Assert.Equal(5 * iAttack, orc.actualDamage);
+	}
+
+	[Fact]
+	public void BonusDamageAndSmashesStackForTheNextBlowOnly()
+	{
+		StartStage();
+		DDPlayerCharacter hero = m_Party.activeCharacter;
+		int iAttack = hero.GetFinalStat(DDSTAT_.MeleeAttack);
+		Monster orc = PlaceOrc(3f);
+		orc.m_iCurrentHp = 100000;
+
+		// +50% of the attack, then two 1.5 smashes make 2.0.
+		hero.SetAdditionalDamage(0.5f);
+		hero.SetSmashDamage(1.5f, null);
+		hero.SetSmashDamage(1.5f, null);
+		Strike(orc);
+		Assert.Equal((iAttack + iAttack / 2) * 2, orc.actualDamage);
+
+		Strike(orc);
+		Assert.Equal(iAttack, orc.actualDamage);
+	}
+
+	[Fact]
+	public void AnOrcInAttackModeReadiesItsChargeOnceThePartyIsWithinFifteen()
+	{
+		StartStage();
+		Monster_Normal orc = (Monster_Normal)PlaceOrc(25f);
+		orc.m_bAttackMode = true;
+		float fLine = orc.transform.position.z - 15f;
+		Engine.Frame();
+
+		while (m_Party.transform.position.z <= fLine)
+		{
+			Assert.Equal(MONSTERFWDSTATE_.IDLE_, orc.GetFSM().currentStateFlag);
+			Engine.Frame();
+		}
+		Engine.Frame();
+		Assert.Equal(MONSTERFWDSTATE_.READY_ATTACK_, orc.GetFSM().currentStateFlag);
+	}
+
+	[Fact]
+	public void AnOrcThatSurvivesABlowIsHitAndADeadOneTakesNoMoreBlows()
+	{
+		StartStage();
+		DDPlayerCharacter hero = m_Party.activeCharacter;
+		Monster_Normal orc = (Monster_Normal)PlaceOrc(3f);
+		orc.m_iCurrentHp = 1000;
+		Strike(orc);
+		Assert.Equal(MONSTERFWDSTATE_.HITTED_, orc.GetFSM().currentStateFlag);
+		Assert.False(orc.IsDead());
+
+		orc.m_iCurrentHp = 1;
+		Strike(orc);
+		Assert.True(orc.IsDead());
+		int iBlows = hero.meleeAttackCount;
+		int iHp = orc.hp;
+		Strike(orc);
+		Assert.Equal(iBlows, hero.meleeAttackCount);
+		Assert.Equal(iHp, orc.hp);
+	}
+
+	[Fact]
+	public void ABoostItemAndPartyBuffsAddUpInTheHerosStats()
+	{
+		// Boost 18, bought before the run: +20% health and attack.
+		MonoSingleton<DDPlayer>.instance.boostItemID = 18;
+		StartStage();
+		DDPlayerCharacter hero = m_Party.activeCharacter;
+		// The knight in the run: hp 1450 and attack 165, 181 with Valor's +10%; each then +20%, in
+		// floats cut to whole points (1450 * 1.2 comes just under 1740).
+		Assert.Equal(1739, hero.GetFinalStat(DDSTAT_.Hp));
+		Assert.Equal(217, hero.GetFinalStat(DDSTAT_.MeleeAttack));
+
+		// A party buff adds to the hero's own in percent (165 * 1.3 = 214, then +20%), but to
+		// defence in points.
+		int iDefence = hero.GetFinalStat(DDSTAT_.Defence);
+		m_Party.AddPartyBuffStat(DDSTAT_.MeleeAttack, 20);
+		m_Party.AddPartyBuffStat(DDSTAT_.Defence, 7);
+		hero.UpdateStats();
+		Assert.Equal(256, hero.GetFinalStat(DDSTAT_.MeleeAttack));
+		Assert.Equal(iDefence + 7, hero.GetFinalStat(DDSTAT_.Defence));
+	}
+
+	[Fact]
+	public void APauseStopsTheGameEvenInASlowMotionWhichRunsOutItsRealTimeAfterTheResume()
+	{
+		StartStage();
+		TimeController time = TimeController.GetController();
+		time.StartSlowMotion(1f);
+		Assert.Equal(time.m_fSlowMotionScale, Time.timeScale);
+
+		IngameWindow_Pause pause = InGameHost.Wire(MonoSingleton<IngameWindow_Pause>.instance);
+		pause.Pause();
+		float fZ = m_Party.transform.position.z;
+		RunSeconds(2f);
+		Assert.Equal(0f, Time.timeScale);
+		Assert.Equal(fZ, m_Party.transform.position.z);
+
+		pause.Resume();
+		RunSeconds(0.5f);
+		Assert.Equal(time.m_fSlowMotionScale, Time.timeScale);
+		RunSeconds(0.6f);
+		Assert.Equal(1f, Time.timeScale);
+		Assert.True(m_Party.transform.position.z > fZ);
+	}
+
+	[Fact]
+	public void TheTutorialsFirstStepWaitsForTheHerosBlowThenTheNextOneBegins()
+	{
+		m_Manager = InGameHost.BuildStage(1, true);
+		m_Party = DDPartySystem.system;
+		TutorialManager tutorial = TutorialManager.instance;
+		// The skeleton the step sends, whose pool the tutorial's level design loads.
+		m_Manager.m_ObjectSpawner.LoadObject(DDOBJECT_TYPE__.SKELETON_);
+		RunSeconds(1.2f);
+		Assert.Equal(0, tutorial.sequenceIndex);
+		Assert.Equal("ts_03_Attack", NPCDialog.instance.m_BalloonLabel.text);
+
+		// After its line the step spreads ten monsters and waits for the hero's first blow.
+		RunSeconds(2f);
+		Monster_Normal[] monsters = Object.FindObjectsOfType<Monster_Normal>();
+		Assert.Equal(10, monsters.Length);
+		Assert.False(NPCDialog.instance.m_DialogPivot.activeSelf);
+		Assert.Equal(0, tutorial.sequenceIndex);
+
+		Strike(monsters[0]);
+		RunSeconds(0.5f);
+		Assert.Equal(1, tutorial.sequenceIndex);
+		Assert.True(m_Manager.m_bTutorialMonsterAttackEnable);
+		// The next step lets the skeleton come, then stops the time for its line.
+		RunSeconds(3.7f);
+		Assert.Equal("ts_04_MonsterAttack", NPCDialog.instance.m_BalloonLabel.text);
+		Assert.Equal(0f, Time.timeScale);
+		Assert.Empty(Engine.Errors);
 	}
 }

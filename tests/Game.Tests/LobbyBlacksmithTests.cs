@@ -17,6 +17,8 @@ public class LobbyBlacksmithTests : EngineTest
 
 	public override void Dispose()
 	{
+		// The hero screen lets its focus camera go as it closes, before the engine clears the scene.
+		if (MonoSingleton<UI_CharacterEquip>.isCreated) MonoSingleton<UI_CharacterEquip>.instance.gameObject.SetActive(false);
 		Singleton.DisposeAllSingletonObject();
 		base.Dispose();
 	}
@@ -237,6 +239,120 @@ public class LobbyBlacksmithTests : EngineTest
 		forge.m_CharacterPivot = LobbyHost.Child(root, "CharacterPivot").transform;
 		root.SetActive(true);
 		return forge;
+	}
+
+	[Fact]
+	public void AnEnchantPaysFeedsTheMaterialsExpToThePieceInItsPlaceAndForgesWithTheResult()
+	{
+		DDPlayer player = MonoSingleton<DDPlayer>.instance;
+		player.m_PlayerInfo.coin = 1000;
+		DDPlayerCharacter knight = LobbyHost.MakeParty(501)[0];
+		LobbyHost.MakeSoundListener();
+		IEquip sword = LobbyHost.AddToInventory(30101, 1, 1);	// grade 1: 100 gold a material
+		// Grade 1 heads, 50 exp each as materials.
+		IEquip[] heads = new[] { 31101, 31201, 31301, 31401 }.Select((id, i) => LobbyHost.AddToInventory(id, 1, 2 + i)).ToArray();
+		IEquip hat = LobbyHost.AddToInventory(31501, 1, 6);
+		sword.Mount(knight);
+		UI_Enchant enchant = MakeEnchant();
+		LobbyHost.MakeCharacterEquip();
+		Acting_BlackSmith forge = MakeForge();
+		Engine.Frame();
+
+		enchant.UpdateEnchantUI(sword);
+		foreach (IEquip head in heads) LobbyHost.Click(IconOf(m_Inven, head));
+		enchant.PopupConfirm();
+		enchant.m_PopupConfirmWindow.GetComponent<Popup_EnchantConfirm>().ClickOK();
+		RunSeconds(0.8f);
+
+		// 200 exp: past level 2's 200, short of level 3's 450.
+		DDInventory inventory = MonoSingleton<DDInventory>.instance;
+		IEquip result = inventory.m_UpgradeEquip;
+		Assert.Equal(3, result.m_iLevel);
+		Assert.Equal(200, result.m_iExp);
+		Assert.Equal(600L, player.m_PlayerInfo.coin);
+		Assert.Equal(new[] { result, hat }, inventory.inven.ToArray());
+		Assert.Same(result, inventory.indexInven[1]);
+		Assert.Same(result, knight.m_EquipSystem.m_Weapon);
+		Assert.Equal("+2", enchant.m_LevelLabel.text);
+		Assert.Empty(enchant.enchantMaterials);
+		Assert.False(enchant.m_PopupConfirmWindow.activeSelf);
+
+		// The forge strikes the four heads and shows the exp gained on the last.
+		Assert.True(forge.m_ActCameraList[0].enabled);
+		Assert.Equal("Icon_Helm02", forge.m_EquipIconList[3].m_IconSpr.spriteName);
+		RunSeconds(0.7f + 0.5f + 4 * 1.5f);
+		Assert.Equal("+200 点", forge.m_EnchantExpLabel.text);
+		Assert.Equal("还需要 250 点!", forge.m_EquipExpLabel.text);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void ExpPastTheLastLevelStopsAtTheMaxLevelAndTheEnchantScreenCloses()
+	{
+		MonoSingleton<DDPlayer>.instance.m_PlayerInfo.coin = 1000;
+		LobbyHost.MakeParty(501);
+		LobbyHost.MakeSoundListener();
+		IEquip sword = MonoSingleton<DDInventory>.instance.CreateEquipment(30101, 9, 4000, 0, 1);	// grade 1 tops out at 10 (5000 exp)
+		IEquip helm = LobbyHost.AddToInventory(35121, 1, 2);	// grade 5: 800 exp each
+		IEquip armor = LobbyHost.AddToInventory(35111, 1, 3);
+		UI_Enchant enchant = MakeEnchant();
+		LobbyHost.MakeCharacterEquip();
+		Acting_BlackSmith forge = MakeForge();
+		Engine.Frame();
+
+		enchant.UpdateEnchantUI(sword);
+		enchant.AddMaterial(helm);
+		enchant.AddMaterial(armor);
+		enchant.StartEnchant();
+		RunSeconds(0.8f);
+
+		IEquip result = MonoSingleton<DDInventory>.instance.m_UpgradeEquip;
+		Assert.Equal(10, result.m_iLevel);
+		Assert.Equal(5600, result.m_iExp);
+		Assert.False(enchant.gameObject.activeSelf);
+		RunSeconds(0.7f + 0.5f + 2 * 1.5f);
+		Assert.Equal("最大等级!", forge.m_EquipExpLabel.text);
+	}
+
+	[Fact]
+	public void AComposeTurnsTwoMaxLevelPiecesIntoOneOfTheNextGradeInTheFirstsPlace()
+	{
+		DDPlayer player = MonoSingleton<DDPlayer>.instance;
+		player.m_PlayerInfo.coin = 1000;
+		LobbyHost.MakeParty(501);
+		LobbyHost.MakeSoundListener();
+		IEquip cap = LobbyHost.AddToInventory(35311, 25, 1);	// grade 4 at max level 25: 400 gold
+		IEquip sword = LobbyHost.AddToInventory(30101, 1, 2);
+		IEquip coat = LobbyHost.AddToInventory(35321, 25, 3);
+		UI_Compose compose = MakeCompose();
+		new GameObject("CLogger").AddComponent<CLogger>();	// the boot scene's logger, which the compose's end reports to
+		LobbyHost.MakeCharacterEquip();
+		Acting_BlackSmith forge = MakeForge();
+		Engine.Frame();
+
+		compose.EnableComposeUI(cap);
+		LobbyHost.Click(IconOf(m_Inven, coat));
+		compose.PopupConfirm();
+		compose.m_ConfirmPopup.GetComponent<Popup_ComposeConfirm>().ClickOK();
+		RunSeconds(0.8f);
+
+		DDInventory inventory = MonoSingleton<DDInventory>.instance;
+		IEquip result = inventory.m_UpgradeEquip;
+		Assert.Equal(5, result.m_EquipInfo.grade);
+		Assert.Equal(1, result.m_iLevel);
+		Assert.Equal(new[] { result, sword }, inventory.inven.ToArray());
+		Assert.Same(result, inventory.indexInven[1]);
+		Assert.Equal(600L, player.m_PlayerInfo.coin);
+		Assert.False(compose.gameObject.activeSelf);
+		Assert.False(compose.m_ConfirmPopup.activeSelf);
+
+		// Both pieces are struck; the new one shows after the second.
+		Assert.Equal("Icon_Cap04", forge.m_EquipIconList[0].m_IconSpr.spriteName);
+		Assert.Equal("Icon_Coat04", forge.m_EquipIconList[1].m_IconSpr.spriteName);
+		RunSeconds(0.7f + 0.5f + 2 * 1.5f);
+		Assert.Equal("合成!", forge.m_EnchantResultLabel.text);
+		Assert.Equal(result.m_EquipInfo.iconName, forge.m_TargetEquipIcon.m_IconSpr.spriteName);
+		Assert.Empty(Engine.Errors);
 	}
 
 	[Fact]

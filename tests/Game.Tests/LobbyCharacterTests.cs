@@ -17,6 +17,7 @@ public class LobbyCharacterTests : EngineTest
 
 	public override void Dispose()
 	{
+		UICamera.lastHit = default(RaycastHit);
 		Singleton.DisposeAllSingletonObject();
 		base.Dispose();
 	}
@@ -67,7 +68,15 @@ public class LobbyCharacterTests : EngineTest
 		Background_Focus background = focus.AddComponent<Background_Focus>();
 		background.m_Sprite = focus.AddComponent<UISprite>();
 		background.m_Collider = focus.AddComponent<BoxCollider>();
-		background.m_SelectCharBoxCollider = new[] { LobbyHost.Add<BoxCollider>(focus, "Slot0") };
+		// The party slot boxes on the dim forward their taps to it.
+		background.m_SelectCharBoxCollider = new BoxCollider[3];
+		for (int i = 0; i < 3; i++)
+		{
+			background.m_SelectCharBoxCollider[i] = LobbyHost.Add<BoxCollider>(focus, "Slot" + i);
+			UIButtonMessage forward = background.m_SelectCharBoxCollider[i].gameObject.AddComponent<UIButtonMessage>();
+			forward.target = focus;
+			forward.functionName = "OnClick";
+		}
 		// It wakes with the lobby and hides until asked for.
 		focus.SetActive(true);
 		background.Hide();
@@ -135,6 +144,91 @@ public class LobbyCharacterTests : EngineTest
 		LobbyHost.Click(background);
 		Assert.False(background.gameObject.activeSelf);
 		Assert.False(background.m_SelectCharBoxCollider[0].enabled);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void BuyingACharacterForGoldAsksWithItsPriceThenPaysAndOffersJoin()
+	{
+		DDPlayer player = MonoSingleton<DDPlayer>.instance;
+		player.LoadBuyCharacterInfo();
+		LobbyHost.MakeParty(501);
+		DDPlayerCharacter hunter = Singleton<DDGameDataParser>.instance.CreatePlayerCharacter(503, 1);
+		player.m_HoldsCharacterList.Add(503, hunter);
+		player.m_PlayerInfo.coin = 500;
+		MessageBoxController box = LobbyHost.MakeMessageBox();
+		UI_CharacterSelect list = MakeCharacterList();
+		Engine.Frame();
+
+		LobbyHost.Click(EntryOf(list, "Hunter").m_ButtonList[(int)CHARSELECT_BUTTONSTATE_.BuyGold]);
+		Assert.True(box.m_MessageBoxPopup.activeSelf);
+		Assert.Contains("123", box.m_MessageLabel.text);
+		Assert.Contains("Hunter", box.m_MessageLabel.text);
+		Assert.False(hunter.isPurchased);
+
+		box.ClickOK();
+		Assert.True(hunter.isPurchased);
+		Assert.Equal(377L, player.m_PlayerInfo.coin);
+		Assert.Equal("Button_Join", Shown(EntryOf(list, "Hunter")));
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void ACashPriceIsOrderedThroughBillingAndTheCharacterStaysUnboughtWhileUnpaid()
+	{
+		DDPlayer player = MonoSingleton<DDPlayer>.instance;
+		player.LoadBuyCharacterInfo();
+		LobbyHost.MakeParty(501);
+		DDPlayerCharacter smith = Singleton<DDGameDataParser>.instance.CreatePlayerCharacter(504, 1);
+		player.m_HoldsCharacterList.Add(504, smith);
+		player.m_PlayerInfo.level = 5;
+		player.m_PlayerInfo.coin = 500;
+		new GameObject("ChannelObject").AddComponent<IAPManager>();
+		UI_CharacterSelect list = MakeCharacterList();
+		Engine.Frame();
+
+		int iOrders = Billing.Orders.Length;
+		LobbyHost.Click(EntryOf(list, "Smith").m_ButtonList[(int)CHARSELECT_BUTTONSTATE_.BuyCash]);
+		Assert.Equal(iOrders + 1, Billing.Orders.Length);
+		string[] order = Billing.Orders[iOrders];
+		Assert.Contains("504", order);
+		Assert.Contains("123", order);
+		Assert.False(smith.isPurchased);
+		Assert.Equal(500L, player.m_PlayerInfo.coin);
+		Assert.Equal("Button_BuyCash", Shown(EntryOf(list, "Smith")));
+	}
+
+	[Fact]
+	public void JoiningPutsTheCharacterOnTheTappedSlotAndLeavingTakesItOffAgain()
+	{
+		DDPlayer player = MonoSingleton<DDPlayer>.instance;
+		player.LoadBuyCharacterInfo();
+		LobbyHost.MakeParty(501);
+		DDPlayerCharacter rogue = Singleton<DDGameDataParser>.instance.CreatePlayerCharacter(502, 1);
+		rogue.Purchase();
+		player.m_HoldsCharacterList.Add(502, rogue);
+		CharacterRoot stand = LobbyHost.MakeCharacterRoot();
+		UI_CharacterSelect list = MakeCharacterList();
+		Engine.Frame();
+
+		LobbyHost.Click(EntryOf(list, "Rogue").m_ButtonList[(int)CHARSELECT_BUTTONSTATE_.JoinParty]);
+		Background_Focus background = MonoSingleton<Background_Focus>.instance;
+		// The tap lands on the third slot's box (the engine's last hit), which forwards it to the dim.
+		UICamera.lastHit = new RaycastHit { collider = background.m_SelectCharBoxCollider[2] };
+		LobbyHost.Click(background.m_SelectCharBoxCollider[2]);
+		Assert.Equal(502u, player.m_charSlotNumber[2]);
+		Assert.Same(rogue, stand.m_CharacterList[2]);
+		Assert.Same(stand.m_MainMenuCharacterPivotList[2], rogue.transform.parent);
+		Assert.True(rogue.gameObject.activeSelf);
+		Assert.False(background.gameObject.activeSelf);
+		Assert.Equal("Button_Leave", Shown(EntryOf(list, "Rogue")));
+
+		LobbyHost.Click(EntryOf(list, "Rogue").m_ButtonList[(int)CHARSELECT_BUTTONSTATE_.LeaveParty]);
+		Assert.Equal(0u, player.m_charSlotNumber[2]);
+		Assert.Null(stand.m_CharacterList[2]);
+		Assert.False(rogue.gameObject.activeSelf);
+		Assert.Equal("Button_Join", Shown(EntryOf(list, "Rogue")));
+		Assert.Equal(501u, player.m_charSlotNumber[0]);
 		Assert.Empty(Engine.Errors);
 	}
 

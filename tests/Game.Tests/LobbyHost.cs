@@ -43,6 +43,7 @@ public static class LobbyHost
 			DDPet pet = go.AddComponent<DDPet>();
 			pet.m_Body = Child(go, "Body");
 			pet.m_Body.AddComponent<Animation>();
+			pet.m_FlyAniPivot = Child(go, "Fly").AddComponent<Animation>();
 		});
 		// The lobby's effects: the smoke of a character change and the congratulation of an act.
 		foreach (string strEffect in new[] { "Ef_CharacterChangeSmoke", "Ef_Congratu" })
@@ -224,6 +225,98 @@ public static class LobbyHost
 		icon.m_ClassSprite = Add<UISprite>(icon.gameObject, "Class");
 		icon.gameObject.AddComponent<Animation>();
 		return icon;
+	}
+
+	/// <summary>A screen's plain widgets as its prefab holds them: a child for each label, sprite,
+	/// slider and object field still empty (labels with the change animation they play), and six
+	/// stars for each sprite list.</summary>
+	public static void Widgets(Component screen)
+	{
+		GameObject go = screen.gameObject;
+		foreach (System.Reflection.FieldInfo f in screen.GetType().GetFields())
+		{
+			object v = f.GetValue(screen);
+			if (f.FieldType == typeof(UISprite[]))
+			{
+				UISprite[] list = (UISprite[])v ?? new UISprite[6];
+				for (int i = 0; i < list.Length; i++) list[i] = list[i] ?? Add<UISprite>(go, f.Name + i);
+				f.SetValue(screen, list);
+			}
+			else if (v != null) continue;
+			else if (f.FieldType == typeof(UILabel))
+			{
+				UILabel label = Add<UILabel>(go, f.Name);
+				label.gameObject.AddComponent<Animation>();
+				f.SetValue(screen, label);
+			}
+			else if (f.FieldType == typeof(UISprite)) f.SetValue(screen, Add<UISprite>(go, f.Name));
+			else if (f.FieldType == typeof(UISlider)) f.SetValue(screen, Add<UISlider>(go, f.Name));
+			else if (f.FieldType == typeof(GameObject)) f.SetValue(screen, Child(go, f.Name));
+		}
+	}
+
+	/// <summary>The hero screen (UI_CharacterEquip) with the focus camera and class-skill window
+	/// beside it and its pooled hero icons; it wakes on the party's leader.</summary>
+	public static UI_CharacterEquip MakeCharacterEquip()
+	{
+		GameObject cam = new GameObject("Focus3DCamera");
+		cam.SetActive(false);
+		cam.AddComponent<Focus3DCamera>().m_Camera = cam.AddComponent<Camera>();
+		cam.SetActive(true);
+		UI_ClassSkill_Main skills = new GameObject("UI_ClassSkill_Main").AddComponent<UI_ClassSkill_Main>();
+		skills.m_SkillIconList = new UISprite[0];
+		skills.m_LockList = new GameObject[0];
+
+		Engine.RegisterPrefab("Prefabs/UI/UIIcon_Character_Inven", go =>
+		{
+			UIIcon_Character_Inven icon = go.AddComponent<UIIcon_Character_Inven>();
+			Widgets(icon);
+			icon.m_IconButton = go.AddComponent<UIButton>();
+		});
+		ObjectSpawner.CreateObjectPool<UIIcon_Character_Inven>("Prefabs/UI/UIIcon_Character_Inven", 0, "UIIcon_Character_Inven");
+
+		GameObject root = new GameObject("UI_CharacterEquip");
+		root.SetActive(false);
+		UI_CharacterEquip screen = root.AddComponent<UI_CharacterEquip>();
+		screen.m_CharacterScrollBar = Add<UIGrid>(Add<UIScrollView>(root, "ScrollView").gameObject, "Grid");
+		screen.m_HeadEquipIcon = MakeItemIcon(root, "Head");
+		screen.m_BodyEquipIcon = MakeItemIcon(root, "Body");
+		screen.m_WeaponEquipIcon = MakeItemIcon(root, "Weapon");
+		screen.m_DragCharacter = Add<Lobby_DragCharacter>(root, "Drag");
+		Widgets(screen);
+		root.SetActive(true);
+		screen.UpdateCharacterList();
+		return screen;
+	}
+
+	/// <summary>The daily stamp board: a slot per day holding its gift's Item sprite, Currency
+	/// label and hidden Check stamp (with its one-second stamp animation), the hidden Accept button
+	/// and the gift popup.</summary>
+	public static DailyGift MakeDailyGift(int iDays)
+	{
+		GameObject root = new GameObject("DailyGift");
+		root.SetActive(false);
+		DailyGift gift = root.AddComponent<DailyGift>();
+		gift.ui_stamp = Child(root, "Stamp");
+		gift.ui_Popup = Child(root, "Popup");
+		Child(gift.ui_Popup, "Sprite_Accept").AddComponent<BoxCollider>();
+		gift.ui_Popup.SetActive(false);
+		gift.AcceptButton = Child(gift.ui_stamp, "Accept");
+		gift.AcceptButton.SetActive(false);
+		gift.dailyItems_Arr = new Transform[iDays];
+		for (int i = 0; i < iDays; i++)
+		{
+			GameObject day = Child(gift.ui_stamp, "Day" + i);
+			Add<UISprite>(day, "Item");
+			Add<UILabel>(day, "Currency");
+			GameObject check = Child(day, "Check");
+			check.AddComponent<UISprite>();
+			check.AddComponent<Animation>().AddClip(new AnimationClip { length = 1f }, "StampCheck");
+			check.SetActive(false);
+			gift.dailyItems_Arr[i] = day.transform;
+		}
+		root.SetActive(true);
+		return gift;
 	}
 
 	public static void Click(Component c) { c.gameObject.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver); }

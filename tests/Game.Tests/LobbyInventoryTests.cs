@@ -18,6 +18,8 @@ public class LobbyInventoryTests : EngineTest
 
 	public override void Dispose()
 	{
+		// The hero screen lets its focus camera go as it closes, before the engine clears the scene.
+		if (MonoSingleton<UI_CharacterEquip>.isCreated) MonoSingleton<UI_CharacterEquip>.instance.gameObject.SetActive(false);
 		Singleton.DisposeAllSingletonObject();
 		base.Dispose();
 	}
@@ -27,7 +29,7 @@ public class LobbyInventoryTests : EngineTest
 		return LobbyHost.InventoryIcons(inven).Select(i => i.m_EquipIconSpr.spriteName).ToArray();
 	}
 
-	[Fact(Skip = "Blocked: MainMenu_EquipManager instantiates its sets' gear prefabs, and Instantiate copies only serialized fields, but DDEquip keeps its item data (m_EquipInfo, m_iLevel ...) in auto-properties, so the copy mounts with empty data in the wrong slot.")]
+	[Fact]
 	public void TheLobbyKnightPutsOnAGearSetAndTakesItOffAgainOnTheNextPress()
 	{
 		DDPlayerCharacter knight = LobbyHost.MakeParty(501)[0];
@@ -58,6 +60,78 @@ public class LobbyInventoryTests : EngineTest
 		Assert.Equal(iAttack, knight.GetFinalStat(DDSTAT_.MeleeAttack));
 		Assert.Equal(iHp, knight.GetFinalStat(DDSTAT_.Hp));
 		Assert.Empty(Engine.Errors);
+	}
+
+	/// <summary>The item panel as its prefab holds it, opened on a piece.</summary>
+	static UI_Inventory_ItemInfo OpenItemInfo(IEquip item)
+	{
+		UI_Inventory_ItemInfo info = new GameObject("UI_Inventory_ItemInfo").AddComponent<UI_Inventory_ItemInfo>();
+		LobbyHost.Widgets(info);
+		info.UpdateEquipInfo(item, false);
+		return info;
+	}
+
+	[Fact]
+	public void TheItemPanelPutsThePieceOnTheShownCharacterAndTakesItOffAgain()
+	{
+		DDPlayerCharacter knight = LobbyHost.MakeParty(501)[0];
+		UI_Inventory_Main inven = LobbyHost.MakeInventoryMain(30);
+		IEquip helm = LobbyHost.AddToInventory(35121, 1, 1);
+		UI_CharacterEquip screen = LobbyHost.MakeCharacterEquip();
+		Engine.Frame();
+		int iHp = knight.GetFinalStat(DDSTAT_.Hp);
+
+		UI_Inventory_ItemInfo info = OpenItemInfo(helm);
+		Assert.True(info.m_MountSprite.gameObject.activeSelf);
+		info.Mount();
+		Assert.Same(knight, helm.mountCharacter);
+		Assert.Same(helm, knight.m_EquipSystem.m_Head);
+		Assert.Equal(iHp + 200, knight.GetFinalStat(DDSTAT_.Hp));
+		Assert.Equal("Icon_Helm05", screen.m_HeadEquipIcon.m_IconSpr.spriteName);
+		Assert.Equal("+200", screen.m_AddHpLabel.text);
+		Assert.True(LobbyHost.InventoryIcons(inven)[0].m_EquipLabel.gameObject.activeSelf);
+
+		info.UpdateEquipInfo(helm, false);
+		Assert.True(info.m_UnmountSprite.gameObject.activeSelf);
+		info.Unmount();
+		Assert.Null(helm.mountCharacter);
+		Assert.Null(knight.m_EquipSystem.m_Head);
+		Assert.Equal(iHp, knight.GetFinalStat(DDSTAT_.Hp));
+		Assert.False(screen.m_HeadEquipIcon.gameObject.activeSelf);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void DeletingAPieceAsksFirstAndKeepsTheLastWeaponOfItsClass()
+	{
+		MessageBoxController box = LobbyHost.MakeMessageBox();
+		UI_Inventory_Main inven = LobbyHost.MakeInventoryMain(30);
+		IEquip sword = LobbyHost.AddToInventory(30101, 1, 1);
+		IEquip crusaderSword = LobbyHost.AddToInventory(35131, 1, 2);
+		LobbyHost.MakeParty(501);
+		LobbyHost.MakeCharacterEquip();
+		Engine.Frame();
+
+		UI_Inventory_ItemInfo info = OpenItemInfo(sword);
+		info.Release();
+		Assert.True(box.m_MessageBoxPopup.activeSelf);
+		Assert.Contains("Training Sword", box.m_MessageLabel.text);
+		box.ClickCancel();
+		Assert.Equal(2, MonoSingleton<DDInventory>.instance.itemCount);
+
+		info.Release();
+		box.ClickOK();
+		Assert.Equal(new[] { crusaderSword }, MonoSingleton<DDInventory>.instance.inven.ToArray());
+		Assert.False(MonoSingleton<DDInventory>.instance.indexInven.ContainsKey(1));
+		Assert.False(info.gameObject.activeSelf);
+		Assert.Equal("1", inven.m_InvenCountLabel.text);
+
+		// The knight's last weapon stays.
+		info = OpenItemInfo(crusaderSword);
+		info.Release();
+		box.ClickOK();
+		Assert.Equal(1, MonoSingleton<DDInventory>.instance.itemCount);
+		Assert.True(info.gameObject.activeSelf);
 	}
 
 	[Fact]

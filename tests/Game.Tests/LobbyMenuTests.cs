@@ -34,30 +34,22 @@ public class LobbyMenuTests : EngineTest
 		return option;
 	}
 
-	static GameObject Child(GameObject parent, string name)
-	{
-		var go = new GameObject(name);
-		go.transform.parent = parent.transform;
-		return go;
-	}
-
-	DailyGift MakeDailyGift()
-	{
-		var root = new GameObject("DailyGift");
-		var gift = root.AddComponent<DailyGift>();
-		gift.ui_stamp = Child(root, "Stamp");
-		gift.ui_Popup = Child(root, "Popup");
-		Child(gift.ui_Popup, "Sprite_Accept").AddComponent<BoxCollider>();
-		gift.ui_Popup.SetActive(false);
-		gift.AcceptButton = Child(root, "Accept");
-		return gift;
-	}
-
 	[Fact]
-	public void TakingTheDailyGiftShowsThePopupAndClosingItPutsTheStampAway()
+	public void TheDailyGiftStampsTodaysSlotThenOffersAcceptAndClosingPutsTheStampAway()
 	{
-		var gift = MakeDailyGift();
+		DailyGift gift = LobbyHost.MakeDailyGift(3);
+		GameObject[] checks = new GameObject[3];
+		for (int i = 0; i < 3; i++) checks[i] = gift.dailyItems_Arr[i].FindChild("Check").gameObject;
 		Engine.Frame();
+
+		// Half a second in, the stamp comes down on the first day; Accept shows once it has landed.
+		RunSeconds(0.6f);
+		Assert.True(checks[0].activeSelf);
+		Assert.True(checks[0].GetComponent<Animation>().IsPlaying("StampCheck"));
+		Assert.False(checks[1].activeSelf);
+		Assert.False(gift.AcceptButton.activeSelf);
+		RunSeconds(1f);
+		Assert.True(gift.AcceptButton.activeSelf);
 
 		gift.StampAccept();
 		Assert.True(gift.ui_Popup.activeSelf);
@@ -69,6 +61,7 @@ public class LobbyMenuTests : EngineTest
 		Assert.True(gift.IsStampClose);
 		// The accept button cannot be tapped again once the popup is closed.
 		Assert.False(gift.ui_Popup.transform.FindChild("Sprite_Accept").GetComponent<BoxCollider>().enabled);
+		Assert.Empty(Engine.Errors);
 	}
 
 	[Fact]
@@ -238,6 +231,26 @@ public class LobbyMenuTests : EngineTest
 		Assert.Equal(4, notice.pictureData[0].picture.width);
 		// A picture that cannot be had stays loading.
 		Assert.False(notice.pictureData[1].IsDownLoadedComplete);
+
+		// A notice row spins its loading icon until its picture is in, then shows it.
+		Button_Notice row = new GameObject("Button_Notice").AddComponent<Button_Notice>();
+		row.texture = LobbyHost.Add<UITexture>(row.gameObject, "Picture");
+		row.loadingIcon = LobbyHost.Child(row.gameObject, "Loading");
+		Engine.Frame();
+		Engine.Frame();
+		Assert.False(row.loadingIcon.activeSelf);
+		Assert.Same(notice.pictureData[0].picture, row.texture.mainTexture);
+	}
+
+	[Fact]
+	public void TheSystemParametersComeFromTheirTable()
+	{
+		DDGame game = MonoSingleton<DDGame>.instance;
+		game.LoadSystemParam();
+		Assert.Equal(600, game.GetSystemParameterByInt("PartyFriendship", 1));
+		Assert.Equal("20", game.GetSystemParameterByString("PartyFriendship", 3));
+		Assert.Equal(10, game.GetSystemParameterByInt("IngameContinue", 2));
+		Assert.Equal(string.Empty, game.GetSystemParameterByString("IngameContinue", 3));
 	}
 
 	[Fact]

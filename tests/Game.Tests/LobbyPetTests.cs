@@ -76,10 +76,13 @@ public class LobbyPetTests : EngineTest
 	}
 
 	[Fact]
-	public void ChoosingAPetShowsItsInfoAndUpgradePriceAndItsUpgradeScenePlaysBeforeHandingBack()
+	public void ChoosingAPetShowsItsUpgradePriceAndPayingItRaisesThePetBehindItsUpgradeScene()
 	{
 		LobbyHost.MakeFadeShadow();
-		SoundListener sound = LobbyHost.MakeSoundListener();
+		LobbyHost.MakeSoundListener();
+		MessageBoxController box = LobbyHost.MakeMessageBox();
+		DDPlayer player = MonoSingleton<DDPlayer>.instance;
+		player.m_PlayerInfo.coin = 5000;
 		Pet(2).level = 3;
 		Pet(2).upgradeStack = 2;
 		Pet(3).level = 0;
@@ -111,25 +114,36 @@ public class LobbyPetTests : EngineTest
 			act.m_PetIconSpr = LobbyHost.Add<UISprite>(go, "Icon");
 			act.m_Clip_Arr = new[] { new AnimationClip { length = 2f } };
 		});
-		int ended = 0;
-		Acting_PetUpgrade.StartPetUpgradeAct(Pet(2), () => ended++);
+		book.ClickUpgradeButton();
+		Assert.True(box.m_MessageBoxPopup.activeSelf);
+		Assert.Contains("3000", box.m_MessageLabel.text);
+		box.ClickOK();
+		Assert.Equal(2000L, player.m_PlayerInfo.coin);
+		Assert.Equal(4, Pet(2).level);
+		Assert.Equal(1, Pet(2).upgradeStack);
+
 		RunSeconds(0.6f);
 		Acting_PetUpgrade scene = Object.FindObjectOfType<Acting_PetUpgrade>();
-		Assert.Equal("Lv.3!", scene.m_PetLevelLabel.text);
+		Assert.Equal("Lv.4!", scene.m_PetLevelLabel.text);
 		Assert.Equal(3, Object.FindObjectsOfType<DDPet>().Length);
 
-		// The longest clip and half a second from the swap, then a fade out and in again.
+		// The longest clip and half a second from the swap, then a fade out and in again; the book
+		// then shows the new level and the next price.
 		RunSeconds(2.5f + 0.4f);
-		Assert.Equal(0, ended);
+		Assert.Equal("3", book.m_LevelLabel.text);
 		RunSeconds(0.6f);
-		Assert.Equal(1, ended);
 		Assert.Null(Object.FindObjectOfType<Acting_PetUpgrade>());
+		Assert.Equal("4", book.m_LevelLabel.text);
+		Assert.Equal("4000", book.m_PriceLabel.text);
+		Assert.False(book.m_StackSprites[1].gameObject.activeSelf);
 		Assert.Empty(Engine.Errors);
 	}
 
 	[Fact]
-	public void NoUpgradePriceShowsWithoutCopiesOrAtLevelNineAndAnUnknownPetShowsOnlyItsNumber()
+	public void NoUpgradeWithoutCopiesOrAtLevelNineAndAnUnknownPetShowsOnlyItsNumber()
 	{
+		MessageBoxController box = LobbyHost.MakeMessageBox();
+		MonoSingleton<DDPlayer>.instance.m_PlayerInfo.coin = 100000;
 		Pet(1).level = 9;
 		Pet(1).upgradeStack = 3;
 		Pet(2).level = 2;
@@ -141,15 +155,45 @@ public class LobbyPetTests : EngineTest
 
 		LobbyHost.Click(book.m_ButtonList[0]);
 		Assert.False(book.m_PriceLabel.gameObject.activeSelf);
+		book.ClickUpgradeButton();
 		LobbyHost.Click(book.m_ButtonList[1]);
 		Assert.False(book.m_PriceLabel.gameObject.activeSelf);
 		Assert.Equal("0", book.m_StackLabel.text);
+		book.ClickUpgradeButton();
+		Assert.False(box.m_MessageBoxPopup.activeSelf);
+		Assert.Equal(9, Pet(1).level);
+		Assert.Equal(2, Pet(2).level);
 
 		LobbyHost.Click(book.m_ButtonList[2]);
 		Assert.True(book.m_SprUnknown.gameObject.activeSelf);
 		Assert.Equal("Drake", book.m_PetNameLabel.text);
 		Assert.Equal("???", book.m_CatchDescriptionLabel.text);
 		Assert.False(book.m_UseButtonSprite.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void UsingAPetMountsItAndUsingItAgainTakesItOff()
+	{
+		Pet(1).level = 2;
+		Pet(2).level = 1;
+		UI_Pet book = MakePetBook();
+		book.gameObject.SetActive(true);
+		Engine.Frame();
+
+		LobbyHost.Click(book.m_ButtonList[0]);
+		book.ClickUseButton();
+		DDPlayer player = MonoSingleton<DDPlayer>.instance;
+		Assert.Same(Pet(1), player.m_Pet.m_PetInfo);
+		Assert.Equal(1001, player.petId);
+		Assert.True(book.m_EquipSprite.gameObject.activeSelf);
+		Assert.Equal("卸下宠物", book.m_UseButtonLabel.text);
+
+		book.ClickUseButton();
+		Assert.Null(player.m_Pet);
+		Assert.Equal(0, player.petId);
+		Assert.False(book.m_EquipSprite.gameObject.activeSelf);
+		Assert.Equal("装备宠物", book.m_UseButtonLabel.text);
+		Assert.Empty(Engine.Errors);
 	}
 
 	[Fact]

@@ -110,6 +110,33 @@ public class LobbyQuestTests : EngineTest
 	}
 
 	[Fact]
+	public void TakingAReadyRewardAddsItToThePurseAndListsTheQuestAsFinished()
+	{
+		DDPlayer player = MonoSingleton<DDPlayer>.instance;
+		player.m_PlayerInfo.coin = 100;
+		SetQuest(1, UI_Quest.QuestTap.Battle, false, true);
+		SetQuest(2, UI_Quest.QuestTap.Battle, false, false);
+		player.BattleQuestList.AddRange(new uint[] { 1, 2 });
+		UI_Quest quest = MakeQuestScreen();
+		Engine.Frame();
+		quest.ClickBattleTap();
+
+		// "First steps" gives 500 gold.
+		quest.m_GridPivot.GetComponentsInChildren<Button_Quest>()[0].ClickRewardButton();
+		Assert.Equal(600L, player.m_PlayerInfo.coin);
+		Assert.True(player.DD_Quest_Data[1].IsCleared);
+		Assert.False(player.DD_Quest_Data[1].IsReward);
+		Assert.Equal(new[] { "Coin collector", "First steps" }, Titles(quest));
+		Assert.True(quest.m_GridPivot.GetComponentsInChildren<Button_Quest>()[1].ClearSpr.activeSelf);
+
+		// A quest whose reward is not ready gives nothing.
+		quest.m_GridPivot.GetComponentsInChildren<Button_Quest>()[0].ClickRewardButton();
+		Assert.Equal(0L, player.m_PlayerInfo.cash);
+		Assert.False(player.DD_Quest_Data[2].IsCleared);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
 	public void EachTabListsOnlyItsOwnQuestsFinishedOnesIncluded()
 	{
 		DDPlayer player = MonoSingleton<DDPlayer>.instance;

@@ -122,6 +122,33 @@ public class LobbyStageTests : EngineTest
 	}
 
 	[Fact]
+	public void AStageButtonGoesIntoItsOwnStageASecondAfterJoinOnceTheLeaderHasAWeapon()
+	{
+		DDPlayerCharacter leader = LobbyHost.MakeParty(501)[0];
+		LobbyHost.MakeCharacterRoot();
+		Button_Stage button = new GameObject("Button_Stage").AddComponent<Button_Stage>();
+		button.m_NameLabel = LobbyHost.Add<UILabel>(button.gameObject, "Name");
+		Engine.Frame();
+
+		button.UpdateStageButton(Singleton<DDGameDataParser>.instance.GetStageData(7));
+		Assert.Equal("Stage 7", button.m_NameLabel.text);
+
+		// Without a weapon the leader cannot go.
+		button.ClickJoinButton();
+		RunSeconds(1.1f);
+		Assert.NotEqual(7, MonoSingleton<DDGame>.instance.m_iStageID);
+
+		Singleton<DDGameDataParser>.instance.CreateEquipment(30101, 1, 0, 0, -1).Mount(leader);
+		button.ClickJoinButton();
+		RunSeconds(0.9f);
+		Assert.NotEqual(7, MonoSingleton<DDGame>.instance.m_iStageID);
+		RunSeconds(0.2f);
+		Assert.Equal(7, MonoSingleton<DDGame>.instance.m_iStageID);
+		Assert.Equal(DDGAMEMODE.STAGE_, MonoSingleton<DDGame>.instance.m_GameMode);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
 	public void ALockedStageShowsLockedAndATapOnItNeitherMovesNorOpensAnything()
 	{
 		UI_ScrollStage map = MakeStageMap(5);

@@ -64,11 +64,7 @@ public class LobbyTutorialTests : EngineTest
 		GameObject characterButton = LobbyHost.Child(menu, "Button_Character");
 		MenuTutorialManager tutorial = MakeTutorial(characterButton);
 
-		GameObject giftGo = new GameObject("DailyGift");
-		DailyGift gift = giftGo.AddComponent<DailyGift>();
-		gift.ui_Popup = LobbyHost.Child(giftGo, "Popup");
-		LobbyHost.Child(gift.ui_Popup, "Sprite_Accept").AddComponent<BoxCollider>();
-		gift.ui_stamp = LobbyHost.Child(giftGo, "Stamp");
+		DailyGift gift = LobbyHost.MakeDailyGift(1);
 		RunSeconds(0.5f);
 		Assert.True(tutorial.IsPlayMenuTutorial);
 		Assert.False(PlayerPrefs.HasKey("IsMenuTuto"));

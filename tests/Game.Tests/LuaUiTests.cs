@@ -16,15 +16,12 @@ public class LuaUiTests : EngineTest
 	GameObject uiRoot;
 	UI.ResourceManager res;
 
-	/// <summary>The scene GameInit starts in: the UI root, and GameInit with its fields set.</summary>
+	/// <summary>The scene GameInit starts in, as the player builds it.</summary>
 	void Boot()
 	{
-		uiRoot = new GameObject("UI Root (3D)");
-		uiRoot.AddComponent<UIRoot>();
-		GameObject go = new GameObject("GameInit");
-		go.SetActive(false);
-		go.AddComponent<GameInit>().jiankangsp = new GameObject("jiankangsp");
-		go.SetActive(true);
+		Scenes.Register();
+		Engine.LoadScene(Scenes.First);
+		uiRoot = GameObject.Find("UI Root (3D)");
 		res = UI.ResourceManager.GetInstance();
 	}
 

@@ -377,24 +377,7 @@ public class ResourceTests : EngineTest
     [Fact]
     public void LoadingScene_LoadsTheSceneNamedByTheButton_AfterTwoSeconds()
     {
-        Engine.RegisterPrefab("Prefabs/UI/LoadingADController", go =>
-        {
-            LoadingAdController ad = go.AddComponent<LoadingAdController>();
-            for (int i = 0; i < ad.m_DotObject_Arr.Length; i++)
-            {
-                ad.m_DotObject_Arr[i] = new GameObject("dot" + i);
-                ad.m_DotObject_Arr[i].transform.parent = go.transform;
-            }
-            ad.CGBG = new GameObject("CGBG");
-            ad.CGBG.transform.parent = go.transform;
-            ad.Mesasge = new GameObject("message").AddComponent<UILabel>();
-            ad.Mesasge.transform.parent = go.transform;
-        });
-        Engine.RegisterScene("LoadScene", () =>
-        {
-            new GameObject("NowLoading").AddComponent<UISlider>();
-            new GameObject("LoadingScene").AddComponent<LoadingScene>();
-        });
+        Scenes.Register();
         Engine.RegisterScene("Lobby", () => new GameObject("LobbyRoot"));
         int succeeded = 0;
         LoadingScene.SuccedCallBack = () => succeeded++;

@@ -8,6 +8,9 @@ EXIT_BOX = 1
 
 Player = { diamond = 0, gold = 0, dash = 0, magnet = 0 }
 
+-- Opening the game's database loads the data tables first (GameInit.InitGameData).
+GameDBConnection = LoadGameDB("clinet")
+
 local ok, data = LoadLocalData(SAVE_FILE)
 if ok then
 	local ba = ReadByteArray(data)

@@ -16,6 +16,23 @@ INSERT INTO ObjectPoolSize VALUES
 	('SKELETON_', 'Prefabs/DynamicLoad/Monster/Skeleton', 10),
 	('SKELETON_ARCHER_', 'Prefabs/DynamicLoad/Monster/SkeletonArcher', 5),
 	('GARGOYLE_', 'Prefabs/DynamicLoad/Monster/Gargoyle', 3),
-	('BAT_', 'Prefabs/DynamicLoad/Monster/Bat', 5);
+	('BAT_', 'Prefabs/DynamicLoad/Monster/Bat', 5),
+	('BOSS_OGRE_', 'Prefabs/DynamicLoad/Monster/Ogre', 1),
+	('BOSS_SPECTOR_', 'Prefabs/DynamicLoad/Monster/Spector', 1),
+	('SPECTOR_BARICATE_CATACOMB_', 'Prefabs/DynamicLoad/Prop/Catacomb/Spector_Baricate', 5),
+	('OGRE_BARICATE_TOWN_', 'Prefabs/DynamicLoad/Prop/Town/Ogre_Baricate', 5),
+	('BOW_ARROW_', 'Prefabs/DynamicLoad/Bullet/Bow_Arrow', 5),
+	('BOW_ARROW_BIG_', 'Prefabs/DynamicLoad/Bullet/Bow_Arrow_Big', 3),
+	('PENENTRATE_ARROW_', 'Prefabs/DynamicLoad/Bullet/Penetrate_Arrow', 3),
+	('GRENADE_ARROW_', 'Prefabs/DynamicLoad/Bullet/Grenade_Arrow', 3),
+	('HUNGERING_ARROW_', 'Prefabs/DynamicLoad/Bullet/Hungering_Arrow', 3),
+	('GUIDED_ARROW_', 'Prefabs/DynamicLoad/Bullet/Guided_Arrow', 3),
+	('BULLET_THIEF_NORMAL1_', 'Prefabs/DynamicLoad/Bullet/Thief_Knife', 5),
+	('PET_SPEAR_', 'Prefabs/DynamicLoad/Bullet/Pet_Spear', 3),
+	('BOW_ARROW_TRAIL_', 'Prefabs/DynamicLoad/Bullet/Bow_Arrow_Trail', 5),
+	('THIEF_TRAIL_', 'Prefabs/DynamicLoad/Bullet/Thief_Trail', 3),
+	('BALISTA_SPEAR_TRAIL_', 'Prefabs/DynamicLoad/Bullet/Balista_Spear_Trail', 5),
+	('SPEAR_MONSTER_', 'Prefabs/DynamicLoad/Bullet/Spear_Monster', 5),
+	('SPEAR_MONSTER_2_', 'Prefabs/DynamicLoad/Bullet/Spear_Monster_2', 5);
 CREATE TABLE EffectPoolSize (name TEXT PRIMARY KEY, poolsize INTEGER);
 INSERT INTO EffectPoolSize VALUES ('Ef_Touch', 3), ('Ef_PlayerHit', 3), ('Ef_CritHit', 2);

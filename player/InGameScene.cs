@@ -1,0 +1,1 @@
+public static class InGameScene { public static void Register() { } }
