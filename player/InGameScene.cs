@@ -1,1 +1,92 @@
-public static class InGameScene { public static void Register() { } }
+using UnityEngine;
+
+/// <summary>
+/// The battle scenes, "MainGame" and "Tutorial": what they hold, built under an inactive root and
+/// woken together as a scene load wakes them; and the prefabs they load.
+/// </summary>
+public static class InGameScene
+{
+	public static GameObject Root;
+
+	public static void Register()
+	{
+		Prefabs.Register();
+		Engine.RegisterScene("MainGame", () => Build(false));
+		Engine.RegisterScene("Tutorial", () => Build(true));
+	}
+
+	static T Add<T>(GameObject parent, string strName) where T : Component { return Prefabs.Add<T>(parent, strName); }
+	static GameObject Child(GameObject parent, string strName) { return Scenes.Child(parent, strName); }
+	static T Wire<T>(T c) where T : Component { return Prefabs.Wire(c); }
+
+	/// <summary>Builds the battle scene of the stage DDGame holds (or the tutorial scene: the same with the tutorial's manager and NPC) and wakes it.</summary>
+	public static DDGameManager Build(bool bTutorial)
+	{
+		Root = new GameObject("MainBattleObject");
+		Root.SetActive(false);
+
+		// The lobby scene's 3D UI, which the damage numbers go under.
+		GameObject ui3D = Child(new GameObject("MainObject"), "UI Root (3D)");
+		Child(ui3D, "UICamera").AddComponent<Camera>();
+
+		GameObject camera = Child(Child(Root, "CameraNode"), "Camera");
+		camera.AddComponent<Camera>();
+		camera.AddComponent<MainCamera>();
+
+		DDPartySystem party = Add<DDPartySystem>(Root, "Party");
+		party.gameObject.AddComponent<CharacterController>();
+		party.gameObject.AddComponent<Animation>();
+		party.m_TagAttackCollider = Add<TagAttackCollider>(party.gameObject, "TagAttack");
+		party.m_AttackCollider = Add<DDPlayerAttackCollider>(party.gameObject, "AttackCollider").gameObject;
+		party.m_AttackCollider.tag = "PC_TRIGGER";
+		party.m_AttackCollider.AddComponent<BoxCollider>();
+		Wire(party);
+		Wire(Add<SwapCharIcon>(Root, "SwapCharIcon"));
+		Wire(Add<WeaponSkillCutInLauncher>(Root, "CutIn"));
+
+		LevelSpawner level = Add<LevelSpawner>(Root, "LevelSpawner");
+		DDObjectSpawner spawner = Add<DDObjectSpawner>(Root, "ObjectSpawner");
+
+		ViewModeManager vmm = Add<ViewModeManager>(Root, "ViewModeManager");
+		vmm.m_Party = party;
+		vmm.m_LevelSpawner = level;
+		vmm.m_Camera = camera.GetComponent<Camera>();
+		CameraControll cam = Wire(Add<CameraControll>(Root, "CameraControll"));
+		cam.target = party.transform;
+		ChaseXZNode chase = Wire(Add<ChaseXZNode>(Root, "ChaseNode"));
+		chase.m_Target = party.transform;
+
+		Wire(Add<HUD_BossStatePanel>(Root, "HUD_BossStatePanel"));
+		Wire(Add<PC_HPBar>(Root, "PC_HPBar")).m_TagSprite.gameObject.AddComponent<TweenColor>();
+		Wire(Add<NewDDGameManager>(Root, "NewDDGameManager"));
+		Wire(Add<UI_TimeOutCount>(Root, "UI_TimeOutCount")).gameObject.AddComponent<Animation>();
+		Wire(Add<UI_TargetMonsterIcon>(Root, "UI_TargetMonsterIcon")).gameObject.AddComponent<Animation>();
+		Wire(Add<InGameUIController>(Root, "InGameUIController"));
+		Wire(Add<UI_SkillGage>(Root, "UI_SkillGage")).gameObject.AddComponent<Animation>();
+
+		if (bTutorial)
+		{
+			// The tutorial runs in the town; its scene sets the theme the stages take from their data.
+			MonoSingleton<ThemeInfo>.instance.m_Theme = LEVELTHEME__.Town;
+			Wire(Add<NPCDialog>(Root, "NPCDialog"));
+			Child(Root, "TutorialUI");
+			TutorialManager tutorial = Add<TutorialManager>(Root, "TutorialManager");
+			tutorial.monsterPrefab = Resources.Load("Prefabs/DynamicLoad/Monster/Skeleton") as GameObject;
+			// Each step's NPC says one line, named after the step, that goes on by itself.
+			foreach (var f in typeof(TutorialManager).GetFields())
+				if (f.GetValue(tutorial) is TutorialSequence step)
+					step.m_Dialog_Arr = new[] { new NPCDialogControl { m_strText = f.Name, m_bAutoDialog = true, m_fTextUpdateTime = 0.5f } };
+			Wire(tutorial);
+		}
+		DDGameManager gm = Add<DDGameManager>(Root, "GameManager");
+		gm.m_bTutorial = bTutorial;
+		gm.m_Party = party;
+		gm.m_LevelSpawner = level;
+		gm.m_ObjectSpawner = spawner;
+		Wire(gm);
+		gm.m_MissionDescPivot.AddComponent<AnimationTimeScale>();
+
+		Root.SetActive(true);
+		return gm;
+	}
+}

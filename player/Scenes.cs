@@ -31,8 +31,11 @@ public static class Scenes
 	/// </summary>
 	static void BuildMain()
 	{
-		GameObject uiRoot = new GameObject("UI Root (3D)");
+		// The lobby's UI root, with its camera and the layer the UI effects go under.
+		GameObject uiRoot = Child(new GameObject("MainObject"), "UI Root (3D)");
 		uiRoot.AddComponent<UIRoot>();
+		Child(uiRoot, "UICamera").AddComponent<Camera>();
+		Child(uiRoot, "UIEffects");
 		new GameObject("ChannelObject").AddComponent<IAPManager>();
 		// The assets ship inside the game (Resources), not as downloaded bundles.
 		new GameObject("DDGameConfig").AddComponent<DDGameConfig>().m_bFullAssetMode = true;

@@ -9,27 +9,13 @@ using Xunit;
 /// The game's data: GameDB opening the shipped database (Assets/Resources/Binary/DB/clinet.bytes,
 /// made by the build from its SQL text), DDGameDataParser building characters, equipment, pets
 /// and abilities from it, and the level, exp and stage rules it answers. The prefabs the database
-/// names are built here as the game's prefabs hold them.
+/// names are the player's (player/Prefabs.cs).
 /// </summary>
 public class GameDataTests : EngineTest
 {
 	public GameDataTests()
 	{
-		Singleton.DisposeAllSingletonObject();
-		foreach (string strClass in new[] { "Knight", "Thief", "Elf", "Dwarf", "Magician" })
-		{
-			Engine.RegisterPrefab("Prefabs/Character/" + strClass, go =>
-			{
-				DDPlayerCharacter player = go.AddComponent<DDPlayerCharacter>();
-				player.m_AbilContainer = new DDAbilityContainer();
-			});
-		}
-		Engine.RegisterPrefab("Prefabs/Equip/Weapon", go => go.AddComponent<DDWeapon>());
-		Engine.RegisterPrefab("Prefabs/Equip/Head", go => go.AddComponent<DDEquip>());
-		Engine.RegisterPrefab("Prefabs/Equip/Body", go => go.AddComponent<DDEquip>());
-		Engine.RegisterPrefab("Prefabs/Ability/Ability_Stat", go => go.AddComponent<Ability_Stat>().m_AbilInfoList = new AbilityInfo[0]);
-		Engine.RegisterPrefab("Prefabs/Ability/Ability_WeaponSkill", go => go.AddComponent<Ability_WeaponSkill>().m_AbilInfoList = new AbilityInfo[0]);
-		Engine.RegisterPrefab("Prefabs/Pet/Pet", go => go.AddComponent<DDPet>());
+		Prefabs.Register();
 	}
 
 	public override void Dispose()

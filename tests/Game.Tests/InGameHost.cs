@@ -1,211 +1,16 @@
-using System;
-using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Plays the host for the in-game tests: builds what the battle scene ("MainBattleObject") and the
-/// prefabs it loads hold, the way the scene and prefabs would, so src/'s own in-game code runs on
-/// the engine loop. Objects are built under an inactive root and woken together, as a scene load
-/// wakes them.
+/// Plays the host for the in-game tests: the lobby's part (the party, the stage chosen, the sound
+/// and config objects the first scene holds), then the battle scene as the player builds it.
 /// </summary>
 public static class InGameHost
 {
-	public static GameObject Root;
+	public static GameObject Root { get { return InGameScene.Root; } }
 
-	public static T Add<T>(GameObject parent, string strName) where T : Component
-	{
-		GameObject go = new GameObject(strName);
-		go.transform.parent = parent.transform;
-		return go.AddComponent<T>();
-	}
+	public static void RegisterPrefabs() { Prefabs.Register(); }
 
-	public static GameObject Child(GameObject parent, string strName)
-	{
-		GameObject go = new GameObject(strName);
-		go.transform.parent = parent.transform;
-		return go;
-	}
-
-	static readonly Type[] st_SceneWidgetTypes =
-	{
-		typeof(GameObject), typeof(Transform), typeof(UILabel), typeof(UISprite), typeof(UITexture), typeof(UISlider),
-		typeof(UIProgressBar), typeof(Animation), typeof(AudioSource), typeof(Camera), typeof(ParticleSystem),
-		typeof(TweenColor), typeof(TweenScale), typeof(TweenPosition), typeof(TweenAlpha), typeof(UIPanel), typeof(DoubleLabels),
-	};
-
-	/// <summary>
-	/// Gives each unset scene reference of a script (widgets, pivots, sounds, cameras, effects) an
-	/// object of its own under the script's object, as the scene wires them; each such object also
-	/// carries an Animation, which the scripts play on most of them. Returns the component.
-	/// </summary>
-	public static T Wire<T>(T c) where T : Component
-	{
-		foreach (var f in c.GetType().GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance))
-		{
-			Type t = f.FieldType;
-			bool bArray = t.IsArray;
-			Type e = bArray ? t.GetElementType() : t;
-			if (Array.IndexOf(st_SceneWidgetTypes, e) < 0) continue;
-			object v = f.GetValue(c);
-			if (bArray ? (v != null && ((Array)v).Length > 0) : (v as UnityEngine.Object) != null) continue;
-			if (bArray)
-			{
-				Array arr = Array.CreateInstance(e, 1);
-				arr.SetValue(_MakeWidget(c.gameObject, f.Name, e), 0);
-				f.SetValue(c, arr);
-			}
-			else
-			{
-				f.SetValue(c, _MakeWidget(c.gameObject, f.Name, e));
-			}
-		}
-		return c;
-	}
-
-	static object _MakeWidget(GameObject parent, string strName, Type t)
-	{
-		GameObject go = Child(parent, strName);
-		// Its own clip, which scripts time themselves by; a blank clip lasts 0 seconds.
-		go.AddComponent<Animation>().clip = new AnimationClip { name = strName };
-		if (t == typeof(GameObject)) return go;
-		if (t == typeof(Transform)) return go.transform;
-		if (t == typeof(Animation)) return go.GetComponent<Animation>();
-		Component c = go.AddComponent(t);
-		return c is DoubleLabels ? Wire(c) : c;
-	}
-
-	/// <summary>A prefab whose root carries the script T (with its scene references wired).</summary>
-	public static void Prefab<T>(string strPath) where T : Component
-	{
-		Engine.RegisterPrefab(strPath, go =>
-		{
-			go.AddComponent<Animation>();
-			go.AddComponent<BoxCollider>();
-			go.AddComponent<Rigidbody>();
-			Wire(go.AddComponent<T>());
-		});
-	}
-
-	// The effects the game plays by name; each prefab's root is a particle system.
-	static readonly string[] st_Effects =
-	{
-		"Ef_Angry","Ef_BasicHit","Ef_BossDestroy","Ef_CageHit","Ef_CartoonSmoke","Ef_ChangeAttack","Ef_ChangeAttack1",
-		"Ef_CharacterChangeSmoke","Ef_ChargeBall","Ef_Congratu","Ef_CritHit","Ef_Critical","Ef_DarkSlash",
-		"Ef_DarkmageFireballExplosion","Ef_DashLine","Ef_Explosion","Ef_EyeShine","Ef_Fatal","Ef_FiniSh","Ef_FireWall",
-		"Ef_Fireball","Ef_FrontRushWarning","Ef_HammerHit","Ef_HammerImpact","Ef_HpUp","Ef_IceSummon","Ef_Leaf","Ef_Lucky",
-		"Ef_MageDead","Ef_MagicSummon","Ef_Magnet","Ef_Magnet1","Ef_Meteor","Ef_MonsterSlash","Ef_PlayerHit","Ef_Poong",
-		"Ef_PowerHit","Ef_RearDashLine","Ef_RushWarning","Ef_ShotArow","Ef_ShotFire","Ef_SkillReady","Ef_SkillUse",
-		"Ef_Slash1Skill","Ef_Slash2Skill","Ef_Slash3Skill","Ef_Slash3Skill_Final","Ef_SlashHit","Ef_SlashHitLarge",
-		"Ef_SlashHitSmall","Ef_Smoke","Ef_SpeedUp","Ef_StoneDestroy","Ef_SuperArmor","Ef_Tired","Ef_Tonado","Ef_Touch",
-		"Ef_Unbeatable","Ef_Unbeatable2","Ef_Whilrwind","Ef_Wing","Ef_WoodHit2","Ef_WoodHit3","Ef_dashpotionicon",
-		"Ef_healthpotionicon","Ef_magneticon","Ef_sheildicon","Ef_summons",
-	};
-
-	public static void RegisterPrefabs()
-	{
-		foreach (string e in st_Effects)
-			Engine.RegisterPrefab("Prefabs/DynamicLoad/Effect/" + e, go => go.AddComponent<ParticleSystem>());
-		foreach (string strClass in new[] { "Knight", "Thief", "Elf", "Dwarf", "Magician" })
-		{
-			Engine.RegisterPrefab("Prefabs/Character/" + strClass, go =>
-			{
-				go.AddComponent<Animation>();
-				GameObject itemTrigger = Child(go, "ItemTrigger");
-				itemTrigger.tag = "PC_ITEMTRIGGER";
-				DDPlayerCharacter player = go.AddComponent<DDPlayerCharacter>();
-				player.m_ItemTrigger = itemTrigger.AddComponent<BoxCollider>();
-				player.m_AbilContainer = new DDAbilityContainer();
-				Wire(player);
-			});
-		}
-		Engine.RegisterPrefab("Prefabs/Ability/Ability_Stat", go => go.AddComponent<Ability_Stat>().m_AbilInfoList = new AbilityInfo[0]);
-		Engine.RegisterPrefab("Prefabs/Ability/Ability_WeaponSkill", go => go.AddComponent<Ability_WeaponSkill>().m_AbilInfoList = new AbilityInfo[0]);
-		Engine.RegisterPrefab("Prefabs/Equip/Weapon", go => go.AddComponent<DDWeapon>());
-		Engine.RegisterPrefab("Prefabs/Equip/Head", go => go.AddComponent<DDEquip>());
-		Engine.RegisterPrefab("Prefabs/Equip/Body", go => go.AddComponent<DDEquip>());
-		foreach (string strTheme in new[] { "Town", "Forest", "Catacomb" })
-			foreach (string strLevel in new[] { "Lv_Foward", "Lv_Side", "Lv_SideBg1", "Lv_SideBg2", "Lv_Boss", "Lv_Boss_In", "Lv_Boss_Out",
-				"Lv_Helical_In", "Lv_Helical_Out", "Lv_Bridge_Down", "Lv_Bridge_Up" })
-				Engine.RegisterPrefab("Prefabs/Level/" + strTheme + "/" + strTheme + "_" + strLevel, go =>
-				{
-					// A piece of road 20 long, ending where the next piece starts.
-					LevelData data = go.AddComponent<LevelData>();
-					data.m_RoadEnd = Child(go, "RoadEnd").transform;
-					data.m_RoadEnd.localPosition = new Vector3(0, 0, 20);
-					Wire(data);
-				});
-		int[] coinValue = { 1, 5, 10, 30 };
-		string[] coinName = { "Bronze", "Silver", "Gold", "Pouch" };
-		for (int i = 0; i < coinName.Length; i++)
-		{
-			int iValue = coinValue[i];
-			Engine.RegisterPrefab("Prefabs/DynamicLoad/Item/Coin_" + coinName[i], go =>
-			{
-				go.AddComponent<BoxCollider>();
-				Wire(go.AddComponent<Coin>()).m_iGetCoin = iValue;
-			});
-		}
-		Prefab<HealPotion>("Prefabs/DynamicLoad/Item/HealPotion");
-		Prefab<SpeedPotion>("Prefabs/DynamicLoad/Item/SpeedPotion");
-		Prefab<ShieldItem>("Prefabs/DynamicLoad/Item/ShieldItem");
-		Prefab<MagnetItem>("Prefabs/DynamicLoad/Item/MagnetItem");
-		Prefab<D_Trap>("Prefabs/DynamicLoad/Prop/Common_DeathTrap");
-		foreach (string strTheme in new[] { "Town", "Forest", "Catacomb" })
-		{
-			Prefab<RollingStone>("Prefabs/DynamicLoad/Prop/" + strTheme + "/" + strTheme + "_RollingStone");
-			foreach (string b in new[] { "Baricate", "BaricateSmall", "Baricate_Helical" })
-				Prefab<Baricate>("Prefabs/DynamicLoad/Prop/" + strTheme + "/" + strTheme + "_" + b);
-		}
-		for (int i = 1; i <= 5; i++)
-			Prefab<DDPlayerBullet>("Prefabs/DynamicLoad/Bullet/Archer_Weapon_Arrow_0" + i);
-		foreach (string b in new[] { "Bow_Arrow", "Bow_Arrow_Big", "Penetrate_Arrow", "Grenade_Arrow", "Hungering_Arrow", "Guided_Arrow", "Thief_Knife", "Pet_Spear" })
-			Prefab<DDPlayerBullet>("Prefabs/DynamicLoad/Bullet/" + b);
-		foreach (string b in new[] { "Spear_Monster", "Spear_Monster_2" })
-			Prefab<MonsterBullet>("Prefabs/DynamicLoad/Bullet/" + b);
-		foreach (string t in new[] { "Bow_Arrow_Trail", "Thief_Trail", "Balista_Spear_Trail" })
-			Engine.RegisterPrefab("Prefabs/DynamicLoad/Bullet/" + t, go => { go.AddComponent<TrailRenderer>(); go.AddComponent<DDTrail>(); });
-		Monster<Monster_Normal>("Orc", DDMONSTER_TYPE_.Orc);
-		Monster<Monster_Normal>("Skeleton", DDMONSTER_TYPE_.Skeleton);
-		// The tutorial's targets.
-		Monster<Monster_Wanted>("SkeletonArcher", DDMONSTER_TYPE_.SkeletonArcher);
-		Monster<Monster_Wanted>("Gargoyle", DDMONSTER_TYPE_.Gargoyle);
-		Monster<Monster_Wanted>("Bat", DDMONSTER_TYPE_.Bat);
-		Monster<Boss_Spector>("Spector", DDMONSTER_TYPE_.Spector);
-		// The side and helical views' props (the tutorial's town); the catapult's own script is
-		// not among src/, so a plain DDObject stands for it.
-		Prefab<StoneSpring>("Prefabs/DynamicLoad/Prop/Town/Town_Spring");
-		Prefab<DDObject>("Prefabs/DynamicLoad/Prop/Town/Town_Captapult");
-		Engine.RegisterPrefab("Prefabs/DynamicLoad/Prop/Town/Town_Ballista", go =>
-		{
-			go.AddComponent<Animation>();
-			Balista balista = go.AddComponent<Balista>();
-			balista.m_Spear = Wire(Add<BalistaSpear>(go, "Spear"));
-			Wire(balista);
-		});
-		Prefab<UI_FloatingCombatText>("Prefabs/UI/DamageText");
-		Engine.RegisterPrefab("Prefabs/UI/HitDamage", go => { go.AddComponent<UILabel>(); go.AddComponent<TweenPosition>(); });
-		Prefab<Button_LobbyShop>("Prefabs/UI/Lobby/Button_LobbyShopItem");
-		Prefab<Baricate_Boss>("Prefabs/DynamicLoad/Prop/Town/Ogre_Baricate");
-		Prefab<Baricate_Boss>("Prefabs/DynamicLoad/Prop/Catacomb/Spector_Baricate");
-		Monster<Boss_Ogre>("Ogre", DDMONSTER_TYPE_.Ogre, ogre => ogre.m_OgreHammerList = new OgreHammer[0]);
-	}
-
-	/// <summary>A monster's prefab: its script (scene references wired) on a body that animates and collides.</summary>
-	static void Monster<T>(string strName, DDMONSTER_TYPE_ type, Action<T> setUp = null) where T : Monster
-	{
-		Engine.RegisterPrefab("Prefabs/DynamicLoad/Monster/" + strName, go =>
-		{
-			go.AddComponent<Animation>();
-			go.AddComponent<BoxCollider>();
-			go.AddComponent<Rigidbody>();
-			go.AddComponent<AudioSource>();
-			T mon = Wire(go.AddComponent<T>());
-			mon.m_MonsterType = type;
-			mon.m_bBoss = mon is Boss;
-			go.tag = mon.m_bBoss ? "BOSS" : "MONSTER_FORWARD";
-			setUp?.Invoke(mon);
-		});
-	}
+	public static T Wire<T>(T c) where T : Component { return Prefabs.Wire(c); }
 
 	/// <summary>The player's party as the lobby leaves it: three characters in the slots.</summary>
 	public static void MakeParty(params uint[] ids)
@@ -221,7 +26,7 @@ public static class InGameHost
 		}
 	}
 
-	/// <summary>Builds the battle scene of a stage (or the tutorial scene: the same with the tutorial's manager and NPC) and wakes it.</summary>
+	/// <summary>Builds the battle scene of a stage (or the tutorial scene) and wakes it.</summary>
 	public static DDGameManager BuildStage(int iStageID, bool bTutorial = false)
 	{
 		MonoSingleton<DDGameConfig>.instance.m_bFullAssetMode = true;
@@ -229,72 +34,6 @@ public static class InGameHost
 		sound.m_BGMClipList = new AudioClip[(int)BGMLIST_.BGM_MAX_];
 		MonoSingleton<DDGame>.instance.m_GameMode = DDGAMEMODE.STAGE_;
 		MonoSingleton<DDGame>.instance.m_iStageID = iStageID;
-
-		Root = new GameObject("MainBattleObject");
-		Root.SetActive(false);
-
-		// The lobby scene's 3D UI, which the damage numbers go under.
-		GameObject ui3D = Child(new GameObject("MainObject"), "UI Root (3D)");
-		Child(ui3D, "UICamera").AddComponent<Camera>();
-
-		GameObject camera = Child(Child(Root, "CameraNode"), "Camera");
-		camera.AddComponent<Camera>();
-		camera.AddComponent<MainCamera>();
-
-		DDPartySystem party = Add<DDPartySystem>(Root, "Party");
-		party.gameObject.AddComponent<CharacterController>();
-		party.gameObject.AddComponent<Animation>();
-		party.m_TagAttackCollider = Add<TagAttackCollider>(party.gameObject, "TagAttack");
-		party.m_AttackCollider = Add<DDPlayerAttackCollider>(party.gameObject, "AttackCollider").gameObject;
-		party.m_AttackCollider.tag = "PC_TRIGGER";
-		party.m_AttackCollider.AddComponent<BoxCollider>();
-		Wire(party);
-		Wire(Add<SwapCharIcon>(Root, "SwapCharIcon"));
-		Wire(Add<WeaponSkillCutInLauncher>(Root, "CutIn"));
-
-		LevelSpawner level = Add<LevelSpawner>(Root, "LevelSpawner");
-		DDObjectSpawner spawner = Add<DDObjectSpawner>(Root, "ObjectSpawner");
-
-		ViewModeManager vmm = Add<ViewModeManager>(Root, "ViewModeManager");
-		vmm.m_Party = party;
-		vmm.m_LevelSpawner = level;
-		vmm.m_Camera = camera.GetComponent<Camera>();
-		CameraControll cam = Wire(Add<CameraControll>(Root, "CameraControll"));
-		cam.target = party.transform;
-		ChaseXZNode chase = Wire(Add<ChaseXZNode>(Root, "ChaseNode"));
-		chase.m_Target = party.transform;
-
-		Wire(Add<HUD_BossStatePanel>(Root, "HUD_BossStatePanel"));
-		Wire(Add<PC_HPBar>(Root, "PC_HPBar")).m_TagSprite.gameObject.AddComponent<TweenColor>();
-		Wire(Add<NewDDGameManager>(Root, "NewDDGameManager"));
-		Wire(Add<UI_TimeOutCount>(Root, "UI_TimeOutCount")).gameObject.AddComponent<Animation>();
-		Wire(Add<UI_TargetMonsterIcon>(Root, "UI_TargetMonsterIcon")).gameObject.AddComponent<Animation>();
-		Wire(Add<InGameUIController>(Root, "InGameUIController"));
-		Wire(Add<UI_SkillGage>(Root, "UI_SkillGage")).gameObject.AddComponent<Animation>();
-
-		if (bTutorial)
-		{
-			// The tutorial runs in the town; its scene sets the theme the stages take from their data.
-			MonoSingleton<ThemeInfo>.instance.m_Theme = LEVELTHEME__.Town;
-			Wire(Add<NPCDialog>(Root, "NPCDialog"));
-			Child(Root, "TutorialUI");
-			TutorialManager tutorial = Add<TutorialManager>(Root, "TutorialManager");
-			tutorial.monsterPrefab = Resources.Load("Prefabs/DynamicLoad/Monster/Skeleton") as GameObject;
-			// Each step's NPC says one line, named after the step, that goes on by itself.
-			foreach (var f in typeof(TutorialManager).GetFields())
-				if (f.GetValue(tutorial) is TutorialSequence step)
-					step.m_Dialog_Arr = new[] { new NPCDialogControl { m_strText = f.Name, m_bAutoDialog = true, m_fTextUpdateTime = 0.5f } };
-			Wire(tutorial);
-		}
-		DDGameManager gm = Add<DDGameManager>(Root, "GameManager");
-		gm.m_bTutorial = bTutorial;
-		gm.m_Party = party;
-		gm.m_LevelSpawner = level;
-		gm.m_ObjectSpawner = spawner;
-		Wire(gm);
-		gm.m_MissionDescPivot.AddComponent<AnimationTimeScale>();
-
-		Root.SetActive(true);
-		return gm;
+		return InGameScene.Build(bTutorial);
 	}
 }

@@ -22,33 +22,7 @@ public static class LobbyHost
 	}
 
 	/// <summary>The prefabs the Reference database names, as the game's prefabs hold them.</summary>
-	public static void RegisterPrefabs()
-	{
-		foreach (string strClass in new[] { "Knight", "Thief", "Elf", "Dwarf", "Magician" })
-		{
-			Engine.RegisterPrefab("Prefabs/Character/" + strClass, go =>
-			{
-				DDPlayerCharacter player = go.AddComponent<DDPlayerCharacter>();
-				player.m_AbilContainer = new DDAbilityContainer();
-				go.AddComponent<Animation>();
-			});
-		}
-		Engine.RegisterPrefab("Prefabs/Equip/Weapon", go => go.AddComponent<DDWeapon>());
-		Engine.RegisterPrefab("Prefabs/Equip/Head", go => go.AddComponent<DDEquip>());
-		Engine.RegisterPrefab("Prefabs/Equip/Body", go => go.AddComponent<DDEquip>());
-		Engine.RegisterPrefab("Prefabs/Ability/Ability_Stat", go => go.AddComponent<Ability_Stat>().m_AbilInfoList = new AbilityInfo[0]);
-		Engine.RegisterPrefab("Prefabs/Ability/Ability_WeaponSkill", go => go.AddComponent<Ability_WeaponSkill>().m_AbilInfoList = new AbilityInfo[0]);
-		Engine.RegisterPrefab("Prefabs/Pet/Pet", go =>
-		{
-			DDPet pet = go.AddComponent<DDPet>();
-			pet.m_Body = Child(go, "Body");
-			pet.m_Body.AddComponent<Animation>();
-			pet.m_FlyAniPivot = Child(go, "Fly").AddComponent<Animation>();
-		});
-		// The lobby's effects: the smoke of a character change and the congratulation of an act.
-		foreach (string strEffect in new[] { "Ef_CharacterChangeSmoke", "Ef_Congratu" })
-			Engine.RegisterPrefab("Prefabs/DynamicLoad/Effect/" + strEffect, go => go.AddComponent<ParticleSystem>());
-	}
+	public static void RegisterPrefabs() { Prefabs.Register(); }
 
 	/// <summary>The lobby's message box: the general box under Camera2D/Panel_Messagebox, the
 	/// friend info popup and the cash shop.</summary>
