@@ -18,7 +18,10 @@ public abstract class EngineTest : IDisposable
         Engine.Reset();
         // A run of the game starts with no data singletons and no battle record.
         Singleton.DisposeAllSingletonObject();
-        typeof(GameManager).GetField("st_Instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+        const System.Reflection.BindingFlags Static = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static;
+        typeof(GameManager).GetField("st_Instance", Static).SetValue(null, null);
+        // DDGameConfig counts its copies per process, as a game has one start.
+        typeof(DDGameConfig).GetField("_index", Static).SetValue(null, 0);
     }
 
     public virtual void Dispose()

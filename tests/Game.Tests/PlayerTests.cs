@@ -21,4 +21,34 @@ public class PlayerTests : EngineTest
 			Assert.Empty(Engine.Errors);
 		}
 	}
+
+	[Fact]
+	public void AStageEnteredFromTheLobbyLoadsItsSceneRunsAndHandsTheResultBack()
+	{
+		using (Program.Start())
+		{
+			// The Lua lobby hands over the player's character, puts it in the party and starts stage 3.
+			Assert.True(UI.ResourceManager.MainUIState.LuaDoString(
+				"local ba = WriteByteArray() ba:WriteInt(1) ba:WriteInt(501) ba:WriteUTF('Knight') ba:WriteInt(10) " +
+				"InitGamePlayerData(ba) PlayBattle(501) TestStartBattle(3)"));
+			Assert.True(GameManager.getInstance().InBattleFlage);
+			RunSeconds(3f);
+			Assert.Equal("MainGame", Application.loadedLevelName);
+			DDGameManager stage = Object.FindObjectOfType<DDGameManager>();
+			Assert.Equal(3, MonoSingleton<DDGame>.instance.m_iStageID);
+
+			// The mission window closes, the party runs, and the run ends in a game over with no revives left.
+			stage.UIResumeGame();
+			float fStart = DDPartySystem.system.transform.position.z;
+			RunSeconds(2f);
+			Assert.True(DDPartySystem.system.transform.position.z > fStart);
+			GameManager.getInstance().CaseNum = 0;
+			MonoSingleton<DDGame>.instance.GameOver();
+			for (int i = 0; i < 600 && GameManager.getInstance().InBattleFlage; i++)
+				Engine.Frame();
+			Assert.False(GameManager.getInstance().InBattleFlage);
+			Assert.True(UI.ResourceManager.MainUIState.LuaDoString("assert(LastBattle.id == 3 and not LastBattle.succeeded)"));
+			Assert.Empty(Engine.Errors);
+		}
+	}
 }
