@@ -1,6 +1,6 @@
 using UnityEngine;
 
-// Stands in for the game's missing Button_IngameSkill: one icon of the in-run buff bar, showing an
+// Button_IngameSkill: one icon of the in-run buff bar, showing an
 // item or ability and the part of its cooldown still to run as a dark fill over it.
 public class Button_IngameSkill : MonoBehaviour
 {

@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 
-// Stands in for the game's missing CGLogic: the opening CG (the story pictures shown before play).
+// CGLogic: the opening CG (the story pictures shown before play).
 // Its root object carries this component; Lua calls CGExit2 when the CG is skipped or over, which
 // closes it.
 public class CGLogic : MonoBehaviour

@@ -1,4 +1,4 @@
-// Stands in for the game's missing CommonString: the object tags that collision code compares.
+// CommonString: the object tags that collision code compares.
 public static class CommonString
 {
 	public const string Tag_PC_Trigger = "PC_TRIGGER";

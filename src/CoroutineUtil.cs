@@ -1,7 +1,7 @@
 using System.Collections;
 using UnityEngine;
 
-// Stands in for the game's missing CoroutineUtil: waits that run on real (unscaled) time, so they
+// CoroutineUtil: waits that run on real (unscaled) time, so they
 // go on while Time.timeScale is 0, and hold still while TimeController has the game stopped.
 public static class CoroutineUtil
 {

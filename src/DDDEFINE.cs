@@ -1,4 +1,4 @@
-// Stands in for the game's missing DDDEFINE: fixed sizes. A party has three character slots.
+// DDDEFINE: fixed sizes. A party has three character slots.
 public static class DDDEFINE
 {
 	public const int SELECT_CHARACTER_MAX = 3;

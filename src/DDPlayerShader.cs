@@ -1,6 +1,6 @@
 using UnityEngine;
 
-// Stands in for the game's missing DDPlayerShader: switches every renderer of a character, pet or
+// DDPlayerShader: switches every renderer of a character, pet or
 // monster between the shader it is drawn with in battle and the ones the lobby UI views use.
 public class DDPlayerShader
 {

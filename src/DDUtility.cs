@@ -1,7 +1,7 @@
 using System;
 using System.Text.Json;
 
-// Stands in for the game's missing DDUtility: turns a saved record (such as the account info kept in
+// DDUtility: turns a saved record (such as the account info kept in
 // PlayerPrefs) into one string and back. The string carries the record's type, so ByteToStruct
 // needs nothing else to rebuild it.
 public static class DDUtility

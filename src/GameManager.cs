@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using CodeStage.AntiCheat.ObscuredTypes;
 
-// Stands in for the game's missing GameManager: the battle record between the Lua lobby and a run.
+// GameManager: the battle record between the Lua lobby and a run.
 // The lobby starts a battle through StartBattle; during the run the scripts add score, picked-up
 // items, combo and hits here; at the end BattleSucced or BattleOver closes the battle, brings the
 // lobby back and hands the record to the Lua UI ("Game_BattleResult").

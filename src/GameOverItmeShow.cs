@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 
-// Stands in for the game's missing GameOverItmeShow: on a game over it has the Lua UI offer the
+// GameOverItmeShow: on a game over it has the Lua UI offer the
 // revive ("GameOver_ShowReviveItem"); Lua reads the offer through FailLuaData.
 public class GameOverItmeShow : MonoSingleton<GameOverItmeShow>
 {

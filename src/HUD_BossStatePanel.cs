@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 
-// Stands in for the game's missing HUD_BossStatePanel: the mission bar at the top of a run. In boss
+// HUD_BossStatePanel: the mission bar at the top of a run. In boss
 // mode it shows the target boss's name and HP; in collect mode (hunt, collect, rescue missions) it
 // counts the mission targets taken against the stage's goal. Lua reads the count through
 // Getm_CurrentCount.

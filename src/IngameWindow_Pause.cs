@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 
-// Stands in for the game's missing IngameWindow_Pause: the pause window of a run. Pausing stops the
+// IngameWindow_Pause: the pause window of a run. Pausing stops the
 // game through TimeController; returning to the lobby (from the pause window, or when a revive
 // cannot be paid) gives the battle up. Lua reads the run's progress for the window through
 // PauseLuaData.

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-// Stands in for the game's missing MoveNode: a queue of forced moves (terrain triggers push the
+// MoveNode: a queue of forced moves (terrain triggers push the
 // party or the burglar to set points). UpdateForceMove walks the target to each point in turn at
 // the point's speed. A point that leaves side movement free is walked by the view state instead:
 // it reads GetForceMoveAmount and steers x itself, so UpdateForceMove returns false for it.

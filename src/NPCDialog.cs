@@ -1,6 +1,6 @@
 using UnityEngine;
 
-// Stands in for the game's missing NPCDialog: the tutorial NPC's talk balloon. It shows a line of
+// NPCDialog: the tutorial NPC's talk balloon. It shows a line of
 // text with the NPC's face and an emotion mark, can show the picture of an item the tutorial is
 // about, and switches between the tutorial NPCs.
 public class NPCDialog : MonoSingleton<NPCDialog>

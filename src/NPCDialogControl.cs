@@ -1,4 +1,4 @@
-// Stands in for the game's missing NPCDialogControl: one line of a tutorial NPC's talk, as set on a
+// NPCDialogControl: one line of a tutorial NPC's talk, as set on a
 // sequence in the scene. A manual line waits for a tap, an auto line for m_fTextUpdateTime.
 [System.Serializable]
 public class NPCDialogControl

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-// Stands in for the game's missing NewDDGameManager: the battle scene's handles on the widgets that
+// NewDDGameManager: the battle scene's handles on the widgets that
 // the new-player task hints (Lua "NewTask_*" balloons) point at, and the score label.
 public class NewDDGameManager : MonoSingleton<NewDDGameManager>
 {

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-// Stands in for the game's missing PC_HPBar: the active character's HP bar in a run, with the
+// PC_HPBar: the active character's HP bar in a run, with the
 // character's face and the tag icon. Tagging rotates the bar's pivot; the pivot's animation event
 // (HPBar_RotatePivot) then switches the bar over to the new character.
 public class PC_HPBar : MonoBehaviour

@@ -1,4 +1,4 @@
-// Stands in for the game's missing SortAbilIconData: for one ability icon in the buff bar, whether
+// SortAbilIconData: for one ability icon in the buff bar, whether
 // an earlier icon already shows the same skill type (presence) and which button that is (index).
 public class SortAbilIconData
 {

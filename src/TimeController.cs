@@ -1,6 +1,6 @@
 using UnityEngine;
 
-// Stands in for the game's missing TimeController: the one place that drives Time.timeScale in a
+// TimeController: the one place that drives Time.timeScale in a
 // run. While controlTimeScale is on, it sets the scale every frame: 0 while the game is stopped
 // (isStop), slow during a skill cut-in or a slow motion, 1 otherwise. Scripts that set
 // Time.timeScale themselves turn controlTimeScale off first and back on after.

@@ -2,7 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-// Stands in for the game's missing TutorialManager: runs the in-game tutorial stage. It holds the
+// TutorialManager: runs the in-game tutorial stage. It holds the
 // steps (TS_03 .. TS_19) and plays them one after another, keeps the switches the steps turn on for
 // the rest of the game (tag, weapon skill, item drops), the tutorial's UI handles and shadow, and
 // at the end fades out and moves on to the download scene.

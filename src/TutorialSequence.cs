@@ -1,6 +1,6 @@
 using System.Collections;
 
-// Stands in for the game's missing TutorialSequence: one step of the in-game tutorial (the TS_*
+// TutorialSequence: one step of the in-game tutorial (the TS_*
 // classes). The manager plays the steps in the order it registers them; each Flow runs as a
 // coroutine on the manager with the step's NPC lines and ends by asking the manager for the next.
 [System.Serializable]

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-// Stands in for the game's missing UI_IngameItemShop: the shop opened before a stage, where the
+// UI_IngameItemShop: the shop opened before a stage, where the
 // player checks consume items (more health, more attack, shorter cooldown) for the next run. Each
 // item has a price in a currency; starting the game pays for the checked ones (an item the player
 // cannot afford is unchecked) and the party reads the checks when the run starts.

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-// Stands in for the game's missing UI_Monster_HPBar: the small HP bar over an elite monster.
+// UI_Monster_HPBar: the small HP bar over an elite monster.
 public class UI_Monster_HPBar : MonoBehaviour
 {
 	public UISlider m_HPBar;
