@@ -40,13 +40,8 @@ public static class Scenes
 		// The assets ship inside the game (Resources), not as downloaded bundles.
 		new GameObject("DDGameConfig").AddComponent<DDGameConfig>().m_bFullAssetMode = true;
 
-		GameObject sound = new GameObject("SoundListener");
-		sound.SetActive(false);
-		SoundListener listener = sound.AddComponent<SoundListener>();
-		listener.m_BGMAudio = Child(sound, "BGM").AddComponent<AudioSource>();
-		listener.m_BGMClipList = new AudioClip[(int)BGMLIST_.BGM_MAX_];
-		sound.AddComponent<AudioSource>();
-		sound.SetActive(true);
+		BuildSoundListener();
+		BuildFadeShadow();
 
 		GameObject go = new GameObject("GameInit");
 		go.SetActive(false);
@@ -57,6 +52,35 @@ public static class Scenes
 		init.defaultFont = new Font();
 		init.StartGameUnHideUI = new string[0];
 		go.SetActive(true);
+	}
+
+	/// <summary>The music and effects player: the BGM source, the effects source, an empty slot per track.</summary>
+	public static SoundListener BuildSoundListener()
+	{
+		GameObject sound = new GameObject("SoundListener");
+		sound.SetActive(false);
+		sound.AddComponent<AudioSource>();
+		SoundListener listener = sound.AddComponent<SoundListener>();
+		listener.m_BGMAudio = Child(sound, "BGM").AddComponent<AudioSource>();
+		listener.m_BGMClipList = new AudioClip[(int)BGMLIST_.BGM_MAX_];
+		sound.SetActive(true);
+		return listener;
+	}
+
+	/// <summary>The full-screen fade that scene changes and the lobby's acts go through.</summary>
+	public static FadeShadow BuildFadeShadow()
+	{
+		GameObject go = new GameObject("FadeShadow");
+		go.SetActive(false);
+		FadeShadow fade = go.AddComponent<FadeShadow>();
+		fade.m_Sprite = go.AddComponent<UISprite>();
+		TweenAlpha tween = go.AddComponent<TweenAlpha>();
+		tween.from = 0f; tween.to = 1f; tween.enabled = false;
+		fade.m_Tweener = tween;
+		fade.m_Collider = go.AddComponent<BoxCollider>();
+		fade.m_ShadowCamera = go.AddComponent<Camera>();
+		go.SetActive(true);
+		return fade;
 	}
 
 	/// <summary>The loading scene: its loading bar, and LoadingScene, which loads the level named in DDGame.</summary>

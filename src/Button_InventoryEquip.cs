@@ -192,5 +192,8 @@ public class Button_InventoryEquip : Actor
             m_Equip.m_bNewItem = false;
             UpdateButton( m_Equip, m_ButtonMode );
         }
+
+        MonoSingleton< UI_Inventory_Main >.instance.m_ItemInfoWindow.gameObject.SetActive( true );
+        MonoSingleton< UI_Inventory_Main >.instance.m_ItemInfoWindow.UpdateEquipInfo( m_Equip, false );
     }
 }

@@ -14,6 +14,8 @@ public class Button_Notice : MonoBehaviour {
 	private int			Index;
 	
 	void Start () {
+		// The row's place in the notice list is its notice's index.
+		Index = transform.GetSiblingIndex();
 		StartCoroutine(GetFriendPicture());
 	}
 	

@@ -69,6 +69,7 @@ public class Button_Stage : Actor
 
 	void _StartEff()
 	{
+		m_JoinParticle.Play();
 	}
 
 	void _Invoke()

@@ -314,10 +314,16 @@ public class UI_Inventory_ItemInfo : MonoBehaviour
 
     public void Enchant()
     {
+        MonoSingleton<UI_Enchant>.instance.gameObject.SetActive(true);
+        MonoSingleton<UI_Enchant>.instance.UpdateEnchantUI(this.m_Item);
+        this.CloseUI();
     }
 
     public void Compose()
     {
+        MonoSingleton<UI_Compose>.instance.gameObject.SetActive(true);
+        MonoSingleton<UI_Compose>.instance.EnableComposeUI(this.m_Item);
+        this.CloseUI();
     }
 
     public void Release()
@@ -363,10 +369,18 @@ public class UI_Inventory_ItemInfo : MonoBehaviour
         MonoSingleton<UI_CharacterEquip>.instance.PlayEquipSnd();
         MonoSingleton<UI_CharacterEquip>.instance.UpdateCharacterList();
         MonoSingleton<UI_Inventory_Main>.instance.UpdateInventory(INVENTORYMODE_.Normal_, null, true);
+        this._ReUpdateAllInfoWindow();
     }
 
+    /// <summary>
+    /// Redraws every open item panel, so one left open after a mount shows the piece as it is now.
+    /// </summary>
     private void _ReUpdateAllInfoWindow()
     {
+        foreach (UI_Inventory_ItemInfo info in FindObjectsOfType<UI_Inventory_ItemInfo>())
+        {
+            info.ReUpdate();
+        }
     }
 
     private void _EndUnmount()
@@ -374,6 +388,7 @@ public class UI_Inventory_ItemInfo : MonoBehaviour
         MonoSingleton<UI_CharacterEquip>.instance.PlayEquipSnd();
         MonoSingleton<UI_CharacterEquip>.instance.UpdateCharacterList();
         MonoSingleton<UI_Inventory_Main>.instance.UpdateInventory(INVENTORYMODE_.Normal_, null, true);
+        this._ReUpdateAllInfoWindow();
     }
 
     public void HideSetToolTip()
@@ -426,6 +441,14 @@ public class UI_Inventory_Main : MonoSingleton<UI_Inventory_Main>
     public UISprite[] m_SortSelectedSprList;
     
     private bool m_AcendingOrder = true;
+
+    /// <summary>
+    /// The item panel a tapped piece opens in.
+    /// </summary>
+    public UI_Inventory_ItemInfo m_ItemInfoWindow;
+
+    // A slot costs the fixed 123 the first commit gives its other unpriced buys.
+    private const int st_iSlotPrice = 123;
 
     protected override void Awake()
     {
@@ -816,17 +839,22 @@ public class UI_Inventory_Main : MonoSingleton<UI_Inventory_Main>
 
     public void AddInventorySlot()
     {
+        MonoSingleton<DDPlayer>.instance.VerifyPurchase((uint)CurrencyType.Gems, new EventDelegate.Callback(this._BuyInvenSlot), "背包格子", st_iSlotPrice, null);//Inventory Slot
     }
 
     private void _BuyInvenSlot()
     {
+        this._BuyProcess();
     }
 
     private void _BuyProcess()
     {
+        MonoSingleton<DDPlayer>.instance.SubtractResources(CurrencyType.Gems, st_iSlotPrice);
+        this._EndBuyProcess();
     }
 
     private void _EndBuyProcess()
     {
+        MonoSingleton<DDInventory>.instance.UpdateCapacity(MonoSingleton<DDInventory>.instance.capacity + 1);
     }
 }

@@ -175,6 +175,11 @@ public class UI_Quest : MonoSingleton<UI_Quest>
     {
         if (m_bOpenQuest)
             return;
+
+        // The screen is closed (inactive) and cannot run the wait itself; the player, who holds
+        // the quests, runs it.
+        MonoSingleton<DDPlayer>.instance.StartCoroutine(_OpenQuest());
+        _BeginGetQuest();
     }    
 
     /// <summary>
@@ -363,9 +368,12 @@ public class UI_Quest : MonoSingleton<UI_Quest>
         m_PopupPivot.gameObject.SetActive(false);
     }
    
+    /// <summary>
+    /// The quests are the player's own (DDPlayer), so getting them ends at once.
+    /// </summary>
     void _BeginGetQuest()
     {
-
+        _EndProcessQuest();
     }
 
     void _EndProcessQuest()

@@ -129,6 +129,33 @@ public class LobbyBlacksmithTests : EngineTest
 	}
 
 	[Fact]
+	public void ThePanelOfATappedPieceTakesItToTheEnchantScreenAsItsTarget()
+	{
+		LobbyHost.MakeParty(501);
+		IEquip sword = LobbyHost.AddToInventory(30101, 1, 1);
+		IEquip helm = LobbyHost.AddToInventory(31101, 1, 2);
+		UI_Enchant enchant = MakeEnchant();
+		enchant.gameObject.SetActive(false);
+		LobbyHost.MakeCharacterEquip();
+		Engine.Frame();
+
+		LobbyHost.Click(IconOf(m_Inven, sword));
+		UI_Inventory_ItemInfo info = m_Inven.m_ItemInfoWindow;
+		Assert.True(info.m_EnchantSprite.gameObject.activeSelf);
+		info.Enchant();
+
+		Assert.True(enchant.gameObject.activeSelf);
+		Assert.False(info.gameObject.activeSelf);
+		Assert.Equal("Training Sword", enchant.m_NameLabel.text);
+		Assert.True(IconOf(m_Inven, sword).m_EnchantIconSpr.gameObject.activeSelf);
+		// The other pieces are now picked as materials, not opened.
+		LobbyHost.Click(IconOf(m_Inven, helm));
+		Assert.Equal(new[] { helm }, enchant.enchantMaterials.ToArray());
+		Assert.False(info.gameObject.activeSelf);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
 	public void AnEnchantTakesAtMostFourMaterialsAndNeedsOneAndTheMoneyForThem()
 	{
 		DDPlayer player = MonoSingleton<DDPlayer>.instance;
@@ -353,6 +380,50 @@ public class LobbyBlacksmithTests : EngineTest
 		Assert.Equal("合成!", forge.m_EnchantResultLabel.text);
 		Assert.Equal(result.m_EquipInfo.iconName, forge.m_TargetEquipIcon.m_IconSpr.spriteName);
 		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void ThePanelsComposeButtonTurnsTwoMaxLevelTrainingPiecesIntoAGradeTwoPiece()
+	{
+		MonoSingleton<DDPlayer>.instance.m_PlayerInfo.coin = 1000;
+		LobbyHost.MakeParty(501);
+		LobbyHost.MakeSoundListener();
+		IEquip sword = LobbyHost.AddToInventory(30101, 10, 1);	// grade 1 at max level 10
+		IEquip helm = LobbyHost.AddToInventory(31101, 10, 2);
+		UI_Compose compose = MakeCompose();
+		compose.gameObject.SetActive(false);
+		new GameObject("CLogger").AddComponent<CLogger>();
+		LobbyHost.MakeCharacterEquip();
+		MakeForge();
+		Engine.Frame();
+
+		LobbyHost.Click(IconOf(m_Inven, sword));
+		UI_Inventory_ItemInfo info = m_Inven.m_ItemInfoWindow;
+		Assert.True(info.m_ComposeSprite.gameObject.activeSelf);
+		info.Compose();
+		Assert.True(compose.gameObject.activeSelf);
+		Assert.False(info.gameObject.activeSelf);
+		Assert.Equal(new[] { sword }, compose.composeEquipList.ToArray());
+
+		LobbyHost.Click(IconOf(m_Inven, helm));
+		compose.StartCompose();
+		RunSeconds(0.8f);
+		IEquip result = MonoSingleton<DDInventory>.instance.m_UpgradeEquip;
+		Assert.Equal(2, result.m_EquipInfo.grade);
+		Assert.Equal(new[] { result }, MonoSingleton<DDInventory>.instance.inven.ToArray());
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void EveryGradeBelowTheTopHasPiecesOfTheNextGradeToComposeInto()
+	{
+		// The pieces a compose draws from, as UI_Compose asks the Reference database for them.
+		for (int iGrade = 1; iGrade < 6; iGrade++)
+		{
+			SQLiteQuery query = Singleton<GameDB>.instance.GetDBConnection(DDDBLIST_.Reference).GetQuary(GString.Append("SELECT item_id FROM Item_Equipment WHERE grade={0}", iGrade + 1));
+			Assert.True(query.Step(), "no piece of grade " + (iGrade + 1));
+			query.Close();
+		}
 	}
 
 	[Fact]

@@ -56,34 +56,15 @@ public static class LobbyHost
 	}
 
 	/// <summary>The sound listener of the lobby scene: the effect source on itself and the BGM source.</summary>
+	/// <summary>The sound player as the first scene holds it, with a named clip per track.</summary>
 	public static SoundListener MakeSoundListener()
 	{
-		GameObject root = new GameObject("SoundListener");
-		root.SetActive(false);
-		root.AddComponent<AudioSource>();
-		SoundListener sound = root.AddComponent<SoundListener>();
-		sound.m_BGMAudio = Add<AudioSource>(root, "BGM");
-		sound.m_BGMClipList = new AudioClip[(int)BGMLIST_.BGM_MAX_];
+		SoundListener sound = Scenes.BuildSoundListener();
 		for (int i = 0; i < sound.m_BGMClipList.Length; i++) sound.m_BGMClipList[i] = new AudioClip { name = ((BGMLIST_)i).ToString() };
-		root.SetActive(true);
 		return sound;
 	}
 
-	/// <summary>The full-screen fade every lobby act goes through.</summary>
-	public static FadeShadow MakeFadeShadow()
-	{
-		GameObject go = new GameObject("FadeShadow");
-		go.SetActive(false);
-		FadeShadow fade = go.AddComponent<FadeShadow>();
-		fade.m_Sprite = go.AddComponent<UISprite>();
-		TweenAlpha tween = go.AddComponent<TweenAlpha>();
-		tween.from = 0f; tween.to = 1f; tween.enabled = false;
-		fade.m_Tweener = tween;
-		fade.m_Collider = go.AddComponent<BoxCollider>();
-		fade.m_ShadowCamera = go.AddComponent<Camera>();
-		go.SetActive(true);
-		return fade;
-	}
+	public static FadeShadow MakeFadeShadow() { return Scenes.BuildFadeShadow(); }
 
 	/// <summary>GameInit as the boot scene holds it, without booting (its Awake does not run).</summary>
 	public static GameInit MakeGameInitSettings(bool bSaveSoundState)
@@ -141,7 +122,8 @@ public static class LobbyHost
 		return stars;
 	}
 
-	/// <summary>The inventory screen with its icon pool, as the lobby prefab holds them.</summary>
+	/// <summary>The inventory screen with its icon pool and its hidden item panel, as the lobby
+	/// prefab holds them.</summary>
 	public static UI_Inventory_Main MakeInventoryMain(int iCapacity)
 	{
 		MonoSingleton<DDInventory>.instance.UpdateCapacity(iCapacity);
@@ -178,6 +160,9 @@ public static class LobbyHost
 			inven.m_SortButtonSprList[i] = Add<UISprite>(root, "Sort" + i);
 			inven.m_SortSelectedSprList[i] = Add<UISprite>(root, "SortSelected" + i);
 		}
+		inven.m_ItemInfoWindow = Add<UI_Inventory_ItemInfo>(root, "ItemInfo");
+		Widgets(inven.m_ItemInfoWindow);
+		inven.m_ItemInfoWindow.gameObject.SetActive(false);
 		root.SetActive(true);
 		return inven;
 	}

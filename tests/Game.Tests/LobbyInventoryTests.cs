@@ -91,13 +91,15 @@ public class LobbyInventoryTests : EngineTest
 		Assert.Equal("+200", screen.m_AddHpLabel.text);
 		Assert.True(LobbyHost.InventoryIcons(inven)[0].m_EquipLabel.gameObject.activeSelf);
 
-		info.UpdateEquipInfo(helm, false);
+		// The panel stays open and now offers to take the piece off.
 		Assert.True(info.m_UnmountSprite.gameObject.activeSelf);
+		Assert.False(info.m_MountSprite.gameObject.activeSelf);
 		info.Unmount();
 		Assert.Null(helm.mountCharacter);
 		Assert.Null(knight.m_EquipSystem.m_Head);
 		Assert.Equal(iHp, knight.GetFinalStat(DDSTAT_.Hp));
 		Assert.False(screen.m_HeadEquipIcon.gameObject.activeSelf);
+		Assert.True(info.m_MountSprite.gameObject.activeSelf);
 		Assert.Empty(Engine.Errors);
 	}
 
@@ -159,11 +161,13 @@ public class LobbyInventoryTests : EngineTest
 	}
 
 	[Fact]
-	public void ANewItemLeadsEverySortAndOpeningItClearsItsNewMark()
+	public void ANewItemLeadsEverySortAndOpeningItClearsItsNewMarkAndShowsItsPanel()
 	{
 		UI_Inventory_Main inven = LobbyHost.MakeInventoryMain(30);
 		LobbyHost.AddToInventory(35121, 1, 1);
 		LobbyHost.AddToInventory(30101, 1, 2, true);
+		LobbyHost.MakeParty(501);
+		LobbyHost.MakeCharacterEquip();
 		Engine.Frame();
 
 		inven.SortGrade();
@@ -173,8 +177,32 @@ public class LobbyInventoryTests : EngineTest
 
 		LobbyHost.Click(first);
 		Assert.False(first.m_NewSprite.gameObject.activeSelf);
+		Assert.True(inven.m_ItemInfoWindow.gameObject.activeSelf);
+		Assert.Equal("Training Sword", inven.m_ItemInfoWindow.m_NameLabel.text);
+		Assert.True(inven.m_ItemInfoWindow.m_MountSprite.gameObject.activeSelf);
 		inven.SortPart();
 		Assert.Equal("Icon_Helm05", IconNames(inven)[0]);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void BuyingAnInventorySlotAsksFirstThenTakesItsPriceInGemsAndAddsTheSlot()
+	{
+		MessageBoxController box = LobbyHost.MakeMessageBox();
+		DDPlayer player = MonoSingleton<DDPlayer>.instance;
+		player.m_PlayerInfo.cash = 200;
+		UI_Inventory_Main inven = LobbyHost.MakeInventoryMain(30);
+		Engine.Frame();
+
+		inven.AddInventorySlot();
+		Assert.True(box.m_MessageBoxPopup.activeSelf);
+		Assert.Equal(30, MonoSingleton<DDInventory>.instance.capacity);
+
+		box.ClickOK();
+		Assert.Equal(31, MonoSingleton<DDInventory>.instance.capacity);
+		Assert.Equal("/31", inven.m_MaxInvenLabel.text);
+		Assert.Equal(77L, player.m_PlayerInfo.cash);
+		Assert.Empty(Engine.Errors);
 	}
 
 	[Fact]

@@ -37,16 +37,18 @@ public class LobbyMenuTests : EngineTest
 	[Fact]
 	public void TheDailyGiftStampsTodaysSlotThenOffersAcceptAndClosingPutsTheStampAway()
 	{
+		// The second day signed in.
+		PlayerPrefs.SetInt("UIGAME_Daily_Date_SingDays", 2);
 		DailyGift gift = LobbyHost.MakeDailyGift(3);
 		GameObject[] checks = new GameObject[3];
 		for (int i = 0; i < 3; i++) checks[i] = gift.dailyItems_Arr[i].FindChild("Check").gameObject;
 		Engine.Frame();
 
-		// Half a second in, the stamp comes down on the first day; Accept shows once it has landed.
+		// Half a second in, the stamp comes down on the second day; Accept shows once it has landed.
 		RunSeconds(0.6f);
-		Assert.True(checks[0].activeSelf);
-		Assert.True(checks[0].GetComponent<Animation>().IsPlaying("StampCheck"));
-		Assert.False(checks[1].activeSelf);
+		Assert.True(checks[1].activeSelf);
+		Assert.True(checks[1].GetComponent<Animation>().IsPlaying("StampCheck"));
+		Assert.False(checks[0].activeSelf);
 		Assert.False(gift.AcceptButton.activeSelf);
 		RunSeconds(1f);
 		Assert.True(gift.AcceptButton.activeSelf);
@@ -232,14 +234,21 @@ public class LobbyMenuTests : EngineTest
 		// A picture that cannot be had stays loading.
 		Assert.False(notice.pictureData[1].IsDownLoadedComplete);
 
-		// A notice row spins its loading icon until its picture is in, then shows it.
-		Button_Notice row = new GameObject("Button_Notice").AddComponent<Button_Notice>();
-		row.texture = LobbyHost.Add<UITexture>(row.gameObject, "Picture");
-		row.loadingIcon = LobbyHost.Child(row.gameObject, "Loading");
+		// Each notice row spins its loading icon until its own notice's picture is in, then shows it.
+		GameObject list = new GameObject("NoticeList");
+		Button_Notice[] rows = new Button_Notice[2];
+		for (int i = 0; i < 2; i++)
+		{
+			rows[i] = LobbyHost.Add<Button_Notice>(list, "Button_Notice");
+			rows[i].texture = LobbyHost.Add<UITexture>(rows[i].gameObject, "Picture");
+			rows[i].loadingIcon = LobbyHost.Child(rows[i].gameObject, "Loading");
+		}
 		Engine.Frame();
 		Engine.Frame();
-		Assert.False(row.loadingIcon.activeSelf);
-		Assert.Same(notice.pictureData[0].picture, row.texture.mainTexture);
+		Assert.False(rows[0].loadingIcon.activeSelf);
+		Assert.Same(notice.pictureData[0].picture, rows[0].texture.mainTexture);
+		Assert.True(rows[1].loadingIcon.activeSelf);
+		Assert.Null(rows[1].texture.mainTexture);
 	}
 
 	[Fact]

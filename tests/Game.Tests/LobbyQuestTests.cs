@@ -110,6 +110,28 @@ public class LobbyQuestTests : EngineTest
 	}
 
 	[Fact]
+	public void OpeningTheClosedQuestScreenShowsItWithItsTabsList()
+	{
+		SetQuest(1, UI_Quest.QuestTap.Event, false, true);
+		MonoSingleton<DDPlayer>.instance.EventQuestList.Add(1);
+		UI_Quest quest = MakeQuestScreen();
+		Engine.Frame();
+		quest.Close();
+
+		quest.OpenQuest();
+		Engine.Frame();
+		Assert.True(quest.gameObject.activeSelf);
+		Assert.Equal(new[] { "First steps" }, Titles(quest));
+
+		// Closed again, it opens again.
+		quest.Close();
+		quest.OpenQuest();
+		Engine.Frame();
+		Assert.True(quest.gameObject.activeSelf);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
 	public void TakingAReadyRewardAddsItToThePurseAndListsTheQuestAsFinished()
 	{
 		DDPlayer player = MonoSingleton<DDPlayer>.instance;

@@ -128,6 +128,7 @@ public class LobbyStageTests : EngineTest
 		LobbyHost.MakeCharacterRoot();
 		Button_Stage button = new GameObject("Button_Stage").AddComponent<Button_Stage>();
 		button.m_NameLabel = LobbyHost.Add<UILabel>(button.gameObject, "Name");
+		button.m_JoinParticle = LobbyHost.Add<ParticleSystem>(button.gameObject, "JoinEffect");
 		Engine.Frame();
 
 		button.UpdateStageButton(Singleton<DDGameDataParser>.instance.GetStageData(7));
@@ -137,9 +138,12 @@ public class LobbyStageTests : EngineTest
 		button.ClickJoinButton();
 		RunSeconds(1.1f);
 		Assert.NotEqual(7, MonoSingleton<DDGame>.instance.m_iStageID);
+		Assert.False(button.m_JoinParticle.isPlaying);
 
+		// With one the join effect plays while the stage starts.
 		Singleton<DDGameDataParser>.instance.CreateEquipment(30101, 1, 0, 0, -1).Mount(leader);
 		button.ClickJoinButton();
+		Assert.True(button.m_JoinParticle.isPlaying);
 		RunSeconds(0.9f);
 		Assert.NotEqual(7, MonoSingleton<DDGame>.instance.m_iStageID);
 		RunSeconds(0.2f);

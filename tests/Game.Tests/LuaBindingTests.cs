@@ -1,223 +1,251 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
+using System.Runtime.InteropServices;
+using CodeStage.AntiCheat.ObscuredTypes;
 using Game;
 using MMDB;
+using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The Lua binding over native Lua 5.1, and the groups LuaState registers on it: long (Luai64),
-/// TimeManager (DHTimerManager), the MMDB tables and the byte streams. Functions are registered the
-/// way LuaState does it (LoadCFun: a global; LoadCLib: a table of functions).
+/// The groups of C# functions LuaState registers (DOTween, Obscured, MMDB, long, PlayerPrefs,
+/// TimeManager, the byte streams), each called by a Lua script in a state opened as the game opens
+/// one (new LuaState + InitGlobal), and their error paths.
 /// </summary>
 public class LuaBindingTests : EngineTest
 {
-    readonly IntPtr L;
+    readonly LuaState state = new LuaState();
+    readonly List<string> errors = new List<string>();
+    readonly Action<LogType, string> oldSink = Debug.Sink;
+
+    IntPtr L { get { return state.GetLuaState().L; } }
 
     public LuaBindingTests()
     {
-        L = lua.lua_open();
-        lua.luaL_openlibs(L);
+        Assert.True(state.InitGlobal());
+        Debug.Sink = (t, m) => { if (t == LogType.Error) errors.Add(m); oldSink(t, m); };
     }
 
     public override void Dispose()
     {
-        lua.lua_close(L);
+        Debug.Sink = oldSink;
+        UI.ResourceManager.MainUIState = null;
+        state.Release();
         base.Dispose();
     }
 
-    void LoadCLib(string libname, Dictionary<string, lua.lua_CFunction> functions)
+    void Run(string chunk)
     {
-        lua.lua_newtable(L);
-        foreach (KeyValuePair<string, lua.lua_CFunction> kvp in functions)
-        {
-            lua.lua_pushstring(L, kvp.Key);
-            lua.lua_pushcfunction(L, kvp.Value);
-            lua.lua_settable(L, -3);
-        }
-        lua.lua_setglobal(L, libname);
+        Assert.True(state.LuaDoString(chunk), chunk);
     }
 
-    string Run(string chunk)
+    /// <summary>tostring of a Lua expression.</summary>
+    string Text(string expr)
     {
-        return lua.luaL_dostring(L, chunk) == 0 ? null : lua.geterror(L);
-    }
-
-    string GlobalString(string name)
-    {
-        lua.lua_getglobal(L, name);
+        Run("_result = tostring(" + expr + ")");
+        lua.lua_getglobal(L, "_result");
         string s = lua.IntPtr2String(lua.lua_tostring(L, -1));
         lua.lua_pop(L, 1);
         return s;
     }
 
-    static int Join(IntPtr L)
+    /// <summary>The C# object behind a userdata global.</summary>
+    object Target(string global)
     {
-        string text = lua.IntPtr2String(lua.luaL_checkstring(L, 1));
-        double n = lua.luaL_checknumber(L, 2);
-        lua.lua_pushstring(L, text + ":" + n);
-        lua.lua_pushboolean(L, 1);
-        return 2;
-    }
-
-    [Fact]
-    public void ChunkCallsARegisteredFunctionAndReadsItsResults()
-    {
-        lua.lua_pushcfunction(L, Join);
-        lua.lua_setglobal(L, "Join");
-
-        Assert.Null(Run("s, ok = Join('等级', 3.5)"));
-
-        Assert.Equal("等级:3.5", GlobalString("s"));
-        lua.lua_getglobal(L, "ok");
-        Assert.True(lua.lua_isboolean(L, -1));
+        IntPtr p = IntPtr.Zero;
+        lua.lua_getglobal(L, global);
+        lua.lua_topointer_ptr(L, -1, ref p);
         lua.lua_pop(L, 1);
-        Assert.Equal(0, lua.lua_gettop(L));
+        return GCHandle.FromIntPtr(p).Target;
     }
 
     [Fact]
-    public void BadArgumentsExceptionsFailingScriptsAndMissingFilesBecomeLuaErrors()
+    public void DoTweenGroupTweensTheObjectsLuaIsGivenAndCallsBackWhenDone()
     {
-        lua.lua_pushcfunction(L, Join);
-        lua.lua_setglobal(L, "Join");
-        lua.lua_pushcfunction(L, delegate(IntPtr l) { throw new InvalidOperationException("no such item"); });
-        lua.lua_setglobal(L, "Boom");
+        UI.ResourceManager.MainUIState = state;
+        GameObject box = new GameObject("Box"), star = new GameObject("Star");
+        Run(
+            "function Start(box, star)\n" +
+            "  DOTween.DoMoveTo(box, 0, 0, 100, 50, 0.5, 0, 0, 'Moved')\n" +
+            "  DOTween.DoScaleTo(box, 1, 3, 0.5, 0.5, 0)\n" +
+            "  DOTween.DoRotationTo(box, 0, 90, 0.5, 0, 2)\n" +
+            "  DOTween.DoPathMoveTo(star, 5, 5, 1, 0, 0, 0, 'Arrived', {10, 0, 10, 20})\n" +
+            "end\n" +
+            "function Moved() moved = true end\n" +
+            "function Arrived() arrived = true end");
+        state.PushArg(box, "GameObject");
+        state.PushArg(star, "GameObject");
+        state.CallFunc("Start");
 
-        string error = Run("Join('a', {})");
-        Assert.Contains("[string \"Join('a', {})\"]:1:", error);
-        Assert.Contains("bad argument #2 (number expected, got table)", error);
-
-        Assert.Null(Run("ok, msg = pcall(Boom)"));
-        Assert.Contains("no such item", GlobalString("msg"));
-
-        Assert.Contains("'=' expected", Run("this is not lua"));
-        Assert.Contains("attempt to call global 'Missing'", Run("Missing()"));
-        Assert.Equal(0, lua.lua_gettop(L));
-
-        Assert.Equal(lua.LUA_ERRFILE, lua.luaL_loadbuffer_path(L, "", "ui/none.lua"));
-        Assert.Equal("cannot open ui/none.lua", lua.geterror(L));
-        string path = Path.Combine(PersistentDir, "ui.lua");
-        File.WriteAllText(path, "loaded = ...");
-        Assert.Equal(0, lua.luaL_loadbuffer_path(L, path, "ui.lua"));
-        lua.lua_pushstring(L, "ui");
-        Assert.Equal(0, lua.lua_pcall(L, 1, 0, 0));
-        Assert.Equal("ui", GlobalString("loaded"));
-
-        // The state still runs chunks after every error.
-        Assert.Null(Run("s = Join('x', 1)"));
-        Assert.Equal("x:1", GlobalString("s"));
+        RunSeconds(0.3f);
+        Assert.Equal(Vector3.one, box.transform.localScale); // the scale waits out its delay
+        Assert.Equal("nil", Text("moved"));
+        RunSeconds(0.9f);
+        Assert.Equal(new Vector3(100, 50, 0), box.transform.localPosition);
+        Assert.Equal("true", Text("moved"));
+        Assert.Equal(new Vector3(3, 3, 3), box.transform.localScale);
+        Assert.Equal(0f, box.transform.localEulerAngles.z, 3); // 2 loops: there and back
+        Assert.Equal(new Vector3(10, 20, 0), star.transform.localPosition);
+        Assert.Equal("true", Text("arrived"));
     }
 
     [Fact]
-    public void LongGroupComputesOnNumbersAndIntegerStrings()
+    public void ObscuredGroupKeepsValuesAsObscuredTypesAndGivesThemBack()
     {
-        LoadCLib("long", new Dictionary<string, lua.lua_CFunction>
-        {
-            { "add", Luai64.LAdd }, { "sub", Luai64.LSub }, { "mul", Luai64.LMul },
-            { "div", Luai64.LDiv }, { "equal", Luai64.LEqual }, { "morethan", Luai64.LMorethan },
-        });
+        Run("i = Obscured.IntEncrypt(42) f = Obscured.FloatEncrypt(1.5) s = Obscured.StringEncrypt('宝石')");
 
-        Assert.Null(Run(
-            "a = long.add('100000000000', 5) " +
-            "b = long.sub(7, '10') " +
-            "c = long.mul('3000000', '4000') " +
-            "d = long.div(7, 2) " +
-            "e = tostring(long.equal('42', 42)) .. tostring(long.equal(1, 2)) " +
-            "f = tostring(long.morethan(5, '5')) .. tostring(long.morethan(4, 5))"));
-
-        Assert.Equal("100000000005", GlobalString("a"));
-        Assert.Equal("-3", GlobalString("b"));
-        Assert.Equal("12000000000", GlobalString("c"));
-        Assert.Equal("3.5", GlobalString("d"));
-        Assert.Equal("truefalse", GlobalString("e"));
-        Assert.Equal("truefalse", GlobalString("f"));
+        Assert.Equal(42, (int)(ObscuredInt)Target("i"));
+        Assert.Equal(1.5f, (float)(ObscuredFloat)Target("f"));
+        Assert.Equal("宝石", (string)(ObscuredString)Target("s"));
+        Assert.Equal("userdata", Text("type(i)"));
+        Assert.Equal("42 1.5 宝石", Text("Obscured.IntDecrypt(i) .. ' ' .. Obscured.FloatDecrypt(f) .. ' ' .. Obscured.StringDecrypt(s)"));
     }
 
     [Fact]
-    public void TimersCallTheirLuaFunctionsAsFramesPassUntilStopped()
+    public void LongGroupComputesOnNumbersIntegerStringsAndObscuredStrings()
     {
-        DHTimerManager timers = new DHTimerManager();
-        LoadCLib("TimeManager", new Dictionary<string, lua.lua_CFunction>
-        {
-            { "UpdateFunction", DHTimerManager.UpdateFunction }, { "StopFunction", DHTimerManager.StopFunction },
-        });
-        Assert.Null(Run(
-            "slow, fast = 0, 0 " +
-            "function Slow() slow = slow + 1 end " +
-            "function Fast() fast = fast + 1; if fast == 3 then TimeManager.StopFunction('Fast') end end " +
-            "TimeManager.UpdateFunction('Slow', 0.5) " +
-            "TimeManager.UpdateFunction('Fast')"));
+        Assert.Equal("100000000005", Text("long.add('100000000000', 5)"));
+        Assert.Equal("-3", Text("long.sub(7, '10')"));
+        Assert.Equal("12000000000", Text("long.mul('3000000', '4000')"));
+        Assert.Equal("3.5", Text("long.div(7, 2)"));
+        Assert.Equal("true false", Text("tostring(long.equal('42', 42)) .. ' ' .. tostring(long.equal(1, 2))"));
+        Assert.Equal("true false", Text("tostring(long.morethan(5, '5')) .. ' ' .. tostring(long.morethan(4, 5))"));
+
+        // A sum with an obscured operand stays obscured.
+        Run("gold = long.add(Obscured.StringEncrypt('100'), 5)");
+        Assert.Equal("105", (string)(ObscuredString)Target("gold"));
+        Assert.Equal("105 true", Text("Obscured.StringDecrypt(gold) .. ' ' .. tostring(long.morethan(gold, 105))"));
+    }
+
+    [Fact]
+    public void PlayerPrefsGroupStoresSavesAndDeletesThePlayersSettings()
+    {
+        Run("PlayerPrefs.SetInt('stage', 7) PlayerPrefs.SetFloat('volume', 0.5) PlayerPrefs.SetString('name', '勇者') PlayerPrefs.Save()");
+        PlayerPrefs.Reload();
+        Assert.Equal(7, PlayerPrefs.GetInt("stage"));
+        Assert.Equal(0.5f, PlayerPrefs.GetFloat("volume"));
+        Assert.Equal("勇者", PlayerPrefs.GetString("name"));
+
+        PlayerPrefs.SetInt("best", 900);
+        Assert.Equal("900 0.5 勇者", Text("PlayerPrefs.GetInt('best') .. ' ' .. PlayerPrefs.GetFloat('volume') .. ' ' .. PlayerPrefs.GetString('name')"));
+        Assert.Equal("true false", Text("tostring(PlayerPrefs.HasKey('stage')) .. ' ' .. tostring(PlayerPrefs.HasKey('none'))"));
+        Run("PlayerPrefs.DeleteKey('stage')");
+        Assert.False(PlayerPrefs.HasKey("stage"));
+        Assert.True(PlayerPrefs.HasKey("name"));
+        Run("PlayerPrefs.DeleteAll()");
+        Assert.False(PlayerPrefs.HasKey("name"));
+    }
+
+    [Fact]
+    public void TimeManagerCallsItsLuaFunctionsAsTheGameAdvancesUntilStopped()
+    {
+        DHTimerManager timers = new DHTimerManager(); // as GameInit.Awake makes it
+        Run(
+            "slow, fast = 0, 0\n" +
+            "function Slow() slow = slow + 1 end\n" +
+            "function Fast() fast = fast + 1; if fast == 3 then TimeManager.StopFunction('Fast') end end\n" +
+            "TimeManager.UpdateFunction('Slow', 0.5)\n" +
+            "TimeManager.UpdateFunction('Fast')");
 
         for (int i = 0; i < 11; i++)
         {
-            timers.Updates(0.1f);
+            timers.Updates(0.1f); // as GameInit.Update drives it
         }
 
-        Assert.Null(Run("counts = slow .. ',' .. fast"));
-        Assert.Equal("2,3", GlobalString("counts"));
-        Assert.Contains("bad argument #1 (string expected, got nil)", Run("TimeManager.UpdateFunction(nil, 1)"));
+        Assert.Equal("2,3", Text("slow .. ',' .. fast"));
     }
 
     [Fact]
-    public void TablesAddFindSetAndRemoveRows()
+    public void MmdbGroupBuildsFindsChangesAndRemovesRows()
     {
-        Assert.Null(DatabaseManager.Current.GetDatabase("none"));
-        Database db = DatabaseManager.Current.CreateDatabase("game");
-        Table items = db.CreateTable("items");
-        items.AddColumn(new Column("id"));
-        items.AddColumn(new Column("name"));
-        items.AddRow(new object[] { 1f, "sword" });
-        items.AddRow(new object[] { 2f, "shield" });
-        items.AddRow(new object[] { 2f, "helm" });
+        Run(
+            "db = MMDB.CreateDatabase('game')\n" +
+            "MMDB.CreateTable(db, 'items', 'id', 'name')\n" +
+            "MMDB.AddTableRow('game', 'items', 1, 'sword')\n" +
+            "MMDB.AddTableRow('game', 'items', 2, 'shield')\n" +
+            "MMDB.AddTableRow('game', 'items', 2, 'helm')\n" +
+            "found = MMDB.FindTableData('game', 'items', 'id', 2)");
+        Table items = DatabaseManager.Current.GetDatabase("game").GetTable("items");
+        Assert.Equal(new object[] { 2f, "helm" }, new[] { items.GetRow(2)[0], items.GetRow(2)[1] });
+        Assert.Equal("2 shield helm", Text("#found .. ' ' .. found[1].name .. ' ' .. found[2].name"));
 
-        Assert.Same(items, DatabaseManager.Current.GetDatabase("game").GetTable("items"));
-        RowList found = items.ApplyFilter(new AreEqualsFilter(items.GetColumnPosition("id"), 2f));
-        Assert.Equal(new object[] { "shield", "helm" }, found.ConvertAll(r => r["name"]).ToArray());
+        Run("MMDB.SetRowDataOfFind('game', 'items', 'name', 'shield', 'name', 'buckler')");
+        Assert.Equal("buckler", items.GetRow(1)["name"]);
+        Run("row = MMDB.SetRowDataOfIndex('game', 'items', 2, 'name', 'cap')");
+        Assert.Equal("cap", items.GetRow(2)["name"]);
+        Run("MMDB.RemoveTableRow('game', 'items', row) MMDB.RemoveTableRow('game', 'items', 0)");
+        Assert.Equal("1 buckler buckler", Text(
+            "MMDB.TableRowCount('game', 'items') .. ' ' .. MMDB.GetTableRowIndex('game', 'items', 0).name .. ' ' .. MMDB.GetTableData('game', 'items')[1].name"));
 
-        found[0]["name"] = "buckler";
-        Assert.Equal("buckler", items.GetRow(1)[1]);
-        Assert.Equal("name", items.GetRow(1).GetColumn(1).Name);
-
-        items.RemoveRow(found[1]);
-        items.RemoveRow(0);
-        Assert.Equal(1, items.RowCount);
-        Assert.Equal("buckler", items.GetRows()[0]["name"]);
-
-        db.RemoveTable("items");
-        Assert.Null(db.GetTable("items"));
+        Run("MMDB.RemoveTableRowOfFind('game', 'items', 'id', 2)");
+        Assert.Equal(0, items.RowCount);
+        Run("MMDB.RemoveTable('game', 'items')");
+        Assert.Null(DatabaseManager.Current.GetDatabase("game").GetTable("items"));
     }
 
     [Fact]
-    public void WrittenStreamsReadBackInBothByteOrders()
+    public void ByteStreamsWrittenInLuaHoldTheFieldsAndReadBackInLua()
     {
-        foreach (ByteArray.Endian order in new[] { ByteArray.Endian.Big_Endian, ByteArray.Endian.Little_Endian })
-        {
-            WriteByteArray w = new WriteByteArray(0);
-            w.type = order;
-            w.WriteInt(258);
-            w.WriteShort(-2);
-            w.WriteLong(-5000000000L);
-            w.WriteFloat(1.5f);
-            w.WriteDouble(-0.25);
-            w.WriteBoolean(true);
-            w.WriteByte(200);
-            w.WriteUTF("宝石x3");
+        Run(
+            "w = WriteByteArray()\n" +
+            "w:WriteInt(258) w:WriteShort(-2) w:WriteLong(-5000000000) w:WriteFloat(1.5) w:WriteDouble(-0.25)\n" +
+            "w:WriteBoolean(true) w:WriteByte(200) w:WriteUTF('宝石x3')");
 
-            byte[] head = new byte[4];
-            Array.Copy(w.Buffer, head, 4);
-            Assert.Equal(order == ByteArray.Endian.Big_Endian ? new byte[] { 0, 0, 1, 2 } : new byte[] { 2, 1, 0, 0 }, head);
+        WriteByteArray w = (WriteByteArray)Target("w");
+        Assert.Equal(new byte[] { 0, 0, 1, 2, 0xFF, 0xFE }, w.Buffer[..6]);
+        Assert.Equal(38, w.Length); // 28 bytes of numbers, a 2-byte length and 8 bytes of UTF-8
+        Assert.Equal("38", Text("w:Length()"));
 
-            ReadByteArray r = new ReadByteArray(w);
-            r.type = order;
-            Assert.Equal(258, r.ReadInt());
-            Assert.Equal(-2, r.ReadShort());
-            Assert.Equal(-5000000000L, r.ReadLong());
-            Assert.Equal(1.5f, r.ReadFloat());
-            Assert.Equal(-0.25, r.ReadDouble());
-            Assert.True(r.ReadBoolean());
-            Assert.Equal(200, r.ReadByte());
-            Assert.Equal("宝石x3", r.ReadUTF());
-            Assert.Equal(w.Length, r.Position);
-        }
+        Run("r = ReadByteArray(w)");
+        Assert.Equal("258 -2 -5000000000 1.5 -0.25 true 200 宝石x3", Text(
+            "r:ReadInt() .. ' ' .. r:ReadShort() .. ' ' .. r:ReadLong() .. ' ' .. r:ReadFloat() .. ' ' .. r:ReadDouble() .. ' ' .. " +
+            "tostring(r:ReadBoolean()) .. ' ' .. r:ReadByte() .. ' ' .. r:ReadUTF()"));
+        Run("r:Position(4)");
+        Assert.Equal("-2", Text("r:ReadShort()"));
+    }
+
+    [Fact]
+    public void BadArgumentsAndFailuresInsideRegisteredFunctionsAreLuaErrorsAtTheCallingLine()
+    {
+        int top = lua.lua_gettop(L);
+        Run(
+            "ok1, e1 = pcall(function()\n" +
+            "  PlayerPrefs.SetInt('lives', 'many')\n" +
+            "end)\n" +
+            "ok2, e2 = pcall(function()\n" +
+            "  local r = ReadByteArray(WriteByteArray()) r:ReadInt()\n" +
+            "end)\n" +
+            "ok3, e3 = pcall(function() MMDB.TableRowCount('nodb', 'items') end)");
+
+        Assert.Equal("false", Text("ok1"));
+        Assert.EndsWith(":2: bad argument #2 (number expected, got string)", Text("e1"));
+        Assert.False(PlayerPrefs.HasKey("lives"));
+        Assert.Equal("false", Text("ok2"));
+        Assert.Contains("IndexOutOfRangeException", Text("e2"));
+        Assert.Contains("NullReferenceException", Text("e3"));
+        Assert.Contains("database  is null===>", errors);
+
+        // The state keeps its stack and runs on.
+        Assert.Equal(top, lua.lua_gettop(L));
+        Assert.Equal("3", Text("long.add(1, 2)"));
+    }
+
+    [Fact]
+    public void AFailingTimerScriptIsLoggedWhileTheOthersRunAndAMissingSaveGivesNothing()
+    {
+        DHTimerManager timers = new DHTimerManager();
+        Run(
+            "ticks = 0\n" +
+            "function Broken() error('no such stage') end\n" +
+            "function Tick() ticks = ticks + 1 end\n" +
+            "TimeManager.UpdateFunction('Broken') TimeManager.UpdateFunction('Tick')");
+
+        timers.Updates(0.1f);
+        timers.Updates(0.1f);
+
+        Assert.Equal("2", Text("ticks"));
+        Assert.Equal(2, errors.FindAll(e => e.EndsWith(":2: no such stage")).Count);
+
+        Assert.Equal("false nil", Text("tostring(LoadLocalData('none.dat')) .. ' ' .. tostring(select(2, LoadLocalData('none.dat')))"));
     }
 }

@@ -3,20 +3,7 @@ using Xunit;
 
 public class NguiScreenTests : EngineTest
 {
-    FadeShadow MakeFadeShadow()
-    {
-        var go = new GameObject("FadeShadow");
-        go.SetActive(false);
-        var fade = go.AddComponent<FadeShadow>();
-        fade.m_Sprite = go.AddComponent<UISprite>();
-        var tween = go.AddComponent<TweenAlpha>();
-        tween.from = 0f; tween.to = 1f; tween.enabled = false;
-        fade.m_Tweener = tween;
-        fade.m_Collider = go.AddComponent<BoxCollider>();
-        fade.m_ShadowCamera = go.AddComponent<Camera>();
-        go.SetActive(true);
-        return fade;
-    }
+    static FadeShadow MakeFadeShadow() { return Scenes.BuildFadeShadow(); }
 
     [Fact]
     public void FadeOutTweensTheShadowInAndCallsBackWhenItsTimeHasPassed()

@@ -81,6 +81,8 @@ INSERT INTO Item_Equipment VALUES
 	(31401, 'Miner Helm', 'Dwarf', 'Head', 1, 0, 100, 'Icon_Helm02', 'Prefabs/Equip/Head', 60, 0, 0),
 	(31501, 'Pointed Hat', 'Magician', 'Head', 1, 0, 100, 'Icon_Hat01', 'Prefabs/Equip/Head', 30, 0, 4),
 	(32001, 'Leather Armor', 'Common', 'Body', 1, 0, 100, 'Icon_Armor01', 'Prefabs/Equip/Body', 80, 0, 0),
+	(32131, 'Steel Sword', 'Knight', 'Weapon', 2, 0, 200, 'Icon_Sword02', 'Prefabs/Equip/Weapon', 0, 45, 10),
+	(33131, 'Knight Sword', 'Knight', 'Weapon', 3, 0, 300, 'Icon_Sword03', 'Prefabs/Equip/Weapon', 0, 70, 15),
 	(35111, 'Crusader Armor', 'Knight', 'Body', 5, 1, 500, 'Icon_Armor05', 'Prefabs/Equip/Body', 300, 0, 0),
 	(35121, 'Crusader Helm', 'Knight', 'Head', 5, 1, 500, 'Icon_Helm05', 'Prefabs/Equip/Head', 200, 10, 0),
 	(35131, 'Crusader Sword', 'Knight', 'Weapon', 5, 1, 500, 'Icon_Sword05', 'Prefabs/Equip/Weapon', 0, 120, 30),
@@ -89,7 +91,8 @@ INSERT INTO Item_Equipment VALUES
 	(35231, 'Rogue Dagger', 'Thief', 'Weapon', 5, 2, 500, 'Icon_Dagger05', 'Prefabs/Equip/Weapon', 0, 130, 20),
 	(35311, 'Hunter Cap', 'Elf', 'Head', 4, 0, 400, 'Icon_Cap04', 'Prefabs/Equip/Head', 120, 0, 10),
 	(35321, 'Hunter Coat', 'Elf', 'Body', 4, 0, 400, 'Icon_Coat04', 'Prefabs/Equip/Body', 200, 0, 0),
-	(35331, 'Hunter Bow', 'Elf', 'Weapon', 4, 0, 400, 'Icon_Bow04', 'Prefabs/Equip/Weapon', 0, 100, 40);
+	(35331, 'Hunter Bow', 'Elf', 'Weapon', 4, 0, 400, 'Icon_Bow04', 'Prefabs/Equip/Weapon', 0, 100, 40),
+	(36131, 'Holy Sword', 'Knight', 'Weapon', 6, 0, 600, 'Icon_Sword06', 'Prefabs/Equip/Weapon', 0, 150, 40);
 
 CREATE TABLE Item_Equip_Set (set_id INTEGER PRIMARY KEY, skill_id INTEGER, name TEXT, ability_grade INTEGER,
 	head_icon_name TEXT, head_name TEXT, body_icon_name TEXT, body_name TEXT, weapon_icon_name TEXT, weapon_name TEXT);
