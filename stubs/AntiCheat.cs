@@ -1,7 +1,7 @@
 // Stand-in for the anti-cheat library src/ uses (namespaces CodeStage.AntiCheat.*): obscured
 // int/float/bool/string values kept XOR-ed with a random key next to a plain honeypot copy, the
-// detector that fires when the two disagree, and a speed-hack detector comparing the engine's
-// Time.realtimeSinceStartup with the wall clock.
+// detector that fires when the two disagree, and a speed-hack detector comparing the system's
+// wall clock with the process's monotonic clock.
 using System;
 using System.Diagnostics;
 using UnityEngine;

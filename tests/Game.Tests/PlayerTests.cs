@@ -51,4 +51,26 @@ public class PlayerTests : EngineTest
 			Assert.Empty(Engine.Errors);
 		}
 	}
+
+	[Fact]
+	public void AMemoryHackOnAnObscuredValueQuitsTheGameWhichSavesOnItsWayOut()
+	{
+		using (Program.Start())
+		{
+			GameManager.getInstance().Integration = 50;
+			Engine.Frame();
+			Assert.False(Engine.QuitRequested);
+
+			// A memory editor changes the value in place; the next read sees it.
+			object boxed = GameManager.getInstance().Integration;
+			var hidden = boxed.GetType().GetField("hidden", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+			hidden.SetValue(boxed, (int)hidden.GetValue(boxed) ^ 1);
+			GameManager.getInstance().Integration = (CodeStage.AntiCheat.ObscuredTypes.ObscuredInt)boxed;
+			int iRead = GameManager.getInstance().Integration;
+
+			Assert.True(Engine.QuitRequested);
+			Engine.Frame();
+			Assert.True(File.Exists(Path.Combine(PersistentDir, "save.dat")));
+		}
+	}
 }
