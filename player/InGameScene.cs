@@ -55,6 +55,8 @@ public static class InGameScene
 		cam.target = party.transform;
 		ChaseXZNode chase = Wire(Add<ChaseXZNode>(Root, "ChaseNode"));
 		chase.m_Target = party.transform;
+		// The dark mage hovers ahead of the party in the side view.
+		chase.m_DarkMageSpawnPoint.localPosition = new Vector3(0, 0, 8);
 
 		Wire(Add<HUD_BossStatePanel>(Root, "HUD_BossStatePanel"));
 		Wire(Add<PC_HPBar>(Root, "PC_HPBar")).m_TagSprite.gameObject.AddComponent<TweenColor>();

@@ -64,14 +64,15 @@ public static class Prefabs
 	}
 
 	/// <summary>A prefab whose root carries the script T (with its scene references wired).</summary>
-	public static void Prefab<T>(string strPath) where T : Component
+	public static void Prefab<T>(string strPath, Action<T> setUp = null) where T : Component
 	{
 		Engine.RegisterPrefab(strPath, go =>
 		{
 			go.AddComponent<Animation>();
 			go.AddComponent<BoxCollider>();
 			go.AddComponent<Rigidbody>();
-			Wire(go.AddComponent<T>());
+			T c = Wire(go.AddComponent<T>());
+			setUp?.Invoke(c);
 		});
 	}
 
@@ -94,6 +95,9 @@ public static class Prefabs
 	{
 		foreach (string e in st_Effects)
 			Engine.RegisterPrefab("Prefabs/DynamicLoad/Effect/" + e, go => go.AddComponent<ParticleSystem>());
+		// The dark mage's fireball, and the fire wall it leaves, are effects that carry their scripts.
+		Engine.RegisterPrefab("Prefabs/DynamicLoad/Effect/Ef_Fireball", go => { go.AddComponent<ParticleSystem>(); go.AddComponent<DarkMage_Fireball>(); });
+		Engine.RegisterPrefab("Prefabs/DynamicLoad/Effect/Ef_FireWall", go => { go.AddComponent<ParticleSystem>(); go.AddComponent<DarkMage_FireWall>(); });
 		foreach (string strClass in new[] { "Knight", "Thief", "Elf", "Dwarf", "Magician" })
 		{
 			Engine.RegisterPrefab("Prefabs/Character/" + strClass, go =>
@@ -104,6 +108,13 @@ public static class Prefabs
 				DDPlayerCharacter player = go.AddComponent<DDPlayerCharacter>();
 				player.m_ItemTrigger = itemTrigger.AddComponent<BoxCollider>();
 				player.m_AbilContainer = new DDAbilityContainer();
+				// Its own attack trigger (off; PVP turns it on), with the collider that touches items under it.
+				GameObject attack = Child(go, "AttackCollider");
+				attack.SetActive(false);
+				attack.tag = "PC_TRIGGER";
+				attack.AddComponent<BoxCollider>();
+				Child(attack, "ItemCollider").AddComponent<BoxCollider>();
+				player.m_AttackCollider = attack.AddComponent<DDPlayerAttackCollider>();
 				Wire(player);
 			});
 		}
@@ -166,7 +177,23 @@ public static class Prefabs
 		Monster<Monster_Wanted>("SkeletonArcher", DDMONSTER_TYPE_.SkeletonArcher);
 		Monster<Monster_Wanted>("Gargoyle", DDMONSTER_TYPE_.Gargoyle);
 		Monster<Monster_Wanted>("Bat", DDMONSTER_TYPE_.Bat);
-		Monster<Boss_Spector>("Spector", DDMONSTER_TYPE_.Spector);
+		// The catacomb's boss: its rush and whirlwind swing attack parts, and the ice missiles it
+		// holds at their points until it shoots them.
+		Monster<Boss_Spector>("Spector", DDMONSTER_TYPE_.Spector, spector =>
+		{
+			spector.m_State_MeleeRush.m_BossAttackCollider = BossAttackPart(spector, "MeleeRushAttack");
+			spector.m_State_Whirlwind.m_BossAttackCollider = BossAttackPart(spector, "WhirlwindAttack");
+			spector.m_State_IceMissile.m_MissilePointList = new Transform[3];
+			spector.m_State_IceMissile.m_MissileBulletList = new MonsterBullet[3];
+			for (int i = 0; i < 3; i++)
+			{
+				spector.m_State_IceMissile.m_MissilePointList[i] = Child(spector.gameObject, "MissilePoint" + i).transform;
+				GameObject missile = Child(spector.gameObject, "IceMissile" + i);
+				missile.AddComponent<BoxCollider>();
+				spector.m_State_IceMissile.m_MissileBulletList[i] = missile.AddComponent<MonsterBullet>();
+				missile.SetActive(false);
+			}
+		});
 		// The side and helical views' props (the tutorial's town); the catapult's own script is
 		// not among src/, so a plain DDObject stands for it.
 		Prefab<StoneSpring>("Prefabs/DynamicLoad/Prop/Town/Town_Spring");
@@ -174,8 +201,12 @@ public static class Prefabs
 		Engine.RegisterPrefab("Prefabs/DynamicLoad/Prop/Town/Town_Ballista", go =>
 		{
 			go.AddComponent<Animation>();
+			go.AddComponent<BoxCollider>();
+			go.tag = "INSTALLWEAPON";
 			Balista balista = go.AddComponent<Balista>();
 			balista.m_Spear = Wire(Add<BalistaSpear>(go, "Spear"));
+			// Its spear reaches the dark mage ahead of the party in the side view.
+			balista.m_Spear.m_fRange = 15f;
 			Wire(balista);
 		});
 		Prefab<UI_FloatingCombatText>("Prefabs/UI/DamageText");
@@ -184,6 +215,50 @@ public static class Prefabs
 		Prefab<Baricate_Boss>("Prefabs/DynamicLoad/Prop/Town/Ogre_Baricate");
 		Prefab<Baricate_Boss>("Prefabs/DynamicLoad/Prop/Catacomb/Spector_Baricate");
 		Monster<Boss_Ogre>("Ogre", DDMONSTER_TYPE_.Ogre, ogre => ogre.m_OgreHammerList = new OgreHammer[0]);
+		// The forest's troll, and the rocks it throws and bats: the goblin rock is a monster
+		// bullet, which the hero bats back at the troll.
+		Monster<Boss_Troll>("Troll", DDMONSTER_TYPE_.Troll);
+		Prefab<BossRock>("Prefabs/DynamicLoad/Bullet/TrollRock");
+		Prefab<BossRock>("Prefabs/DynamicLoad/Bullet/GoblinRock", rock => rock.m_bMonsterBullet = true);
+		// The dark mage of the side view: a wanted boss of its stage though not a Boss script, hit
+		// through its main collider once it has appeared; and its town imps.
+		Monster<DarkMage>("DarkMage", DDMONSTER_TYPE_.Darkmage, mage =>
+		{
+			mage.m_bBoss = true;
+			mage.gameObject.tag = "DARKMAGE";
+			mage.m_MainCollider = mage.collider;
+			mage.m_State_Cast_Horizontal.m_strFireballEffName = "Ef_FireWall";
+			mage.m_State_Cast_Horizontal.m_strExplosiveEffName = "Ef_Explosion";
+		});
+		Monster<Familiar>("Imp", DDMONSTER_TYPE_.Imp, imp =>
+		{
+			imp.gameObject.tag = "MONSTER_SIDE";
+			imp.m_MeshRenderer = Child(imp.gameObject, "Body").AddComponent<SkinnedMeshRenderer>();
+			GameObject bullet = Child(imp.gameObject, "Bullet");
+			bullet.AddComponent<BoxCollider>();
+			imp.m_Bullet = bullet.AddComponent<MonsterBullet>();
+			bullet.SetActive(false);
+		});
+		// The burglar of the helical view, a wanted boss of its stage though not a Boss script, and
+		// the booby traps it sets.
+		Monster<Burglar>("Burglar", DDMONSTER_TYPE_.Burglar, burglar =>
+		{
+			burglar.m_bBoss = true;
+			burglar.gameObject.tag = "BURGLAR";
+		});
+		Prefab<BoobyTrap>("Prefabs/DynamicLoad/Prop/BoobyTrap");
+	}
+
+	/// <summary>A boss's attack part: a trigger tagged as the boss's, off until its attack.</summary>
+	static BossAttackCollider BossAttackPart(Boss boss, string strName)
+	{
+		GameObject part = Child(boss.gameObject, strName);
+		part.tag = "BOSS";
+		part.AddComponent<BoxCollider>();
+		BossAttackCollider attack = part.AddComponent<BossAttackCollider>();
+		attack.m_Boss = boss;
+		part.SetActive(false);
+		return attack;
 	}
 
 	/// <summary>A monster's prefab: its script (scene references wired) on a body that animates and collides.</summary>

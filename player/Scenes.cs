@@ -15,6 +15,7 @@ public static class Scenes
 		Engine.RegisterScene("LoadScene", BuildLoadScene);
 		Engine.RegisterPrefab("Prefabs/UI/LoadingADController", BuildLoadingAd);
 		InGameScene.Register();
+		PvpScene.Register();
 	}
 
 	/// <summary>Adds a child named name under parent.</summary>

@@ -199,6 +199,23 @@ SELECT stage_id, view_code, folder, boss, target, tname, ticon, 100, goal, descr
 	FROM Main m JOIN Theme_Monster t ON t.region_id = m.region_id JOIN Stage_Region r ON r.region_id = m.region_id
 	ORDER BY 1, 2);
 DROP TABLE Theme_Monster;
+-- Stage 2 ends in a side view against the dark mage, wanted there. Its properties: the mage's summon
+-- and fire-wall chances (percent), imps per summon, fire wall on (1), cast times, idle rate and idle
+-- time (hundredths).
+UPDATE Stage SET view_code = 'Side', prefab_folder = 'Town/Side', boss_id = 110004, target_id = 110004, target_name = 'Dark Mage',
+	target_icon = 'wanted_DarkMage01', mission_desc = 'Defeat the Dark Mage', mission_type = 'Wanted', max_boss_gold_drop = 0,
+	Property0 = 40, Property1 = 40, Property2 = 3, Property3 = 1, Property4 = 200, Property5 = 50, Property6 = 100, Property7 = 300
+	WHERE stage_id = 2 AND view_code = 'Boss';
+-- Stage 4 ends in a helical view after the burglar, wanted there. Its properties: the time between
+-- its booby traps and the time it takes to set one (hundredths of a second).
+UPDATE Stage SET view_code = 'Helical', prefab_folder = 'Town/Helical', boss_id = 110005, target_id = 110005, target_name = 'Burglar',
+	target_icon = 'wanted_Burglar01', mission_desc = 'Catch the Burglar', mission_type = 'Wanted', max_boss_gold_drop = 0,
+	Property0 = 500, Property1 = 100
+	WHERE stage_id = 4 AND view_code = 'Boss';
+-- The troll's properties: attack delays (hundredths of a second), rage below 30% HP, throws, bats
+-- and swings per attack (normal, rage), and rock, bat and swing speed rates (hundredths).
+UPDATE Stage SET Property0 = 1000, Property1 = 750, Property2 = 30, Property3 = 3, Property4 = 5, Property5 = 5, Property6 = 7,
+	Property7 = 2, Property8 = 3, Property9 = 100, Property10 = 100, Property11 = 100 WHERE boss_id = 110012;
 
 CREATE TABLE Stage_ViewList (stage_id INTEGER, target_icon TEXT);
 INSERT INTO Stage_ViewList SELECT stage_id, target_icon FROM Stage ORDER BY rowid;
