@@ -117,6 +117,19 @@ public class InGameBossTests : EngineTest
 		ballista.m_Spear.SendMessage("OnTriggerEnter", target.collider);
 	}
 
+	/// <summary>A boss is taken away four seconds of game time after its death (the death's slow
+	/// motion stretches them), and the battle then ends as a success.</summary>
+	static void TakenAwayThenTheBattleIsWon(Component boss)
+	{
+		RunSeconds(4f);
+		Assert.True(boss.gameObject.activeSelf);
+		RunSeconds(1.5f);
+		Assert.False(boss.gameObject.activeSelf);
+		RunSeconds(3f);
+		Assert.True(GameManager.getInstance().isBattleSucced);
+		Assert.Empty(Engine.Errors);
+	}
+
 	[Fact]
 	public void TheTrollIsKnockedAheadByABlowAndFallsIntoItsClearStateWhichClearsTheStageAndTakesItAway()
 	{
@@ -143,14 +156,7 @@ public class InGameBossTests : EngineTest
 		Engine.Frame();
 		Assert.Equal(BOSSTROLLSTATE_.Clear, troll.FSM.currentStateFlag);
 
-		// It is taken away four seconds of game time later (the death's slow motion stretches them).
-		RunSeconds(4f);
-		Assert.True(troll.gameObject.activeSelf);
-		RunSeconds(1.5f);
-		Assert.False(troll.gameObject.activeSelf);
-		RunSeconds(3f);
-		Assert.True(GameManager.getInstance().isBattleSucced);
-		Assert.Empty(Engine.Errors);
+		TakenAwayThenTheBattleIsWon(troll);
 	}
 
 	[Fact]
@@ -215,14 +221,7 @@ public class InGameBossTests : EngineTest
 		Assert.True(spector.IsDead());
 		Assert.True(MonoSingleton<DDGame>.instance.gameClear);
 
-		// It is taken away four seconds of game time later (the death's slow motion stretches them).
-		RunSeconds(4f);
-		Assert.True(spector.gameObject.activeSelf);
-		RunSeconds(1.5f);
-		Assert.False(spector.gameObject.activeSelf);
-		RunSeconds(3f);
-		Assert.True(GameManager.getInstance().isBattleSucced);
-		Assert.Empty(Engine.Errors);
+		TakenAwayThenTheBattleIsWon(spector);
 	}
 
 	[Fact]
