@@ -162,13 +162,14 @@ namespace UnityEngine
         public WWW(string url, byte[] postData) : this(url, postData, (IDictionary)null) { }
         public WWW(string url, byte[] postData, Hashtable headers) : this(url, postData, (IDictionary)headers) { }
         public WWW(string url, byte[] postData, Dictionary<string, string> headers) : this(url, postData, (IDictionary)headers) { }
-        WWW(string url, byte[] postData, IDictionary headers)
+        WWW(string url, byte[] postData, IDictionary headers, string cacheAs = null)
         {
             this.url = url;
+            m_CacheAs = cacheAs;
             if (url.StartsWith("file://", StringComparison.OrdinalIgnoreCase) || !url.Contains("://"))
             {
                 var path = url.Contains("://") ? url.Substring("file://".Length) : url;
-                try { m_Bytes = File.ReadAllBytes(path); }
+                try { m_Bytes = File.ReadAllBytes(path); Cache(); }
                 catch (Exception e) { error = e.Message; }
                 m_Done = true;
                 return;
@@ -192,7 +193,7 @@ namespace UnityEngine
                         m_Bytes = await resp.Content.ReadAsByteArrayAsync();
                         foreach (var h in resp.Headers.Concat(resp.Content.Headers)) responseHeaders[h.Key.ToUpperInvariant()] = string.Join(",", h.Value);
                         if (!resp.IsSuccessStatusCode) error = (int)resp.StatusCode + " " + resp.ReasonPhrase;
-                        else if (m_CacheAs != null) { Directory.CreateDirectory(Path.GetDirectoryName(m_CacheAs)); File.WriteAllBytes(m_CacheAs, m_Bytes); }
+                        else Cache();
                     }
                 }
                 catch (Exception e) { error = e.InnerException?.Message ?? e.Message; }
@@ -204,12 +205,17 @@ namespace UnityEngine
         {
             var cached = Caching.PathOf(url, version);
             if (File.Exists(cached)) return new WWW("file://" + cached);
-            var www = new WWW(url);
-            www.m_CacheAs = cached;
-            return www;
+            return new WWW(url, null, null, cached);
         }
         public static WWW LoadFromCacheOrDownload(string url, int version, uint crc) { return LoadFromCacheOrDownload(url, version); }
-        internal string m_CacheAs;
+        readonly string m_CacheAs;
+        /// <summary>Keeps what was fetched through LoadFromCacheOrDownload in the cache, whatever the URL's scheme.</summary>
+        void Cache()
+        {
+            if (m_CacheAs == null) return;
+            Directory.CreateDirectory(Path.GetDirectoryName(m_CacheAs));
+            File.WriteAllBytes(m_CacheAs, m_Bytes);
+        }
 
         public bool isDone { get { return m_Done; } }
         public float progress { get { return m_Done ? 1f : 0f; } }

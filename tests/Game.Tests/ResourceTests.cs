@@ -222,7 +222,7 @@ public class ResourceTests : EngineTest
     public void AssetBundleDownload_UnpacksTheZipAndCachesEveryBundle()
     {
         UseVersionDatabases(1, "UI/Lobby", "Atlas/Icons");
-        Serve("1.zip", ZipOfBundles());
+        Serve("1.zip", ZipOfBundles("UI/Lobby", "Atlas/Icons"));
 
         DownloadScene scene = new DownloadScene(m_Server.Url);
         RunUntil(() => scene.relaunch.activeSelf || scene.errorPivot.activeSelf);
@@ -234,17 +234,33 @@ public class ResourceTests : EngineTest
         Assert.True(File.Exists(Path.Combine(folder, "Atlas", "Icons.unity3d")));
     }
 
-    static byte[] ZipOfBundles()
+    /// <summary>The additional data zip: a bundle per asset path, at that path with .unity3d, holding the asset.</summary>
+    static byte[] ZipOfBundles(params string[] assets)
     {
         MemoryStream ms = new MemoryStream();
         using (ZipArchive zip = new ZipArchive(ms, ZipArchiveMode.Create, true))
-            foreach (string name in new[] { "UI/Lobby.unity3d", "Atlas/Icons.unity3d" })
-                using (Stream s = zip.CreateEntry(name).Open())
+            foreach (string asset in assets)
+                using (Stream s = zip.CreateEntry(Path.ChangeExtension(asset, ".unity3d")).Open())
                 {
-                    byte[] bundle = Zip(Path.GetFileNameWithoutExtension(name), "asset");
+                    byte[] bundle = Zip(Path.GetFileName(asset), "asset");
                     s.Write(bundle, 0, bundle.Length);
                 }
         return ms.ToArray();
+    }
+
+    [Fact]
+    public void AssetBundleDownload_LeavesEveryBundleCached_SoTheyLoadByPath()
+    {
+        UseVersionDatabases(1, "Sound/BGM/BGM_Title");
+        Serve("1.zip", ZipOfBundles("Sound/BGM/BGM_Title.wav"));
+        DownloadScene scene = new DownloadScene(m_Server.Url);
+        RunUntil(() => scene.relaunch.activeSelf || scene.errorPivot.activeSelf);
+
+        Type type = typeof(DDAssetBundle).Assembly.GetType("DDAssetBundleDownload");
+        Assert.True((bool)type.GetMethod("IsAssetBundeVersionDownloaded").Invoke(null, null));
+        System.Collections.IEnumerator load = (System.Collections.IEnumerator)type.GetMethod("LoadAssetBundle").Invoke(null, new object[] { null });
+        while (load.MoveNext()) { }
+        Assert.IsType<AudioClip>(DDAssetBundle.Load("Sound/BGM/BGM_Title"));
     }
 
     [Fact]
