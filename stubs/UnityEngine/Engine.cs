@@ -1,7 +1,7 @@
 // Stand-in for the Unity player's frame loop (the Engine class is the stand-in's own, the host's
 // handle on it), with the engine's Time, Application, Debug, Input, Screen and SystemInfo. A frame
 // runs Start, FixedUpdate, Update, due Invokes, coroutines, LateUpdate, end-of-frame coroutines,
-// deferred Destroy, scene loads and, after Application.Quit, OnApplicationQuit, with a fixed time step so runs repeat exactly.
+// deferred Destroy, scene loads and, after Application.Quit, OnApplicationQuit and the PlayerPrefs write, with a fixed time step so runs repeat exactly.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -80,6 +80,7 @@ namespace UnityEngine
             {
                 s_QuitNotified = true;
                 foreach (var mb in Behaviours()) if (mb.m_Awoken && !mb.m_Destroyed) Call(mb, "OnApplicationQuit", null, false);
+                PlayerPrefs.Save();
             }
         }
         static bool s_QuitNotified;

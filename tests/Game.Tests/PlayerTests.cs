@@ -53,6 +53,19 @@ public class PlayerTests : EngineTest
 	}
 
 	[Fact]
+	public void PrefsSetInTheGameAreWrittenWhenItQuits_AndTheNextStartReadsThem()
+	{
+		using (Program.Start())
+		{
+			Assert.True(UI.ResourceManager.MainUIState.LuaDoString("PlayerPrefs.SetInt('NewTaskStep_1', 2) GameQuit()"));
+			Engine.Frame();
+		}
+		Engine.Reset();
+		using (Program.Start())
+			Assert.True(UI.ResourceManager.MainUIState.LuaDoString("assert(PlayerPrefs.GetInt('NewTaskStep_1') == 2)"));
+	}
+
+	[Fact]
 	public void AMemoryHackOnAnObscuredValueQuitsTheGameWhichSavesOnItsWayOut()
 	{
 		using (Program.Start())
