@@ -127,14 +127,13 @@ namespace CodeStage.AntiCheat.Detectors
         static ObscuredCheatingDetector instance;
         Action onDetected;
 
+        /// <summary>Starts the detector; while one runs, a second start leaves it and its callback as they are.</summary>
         public static void StartDetection(Action callback)
         {
-            if (instance == null)
-            {
-                GameObject go = new GameObject("Obscured Cheating Detector");
-                DontDestroyOnLoad(go);
-                instance = go.AddComponent<ObscuredCheatingDetector>();
-            }
+            if (instance != null) return;
+            GameObject go = new GameObject("Obscured Cheating Detector");
+            DontDestroyOnLoad(go);
+            instance = go.AddComponent<ObscuredCheatingDetector>();
             instance.onDetected = callback;
         }
 
@@ -166,14 +165,13 @@ namespace CodeStage.AntiCheat.Detectors
         // A speed hack makes the process's monotonic clock run apart from the system's wall clock.
         static double SystemSeconds() { return DateTime.UtcNow.Ticks / (double)TimeSpan.TicksPerSecond; }
 
+        /// <summary>Starts the detector; while one runs, a second start leaves it and its settings as they are.</summary>
         public static void StartDetection(Action callback, float checkInterval, int maxFalsePositives)
         {
-            if (instance == null)
-            {
-                GameObject go = new GameObject("Speed Hack Detector");
-                DontDestroyOnLoad(go);
-                instance = go.AddComponent<SpeedHackDetector>();
-            }
+            if (instance != null) return;
+            GameObject go = new GameObject("Speed Hack Detector");
+            DontDestroyOnLoad(go);
+            instance = go.AddComponent<SpeedHackDetector>();
             instance.onDetected = callback;
             instance.interval = checkInterval;
             instance.maxFalsePositives = maxFalsePositives;

@@ -16,8 +16,9 @@ public abstract class EngineTest : IDisposable
         Application.persistentDataPath = PersistentDir;
         Directory.CreateDirectory(PersistentDir);
         Engine.Reset();
-        // A run of the game starts with no data singletons and no battle record.
+        // A run of the game starts with no data singletons, no battle record and no cheat detected.
         Singleton.DisposeAllSingletonObject();
+        GameInit.IsDetected = false;
         const System.Reflection.BindingFlags Static = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static;
         typeof(GameManager).GetField("st_Instance", Static).SetValue(null, null);
         // DDGameConfig counts its copies per process, as a game has one start.

@@ -66,7 +66,7 @@ public class PlayerTests : EngineTest
 	}
 
 	[Fact]
-	public void AMemoryHackOnAnObscuredValueQuitsTheGameWhichSavesOnItsWayOut()
+	public void AMemoryHackOnAnObscuredValueQuitsTheGameWithoutSavingOnItsWayOut()
 	{
 		using (Program.Start())
 		{
@@ -81,9 +81,11 @@ public class PlayerTests : EngineTest
 			GameManager.getInstance().Integration = (CodeStage.AntiCheat.ObscuredTypes.ObscuredInt)boxed;
 			int iRead = GameManager.getInstance().Integration;
 
+			// GameInit's handler, still in force after DDGame started the detectors again, marks the detection.
 			Assert.True(Engine.QuitRequested);
+			Assert.True(GameInit.IsDetected);
 			Engine.Frame();
-			Assert.True(File.Exists(Path.Combine(PersistentDir, "save.dat")));
+			Assert.False(File.Exists(Path.Combine(PersistentDir, "save.dat")));
 		}
 	}
 }
