@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's asset and storage services: Resources and TextAsset (files under
+// Stand-in for the Unity engine's asset and storage services: Resources and TextAsset (files, typed by extension, under
 // Assets/Resources), PlayerPrefs (kept in a file under Application.persistentDataPath), WWW/WWWForm
 // (real HTTP and file://), AssetBundle (a zip of named assets, typed by extension), Caching, and the Android bridge
 // (AndroidJavaClass: there is no Java platform here, so calls are recorded and answer nothing).
@@ -39,11 +39,21 @@ namespace UnityEngine
 
         public static Object Load(string path) { return Load(path, typeof(Object)); }
         public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
-        /// <summary>A file under Assets/Resources is a TextAsset; a prefab is its registered or blank object; other assets are blank ones named after the path.</summary>
+        /// <summary>
+        /// A file under Assets/Resources is typed by its extension as a bundle's entry is: a sound, texture,
+        /// material or clip file is a blank asset of its kind, any other a TextAsset; a prefab is its registered
+        /// or blank object; other assets are blank ones named after the path.
+        /// </summary>
         public static Object Load(string path, Type type)
         {
             var file = FindFile(path);
-            if (file != null && (type == typeof(Object) || type == typeof(TextAsset)))
+            var kind = file == null ? null : AssetBundle.KindOf(file);
+            if (kind != null && kind != typeof(TextAsset) && kind != typeof(GameObject))
+            {
+                if (!type.IsAssignableFrom(kind)) return null;
+                type = kind;
+            }
+            else if (file != null && (type == typeof(Object) || type == typeof(TextAsset)))
                 return new TextAsset(File.ReadAllBytes(file)) { name = Path.GetFileName(path) };
             if (type == typeof(TextAsset)) return null;
             if (type == typeof(Object) || type == typeof(GameObject)) return Engine.Prefab(path);
@@ -271,7 +281,7 @@ namespace UnityEngine
                 || k.StartsWith(name + ".", StringComparison.OrdinalIgnoreCase));
         }
         /// <summary>What an entry is, by its file extension: a prefab, a material, a texture, a sound, a clip, or else text.</summary>
-        static Type KindOf(string key)
+        internal static Type KindOf(string key)
         {
             switch (Path.GetExtension(key).ToLowerInvariant())
             {

@@ -53,6 +53,18 @@ public class PlayerTests : EngineTest
 	}
 
 	[Fact]
+	public void TheBootLoadsEveryMusicTrackAndPlaysTheTitle()
+	{
+		using (Program.Start())
+		{
+			SoundListener sound = SoundListener.instance;
+			Assert.All(sound.m_BGMClipList, Assert.NotNull);
+			Assert.Equal("BGM_Title", sound.m_BGMAudio.clip.name);
+			Assert.True(sound.m_BGMAudio.isPlaying);
+		}
+	}
+
+	[Fact]
 	public void PrefsSetInTheGameAreWrittenWhenItQuits_AndTheNextStartReadsThem()
 	{
 		using (Program.Start())
