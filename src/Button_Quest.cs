@@ -106,9 +106,16 @@ public class Button_Quest : Actor {
 		CLogger.Log("start QuestReward");
 	}
 	
+	/// <summary>
+	/// A claim of the quest screen's get-all is counted there, which reloads the list after its
+	/// last; a claim of this row alone reloads it now.
+	/// </summary>
 	public void EndReward() {
 		CLogger.Log("end QuestReward");
-		MonoSingleton<UI_Quest>.instance.UpdateQuestList();
+		if(MonoSingleton<UI_Quest>.instance.IsGettingAll)
+			MonoSingleton<UI_Quest>.instance.EndReward();
+		else
+			MonoSingleton<UI_Quest>.instance.UpdateQuestList();
 	}
 	
 	public uint m_ID { get; set; }	

@@ -232,7 +232,8 @@ public class UI_Quest : MonoSingleton<UI_Quest>
 
     List<uint> _questIds;    
     /// <summary>
-    /// Rebuilds the id list from scratch, taking only buttons whose IsReward is true.
+    /// Rebuilds the id list from scratch, taking only buttons whose IsReward is true, and claims
+    /// the ready ones.
     /// </summary>
     public void ClickGetAll()
     {
@@ -245,6 +246,24 @@ public class UI_Quest : MonoSingleton<UI_Quest>
                 CLogger.Log("quest ID = " + m_UseQuestButton_List[i].m_ID);
             }
         }
+
+        // A row offers its reward until its quest is cleared; only the quests the player has
+        // ready are claimed, each by its own row, whose claim ends in EndReward here.
+        _questIds.RemoveAll(id => !MonoSingleton<DDPlayer>.instance.DD_Quest_Data[id].IsReward);
+        BeginReward();
+        foreach (Button_Quest button in m_UseQuestButton_List.ToArray())
+        {
+            if (_questIds.Contains(button.m_ID))
+                button.ClickRewardButton();
+        }
+    }
+
+    /// <summary>
+    /// True while get-all claims its quests.
+    /// </summary>
+    public bool IsGettingAll
+    {
+        get { return _questIds != null && _questIds.Count > 0; }
     }
 
     public void BeginReward()
