@@ -91,6 +91,8 @@ public class IAPManager : MonoBehaviour
         print("chuuuuuuuuuuuuuuuuuuuuuuuuuuuuuuuuu");
         MainUIState.PushArg(data);
         MainUIState.CallFunc("Game_BuyDiamondSuccess", 0);
+        if (MonoSingleton<UI_CashShop>.isCreated)
+            MonoSingleton<UI_CashShop>.instance.PaymentSuccess(data);
     }
 
     public void Ourpalm_PaymentFail(string data)

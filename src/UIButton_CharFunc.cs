@@ -89,10 +89,15 @@ public class UIButton_CharFunc : MonoBehaviour, IBackgroundFocusListener {
 	}
 	
 	/// <summary>
-	/// A cash price is paid through the platform's billing; the order names the character's id.
+	/// As BuyGold, with the cash price paid from the player's cash, the crystals (DDPlayer.cash)
+	/// that real money buys in the cash shop.
 	/// </summary>
 	public void BuyCash() {
-		IAPManager.GetInstance().ToPay(m_TargetCharacter.m_CharacterInfo.id.ToString(), ((int)m_iPay).ToString(), "RMB", m_TargetCharacter.m_CharacterInfo.name, "1", string.Empty, string.Empty);
+		MonoSingleton<DDPlayer>.instance.VerifyPurchase((uint)CurrencyType.Gems, delegate {
+			MonoSingleton<DDPlayer>.instance.SubtractResources(CurrencyType.Gems, m_iPay);
+			m_TargetCharacter.Purchase();
+			MonoSingleton<UI_CharacterSelect>.instance.UpdateInfo();
+		}, m_TargetCharacter.m_CharacterInfo.name, m_iPay, null);
 	}
 	
 	/// <summary>

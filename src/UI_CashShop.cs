@@ -1,8 +1,9 @@
 // The game's own UI_CashShop (missing from the first commit), written from its callers: the shop
 // that the message box holds (MessageBoxController.m_CashShopUI). It opens on a tab (gold, crystal
 // or ticket), fills its Button_LobbyShop rows with that tab's items, and buys an item: one paid in
-// cash goes to the billing channel (IAPManager.ToPay, answered to the Lua UI), any other is paid
-// from the player's resources after the confirm box and adds chargeCnt of the tab's currency.
+// cash goes to the billing channel (IAPManager.ToPay) and adds chargeCnt of the tab's currency once
+// the channel reports it paid, any other is paid from the player's resources after the confirm box
+// and adds chargeCnt of the tab's currency.
 using UnityEngine;
 
 public class UI_CashShop : MonoSingleton<UI_CashShop>
@@ -69,6 +70,26 @@ public class UI_CashShop : MonoSingleton<UI_CashShop>
 
 		// A player who cannot pay gets no confirm box and nothing is bought.
 		MonoSingleton<DDPlayer>.instance.VerifyPurchase((uint)payment, delegate { _GiveItem(info); }, info.itemName, info.price, null);
+	}
+
+	/// <summary>
+	/// The billing channel's answer to a paid order (IAPManager.Ourpalm_PaymentSuccess): the item
+	/// whose purchase code it names adds its chargeCnt of its tab's currency.
+	/// </summary>
+	public void PaymentSuccess(string purchaseCode)
+	{
+		DDPlayer player = MonoSingleton<DDPlayer>.instance;
+		for( ShopType type = ShopType.Gold; type <= ShopType.Ticket; type++ )
+		{
+			foreach( LobbyShopButtonInfo info in _GetItemList(type) )
+			{
+				if( info.purchaseCode != purchaseCode )
+					continue;
+				CurrencyType goods = _GetGoodsCurrency(type);
+				player.UpdateResources(goods, player.GetCurrencyValue(goods) + info.chargeCnt);
+				return;
+			}
+		}
 	}
 
 	void _GiveItem(LobbyShopButtonInfo info)

@@ -79,9 +79,9 @@ function Game_ConsumptionDiamond2(amount)
 	return true
 end
 
--- The payment answer carries the diamonds bought.
+-- The payment answer names the product paid for; the screen that ordered it grants what it
+-- bought (the lobby's cash shop its crystals), so the purse here is only saved.
 function Game_BuyDiamondSuccess(data)
-	Player.diamond = Player.diamond + (tonumber(data) or 0)
 	MainGameFileSave()
 end
 
