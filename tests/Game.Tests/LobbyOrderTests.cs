@@ -1,0 +1,190 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// What the lobby's buttons grant: a crystal pack paid through billing and a character bought at
+/// its cash price, get-all on the quest screen, and the set's name on the hero screen, through
+/// src's own screens on the engine loop, with a harmless mistake changing nothing.
+/// </summary>
+public class LobbyOrderTests : EngineTest
+{
+	public LobbyOrderTests()
+	{
+		Singleton.DisposeAllSingletonObject();
+		LobbyHost.RegisterPrefabs();
+	}
+
+	public override void Dispose()
+	{
+		if (MonoSingleton<UI_CharacterEquip>.isCreated) MonoSingleton<UI_CharacterEquip>.instance.gameObject.SetActive(false);
+		Singleton.DisposeAllSingletonObject();
+		base.Dispose();
+	}
+
+	/// <summary>The character list with its pooled entries and their action buttons.</summary>
+	static UI_CharacterSelect MakeCharacterList()
+	{
+		Engine.RegisterPrefab("Prefabs/UI/UIButton_CharacterSelect", go =>
+		{
+			UIButton_CharacterSelect entry = go.AddComponent<UIButton_CharacterSelect>();
+			entry.m_SkillToolTip = LobbyHost.Add<SkillToolTip>(go, "SkillTip");
+			entry.m_SkillToolTip.m_Label = LobbyHost.Add<UILabel>(go, "SkillTipLabel");
+			entry.m_AbilityToolTip = LobbyHost.Add<SkillToolTip>(go, "AbilityTip");
+			entry.m_AbilityToolTip.m_Label = LobbyHost.Add<UILabel>(go, "AbilityTipLabel");
+			entry.m_MainButton = LobbyHost.Add<UISprite>(go, "Main");
+			entry.m_MainButton.gameObject.AddComponent<UIButton>();
+			GameObject buttons = LobbyHost.Child(go, "Buttons");
+			entry.m_ButtonList = Enumerable.Range(0, (int)CHARSELECT_BUTTONSTATE_.COUNT).Select(i =>
+			{
+				UISprite spr = LobbyHost.Add<UISprite>(buttons, ((CHARSELECT_BUTTONSTATE_)i).ToString());
+				spr.gameObject.AddComponent<UIButton>();
+				LobbyHost.Add<UILabel>(spr.gameObject, "Label");
+				UIButton_CharFunc button = spr.gameObject.AddComponent<UIButton_CharFunc>();
+				button.m_Func = (CHARSELECT_BUTTONSTATE_)i;
+				return button;
+			}).ToArray();
+			LobbyHost.Widgets(entry);
+		});
+		ObjectSpawner.CreateObjectPool<UIButton_CharacterSelect>("Prefabs/UI/UIButton_CharacterSelect", 0, "UIButton_CharacterSelect");
+
+		GameObject root = new GameObject("UI_CharacterSelect");
+		root.SetActive(false);
+		UI_CharacterSelect list = root.AddComponent<UI_CharacterSelect>();
+		list.m_ButtonPivot = LobbyHost.Add<UIGrid>(LobbyHost.Add<UIScrollView>(root, "ScrollView").gameObject, "Grid");
+		root.SetActive(true);
+		return list;
+	}
+
+	static UIButton_CharFunc Shown(UI_CharacterSelect list, string strName)
+	{
+		UIButton_CharacterSelect entry = list.m_ButtonPivot.GetComponentsInChildren<UIButton_CharacterSelect>().Single(e => e.m_NameLabel.text == strName);
+		return entry.m_ButtonList.Single(b => b.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void APaidCrystalPackFillsThePurseThatBuysACharacterAtItsCashPrice()
+	{
+		using (Program.Start())
+		{
+			DDPlayer player = MonoSingleton<DDPlayer>.instance;
+			player.LoadBuyCharacterInfo();
+			LobbyHost.MakeParty(501);
+			DDPlayerCharacter smith = Singleton<DDGameDataParser>.instance.CreatePlayerCharacter(504, 1);
+			player.m_HoldsCharacterList.Add(504, smith);
+			player.m_PlayerInfo.level = 5;
+			MessageBoxController box = LobbyHost.MakeMessageBox();
+			UI_CashShop shop = box.m_CashShopUI;
+			shop.m_CrystalItemList = new[] { new LobbyShopButtonInfo { itemName = "Crystals", bonusDesc = "", iconName = "Icon_Crystal", paymentID = (int)CurrencyType.Cash, price = 6f, chargeCnt = 130, purchaseCode = "2001" } };
+			Button_LobbyShop row = LobbyHost.Add<Button_LobbyShop>(shop.gameObject, "Row0");
+			row.m_MainButton = row.gameObject.AddComponent<UIButton>();
+			row.m_MainButton.onClick.Add(new EventDelegate(row.BuyItem));
+			LobbyHost.Widgets(row);
+			shop.m_ButtonList = new[] { row };
+			UI_CharacterSelect list = MakeCharacterList();
+			Engine.Frame();
+			int iOrders = Billing.Orders.Length;
+
+			// The Smith is still locked at level 5, so it is offered at its cash price: 123 crystals, and the purse is empty.
+			Assert.Equal("BuyCash", Shown(list, "Smith").name);
+			LobbyHost.Click(Shown(list, "Smith"));
+			Assert.False(box.m_MessageBoxPopup.activeSelf);
+			Assert.False(smith.isPurchased);
+
+			// A pack of 130 crystals for 6 RMB is ordered; it gives nothing until billing reports it paid.
+			shop.UpdateCrystalItem();
+			LobbyHost.Click(row);
+			Assert.Equal(iOrders + 1, Billing.Orders.Length);
+			Assert.Equal(0L, player.m_PlayerInfo.cash);
+			Assert.True(Billing.Pay("2001"));
+			Assert.Equal(130L, player.m_PlayerInfo.cash);
+			Assert.True(UI.ResourceManager.MainUIState.LuaDoString("assert(Player.diamond == 0)"));
+
+			LobbyHost.Click(Shown(list, "Smith"));
+			Assert.Contains("123", box.m_MessageLabel.text);
+			box.ClickOK();
+			Assert.True(smith.isPurchased);
+			Assert.Equal(7L, player.m_PlayerInfo.cash);
+			Assert.Equal("JoinParty", Shown(list, "Smith").name);
+			Assert.Equal(iOrders + 1, Billing.Orders.Length);
+			Assert.Empty(Engine.Errors);
+		}
+	}
+
+	static void SetQuest(uint id, bool bCleared, bool bReward)
+	{
+		MonoSingleton<DDPlayer>.instance.DD_Quest_Data[id] = new DDPlayer.DD_QUEST_INFO { IsCleared = bCleared, Type = UI_Quest.QuestTap.Event, IsReward = bReward };
+	}
+
+	static string[] Titles(UI_Quest quest)
+	{
+		return quest.m_GridPivot.GetComponentsInChildren<Button_Quest>().Select(b => b.Title.text).ToArray();
+	}
+
+	[Fact]
+	public void GetAllClaimsEachReadyQuestAsItsRowWouldAndThenReloadsTheList()
+	{
+		DDPlayer player = MonoSingleton<DDPlayer>.instance;
+		player.m_PlayerInfo.coin = 100;
+		SetQuest(1, false, false);
+		SetQuest(2, false, false);
+		SetQuest(3, true, false);
+		SetQuest(4, false, false);
+		player.EventQuestList.AddRange(new uint[] { 1, 2, 4 });
+		player.ClearQuestList.Add(3);
+		Engine.RegisterPrefab("Prefabs/UI/Button_Quest", go => LobbyHost.Widgets(go.AddComponent<Button_Quest>()));
+		ObjectSpawner.CreateObjectPool<Button_Quest>("Prefabs/UI/Button_Quest", 0, "Button_Quest");
+		UI_Quest quest = new GameObject("UI_Quest").AddComponent<UI_Quest>();
+		LobbyHost.Widgets(quest);
+		quest.m_GridPivot = LobbyHost.Add<UIGrid>(quest.gameObject, "Grid");
+		quest.m_ScrollBar = LobbyHost.Add<UIScrollBar>(quest.gameObject, "ScrollBar");
+		quest.m_GetAllButtonPivot.AddComponent<UIButton>().onClick.Add(new EventDelegate(quest.ClickGetAll));
+		quest.Close();
+		quest.OpenQuest();
+		Engine.Frame();
+
+		// Nothing is ready: get-all claims nothing.
+		LobbyHost.Click(quest.m_GetAllButtonPivot);
+		Assert.Equal(100L, player.m_PlayerInfo.coin);
+		Assert.Equal(new[] { "First steps", "Coin collector", "Ogre hunter", "Regular" }, Titles(quest));
+
+		// "First steps" (500 gold) and "Ogre hunter" (1000 gold) are ready.
+		SetQuest(1, false, true);
+		SetQuest(4, false, true);
+		quest.UpdateQuestList();
+		LobbyHost.Click(quest.m_GetAllButtonPivot);
+		Assert.Equal(1600L, player.m_PlayerInfo.coin);
+		Assert.True(player.DD_Quest_Data[1].IsCleared && player.DD_Quest_Data[4].IsCleared);
+		Assert.False(player.DD_Quest_Data[2].IsCleared);
+		Assert.Equal(new[] { "Coin collector", "Regular", "First steps", "Ogre hunter" }, Titles(quest));
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void TheHeroScreenNamesTheSetOnceItsThirdPieceIsOn()
+	{
+		MonoSingleton<DDInventory>.instance.LoadSetItemInfo();
+		DDPlayerCharacter knight = LobbyHost.MakeParty(501)[0];
+		UI_Inventory_Main inven = LobbyHost.MakeInventoryMain(30);
+		LobbyHost.AddToInventory(35111, 1, 1);
+		LobbyHost.AddToInventory(35121, 1, 2);
+		LobbyHost.AddToInventory(35131, 1, 3);
+		UI_CharacterEquip screen = LobbyHost.MakeCharacterEquip();
+		UI_Inventory_ItemInfo info = inven.m_ItemInfoWindow;
+		info.m_MountSprite.gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(info.Mount));
+		Engine.Frame();
+		inven.SortDefault();
+
+		// Each piece's icon opens the item panel, whose mount button puts it on.
+		foreach (string strIcon in new[] { "Icon_Armor05", "Icon_Helm05", "Icon_Sword05" })
+		{
+			Assert.False(screen.m_SetItemPivot.activeSelf);
+			LobbyHost.Click(LobbyHost.InventoryIcons(inven).Single(icon => icon.m_EquipIconSpr.spriteName == strIcon));
+			LobbyHost.Click(info.m_MountSprite);
+		}
+		Assert.Equal(40001, knight.m_EquipSystem.m_SetAbility.m_AbilityInfo.id);
+		Assert.True(screen.m_SetItemPivot.activeSelf);
+		Assert.Equal("Crusader Set", screen.m_SetNameLabel.text);
+		Assert.Empty(Engine.Errors);
+	}
+}
