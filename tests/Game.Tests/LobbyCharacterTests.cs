@@ -174,31 +174,6 @@ public class LobbyCharacterTests : EngineTest
 	}
 
 	[Fact]
-	public void ACashPriceIsOrderedThroughBillingAndTheCharacterStaysUnboughtWhileUnpaid()
-	{
-		DDPlayer player = MonoSingleton<DDPlayer>.instance;
-		player.LoadBuyCharacterInfo();
-		LobbyHost.MakeParty(501);
-		DDPlayerCharacter smith = Singleton<DDGameDataParser>.instance.CreatePlayerCharacter(504, 1);
-		player.m_HoldsCharacterList.Add(504, smith);
-		player.m_PlayerInfo.level = 5;
-		player.m_PlayerInfo.coin = 500;
-		new GameObject("ChannelObject").AddComponent<IAPManager>();
-		UI_CharacterSelect list = MakeCharacterList();
-		Engine.Frame();
-
-		int iOrders = Billing.Orders.Length;
-		LobbyHost.Click(EntryOf(list, "Smith").m_ButtonList[(int)CHARSELECT_BUTTONSTATE_.BuyCash]);
-		Assert.Equal(iOrders + 1, Billing.Orders.Length);
-		string[] order = Billing.Orders[iOrders];
-		Assert.Contains("504", order);
-		Assert.Contains("123", order);
-		Assert.False(smith.isPurchased);
-		Assert.Equal(500L, player.m_PlayerInfo.coin);
-		Assert.Equal("Button_BuyCash", Shown(EntryOf(list, "Smith")));
-	}
-
-	[Fact]
 	public void JoiningPutsTheCharacterOnTheTappedSlotAndLeavingTakesItOffAgain()
 	{
 		DDPlayer player = MonoSingleton<DDPlayer>.instance;

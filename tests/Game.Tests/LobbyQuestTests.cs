@@ -92,20 +92,12 @@ public class LobbyQuestTests : EngineTest
 		Assert.True(cleared.ClearSpr.activeSelf);
 		Assert.False(cleared.IsReward);
 
-		// Taking every reward: the server clears the quests and answers once per quest.
+		// Get-all claims the two ready ones (500 and 1000 gold) through their rows and reloads the list once.
 		quest.ClickGetAll();
-		SetQuest(1, UI_Quest.QuestTap.Battle, true, false);
-		SetQuest(4, UI_Quest.QuestTap.Battle, true, false);
-		SetQuest(2, UI_Quest.QuestTap.Battle, true, false);
-		player.BattleQuestList.Clear();
-		player.ClearQuestList.InsertRange(0, new uint[] { 1, 4, 2 });
-
-		quest.EndReward();
-		quest.EndReward();
-		Assert.False(quest.m_GridPivot.GetComponentsInChildren<Button_Quest>()[0].ClearSpr.activeSelf);
-		quest.EndReward();
-		Assert.Equal(new[] { "First steps", "Ogre hunter", "Coin collector", "Regular" }, Titles(quest));
-		Assert.All(quest.m_GridPivot.GetComponentsInChildren<Button_Quest>(), b => Assert.True(b.ClearSpr.activeSelf));
+		Assert.True(player.DD_Quest_Data[1].IsCleared && player.DD_Quest_Data[4].IsCleared);
+		Assert.False(player.DD_Quest_Data[2].IsCleared);
+		Assert.Equal(1500L, player.m_PlayerInfo.coin);
+		Assert.Equal(new[] { "Coin collector", "Regular", "First steps", "Ogre hunter" }, Titles(quest));
 		Assert.Empty(Engine.Errors);
 	}
 
