@@ -64,7 +64,10 @@ public static class InGameScene
 		Wire(Add<UI_TimeOutCount>(Root, "UI_TimeOutCount")).gameObject.AddComponent<Animation>();
 		Wire(Add<UI_TargetMonsterIcon>(Root, "UI_TargetMonsterIcon")).gameObject.AddComponent<Animation>();
 		Wire(Add<InGameUIController>(Root, "InGameUIController"));
-		Wire(Add<UI_SkillGage>(Root, "UI_SkillGage")).gameObject.AddComponent<Animation>();
+		UI_SkillGage gage = Wire(Add<UI_SkillGage>(Root, "UI_SkillGage"));
+		gage.gameObject.AddComponent<Animation>();
+		// The skill button hands its click to DragChangeChar, which fires the hero's weapon skill.
+		gage.skillButton.AddComponent<UIButton>().onClick.Add(new EventDelegate(Add<DragChangeChar>(Root, "DragChangeChar"), "toUseWeaponSkill"));
 
 		if (bTutorial)
 		{

@@ -123,6 +123,11 @@ public static class Prefabs
 		Engine.RegisterPrefab("Prefabs/Equip/Weapon", go => go.AddComponent<DDWeapon>());
 		Engine.RegisterPrefab("Prefabs/Equip/Head", go => go.AddComponent<DDEquip>());
 		Engine.RegisterPrefab("Prefabs/Equip/Body", go => go.AddComponent<DDEquip>());
+		// The tutorial's fixed gear: a set's head and body share one prefab; its weapon has its own.
+		foreach (string strSet in new[] { "Knight_Rare2", "Thief_Rare1", "Archer_rare1" })
+			Engine.RegisterPrefab("prefabs/TutorialEquip/" + strSet, go => go.AddComponent<DDEquip>());
+		foreach (string strWeapon in new[] { "Knight_Rare2_Weapon", "Thief_rare1_weapon", "archer_rare1_bow" })
+			Engine.RegisterPrefab("prefabs/TutorialEquip/" + strWeapon, go => go.AddComponent<DDWeapon>());
 		Engine.RegisterPrefab("Prefabs/Pet/Pet", go =>
 		{
 			DDPet pet = go.AddComponent<DDPet>();

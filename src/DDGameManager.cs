@@ -1438,7 +1438,7 @@ public class DDGameManager : MonoSingleton<DDGameManager>
 		{
 			DDPlayerCharacter attChar = _CreateTutorialCharacter(makePartyParam[nCharIndex], iMaxLevel, iEquipTexturePath[nCharIndex]);
 
-			MonoSingleton<DDPlayer>.instance.m_charSlotNumber[nCharIndex] = (uint)makePartyParam[nCharIndex].ID;
+			MonoSingleton<DDPlayer>.instance.m_charSlotNumber.Add((uint)makePartyParam[nCharIndex].ID);
 			playerCharacter[nCharIndex] = attChar;
 		}
 
@@ -1701,6 +1701,10 @@ public class DDGameManager : MonoSingleton<DDGameManager>
 	public void InitGameManager_Tutorial()
 	{
 		_LoadTutorialStageInfo();
+
+		// On a first start the player has no party yet: the tutorial plays with its own.
+		if (MonoSingleton<DDPlayer>.instance.m_charSlotNumber.Count == 0)
+			_CreateTutorialParty();
 
 		// 파티 시스템의 초기화를 한번에 할 수 있도록 InitPartySystem를 호출해준다.
 		m_Party.InitPartySystem();

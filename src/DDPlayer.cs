@@ -550,6 +550,10 @@ public class DDPlayer : MonoSingleton<DDPlayer>
             body.Mount(player);
             player.IEquipList[(int)DDEQUIPPART_.BODY_] = body;
         }
+
+        // The character's own weapon skill (none for a character without one).
+        if (player.m_CharacterInfo.weaponSkillNumber != 0)
+            LoadSkill(player, player.m_CharacterInfo.weaponSkillNumber);
     }
 
     public DDAbility LoadSkill(DDPlayerCharacter character, int iSkillID)

@@ -456,8 +456,7 @@ public class StatePC_Foward : IState<DDPartySystem, VIEWMODE__> {
             bRisingGravity = false;
         }
 
-        // Gravity keeps accumulating while grounded, but fYMove is forced to 0 then; a jump
-        // overwrites the speed with 15.
+        // Runs only while airborne; a jump overwrites the speed with 15.
         m_fYSpeed -= m_fGravityForce * Time.smoothDeltaTime;
     }
 
@@ -515,6 +514,8 @@ public class StatePC_Foward : IState<DDPartySystem, VIEWMODE__> {
         m_bSideMoveEnable = true;
         _OriginValueSave();
         _RestoreValue();
+        // The run forward is _MoveHorizontal's; a jump adds only its rise and fall.
+        m_bIsForwardRun = false;
         m_Entity.tagEnable = true;
         m_Entity.transform.rotation = Quaternion.identity; 
         if(MonoSingleton<AutoPartyController>.isCreated == true)
@@ -701,6 +702,11 @@ public class StatePC_Foward : IState<DDPartySystem, VIEWMODE__> {
         _UpdateSpeedScale();
         _CalculateSideMaxDistance();
         _MoveHorizontal();
+        // A jump rises and falls from the road the party ran on.
+        if (m_bIsGround)
+            m_fGroundHeight = m_Entity.transform.position.y;
+        else
+            _AddYForce();
     }
 
     public override void LateState()

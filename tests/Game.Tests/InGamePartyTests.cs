@@ -1,0 +1,116 @@
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The party in a run started as the player starts the game: the jump of the forward run, the
+/// weapon skill of a party made from the Lua lobby, and the tutorial's own party on a first start.
+/// </summary>
+public class InGamePartyTests : EngineTest
+{
+	/// <summary>The Lua lobby hands over the Crusader, puts it in the party and starts stage 3; the mission window closes.</summary>
+	static DDGameManager EnterStage()
+	{
+		Assert.True(UI.ResourceManager.MainUIState.LuaDoString(
+			"local ba = WriteByteArray() ba:WriteInt(1) ba:WriteInt(501) ba:WriteUTF('Knight') ba:WriteInt(10) " +
+			"InitGamePlayerData(ba) PlayBattle(501) TestStartBattle(3)"));
+		for (int i = 0; i < 300 && Application.loadedLevelName != "MainGame"; i++)
+			Engine.Frame();
+		Engine.RunFrames(2);
+		DDGameManager stage = Object.FindObjectOfType<DDGameManager>();
+		stage.UIResumeGame();
+		RunSeconds(0.5f);
+		return stage;
+	}
+
+	[Fact]
+	public void ASwipeUpJumpsTheHeroOffTheRoadAndItLandsWhileTheRunGoesOnAtItsPace()
+	{
+		using (Program.Start())
+		{
+			EnterStage();
+			Transform party = DDPartySystem.system.transform;
+			Assert.Equal(0f, party.position.y);
+
+			// A press, then the finger moves up 40 pixels.
+			Input.mousePosition = new Vector3(Screen.width / 2, Screen.height / 2, 0);
+			Input.MouseDown.Add(0);
+			Input.MouseHeld.Add(0);
+			Engine.Frame();
+			Input.ClearFrame();
+			Input.mousePosition += new Vector3(0, 40, 0);
+			Engine.Frame();
+			Input.MouseHeld.Clear();
+
+			// Up at 15 against a gravity of 50: at the top, nine frames on, 2.5 high, while the
+			// party runs 8 a second forward, as on the road; down again nine frames later.
+			float fZ = party.position.z;
+			Engine.RunFrames(9);
+			Assert.Equal(2.5f, party.position.y, 3);
+			Assert.Equal(fZ + 8f * 9 * Engine.FrameStep, party.position.z, 3);
+			Engine.RunFrames(10);
+			Assert.Equal(0f, party.position.y);
+			Assert.True(DDPartySystem.system.m_State_Foward.IsGround());
+			Assert.Empty(Engine.Errors);
+		}
+	}
+
+	[Fact]
+	public void APartyMadeFromTheLuaLobbyHasItsWeaponSkillWhichTheSkillButtonFiresOnceTheGaugeIsFull()
+	{
+		using (Program.Start())
+		{
+			EnterStage();
+			DDPlayerCharacter hero = DDPartySystem.system.activeCharacter;
+			Assert.Equal(10101, hero.m_SpecifyWeaponSkill.m_AbilityInfo.id);
+			UI_SkillGage gage = Object.FindObjectOfType<UI_SkillGage>();
+			Assert.Equal("Skill_HolySlash", gage.m_UniqueSkillIcon.spriteName);
+
+			// Not full: the button does nothing.
+			gage.skillButton.SendMessage("OnClick");
+			Assert.False(hero.m_SpecifyWeaponSkill.activateSkill);
+
+			hero.SkillGageFull();
+			Assert.Equal(1f, gage.m_Gage.fillAmount);
+			gage.skillButton.SendMessage("OnClick");
+			Assert.True(hero.m_SpecifyWeaponSkill.activateSkill);
+			Assert.Equal(0, hero.skillGage);
+			RunSeconds(6f);
+			Assert.False(hero.m_SpecifyWeaponSkill.activateSkill);
+			Assert.Empty(Engine.Errors);
+		}
+	}
+
+	[Fact]
+	public void AFirstStartsTutorialPlaysWithItsOwnPartyThroughItsFirstSteps()
+	{
+		using (Program.Start())
+		{
+			Assert.Empty(MonoSingleton<DDPlayer>.instance.m_charSlotNumber);
+			new GameObject("GameStart").AddComponent<GameStart>().startTutorial();
+			for (int i = 0; i < 300 && Object.FindObjectOfType<TutorialManager>() == null; i++)
+				Engine.Frame();
+			TutorialManager tutorial = Object.FindObjectOfType<TutorialManager>();
+			Assert.NotNull(tutorial);
+
+			// The tutorial's party: the Crusader, the Rogue and the Hunter at level 90 in their
+			// fixed gear, each with its weapon skill.
+			DDPartySystem party = DDPartySystem.system;
+			Assert.Equal(new uint[] { 501, 502, 503 }, MonoSingleton<DDPlayer>.instance.m_charSlotNumber.ToArray());
+			DDPlayerCharacter hero = party.activeCharacter;
+			Assert.Equal(501u, hero.m_iCharID);
+			Assert.Equal(90, (int)hero.m_iLevel);
+			Assert.Equal(35131, hero.m_EquipSystem.m_Weapon.m_EquipInfo.id);
+			Assert.Equal(10101, hero.m_SpecifyWeaponSkill.m_AbilityInfo.id);
+
+			// The skeleton the first step sends, whose pool the tutorial's level design loads.
+			Object.FindObjectOfType<DDGameManager>().m_ObjectSpawner.LoadObject(DDOBJECT_TYPE__.SKELETON_);
+			RunSeconds(3.2f);
+			Assert.Equal(0, tutorial.sequenceIndex);
+			foreach (Monster_Normal monster in Object.FindObjectsOfType<Monster_Normal>())
+				party.m_AttackCollider.SendMessage("OnTriggerEnter", monster.collider);
+			RunSeconds(0.5f);
+			Assert.Equal(1, tutorial.sequenceIndex);
+			Assert.Empty(Engine.Errors);
+		}
+	}
+}
