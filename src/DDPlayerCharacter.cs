@@ -3834,9 +3834,26 @@ public class DDPlayerCharacter : MonoBehaviour, IPrisonable
 
     public bool pvpMode { get { return m_bPVPMode; } }
 
+    /// <summary>
+    /// This fighter's attack trigger touched another fighter's: one of the other side loses this
+    /// fighter's PVP attack, and falls at no HP.
+    /// </summary>
     public void OnTriggerEnterPVP(Collider refColl)
     {
+        DDPlayerAttackCollider other = refColl.GetComponent<DDPlayerAttackCollider>();
+        if (m_bDead || other == null)
+            return;
 
+        DDPlayerCharacter target = other.targetCharacter;
+        if (!target.pvpMode || target.pvpTeam == pvpTeam || target.isDead)
+            return;
+
+        target.m_iCurrentHp = Mathf.Max(target.m_iCurrentHp - m_PVPCharacterMeta.finalAtt, 0);
+        if (target.m_iCurrentHp == 0)
+        {
+            target.m_bDead = true;
+            target.animation.Play("Dead");
+        }
     }
 
     public void SetPVPPivot(Transform pivot)

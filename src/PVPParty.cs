@@ -147,6 +147,8 @@ public class PVPCharacterMeta
 		character.InitPVPMode(this);
 		// Set after InitPVPMode; finalAtt and finalHp fail if InitPVPMode reads them.
 		mTargetCharacter = character;
+		// The fighter starts from its PVP hp.
+		character.SetiHP = finalHp;
 		
 		return character;
 	}
@@ -267,6 +269,7 @@ public class PVPParty : MonoBehaviour
 			targetCharacter.gameObject.SetActive(true);
 			
 			targetCharacter.SetPVPPivot(targetPivot);
+			targetCharacter.pvpTeam = PVPGameController.instance.enemyParty == this ? DDPlayerCharacter.PVPTeam.Enemy : DDPlayerCharacter.PVPTeam.Player;
 			
 			mCharacterArr[i] = targetCharacter;
 		}

@@ -9,7 +9,7 @@ using Xunit;
 /// match started by DDGame's PVP path, the "MainGamePVP" scene as the player builds it
 /// (PvpScene), PVPGameController fielding both parties, PVPUserInput giving the player's party
 /// its run. Then the rules the match rests on: the formation table's scales per place, the
-/// opponent rebuilt from the characters' info, the side run between its edges.
+/// opponent rebuilt from the characters' info, the blows between the sides, the side run between its edges.
 /// </summary>
 public class PvpTests : EngineTest
 {
@@ -172,6 +172,35 @@ public class PvpTests : EngineTest
 		Assert.True(rogue.m_AttackCollider.gameObject.activeSelf);
 		Assert.Same(rogue, rogue.m_AttackCollider.targetCharacter);
 		Assert.False(rogue.m_ItemTrigger.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void FightersStartFromTheirPvpHpAndABlowTakesTheStrikersPvpAttackFromTheOtherSideOnly()
+	{
+		Lobby();
+		PVPGameController pvp = BuildMatch();
+		DDPlayerCharacter knight = Fighter(pvp.playerParty, 0), rogue = Fighter(pvp.playerParty, 1);
+		DDPlayerCharacter enemy = Fighter(pvp.enemyParty, 0);
+		Assert.Equal(1160, knight.iHP);
+		Assert.Equal(1884, enemy.iHP);
+
+		// The triggers touch, as the engine reports it: each side strikes the other.
+		knight.m_AttackCollider.SendMessage("OnTriggerEnter", enemy.m_AttackCollider.collider);
+		Assert.Equal(1884 - 235, enemy.iHP);
+		enemy.m_AttackCollider.SendMessage("OnTriggerEnter", knight.m_AttackCollider.collider);
+		Assert.Equal(1160 - 144, knight.iHP);
+		// A party's own fighters do not hurt each other.
+		rogue.m_AttackCollider.SendMessage("OnTriggerEnter", knight.m_AttackCollider.collider);
+		Assert.Equal(1160 - 144, knight.iHP);
+
+		// Worn down, the fighter falls and strikes no more.
+		for (int i = 0; i < 8; i++)
+			knight.m_AttackCollider.SendMessage("OnTriggerEnter", enemy.m_AttackCollider.collider);
+		Assert.Equal(0, enemy.iHP);
+		Assert.True(enemy.isDead);
+		enemy.m_AttackCollider.SendMessage("OnTriggerEnter", knight.m_AttackCollider.collider);
+		Assert.Equal(1160 - 144, knight.iHP);
+		Assert.Empty(Engine.Errors);
 	}
 
 	[Fact]
