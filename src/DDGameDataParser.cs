@@ -794,8 +794,43 @@ public class DDGameDataParser : Singleton<DDGameDataParser>
 	}
 
 	/// <summary>
+	/// The class skills (Skill_ClassSkill, a step each) mounted on the character, and the step its
+	/// level has reached: a step is learned once the level reaches its require_level.
+	/// </summary>
+	void _LoadClassSkills(DDPlayerCharacter player)
+	{
+		List<DDClassAbilityInfo> infoList = new List<DDClassAbilityInfo>();
+		List<int> skillIDList = new List<int>();
+		SQLiteQuery query = referenceDB.GetQuary("SELECT * FROM Skill_ClassSkill ORDER BY step");
+		while (query.Step())
+		{
+			DDClassAbilityInfo info = new DDClassAbilityInfo();
+			info.step = query.GetInt32("step");
+			info.pickStep = query.GetInt32("pick_step");
+			info.requireLevel = query.GetInt32("require_level");
+			infoList.Add(info);
+			skillIDList.Add(query.GetInt32("skill_id"));
+		}
+		query.Close();
+
+		player.m_iClassSkillStep = 0;
+		for (int i = 0; i < infoList.Count && i < player.m_ClassSkillList.Length; i++)
+		{
+			DDAbility skill = CreateAbility(skillIDList[i], 1);
+			skill.transform.parent = player.transform;
+			skill.m_Player = player;
+			skill.m_ClassSkillInfo = infoList[i];
+			player.m_ClassSkillList[i] = skill;
+			if (infoList[i].requireLevel <= player.m_iLevel)
+			{
+				player.m_iClassSkillStep = infoList[i].step;
+			}
+		}
+	}
+
+	/// <summary>
 	/// A new character of Character_ChrList on its prefab, at the given level and exp, with its
-	/// skill, its stats for the level and full HP.
+	/// skill and class skills, its stats for the level and full HP.
 	/// </summary>
 	public DDPlayerCharacter CreatePlayerCharacter(uint iCharID, int iLevel, int iExp = 0)
 	{
@@ -813,6 +848,7 @@ public class DDGameDataParser : Singleton<DDGameDataParser>
 		player.m_iExp = iExp;
 		player.InitPlayer();
 		_LoadCharacterSkill(player);
+		_LoadClassSkills(player);
 
 		player.ApplyStat_LevelRate();
 		player.UpdateStats_OnlyCharacter();
@@ -843,13 +879,14 @@ public class DDGameDataParser : Singleton<DDGameDataParser>
 	}
 
 	/// <summary>
-	/// Gives a server character its skill and its stats for the model's level (with the grade the
-	/// caller set meanwhile), and full HP.
+	/// Gives a server character its skill, its class skills and its stats for the model's level
+	/// (with the grade the caller set meanwhile), and full HP.
 	/// </summary>
 	public void setPlayerDBData(PlayerModel model, DDPlayerCharacter player)
 	{
 		player.m_iLevel = model.Level;
 		_LoadCharacterSkill(player);
+		_LoadClassSkills(player);
 		player.ApplyStat_LevelRate();
 		player.UpdateStats_OnlyCharacter();
 		player.InitHP();

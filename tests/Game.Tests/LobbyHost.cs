@@ -223,8 +223,8 @@ public static class LobbyHost
 		cam.AddComponent<Focus3DCamera>().m_Camera = cam.AddComponent<Camera>();
 		cam.SetActive(true);
 		UI_ClassSkill_Main skills = new GameObject("UI_ClassSkill_Main").AddComponent<UI_ClassSkill_Main>();
-		skills.m_SkillIconList = new UISprite[0];
-		skills.m_LockList = new GameObject[0];
+		Widgets(skills);
+		for (int i = 0; i < skills.m_LockList.Length; i++) skills.m_LockList[i] = Child(skills.gameObject, "Lock" + i);
 
 		Engine.RegisterPrefab("Prefabs/UI/UIIcon_Character_Inven", go =>
 		{

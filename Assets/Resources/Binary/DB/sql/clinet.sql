@@ -130,6 +130,27 @@ INSERT INTO Skill_SkillList VALUES
 	(40002, 'Rogue Luck', 'Ability', 'Prefabs/Ability/Ability_Stat', 'Set_Rogue', 'Critical +{0}', 2, 1, 0, 3, 4, 0, 5, 10, 15, 20, 25),
 	(50001, 'Sharp Edge', 'Ability', 'Prefabs/Ability/Ability_Stat', 'Effect_Sharp', 'Critical +{0}', 3, 1, 0, 4, 4, 0, 3, 4, 5, 6, 7);
 
+-- Class skills (DDPlayerCharacter.m_ClassSkillList): twelve steps, the same for every class, each a
+-- stat skill of Skill_SkillList (skill_type_id 5). A character has learned the steps whose
+-- require_level its level reaches; pick_step is the slot a step's skill is picked for (steps 1-4,
+-- 5-8 and 9-12: UI_SelectClassSkill).
+INSERT INTO Skill_SkillList VALUES
+	(21001, 'Toughness I', 'Ability', 'Prefabs/Ability/Ability_Stat', 'Class_Hp', 'Hp +{0}%', 1, 1, 0, 5, 0, 0, 5, 5, 5, 5, 5),
+	(21002, 'Might I', 'Ability', 'Prefabs/Ability/Ability_Stat', 'Class_Might', 'Melee attack +{0}%', 1, 1, 0, 5, 1, 0, 5, 5, 5, 5, 5),
+	(21003, 'Insight I', 'Ability', 'Prefabs/Ability/Ability_Stat', 'Class_Insight', 'Skill attack +{0}%', 1, 1, 0, 5, 2, 0, 5, 5, 5, 5, 5),
+	(21004, 'Precision I', 'Ability', 'Prefabs/Ability/Ability_Stat', 'Class_Precision', 'Critical +{0}', 1, 1, 0, 5, 4, 0, 5, 5, 5, 5, 5),
+	(21005, 'Toughness II', 'Ability', 'Prefabs/Ability/Ability_Stat', 'Class_Hp', 'Hp +{0}%', 1, 1, 0, 5, 0, 0, 10, 10, 10, 10, 10),
+	(21006, 'Might II', 'Ability', 'Prefabs/Ability/Ability_Stat', 'Class_Might', 'Melee attack +{0}%', 1, 1, 0, 5, 1, 0, 10, 10, 10, 10, 10),
+	(21007, 'Insight II', 'Ability', 'Prefabs/Ability/Ability_Stat', 'Class_Insight', 'Skill attack +{0}%', 1, 1, 0, 5, 2, 0, 10, 10, 10, 10, 10),
+	(21008, 'Precision II', 'Ability', 'Prefabs/Ability/Ability_Stat', 'Class_Precision', 'Critical +{0}', 1, 1, 0, 5, 4, 0, 10, 10, 10, 10, 10),
+	(21009, 'Toughness III', 'Ability', 'Prefabs/Ability/Ability_Stat', 'Class_Hp', 'Hp +{0}%', 1, 1, 0, 5, 0, 0, 15, 15, 15, 15, 15),
+	(21010, 'Might III', 'Ability', 'Prefabs/Ability/Ability_Stat', 'Class_Might', 'Melee attack +{0}%', 1, 1, 0, 5, 1, 0, 15, 15, 15, 15, 15),
+	(21011, 'Insight III', 'Ability', 'Prefabs/Ability/Ability_Stat', 'Class_Insight', 'Skill attack +{0}%', 1, 1, 0, 5, 2, 0, 15, 15, 15, 15, 15),
+	(21012, 'Precision III', 'Ability', 'Prefabs/Ability/Ability_Stat', 'Class_Precision', 'Critical +{0}', 1, 1, 0, 5, 4, 0, 15, 15, 15, 15, 15);
+CREATE TABLE Skill_ClassSkill (step INTEGER PRIMARY KEY, pick_step INTEGER, skill_id INTEGER, require_level INTEGER);
+WITH RECURSIVE s(step) AS (SELECT 1 UNION ALL SELECT step + 1 FROM s WHERE step < 12)
+INSERT INTO Skill_ClassSkill SELECT step, (step - 1) / 4, 21000 + step, 5 * step - 4 FROM s;
+
 -- The weapon skill a character gets with its own weapon; weapon_id is unique.
 CREATE TABLE Skill_SpecifyWeaponSkill (weapon_skill_id INTEGER PRIMARY KEY, skill_id INTEGER, minor_skill_id INTEGER,
 	character_id INTEGER, weapon_id INTEGER, get_weapon_tooltip TEXT, skill_name TEXT, skill_icon_name TEXT, skill_tooltip TEXT,
