@@ -76,6 +76,8 @@ public static class InGameScene
 			Wire(Add<NPCDialog>(Root, "NPCDialog"));
 			Child(Root, "TutorialUI");
 			TutorialManager tutorial = Add<TutorialManager>(Root, "TutorialManager");
+			// The arrow its target step shows over the target.
+			tutorial.ts_09_Target.m_ArrowObj = Child(Root, "TargetArrow");
 			tutorial.monsterPrefab = Resources.Load("Prefabs/DynamicLoad/Monster/Skeleton") as GameObject;
 			// Each step's NPC says one line, named after the step, that goes on by itself.
 			foreach (var f in typeof(TutorialManager).GetFields())
