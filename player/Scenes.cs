@@ -16,6 +16,7 @@ public static class Scenes
 		Engine.RegisterPrefab("Prefabs/UI/LoadingADController", BuildLoadingAd);
 		InGameScene.Register();
 		PvpScene.Register();
+		LobbyScene.Register();
 	}
 
 	/// <summary>Adds a child named name under parent.</summary>
@@ -44,12 +45,22 @@ public static class Scenes
 		BuildSoundListener();
 		BuildFadeShadow();
 
+		// The logger the scripts report to, and the language the UI texts are read in.
+		new GameObject("CLogger").AddComponent<CLogger>();
+		new GameObject("LanguageController").AddComponent<LanguageController>();
+
 		GameObject go = new GameObject("GameInit");
 		go.SetActive(false);
 		GameInit init = go.AddComponent<GameInit>();
 		init.UIRoot = uiRoot;
 		init.jiankangsp = Child(uiRoot, "jiankangsp");
 		init.unzipAndroid = go.AddComponent<UnZipAndroid>();
+		// The unpacking screen: its view, with the progress text and bar, hidden until an unpack shows it.
+		init.unzipAndroid.UnZipView = Child(uiRoot, "UnZipView");
+		init.unzipAndroid.text = Prefabs.Add<UILabel>(init.unzipAndroid.UnZipView, "Text");
+		init.unzipAndroid.mSlider = Prefabs.Add<UISlider>(init.unzipAndroid.UnZipView, "Slider");
+		init.unzipAndroid.jiankangsp = init.jiankangsp;
+		init.unzipAndroid.UnZipView.SetActive(false);
 		init.defaultFont = new Font();
 		init.StartGameUnHideUI = new string[0];
 		go.SetActive(true);

@@ -513,7 +513,7 @@ class DDAssetBundleDownload : MonoBehaviour
 		// Control goes back through the loading scene to PreIntro with everything destroyed, so
 		// the new bundles load on a clean start.
 		LoadingScene.st_bAllDestroy = true;
-		LoadingScene.st_strLoadLevelName = "PreIntro";
+		DDGame.m_strLoadLevelName = "PreIntro";
 		LoadingScene.st_strpreLevelName = Application.loadedLevelName;
 		Application.LoadLevel("LoadScene");
 	}

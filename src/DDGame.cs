@@ -537,7 +537,7 @@ public class DDGame : MonoSingleton<DDGame>
 
         LoadingScene.st_bAllDestroy = true;
 
-        LoadingScene.st_strLoadLevelName = "PreIntro";
+        m_strLoadLevelName = "PreIntro";
 
         Application.LoadLevel("LoadScene");
     }

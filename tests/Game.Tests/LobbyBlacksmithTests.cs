@@ -12,7 +12,7 @@ public class LobbyBlacksmithTests : EngineTest
 	public LobbyBlacksmithTests()
 	{
 		Singleton.DisposeAllSingletonObject();
-		LobbyHost.RegisterPrefabs();
+		Scenes.Register();
 	}
 
 	public override void Dispose()
@@ -31,57 +31,21 @@ public class LobbyBlacksmithTests : EngineTest
 		return LobbyHost.InventoryIcons(inven).Single(i => i.m_EquipIconSpr.spriteName == equip.m_EquipInfo.iconName);
 	}
 
+	/// <summary>The enchant screen, with the message box, the fade and the inventory it picks from.</summary>
 	UI_Enchant MakeEnchant()
 	{
-		MessageBoxController box = LobbyHost.MakeMessageBox();
-		LobbyHost.MakeFadeShadow();
+		LobbyScene.BuildMessageBox();
+		Scenes.BuildFadeShadow();
 		m_Inven = LobbyHost.MakeInventoryMain(30);
-
-		GameObject root = new GameObject("UI_Enchant");
-		root.SetActive(false);
-		UI_Enchant enchant = root.AddComponent<UI_Enchant>();
-		enchant.m_NameLabel = LobbyHost.Add<UILabel>(root, "Name");
-		enchant.m_GradeStarSprList = new UISprite[6];
-		for (int i = 0; i < 6; i++) enchant.m_GradeStarSprList[i] = LobbyHost.Add<UISprite>(root, "Star" + i);
-		enchant.m_LevelLabel = LobbyHost.Add<UILabel>(root, "Level");
-		enchant.m_ExpLabel = LobbyHost.Add<UILabel>(root, "Exp");
-		enchant.m_MaxExpLabel = LobbyHost.Add<UILabel>(root, "MaxExp");
-		enchant.m_ExpSlider = LobbyHost.Add<UISlider>(root, "ExpSlider");
-		enchant.m_ItemFrameSpr = LobbyHost.Add<UISprite>(root, "Frame");
-		enchant.m_ItemIconSpr = LobbyHost.Add<UISprite>(root, "Icon");
-		enchant.m_ClassSprite = LobbyHost.Add<UISprite>(root, "Class");
-		enchant.m_ExpectedExpSlider = LobbyHost.Add<UISlider>(root, "ExpectedSlider");
-		enchant.m_ExpectedExpLabel = LobbyHost.Add<UILabel>(root, "Expected");
-		enchant.m_MaterialIconList = new Button_ItemIcon[4];
-		for (int i = 0; i < 4; i++) enchant.m_MaterialIconList[i] = LobbyHost.MakeItemIcon(root, "Material" + i);
-		enchant.m_GoldLabel = LobbyHost.Add<UILabel>(root, "Gold");
-		enchant.m_CurrencyIcon = LobbyHost.Add<UISprite>(root, "Currency");
-		enchant.m_EnchantStartLabel = LobbyHost.Add<UISprite>(root, "Start");
-		enchant.m_EnchantDisableLabel = LobbyHost.Add<UISprite>(root, "Disable");
-		enchant.m_PopupConfirmWindow = LobbyHost.Add<Popup_EnchantConfirm>(root, "Confirm").gameObject;
-		enchant.m_PopupConfirmWindow.SetActive(false);
-		root.SetActive(true);
-		return enchant;
+		return LobbyScene.BuildEnchant();
 	}
 
 	UI_Compose MakeCompose()
 	{
-		LobbyHost.MakeMessageBox();
-		LobbyHost.MakeFadeShadow();
+		LobbyScene.BuildMessageBox();
+		Scenes.BuildFadeShadow();
 		m_Inven = LobbyHost.MakeInventoryMain(30);
-
-		GameObject root = new GameObject("UI_Compose");
-		root.SetActive(false);
-		UI_Compose compose = root.AddComponent<UI_Compose>();
-		compose.m_EquipIconList = new[] { LobbyHost.MakeItemIcon(root, "Slot0"), LobbyHost.MakeItemIcon(root, "Slot1") };
-		compose.m_GoldLabel = LobbyHost.Add<UILabel>(root, "Gold");
-		compose.m_CurrencyIcon = LobbyHost.Add<UISprite>(root, "Currency");
-		compose.m_StartComposeSpr = LobbyHost.Add<UISprite>(root, "Start");
-		compose.m_DisableStartComposeSpr = LobbyHost.Add<UISprite>(root, "Disable");
-		compose.m_ConfirmPopup = LobbyHost.Add<Popup_ComposeConfirm>(root, "Confirm").gameObject;
-		compose.m_ConfirmPopup.SetActive(false);
-		root.SetActive(true);
-		return compose;
+		return LobbyScene.BuildCompose();
 	}
 
 	[Fact]
@@ -136,7 +100,7 @@ public class LobbyBlacksmithTests : EngineTest
 		IEquip helm = LobbyHost.AddToInventory(31101, 1, 2);
 		UI_Enchant enchant = MakeEnchant();
 		enchant.gameObject.SetActive(false);
-		LobbyHost.MakeCharacterEquip();
+		LobbyScene.BuildCharacterEquip();
 		Engine.Frame();
 
 		LobbyHost.Click(IconOf(m_Inven, sword));
@@ -234,55 +198,21 @@ public class LobbyBlacksmithTests : EngineTest
 		Assert.Empty(Engine.Errors);
 	}
 
-	Acting_BlackSmith MakeForge()
-	{
-		GameObject root = new GameObject("Acting_BlackSmith");
-		root.SetActive(false);
-		Acting_BlackSmith forge = root.AddComponent<Acting_BlackSmith>();
-		forge.m_CameraList = new[] { LobbyHost.Add<Camera>(root, "LobbyCam") };
-		forge.m_ActCameraList = new[] { LobbyHost.Add<Camera>(root, "ForgeCam") };
-		forge.m_ActCameraList[0].enabled = false;
-		forge.m_EquipIconList = new Button_ItemIcon[4];
-		forge.m_IconTwincleParticle = new ParticleSystem[4];
-		for (int i = 0; i < 4; i++)
-		{
-			forge.m_EquipIconList[i] = LobbyHost.MakeItemIcon(root, "Material" + i);
-			forge.m_IconTwincleParticle[i] = LobbyHost.Add<ParticleSystem>(root, "Twinkle" + i);
-		}
-		forge.m_TargetEquipIcon = LobbyHost.MakeItemIcon(root, "Target");
-		forge.m_TargetEquipIcon.gameObject.SetActive(false);
-		forge.m_MoruHitParticle = LobbyHost.Add<ParticleSystem>(root, "Anvil");
-		forge.m_Collider = root.AddComponent<BoxCollider>();
-		forge.m_Collider.enabled = false;
-		forge.m_NPC = LobbyHost.Child(root, "Smith");
-		forge.m_NPC.AddComponent<Animation>();
-		forge.m_NPCHammer = LobbyHost.Child(forge.m_NPC, "Hammer");
-		forge.m_OKButton = LobbyHost.Add<UIButton>(root, "OK");
-		forge.m_EnchantResultLabel = LobbyHost.Add<UILabel>(root, "Result");
-		forge.m_EnchantExpLabel = LobbyHost.Add<UILabel>(root, "GotExp");
-		forge.m_EquipExpLabel = LobbyHost.Add<UILabel>(root, "NeedExp");
-		forge.m_ExpSlider = LobbyHost.Add<UISlider>(root, "ExpSlider");
-		forge.FB_COMPOSE_SHARE = LobbyHost.Add<UISprite>(root, "Share");
-		forge.m_CharacterPivot = LobbyHost.Child(root, "CharacterPivot").transform;
-		root.SetActive(true);
-		return forge;
-	}
-
 	[Fact]
 	public void AnEnchantPaysFeedsTheMaterialsExpToThePieceInItsPlaceAndForgesWithTheResult()
 	{
 		DDPlayer player = MonoSingleton<DDPlayer>.instance;
 		player.m_PlayerInfo.coin = 1000;
 		DDPlayerCharacter knight = LobbyHost.MakeParty(501)[0];
-		LobbyHost.MakeSoundListener();
+		LobbyScene.BuildSoundListener();
 		IEquip sword = LobbyHost.AddToInventory(30101, 1, 1);	// grade 1: 100 gold a material
 		// Grade 1 heads, 50 exp each as materials.
 		IEquip[] heads = new[] { 31101, 31201, 31301, 31401 }.Select((id, i) => LobbyHost.AddToInventory(id, 1, 2 + i)).ToArray();
 		IEquip hat = LobbyHost.AddToInventory(31501, 1, 6);
 		sword.Mount(knight);
 		UI_Enchant enchant = MakeEnchant();
-		LobbyHost.MakeCharacterEquip();
-		Acting_BlackSmith forge = MakeForge();
+		LobbyScene.BuildCharacterEquip();
+		Acting_BlackSmith forge = LobbyScene.BuildBlackSmith();
 		Engine.Frame();
 
 		enchant.UpdateEnchantUI(sword);
@@ -318,13 +248,13 @@ public class LobbyBlacksmithTests : EngineTest
 	{
 		MonoSingleton<DDPlayer>.instance.m_PlayerInfo.coin = 1000;
 		LobbyHost.MakeParty(501);
-		LobbyHost.MakeSoundListener();
+		LobbyScene.BuildSoundListener();
 		IEquip sword = MonoSingleton<DDInventory>.instance.CreateEquipment(30101, 9, 4000, 0, 1);	// grade 1 tops out at 10 (5000 exp)
 		IEquip helm = LobbyHost.AddToInventory(35121, 1, 2);	// grade 5: 800 exp each
 		IEquip armor = LobbyHost.AddToInventory(35111, 1, 3);
 		UI_Enchant enchant = MakeEnchant();
-		LobbyHost.MakeCharacterEquip();
-		Acting_BlackSmith forge = MakeForge();
+		LobbyScene.BuildCharacterEquip();
+		Acting_BlackSmith forge = LobbyScene.BuildBlackSmith();
 		Engine.Frame();
 
 		enchant.UpdateEnchantUI(sword);
@@ -347,14 +277,14 @@ public class LobbyBlacksmithTests : EngineTest
 		DDPlayer player = MonoSingleton<DDPlayer>.instance;
 		player.m_PlayerInfo.coin = 1000;
 		LobbyHost.MakeParty(501);
-		LobbyHost.MakeSoundListener();
+		LobbyScene.BuildSoundListener();
 		IEquip cap = LobbyHost.AddToInventory(35311, 25, 1);	// grade 4 at max level 25: 400 gold
 		IEquip sword = LobbyHost.AddToInventory(30101, 1, 2);
 		IEquip coat = LobbyHost.AddToInventory(35321, 25, 3);
 		UI_Compose compose = MakeCompose();
 		new GameObject("CLogger").AddComponent<CLogger>();	// the boot scene's logger, which the compose's end reports to
-		LobbyHost.MakeCharacterEquip();
-		Acting_BlackSmith forge = MakeForge();
+		LobbyScene.BuildCharacterEquip();
+		Acting_BlackSmith forge = LobbyScene.BuildBlackSmith();
 		Engine.Frame();
 
 		compose.EnableComposeUI(cap);
@@ -387,14 +317,14 @@ public class LobbyBlacksmithTests : EngineTest
 	{
 		MonoSingleton<DDPlayer>.instance.m_PlayerInfo.coin = 1000;
 		LobbyHost.MakeParty(501);
-		LobbyHost.MakeSoundListener();
+		LobbyScene.BuildSoundListener();
 		IEquip sword = LobbyHost.AddToInventory(30101, 10, 1);	// grade 1 at max level 10
 		IEquip helm = LobbyHost.AddToInventory(31101, 10, 2);
 		UI_Compose compose = MakeCompose();
 		compose.gameObject.SetActive(false);
 		new GameObject("CLogger").AddComponent<CLogger>();
-		LobbyHost.MakeCharacterEquip();
-		MakeForge();
+		LobbyScene.BuildCharacterEquip();
+		LobbyScene.BuildBlackSmith();
 		Engine.Frame();
 
 		LobbyHost.Click(IconOf(m_Inven, sword));
@@ -429,13 +359,13 @@ public class LobbyBlacksmithTests : EngineTest
 	[Fact]
 	public void TheForgingSceneStrikesOncePerMaterialShowsTheResultAndOkHandsTheCharacterBack()
 	{
-		LobbyHost.MakeFadeShadow();
-		SoundListener sound = LobbyHost.MakeSoundListener();
+		Scenes.BuildFadeShadow();
+		SoundListener sound = LobbyScene.BuildSoundListener();
 		DDPlayerCharacter knight = LobbyHost.MakeParty(501)[0];
 		IEquip sword = LobbyHost.AddToInventory(35131, 2, 1);
 		sword.Mount(knight);
 		Transform stand = knight.transform.parent;
-		Acting_BlackSmith forge = MakeForge();
+		Acting_BlackSmith forge = LobbyScene.BuildBlackSmith();
 		Engine.Frame();
 		sound.ChangeBGM(BGMLIST_.LOBBY_);
 		int ended = 0;

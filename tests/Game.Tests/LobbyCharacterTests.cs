@@ -12,7 +12,7 @@ public class LobbyCharacterTests : EngineTest
 	public LobbyCharacterTests()
 	{
 		Singleton.DisposeAllSingletonObject();
-		LobbyHost.RegisterPrefabs();
+		Scenes.Register();
 	}
 
 	public override void Dispose()
@@ -20,74 +20,6 @@ public class LobbyCharacterTests : EngineTest
 		UICamera.lastHit = default(RaycastHit);
 		Singleton.DisposeAllSingletonObject();
 		base.Dispose();
-	}
-
-	static UIButton_CharFunc Func(GameObject parent, string strName, CHARSELECT_BUTTONSTATE_ func)
-	{
-		UISprite spr = LobbyHost.Add<UISprite>(parent, strName);
-		spr.gameObject.AddComponent<UIButton>();
-		LobbyHost.Add<UILabel>(spr.gameObject, "Label");
-		UIButton_CharFunc button = spr.gameObject.AddComponent<UIButton_CharFunc>();
-		button.m_Func = func;
-		return button;
-	}
-
-	UI_CharacterSelect MakeCharacterList()
-	{
-		Engine.RegisterPrefab("Prefabs/UI/UIButton_CharacterSelect", go =>
-		{
-			UIButton_CharacterSelect entry = go.AddComponent<UIButton_CharacterSelect>();
-			entry.m_PortraitSpr = LobbyHost.Add<UISprite>(go, "Portrait");
-			entry.m_GradeStarSprList = Enumerable.Range(0, 6).Select(i => LobbyHost.Add<UISprite>(go, "Star" + i)).ToArray();
-			foreach (var f in new[] { "m_LevelLabel", "m_MaxLevelLabel", "m_AliasLabel", "m_NameLabel", "m_HpLabel", "m_AddHpLabel", "m_AttLabel",
-				"m_AddAttLabel", "m_SkillAttLabel", "m_AddSkillAttLabel", "m_RecoveryLabel", "m_AddRecoveryLabel", "m_LeaderLabel", "m_BuyGoldLabel", "m_BuyCashLabel", "Description" })
-				typeof(UIButton_CharacterSelect).GetField(f).SetValue(entry, LobbyHost.Add<UILabel>(go, f));
-			entry.m_SkillSpr = LobbyHost.Add<UISprite>(go, "Skill");
-			entry.m_AbilitySpr = LobbyHost.Add<UISprite>(go, "Ability");
-			entry.m_SkillToolTip = LobbyHost.Add<SkillToolTip>(go, "SkillTip");
-			entry.m_SkillToolTip.m_Label = LobbyHost.Add<UILabel>(entry.m_SkillToolTip.gameObject, "Label");
-			entry.m_AbilityToolTip = LobbyHost.Add<SkillToolTip>(go, "AbilityTip");
-			entry.m_AbilityToolTip.m_Label = LobbyHost.Add<UILabel>(entry.m_AbilityToolTip.gameObject, "Label");
-			entry.m_SelectedSprite = LobbyHost.Add<UISprite>(go, "Selected");
-			entry.m_MainButton = LobbyHost.Add<UISprite>(go, "Main");
-			entry.m_MainButton.gameObject.AddComponent<UIButton>();
-			entry.LockSprite = LobbyHost.Child(go, "Lock");
-			GameObject buttons = LobbyHost.Child(go, "Buttons");
-			entry.m_ButtonList = new[]
-			{
-				Func(buttons, "Button_BuyGold", CHARSELECT_BUTTONSTATE_.BuyGold),
-				Func(buttons, "Button_BuyCash", CHARSELECT_BUTTONSTATE_.BuyCash),
-				Func(buttons, "Button_Join", CHARSELECT_BUTTONSTATE_.JoinParty),
-				Func(buttons, "Button_Leave", CHARSELECT_BUTTONSTATE_.LeaveParty),
-			};
-		});
-		ObjectSpawner.CreateObjectPool<UIButton_CharacterSelect>("Prefabs/UI/UIButton_CharacterSelect", 0, "UIButton_CharacterSelect");
-
-		GameObject focus = new GameObject("Background_Focus");
-		focus.SetActive(false);
-		Background_Focus background = focus.AddComponent<Background_Focus>();
-		background.m_Sprite = focus.AddComponent<UISprite>();
-		background.m_Collider = focus.AddComponent<BoxCollider>();
-		// The party slot boxes on the dim forward their taps to it.
-		background.m_SelectCharBoxCollider = new BoxCollider[3];
-		for (int i = 0; i < 3; i++)
-		{
-			background.m_SelectCharBoxCollider[i] = LobbyHost.Add<BoxCollider>(focus, "Slot" + i);
-			UIButtonMessage forward = background.m_SelectCharBoxCollider[i].gameObject.AddComponent<UIButtonMessage>();
-			forward.target = focus;
-			forward.functionName = "OnClick";
-		}
-		// It wakes with the lobby and hides until asked for.
-		focus.SetActive(true);
-		background.Hide();
-
-		GameObject root = new GameObject("UI_CharacterSelect");
-		root.SetActive(false);
-		UI_CharacterSelect list = root.AddComponent<UI_CharacterSelect>();
-		LobbyHost.Add<UIScrollView>(root, "ScrollView");
-		list.m_ButtonPivot = LobbyHost.Add<UIGrid>(root.transform.Find("ScrollView").gameObject, "Grid");
-		root.SetActive(true);
-		return list;
 	}
 
 	static UIButton_CharacterSelect EntryOf(UI_CharacterSelect list, string strName)
@@ -113,7 +45,7 @@ public class LobbyCharacterTests : EngineTest
 		player.m_HoldsCharacterList.Add(503, parser.CreatePlayerCharacter(503, 1));
 		player.m_HoldsCharacterList.Add(504, parser.CreatePlayerCharacter(504, 1));
 		player.m_PlayerInfo.level = 5;
-		UI_CharacterSelect list = MakeCharacterList();
+		UI_CharacterSelect list = LobbyScene.BuildCharacterSelect();
 		Engine.Frame();
 
 		Assert.Equal(4, list.m_ButtonPivot.GetComponentsInChildren<UIButton_CharacterSelect>().Length);
@@ -156,8 +88,8 @@ public class LobbyCharacterTests : EngineTest
 		DDPlayerCharacter hunter = Singleton<DDGameDataParser>.instance.CreatePlayerCharacter(503, 1);
 		player.m_HoldsCharacterList.Add(503, hunter);
 		player.m_PlayerInfo.coin = 500;
-		MessageBoxController box = LobbyHost.MakeMessageBox();
-		UI_CharacterSelect list = MakeCharacterList();
+		MessageBoxController box = LobbyScene.BuildMessageBox();
+		UI_CharacterSelect list = LobbyScene.BuildCharacterSelect();
 		Engine.Frame();
 
 		LobbyHost.Click(EntryOf(list, "Hunter").m_ButtonList[(int)CHARSELECT_BUTTONSTATE_.BuyGold]);
@@ -184,7 +116,7 @@ public class LobbyCharacterTests : EngineTest
 		player.m_PlayerInfo.level = 5;
 		player.m_PlayerInfo.coin = 500;
 		new GameObject("ChannelObject").AddComponent<IAPManager>();
-		UI_CharacterSelect list = MakeCharacterList();
+		UI_CharacterSelect list = LobbyScene.BuildCharacterSelect();
 		Engine.Frame();
 
 		int iOrders = Billing.Orders.Length;
@@ -207,8 +139,8 @@ public class LobbyCharacterTests : EngineTest
 		DDPlayerCharacter rogue = Singleton<DDGameDataParser>.instance.CreatePlayerCharacter(502, 1);
 		rogue.Purchase();
 		player.m_HoldsCharacterList.Add(502, rogue);
-		CharacterRoot stand = LobbyHost.MakeCharacterRoot();
-		UI_CharacterSelect list = MakeCharacterList();
+		CharacterRoot stand = LobbyScene.BuildCharacterRoot();
+		UI_CharacterSelect list = LobbyScene.BuildCharacterSelect();
 		Engine.Frame();
 
 		LobbyHost.Click(EntryOf(list, "Rogue").m_ButtonList[(int)CHARSELECT_BUTTONSTATE_.JoinParty]);
@@ -240,7 +172,7 @@ public class LobbyCharacterTests : EngineTest
 		LobbyHost.MakeParty(501);
 		player.m_HoldsCharacterList.Add(504, Singleton<DDGameDataParser>.instance.CreatePlayerCharacter(504, 1));
 		player.m_PlayerInfo.level = 10;
-		UI_CharacterSelect list = MakeCharacterList();
+		UI_CharacterSelect list = LobbyScene.BuildCharacterSelect();
 		Engine.Frame();
 
 		UIButton_CharacterSelect smith = EntryOf(list, "Smith");

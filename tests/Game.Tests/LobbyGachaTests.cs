@@ -11,7 +11,7 @@ public class LobbyGachaTests : EngineTest
 	public LobbyGachaTests()
 	{
 		Singleton.DisposeAllSingletonObject();
-		LobbyHost.RegisterPrefabs();
+		Scenes.Register();
 	}
 
 	public override void Dispose()
@@ -20,58 +20,18 @@ public class LobbyGachaTests : EngineTest
 		base.Dispose();
 	}
 
-	static Animation Animated(GameObject go) { return go.AddComponent<Animation>(); }
-
-	Acting_Gacha MakeDrawScene()
-	{
-		GameObject root = new GameObject("Acting_Gacha");
-		root.SetActive(false);
-		Acting_Gacha act = root.AddComponent<Acting_Gacha>();
-		act.m_CameraList = new[] { LobbyHost.Add<Camera>(root, "LobbyCam") };
-		act.m_ActCameraList = new[] { LobbyHost.Add<Camera>(root, "DrawCam") };
-		act.m_ActCameraList[0].enabled = false;
-		act.m_TargetEquipIcon = LobbyHost.MakeItemIcon(root, "Target");
-		act.m_Collider = root.AddComponent<BoxCollider>();
-		act.m_3DActCam = LobbyHost.Add<Camera>(root, "3DCam");
-		Animated(act.m_3DActCam.gameObject);
-		act.m_BackgroundSprite = LobbyHost.Add<UITexture>(root, "Background");
-		Animated(act.m_BackgroundSprite.gameObject);
-		act.m_NPC = LobbyHost.Child(root, "Juggler");
-		Animated(act.m_NPC);
-		act.m_Gfloor = LobbyHost.Child(root, "Floor");
-		Animated(act.m_Gfloor);
-		act.FB_SHARE_GACHA = LobbyHost.Add<UISprite>(root, "Share");
-		act.m_ExplosionEffect = LobbyHost.Add<ParticleSystem>(root, "Explosion");
-		act.m_OKButton = LobbyHost.Add<UIButton>(root, "OK");
-		act.m_CharacterPivot = LobbyHost.Child(root, "CharacterPivot").transform;
-		root.SetActive(true);
-		return act;
-	}
-
-	Button_Gacha MakeDrawButton(int iGachaNumber)
-	{
-		GameObject go = new GameObject("Button_Gacha");
-		go.SetActive(false);
-		Button_Gacha button = go.AddComponent<Button_Gacha>();
-		button.m_iGachaNumber = iGachaNumber;
-		button.m_PayLabel = LobbyHost.Add<UILabel>(go, "Pay");
-		button.m_PaymentIconSpr = LobbyHost.Add<UISprite>(go, "PayIcon");
-		go.SetActive(true);
-		return button;
-	}
-
 	[Fact]
 	public void ADrawIsConfirmedPaidPutsANewPieceInTheInventoryAndPlaysTheDrawUntilOk()
 	{
-		MessageBoxController box = LobbyHost.MakeMessageBox();
-		LobbyHost.MakeFadeShadow();
-		SoundListener sound = LobbyHost.MakeSoundListener();
+		MessageBoxController box = LobbyScene.BuildMessageBox();
+		Scenes.BuildFadeShadow();
+		SoundListener sound = LobbyScene.BuildSoundListener();
 		DDPlayerCharacter knight = LobbyHost.MakeParty(501)[0];
 		Transform stand = knight.transform.parent;
 		DDPlayer player = MonoSingleton<DDPlayer>.instance;
 		player.m_PlayerInfo.cash = 100;
-		Acting_Gacha act = MakeDrawScene();
-		Button_Gacha button = MakeDrawButton(1);
+		Acting_Gacha act = LobbyScene.BuildGachaAct();
+		Button_Gacha button = LobbyScene.BuildGachaButton(new GameObject("Gacha"), 1);
 		Engine.Frame();
 
 		// The second draw costs 30 crystals.
@@ -113,11 +73,11 @@ public class LobbyGachaTests : EngineTest
 	[Fact]
 	public void ADrawThePlayerCannotPayForAsksNothingAndDrawsNothing()
 	{
-		MessageBoxController box = LobbyHost.MakeMessageBox();
+		MessageBoxController box = LobbyScene.BuildMessageBox();
 		LobbyHost.MakeParty(501);
 		MonoSingleton<DDPlayer>.instance.m_PlayerInfo.coin = 2999;
-		MakeDrawScene();
-		Button_Gacha button = MakeDrawButton(0);
+		LobbyScene.BuildGachaAct();
+		Button_Gacha button = LobbyScene.BuildGachaButton(new GameObject("Gacha"), 0);
 		Engine.Frame();
 		Assert.Equal("3000", button.m_PayLabel.text);
 
@@ -130,13 +90,13 @@ public class LobbyGachaTests : EngineTest
 	[Fact]
 	public void EachDrawGoesUnderItsOwnInventoryKey()
 	{
-		LobbyHost.MakeMessageBox();
-		LobbyHost.MakeFadeShadow();
-		LobbyHost.MakeSoundListener();
+		LobbyScene.BuildMessageBox();
+		Scenes.BuildFadeShadow();
+		LobbyScene.BuildSoundListener();
 		LobbyHost.MakeParty(501);
 		MonoSingleton<DDPlayer>.instance.m_PlayerInfo.coin = 10000;
 		LobbyHost.AddToInventory(30101, 1, 7);
-		MakeDrawScene();
+		LobbyScene.BuildGachaAct();
 		Engine.Frame();
 
 		MonoSingleton<UI_Gacha>.instance.StartGacha(0);

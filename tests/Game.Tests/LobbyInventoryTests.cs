@@ -13,7 +13,7 @@ public class LobbyInventoryTests : EngineTest
 	public LobbyInventoryTests()
 	{
 		Singleton.DisposeAllSingletonObject();
-		LobbyHost.RegisterPrefabs();
+		Scenes.Register();
 	}
 
 	public override void Dispose()
@@ -33,7 +33,7 @@ public class LobbyInventoryTests : EngineTest
 	public void TheLobbyKnightPutsOnAGearSetAndTakesItOffAgainOnTheNextPress()
 	{
 		DDPlayerCharacter knight = LobbyHost.MakeParty(501)[0];
-		LobbyHost.MakeCharacterRoot();
+		LobbyScene.BuildCharacterRoot();
 		DDGameDataParser parser = Singleton<DDGameDataParser>.instance;
 		IEquip sword = parser.CreateEquipment(35131, 1, 0, 0, -1);
 		IEquip helm = parser.CreateEquipment(35121, 1, 0, 0, -1);
@@ -65,8 +65,7 @@ public class LobbyInventoryTests : EngineTest
 	/// <summary>The item panel as its prefab holds it, opened on a piece.</summary>
 	static UI_Inventory_ItemInfo OpenItemInfo(IEquip item)
 	{
-		UI_Inventory_ItemInfo info = new GameObject("UI_Inventory_ItemInfo").AddComponent<UI_Inventory_ItemInfo>();
-		LobbyHost.Widgets(info);
+		UI_Inventory_ItemInfo info = LobbyScene.BuildItemInfo(new GameObject("Inventory"));
 		info.UpdateEquipInfo(item, false);
 		return info;
 	}
@@ -77,7 +76,7 @@ public class LobbyInventoryTests : EngineTest
 		DDPlayerCharacter knight = LobbyHost.MakeParty(501)[0];
 		UI_Inventory_Main inven = LobbyHost.MakeInventoryMain(30);
 		IEquip helm = LobbyHost.AddToInventory(35121, 1, 1);
-		UI_CharacterEquip screen = LobbyHost.MakeCharacterEquip();
+		UI_CharacterEquip screen = LobbyScene.BuildCharacterEquip();
 		Engine.Frame();
 		int iHp = knight.GetFinalStat(DDSTAT_.Hp);
 
@@ -106,12 +105,12 @@ public class LobbyInventoryTests : EngineTest
 	[Fact]
 	public void DeletingAPieceAsksFirstAndKeepsTheLastWeaponOfItsClass()
 	{
-		MessageBoxController box = LobbyHost.MakeMessageBox();
+		MessageBoxController box = LobbyScene.BuildMessageBox();
 		UI_Inventory_Main inven = LobbyHost.MakeInventoryMain(30);
 		IEquip sword = LobbyHost.AddToInventory(30101, 1, 1);
 		IEquip crusaderSword = LobbyHost.AddToInventory(35131, 1, 2);
 		LobbyHost.MakeParty(501);
-		LobbyHost.MakeCharacterEquip();
+		LobbyScene.BuildCharacterEquip();
 		Engine.Frame();
 
 		UI_Inventory_ItemInfo info = OpenItemInfo(sword);
@@ -167,7 +166,7 @@ public class LobbyInventoryTests : EngineTest
 		LobbyHost.AddToInventory(35121, 1, 1);
 		LobbyHost.AddToInventory(30101, 1, 2, true);
 		LobbyHost.MakeParty(501);
-		LobbyHost.MakeCharacterEquip();
+		LobbyScene.BuildCharacterEquip();
 		Engine.Frame();
 
 		inven.SortGrade();
@@ -188,7 +187,7 @@ public class LobbyInventoryTests : EngineTest
 	[Fact]
 	public void BuyingAnInventorySlotAsksFirstThenTakesItsPriceInGemsAndAddsTheSlot()
 	{
-		MessageBoxController box = LobbyHost.MakeMessageBox();
+		MessageBoxController box = LobbyScene.BuildMessageBox();
 		DDPlayer player = MonoSingleton<DDPlayer>.instance;
 		player.m_PlayerInfo.cash = 200;
 		UI_Inventory_Main inven = LobbyHost.MakeInventoryMain(30);

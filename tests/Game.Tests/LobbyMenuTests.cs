@@ -20,26 +20,12 @@ public class LobbyMenuTests : EngineTest
 		base.Dispose();
 	}
 
-	UI_Option MakeOptions()
-	{
-		var root = new GameObject("UI_Option");
-		root.SetActive(false);
-		var option = root.AddComponent<UI_Option>();
-		option.SoundSpr = new[] { LobbyHost.Add<UISprite>(root, "BGM"), LobbyHost.Add<UISprite>(root, "Effect") };
-		option.SoundBtn = new[] { option.SoundSpr[0].gameObject.AddComponent<UIButton>(), option.SoundSpr[1].gameObject.AddComponent<UIButton>() };
-		option.ExitGameButton = LobbyHost.Child(root, "Exit");
-		option.ID = LobbyHost.Add<UILabel>(root, "ID");
-		option.tr_NoticePanel = LobbyHost.Child(root, "Notice");
-		root.SetActive(true);
-		return option;
-	}
-
 	[Fact]
 	public void TheDailyGiftStampsTodaysSlotThenOffersAcceptAndClosingPutsTheStampAway()
 	{
 		// The second day signed in.
 		PlayerPrefs.SetInt("UIGAME_Daily_Date_SingDays", 2);
-		DailyGift gift = LobbyHost.MakeDailyGift(3);
+		DailyGift gift = LobbyScene.BuildDailyGift(3);
 		GameObject[] checks = new GameObject[3];
 		for (int i = 0; i < 3; i++) checks[i] = gift.dailyItems_Arr[i].FindChild("Check").gameObject;
 		Engine.Frame();
@@ -69,9 +55,9 @@ public class LobbyMenuTests : EngineTest
 	[Fact]
 	public void QuittingFromTheOptionsAsksFirstAndOnlyOkQuits()
 	{
-		MessageBoxController box = LobbyHost.MakeMessageBox();
-		LobbyHost.MakeSoundListener();
-		UI_Option option = MakeOptions();
+		MessageBoxController box = LobbyScene.BuildMessageBox();
+		LobbyScene.BuildSoundListener();
+		UI_Option option = LobbyScene.BuildOptions();
 		Engine.Frame();
 
 		option.ClickExitGame();
@@ -93,10 +79,10 @@ public class LobbyMenuTests : EngineTest
 	public void APurchaseThePlayerCannotPayAsksNothingAndOneTheyCanAsksWithThePriceAndRunsOnlyOnOk()
 	{
 		Singleton<GameDB>.instance.ForceAwake();
-		MessageBoxController box = LobbyHost.MakeMessageBox();
+		MessageBoxController box = LobbyScene.BuildMessageBox();
 		DDPlayer player = MonoSingleton<DDPlayer>.instance;
 		player.m_PlayerInfo.coin = 500;
-		UISprite icon = LobbyHost.Add<UISprite>(new GameObject("shop"), "icon");
+		UISprite icon = LobbyScene.Add<UISprite>(new GameObject("shop"), "icon");
 		icon.spriteName = "UI_Icon_Sword";
 		int bought = 0;
 
@@ -127,7 +113,7 @@ public class LobbyMenuTests : EngineTest
 	[Fact]
 	public void AnAlertHasOnlyOkRunsItsCallbackWhenClosedAndCanComeUpLater()
 	{
-		MessageBoxController box = LobbyHost.MakeMessageBox();
+		MessageBoxController box = LobbyScene.BuildMessageBox();
 		int closed = 0;
 
 		box.AlertPop("Inventory is full.", null, "Notice", () => closed++);
@@ -149,10 +135,10 @@ public class LobbyMenuTests : EngineTest
 	[Fact]
 	public void MusicAndEffectsSwitchOffAndOnInTheOptionsAndTheChoiceIsKept()
 	{
-		LobbyHost.MakeMessageBox();
-		SoundListener sound = LobbyHost.MakeSoundListener();
+		LobbyScene.BuildMessageBox();
+		SoundListener sound = LobbyScene.BuildSoundListener();
 		LobbyHost.MakeGameInitSettings(true);
-		UI_Option option = MakeOptions();
+		UI_Option option = LobbyScene.BuildOptions();
 		Engine.Frame();
 
 		// With nothing saved, sound counts as on, so the first click turns it off.
@@ -173,7 +159,7 @@ public class LobbyMenuTests : EngineTest
 
 		// The next start of the sound listener keeps the saved choice.
 		option.ClickBGM();
-		SoundListener next = LobbyHost.MakeSoundListener();
+		SoundListener next = LobbyScene.BuildSoundListener();
 		Engine.Frame();
 		Assert.Equal(0f, next.m_BGMAudio.volume);
 		Assert.Equal(0f, next.GetComponent<AudioSource>().volume);
@@ -182,10 +168,10 @@ public class LobbyMenuTests : EngineTest
 	[Fact]
 	public void MusicIsSavedOnlyWhenTheGameSavesTheSoundStateAndTheIconsFollowTheSavedValueOnReopen()
 	{
-		LobbyHost.MakeMessageBox();
-		SoundListener sound = LobbyHost.MakeSoundListener();
+		LobbyScene.BuildMessageBox();
+		SoundListener sound = LobbyScene.BuildSoundListener();
 		LobbyHost.MakeGameInitSettings(false);
-		UI_Option option = MakeOptions();
+		UI_Option option = LobbyScene.BuildOptions();
 		Engine.Frame();
 
 		option.ClickBGM();
@@ -211,15 +197,15 @@ public class LobbyMenuTests : EngineTest
 	[Fact]
 	public void OpeningTheNoticesFromTheOptionsDownloadsEachNoticesPicture()
 	{
-		LobbyHost.MakeMessageBox();
-		LobbyHost.MakeSoundListener();
-		UI_Option option = MakeOptions();
+		LobbyScene.BuildMessageBox();
+		LobbyScene.BuildSoundListener();
+		UI_Option option = LobbyScene.BuildOptions();
 		string strPicture = System.IO.Path.Combine(PersistentDir, "notice.png");
 		byte[] png = new byte[24];
 		new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }.CopyTo(png, 0);
 		png[19] = 4; png[23] = 2;
 		System.IO.File.WriteAllBytes(strPicture, png);
-		UI_Notice notice = new GameObject("UI_Notice").AddComponent<UI_Notice>();
+		UI_Notice notice = LobbyScene.BuildNotice();
 		notice.m_PictureUrlList = new[] { "file://" + strPicture, "file://" + strPicture + ".missing" };
 		Engine.Frame();
 
@@ -237,12 +223,7 @@ public class LobbyMenuTests : EngineTest
 		// Each notice row spins its loading icon until its own notice's picture is in, then shows it.
 		GameObject list = new GameObject("NoticeList");
 		Button_Notice[] rows = new Button_Notice[2];
-		for (int i = 0; i < 2; i++)
-		{
-			rows[i] = LobbyHost.Add<Button_Notice>(list, "Button_Notice");
-			rows[i].texture = LobbyHost.Add<UITexture>(rows[i].gameObject, "Picture");
-			rows[i].loadingIcon = LobbyHost.Child(rows[i].gameObject, "Loading");
-		}
+		for (int i = 0; i < 2; i++) rows[i] = LobbyScene.BuildNoticeRow(list);
 		Engine.Frame();
 		Engine.Frame();
 		Assert.False(rows[0].loadingIcon.activeSelf);
@@ -265,17 +246,9 @@ public class LobbyMenuTests : EngineTest
 	[Fact]
 	public void OpeningAMailShowsItsItemAndIcon()
 	{
-		GameObject root = new GameObject("UI_MailBox");
-		UI_MailBox mailBox = root.AddComponent<UI_MailBox>();
-		mailBox.m_MailPopup = LobbyHost.Child(root, "Popup");
-		mailBox.m_ItemNameLabel = LobbyHost.Add<UILabel>(mailBox.m_MailPopup, "Name");
-		mailBox.m_ItemIconSpr = LobbyHost.Add<UISprite>(mailBox.m_MailPopup, "Icon");
-		mailBox.m_MailPopup.SetActive(false);
-
-		Button_Mail row = new GameObject("Button_Mail").AddComponent<Button_Mail>();
-		row.m_ItemNameLabel = LobbyHost.Add<UILabel>(row.gameObject, "Item");
+		UI_MailBox mailBox = LobbyScene.BuildMailBox();
+		Button_Mail row = LobbyScene.BuildMailRow(new GameObject("MailList"));
 		row.m_ItemNameLabel.text = "500 Gold";
-		row.m_ResourceIcon = LobbyHost.Add<UISprite>(row.gameObject, "Icon");
 		row.m_ResourceIcon.spriteName = "UI_Icon_Gold";
 		Engine.Frame();
 

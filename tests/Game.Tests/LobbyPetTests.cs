@@ -10,7 +10,7 @@ public class LobbyPetTests : EngineTest
 	public LobbyPetTests()
 	{
 		Singleton.DisposeAllSingletonObject();
-		LobbyHost.RegisterPrefabs();
+		Scenes.Register();
 	}
 
 	public override void Dispose()
@@ -21,72 +21,18 @@ public class LobbyPetTests : EngineTest
 
 	static DDPetInfo Pet(int iPetID) { return Singleton<DDGameDataParser>.instance.GetPetInfo_PetID(iPetID); }
 
-	Button_Pet MakePetButton(GameObject parent, int i)
-	{
-		Button_Pet button = LobbyHost.Add<Button_Pet>(parent, "Pet" + i);
-		GameObject go = button.gameObject;
-		button.m_UnknownSpr = LobbyHost.Add<UISprite>(go, "Unknown");
-		button.m_IconSpr = LobbyHost.Add<UISprite>(go, "Icon");
-		button.m_PetIDLabel = LobbyHost.Add<UILabel>(go, "ID");
-		button.m_ClassSpr = LobbyHost.Add<UISprite>(go, "Class");
-		button.m_GradeSpr = LobbyHost.Add<UISprite>(go, "Grade");
-		button.m_LevelLabel = LobbyHost.Add<UILabel>(go, "Level");
-		button.m_EquipSpr = LobbyHost.Add<UISprite>(go, "Equip");
-		button.m_PetSelectedSprite = LobbyHost.Add<UISprite>(go, "Selected");
-		button.m_UnknownSelectedSprite = LobbyHost.Add<UISprite>(go, "UnknownSelected");
-		button.m_NameLabel = LobbyHost.Add<UILabel>(go, "Name");
-		button.m_NewSpr = LobbyHost.Add<UISprite>(go, "New");
-		return button;
-	}
-
-	/// <summary>The pet book as its prefab holds it: three pet buttons and the info panel; the
-	/// lobby places the list (CalculatePosition) before it opens.</summary>
-	UI_Pet MakePetBook()
-	{
-		GameObject root = new GameObject("UI_Pet");
-		root.SetActive(false);
-		UI_Pet book = root.AddComponent<UI_Pet>();
-		book.m_PetScrollView = LobbyHost.Add<UIScrollView>(root, "ScrollView");
-		book.m_PetScrollView.gameObject.AddComponent<UIPanel>();
-		book.m_ButtonList = new Button_Pet[3];
-		for (int i = 0; i < 3; i++) book.m_ButtonList[i] = MakePetButton(book.m_PetScrollView.gameObject, i);
-		book.m_SprUnknown = LobbyHost.Add<UISprite>(root, "Unknown");
-		book.m_PetIDLabel = LobbyHost.Add<UILabel>(root, "ID");
-		book.m_IconSprite = LobbyHost.Add<UISprite>(root, "Icon");
-		book.m_PetNameLabel = LobbyHost.Add<UILabel>(root, "Name");
-		book.m_ClassSprite = LobbyHost.Add<UISprite>(root, "Class");
-		book.m_ClassLabel = LobbyHost.Add<UILabel>(root, "ClassName");
-		book.m_GradeSpr = LobbyHost.Add<UISprite>(root, "Grade");
-		book.m_LevelLabel = LobbyHost.Add<UILabel>(root, "Level");
-		book.m_StackLabel = LobbyHost.Add<UILabel>(root, "Stack");
-		book.m_StackSpritesPivot = LobbyHost.Child(root, "Stacks").transform;
-		book.m_StackSprites = new UISprite[3];
-		for (int i = 0; i < 3; i++) book.m_StackSprites[i] = LobbyHost.Add<UISprite>(book.m_StackSpritesPivot.gameObject, "Stack" + i);
-		book.m_EquipSprite = LobbyHost.Add<UISprite>(root, "Equip");
-		book.m_CatchDescriptionLabel = LobbyHost.Add<UILabel>(root, "Catch");
-		book.m_AttackDescriptionLabel = LobbyHost.Add<UILabel>(root, "Attack");
-		book.m_ComboAttackDescriptionLabel = LobbyHost.Add<UILabel>(root, "Combo");
-		book.m_UpgradeCurrencyIcon = LobbyHost.Add<UISprite>(root, "Currency");
-		book.m_PriceLabel = LobbyHost.Add<UILabel>(root, "Price");
-		book.m_UseButtonSprite = LobbyHost.Add<UISprite>(root, "Use");
-		book.m_UseButtonLabel = LobbyHost.Add<UILabel>(root, "UseLabel");
-		book.m_LevelUpTweener = LobbyHost.Add<TweenAlpha>(root, "LevelUp");
-		book.CalculatePosition();
-		return book;
-	}
-
 	[Fact]
 	public void ChoosingAPetShowsItsUpgradePriceAndPayingItRaisesThePetBehindItsUpgradeScene()
 	{
-		LobbyHost.MakeFadeShadow();
-		LobbyHost.MakeSoundListener();
-		MessageBoxController box = LobbyHost.MakeMessageBox();
+		Scenes.BuildFadeShadow();
+		LobbyScene.BuildSoundListener();
+		MessageBoxController box = LobbyScene.BuildMessageBox();
 		DDPlayer player = MonoSingleton<DDPlayer>.instance;
 		player.m_PlayerInfo.coin = 5000;
 		Pet(2).level = 3;
 		Pet(2).upgradeStack = 2;
 		Pet(3).level = 0;
-		UI_Pet book = MakePetBook();
+		UI_Pet book = LobbyScene.BuildPetBook();
 		book.gameObject.SetActive(true);
 		Engine.Frame();
 
@@ -105,15 +51,6 @@ public class LobbyPetTests : EngineTest
 		Assert.True(book.m_StackSprites[1].gameObject.activeSelf);
 		Assert.False(book.m_StackSprites[2].gameObject.activeSelf);
 
-		Engine.RegisterPrefab("Prefabs/UI/Acting_PetUpgrade", go =>
-		{
-			Acting_PetUpgrade act = go.AddComponent<Acting_PetUpgrade>();
-			act.m_PetPivot = new[] { LobbyHost.Child(go, "P0").transform, LobbyHost.Child(go, "P1").transform, LobbyHost.Child(go, "P2").transform };
-			act.m_PetNameLabel = LobbyHost.Add<UILabel>(go, "Name");
-			act.m_PetLevelLabel = LobbyHost.Add<UILabel>(go, "Level");
-			act.m_PetIconSpr = LobbyHost.Add<UISprite>(go, "Icon");
-			act.m_Clip_Arr = new[] { new AnimationClip { length = 2f } };
-		});
 		book.ClickUpgradeButton();
 		Assert.True(box.m_MessageBoxPopup.activeSelf);
 		Assert.Contains("3000", box.m_MessageLabel.text);
@@ -142,14 +79,14 @@ public class LobbyPetTests : EngineTest
 	[Fact]
 	public void NoUpgradeWithoutCopiesOrAtLevelNineAndAnUnknownPetShowsOnlyItsNumber()
 	{
-		MessageBoxController box = LobbyHost.MakeMessageBox();
+		MessageBoxController box = LobbyScene.BuildMessageBox();
 		MonoSingleton<DDPlayer>.instance.m_PlayerInfo.coin = 100000;
 		Pet(1).level = 9;
 		Pet(1).upgradeStack = 3;
 		Pet(2).level = 2;
 		Pet(2).upgradeStack = 0;
 		Pet(3).level = 0;
-		UI_Pet book = MakePetBook();
+		UI_Pet book = LobbyScene.BuildPetBook();
 		book.gameObject.SetActive(true);
 		Engine.Frame();
 
@@ -176,7 +113,7 @@ public class LobbyPetTests : EngineTest
 	{
 		Pet(1).level = 2;
 		Pet(2).level = 1;
-		UI_Pet book = MakePetBook();
+		UI_Pet book = LobbyScene.BuildPetBook();
 		book.gameObject.SetActive(true);
 		Engine.Frame();
 
@@ -202,7 +139,7 @@ public class LobbyPetTests : EngineTest
 		Pet(1).level = 5;
 		Pet(2).level = 1;
 		Pet(2).checkNew = true;
-		UI_Pet book = MakePetBook();
+		UI_Pet book = LobbyScene.BuildPetBook();
 		book.gameObject.SetActive(true);
 		Engine.Frame();
 

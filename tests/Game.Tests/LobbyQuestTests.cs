@@ -12,50 +12,13 @@ public class LobbyQuestTests : EngineTest
 	public LobbyQuestTests()
 	{
 		Singleton.DisposeAllSingletonObject();
-		LobbyHost.RegisterPrefabs();
+		Scenes.Register();
 	}
 
 	public override void Dispose()
 	{
 		Singleton.DisposeAllSingletonObject();
 		base.Dispose();
-	}
-
-	UI_Quest MakeQuestScreen()
-	{
-		Engine.RegisterPrefab("Prefabs/UI/Button_Quest", go =>
-		{
-			Button_Quest row = go.AddComponent<Button_Quest>();
-			row.Title = LobbyHost.Add<UILabel>(go, "Title");
-			row.Contents = LobbyHost.Add<UILabel>(go, "Contents");
-			row.spr_Icon = LobbyHost.Add<UISprite>(go, "Icon");
-			row.Before = LobbyHost.Child(go, "Before");
-			row.Percent = LobbyHost.Add<UILabel>(row.Before, "Percent");
-			row.Gauge = LobbyHost.Add<UISprite>(row.Before, "Gauge");
-			row.rewardIcon = LobbyHost.Add<UISprite>(go, "RewardIcon");
-			row.rewardCnt = LobbyHost.Add<UILabel>(go, "RewardCount");
-			row.After = LobbyHost.Child(go, "After");
-			LobbyHost.Add<UILabel>(row.After, "Label");
-			row.ExpBack = LobbyHost.Child(go, "ExpBack");
-			row.RewardButton = LobbyHost.Child(go, "Reward");
-			row.ClearSpr = LobbyHost.Child(go, "Clear");
-		});
-		ObjectSpawner.CreateObjectPool<Button_Quest>("Prefabs/UI/Button_Quest", 0, "Button_Quest");
-
-		GameObject root = new GameObject("UI_Quest");
-		root.SetActive(false);
-		UI_Quest quest = root.AddComponent<UI_Quest>();
-		foreach (string tab in new[] { "Event", "Battle", "Collection", "Community" })
-			LobbyHost.Add<UISprite>(root, tab).gameObject.AddComponent<UIButton>();
-		quest.m_EventTapSprite = root.transform.Find("Event").GetComponent<UISprite>();
-		quest.m_BattleTapSprite = root.transform.Find("Battle").GetComponent<UISprite>();
-		quest.m_CollectionTapSprite = root.transform.Find("Collection").GetComponent<UISprite>();
-		quest.m_CommunityTapSprite = root.transform.Find("Community").GetComponent<UISprite>();
-		quest.m_ScrollView = LobbyHost.Add<UIScrollView>(root, "ScrollView");
-		quest.m_GridPivot = LobbyHost.Add<UIGrid>(quest.m_ScrollView.gameObject, "Grid");
-		quest.m_ScrollBar = LobbyHost.Add<UIScrollBar>(root, "ScrollBar");
-		root.SetActive(true);
-		return quest;
 	}
 
 	static void SetQuest(uint id, UI_Quest.QuestTap tab, bool bCleared, bool bReward)
@@ -79,7 +42,7 @@ public class LobbyQuestTests : EngineTest
 		SetQuest(4, UI_Quest.QuestTap.Battle, false, true);
 		player.BattleQuestList.AddRange(new uint[] { 2, 1, 4 });
 		player.ClearQuestList.Add(3);
-		UI_Quest quest = MakeQuestScreen();
+		UI_Quest quest = LobbyScene.BuildQuest();
 		Engine.Frame();
 
 		quest.ClickBattleTap();
@@ -114,7 +77,7 @@ public class LobbyQuestTests : EngineTest
 	{
 		SetQuest(1, UI_Quest.QuestTap.Event, false, true);
 		MonoSingleton<DDPlayer>.instance.EventQuestList.Add(1);
-		UI_Quest quest = MakeQuestScreen();
+		UI_Quest quest = LobbyScene.BuildQuest();
 		Engine.Frame();
 		quest.Close();
 
@@ -139,7 +102,7 @@ public class LobbyQuestTests : EngineTest
 		SetQuest(1, UI_Quest.QuestTap.Battle, false, true);
 		SetQuest(2, UI_Quest.QuestTap.Battle, false, false);
 		player.BattleQuestList.AddRange(new uint[] { 1, 2 });
-		UI_Quest quest = MakeQuestScreen();
+		UI_Quest quest = LobbyScene.BuildQuest();
 		Engine.Frame();
 		quest.ClickBattleTap();
 
@@ -168,7 +131,7 @@ public class LobbyQuestTests : EngineTest
 		player.BattleQuestList.Add(1);
 		player.EventQuestList.Add(2);
 		player.ClearQuestList.Add(3);
-		UI_Quest quest = MakeQuestScreen();
+		UI_Quest quest = LobbyScene.BuildQuest();
 		Engine.Frame();
 
 		quest.ClickEventTap();

@@ -19,21 +19,6 @@ public class LobbyShopTests : EngineTest
 		base.Dispose();
 	}
 
-	static Button_LobbyShop MakeRow(GameObject parent, int i)
-	{
-		Button_LobbyShop row = LobbyHost.Add<Button_LobbyShop>(parent, "Row" + i);
-		GameObject go = row.gameObject;
-		row.m_BackgroundSpr = LobbyHost.Add<UISprite>(go, "Background");
-		row.m_MainButton = go.AddComponent<UIButton>();
-		row.m_ItemNameLabel = LobbyHost.Add<UILabel>(go, "Name");
-		row.m_BonusLabel = LobbyHost.Add<UILabel>(go, "Bonus");
-		row.m_PriceLabel = LobbyHost.Add<UILabel>(go, "Price");
-		row.m_IconSprite = LobbyHost.Add<UISprite>(go, "Icon");
-		row.m_PayTypeSpr = LobbyHost.Add<UISprite>(go, "PayType");
-		row.m_PriceBackgroundSpr = LobbyHost.Add<UISprite>(go, "PriceBackground");
-		return row;
-	}
-
 	static LobbyShopButtonInfo Item(string strName, CurrencyType payment, float fPrice, int iCount)
 	{
 		return new LobbyShopButtonInfo { itemName = strName, bonusDesc = "", paymentID = (int)payment, price = fPrice, iconName = "Icon_" + strName, chargeCnt = iCount, purchaseCode = "code_" + strName };
@@ -44,7 +29,6 @@ public class LobbyShopTests : EngineTest
 		UI_CashShop shop = box.m_CashShopUI;
 		shop.m_GoldItemList = new[] { Item("SackOfGold", CurrencyType.Gems, 10, 1000), Item("ChestOfGold", CurrencyType.Gems, 50, 6000) };
 		shop.m_TicketItemList = new[] { Item("Battery", CurrencyType.Gems, 5, 5) };
-		shop.m_ButtonList = new[] { MakeRow(shop.gameObject, 0), MakeRow(shop.gameObject, 1) };
 		return shop;
 	}
 
@@ -52,7 +36,7 @@ public class LobbyShopTests : EngineTest
 	public void BuyingGoldWithCrystalsAsksFirstThenPaysAndAddsTheGold()
 	{
 		Singleton<GameDB>.instance.ForceAwake();
-		MessageBoxController box = LobbyHost.MakeMessageBox();
+		MessageBoxController box = LobbyScene.BuildMessageBox();
 		UI_CashShop shop = MakeShop(box);
 		DDPlayer player = MonoSingleton<DDPlayer>.instance;
 		player.m_PlayerInfo.cash = 30;
@@ -83,7 +67,7 @@ public class LobbyShopTests : EngineTest
 	public void EachTabShowsItsOwnItemsHidesTheSpareRowsAndGivesItsOwnCurrency()
 	{
 		Singleton<GameDB>.instance.ForceAwake();
-		MessageBoxController box = LobbyHost.MakeMessageBox();
+		MessageBoxController box = LobbyScene.BuildMessageBox();
 		UI_CashShop shop = MakeShop(box);
 		DDPlayer player = MonoSingleton<DDPlayer>.instance;
 		player.m_PlayerInfo.cash = 30;

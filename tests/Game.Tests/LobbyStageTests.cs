@@ -10,7 +10,7 @@ public class LobbyStageTests : EngineTest
 	public LobbyStageTests()
 	{
 		Singleton.DisposeAllSingletonObject();
-		LobbyHost.RegisterPrefabs();
+		Scenes.Register();
 		UI_ScrollStage.focusStageNumber = -1;
 	}
 
@@ -30,60 +30,10 @@ public class LobbyStageTests : EngineTest
 	{
 		MonoSingleton<DDPlayer>.instance.m_PlayerInfo.storyLevel = iStoryLevel;
 		m_Leader = LobbyHost.MakeParty(501)[0];
-		LobbyHost.MakeCharacterRoot();
-		LobbyHost.MakeSoundListener();
+		LobbyScene.BuildCharacterRoot();
+		LobbyScene.BuildSoundListener();
 
-		GameObject root = new GameObject("UI_ScrollStage");
-		root.SetActive(false);
-		UI_ScrollStage map = root.AddComponent<UI_ScrollStage>();
-		map.m_CharacterCam = root.AddComponent<Camera>();
-
-		map.m_ScrollView = LobbyHost.Add<UIScrollView>(root, "ScrollView");
-		map.m_ScrollView.gameObject.AddComponent<UIPanel>();
-		map.m_CharacterScrollPanel = LobbyHost.Add<UIPanel>(root, "CharacterPanel");
-		map.m_CharacterScrollPanel.baseClipRegion = new Vector4(0f, 0f, 100000f, 100000f);
-		map.m_CharacterPivot = LobbyHost.Child(root, "CharacterPivot");
-		map.m_ThemeLabel = LobbyHost.Add<UILabel>(root, "Theme");
-
-		map.m_StageShadow = LobbyHost.Add<UI_StageShadow>(root, "Shadow");
-		map.m_StageShadow.m_Panel = map.m_StageShadow.gameObject.AddComponent<UIPanel>();
-		map.m_StageShadow.m_Panel.depth = 5;
-
-		map.m_UI_StageInfo = LobbyHost.Add<UI_StageInfo>(root, "StageInfo");
-		map.m_UI_StageInfo.m_Panel = map.m_UI_StageInfo.gameObject.AddComponent<UIPanel>();
-		map.m_UI_StageInfo.m_Panel.depth = 20;
-		map.m_UI_StageInfo.m_StageNameLabel = LobbyHost.Add<UILabel>(map.m_UI_StageInfo.gameObject, "Name");
-		map.m_UI_StageInfo.m_ThemeNameLabel = LobbyHost.Add<UILabel>(map.m_UI_StageInfo.gameObject, "ThemeName");
-		map.m_UI_StageInfo.m_TargetDescLabel = LobbyHost.Add<UILabel>(map.m_UI_StageInfo.gameObject, "Target");
-		map.m_UI_StageInfo.gameObject.SetActive(false);
-
-		map.m_StageButton_Array = new Button_ScrollStage[45];
-		for (int i = 0; i < 45; i++)
-		{
-			Button_ScrollStage button = LobbyHost.Add<Button_ScrollStage>(map.m_ScrollView.gameObject, "Stage" + (i + 1));
-			button.transform.localPosition = new Vector3(0f, -60f * i, 0f);
-			button.m_StageNumberLabel = LobbyHost.Add<UILabel>(button.gameObject, "Number");
-			button.m_LockSprite = LobbyHost.Child(button.gameObject, "Lock");
-			map.m_StageButton_Array[i] = button;
-		}
-
-		map.m_DifficultySpr = LobbyHost.Add<UISprite>(root, "Difficulty");
-		map.m_DifficultyButton = map.m_DifficultySpr.gameObject.AddComponent<UIButton>();
-		map.m_DifficultyLabel = LobbyHost.Add<UILabel>(root, "DifficultyLabel");
-		map.m_DifficultyButtonPivot = LobbyHost.Child(root, "DifficultyMenu");
-		map.m_DifficultyButtonPivot.AddComponent<Animation>();
-		map.m_DifficultyButtonCollider_Arr = new Collider[3];
-		map.m_DifficultyGradeSpr_Arr = new UISprite[3];
-		for (int i = 0; i < 3; i++)
-		{
-			BoxCollider col = LobbyHost.Add<BoxCollider>(map.m_DifficultyButtonPivot, "Difficulty" + i);
-			col.gameObject.AddComponent<UIButton>();
-			LobbyHost.Add<UILabel>(col.gameObject, "Label");
-			map.m_DifficultyButtonCollider_Arr[i] = col;
-			map.m_DifficultyGradeSpr_Arr[i] = LobbyHost.Add<UISprite>(root, "Grade" + i);
-		}
-
-		root.SetActive(true);
+		UI_ScrollStage map = LobbyScene.BuildStageMap();
 		Engine.Frame();
 		return map;
 	}
@@ -125,10 +75,8 @@ public class LobbyStageTests : EngineTest
 	public void AStageButtonGoesIntoItsOwnStageASecondAfterJoinOnceTheLeaderHasAWeapon()
 	{
 		DDPlayerCharacter leader = LobbyHost.MakeParty(501)[0];
-		LobbyHost.MakeCharacterRoot();
-		Button_Stage button = new GameObject("Button_Stage").AddComponent<Button_Stage>();
-		button.m_NameLabel = LobbyHost.Add<UILabel>(button.gameObject, "Name");
-		button.m_JoinParticle = LobbyHost.Add<ParticleSystem>(button.gameObject, "JoinEffect");
+		LobbyScene.BuildCharacterRoot();
+		Button_Stage button = ((GameObject)Object.Instantiate(Resources.Load("Prefabs/UI/Button_Stage"))).GetComponent<Button_Stage>();
 		Engine.Frame();
 
 		button.UpdateStageButton(Singleton<DDGameDataParser>.instance.GetStageData(7));
@@ -205,10 +153,7 @@ public class LobbyStageTests : EngineTest
 	[Fact]
 	public void BackFromAClearedStageTheLeaderCheersAsksForARatingEveryFifthClearAndMovesOnToTheNextStage()
 	{
-		GameObject rate = new GameObject("UIRateUs");
-		UIRateUs rateUs = rate.AddComponent<UIRateUs>();
-		rateUs.m_Popup = LobbyHost.Child(rate, "Popup");
-		rateUs.m_Popup.SetActive(false);
+		UIRateUs rateUs = LobbyScene.BuildRateUs();
 		PlayerPrefs.SetInt("RateUsClearCount", 4);
 		// The run of stage 6 started from the map and was cleared.
 		UI_ScrollStage.stageNumber = 6;

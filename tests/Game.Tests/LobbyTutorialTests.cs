@@ -11,45 +11,13 @@ public class LobbyTutorialTests : EngineTest
 	public LobbyTutorialTests()
 	{
 		Singleton.DisposeAllSingletonObject();
-		LobbyHost.RegisterPrefabs();
+		Scenes.Register();
 	}
 
 	public override void Dispose()
 	{
 		Singleton.DisposeAllSingletonObject();
 		base.Dispose();
-	}
-
-	static void MakeDialogAndGuide()
-	{
-		GameObject npc = new GameObject("NPCDialog");
-		npc.SetActive(false);
-		NPCDialog dialog = npc.AddComponent<NPCDialog>();
-		dialog.m_DialogPivot = LobbyHost.Child(npc, "Pivot");
-		dialog.m_BalloonLabel = LobbyHost.Add<UILabel>(dialog.m_DialogPivot, "Balloon");
-		dialog.m_TalkSprite = LobbyHost.Add<UISprite>(dialog.m_DialogPivot, "Face");
-		dialog.m_Emotion_Arr = new GameObject[0];
-		npc.SetActive(true);
-
-		GameObject guideGo = new GameObject("UserInputGuide");
-		guideGo.SetActive(false);
-		UserInputGuide guide = guideGo.AddComponent<UserInputGuide>();
-		guide.m_TouchGuide = LobbyHost.Child(guideGo, "Touch");
-		guideGo.SetActive(true);
-	}
-
-	static MenuTutorialManager MakeTutorial(GameObject characterButton)
-	{
-		GameObject root = new GameObject("MenuTutorialManager");
-		root.SetActive(false);
-		MenuTutorialManager tutorial = root.AddComponent<MenuTutorialManager>();
-		tutorial.m_Shadow = LobbyHost.Child(root, "Shadow");
-		tutorial.m_Shadow_sub = LobbyHost.Child(root, "ShadowSub");
-		tutorial.new_Parent = LobbyHost.Child(root, "Popup2").transform;
-		tutorial.mt_MENU_01.m_Dialog_Arr = new NPCDialogControl[0];
-		tutorial.mt_MENU_01.Character_Btn = characterButton;
-		root.SetActive(true);
-		return tutorial;
 	}
 
 	[Fact]
@@ -59,12 +27,12 @@ public class LobbyTutorialTests : EngineTest
 		DDGameDataParser parser = Singleton<DDGameDataParser>.instance;
 		player.m_HoldsCharacterList.Add(502, parser.CreatePlayerCharacter(502, 1));
 		player.m_HoldsCharacterList.Add(503, parser.CreatePlayerCharacter(503, 1));
-		MakeDialogAndGuide();
+		LobbyScene.BuildDialogAndGuide();
 		GameObject menu = new GameObject("Menu");
-		GameObject characterButton = LobbyHost.Child(menu, "Button_Character");
-		MenuTutorialManager tutorial = MakeTutorial(characterButton);
+		GameObject characterButton = LobbyScene.Child(menu, "Button_Character");
+		MenuTutorialManager tutorial = LobbyScene.BuildMenuTutorial(characterButton);
 
-		DailyGift gift = LobbyHost.MakeDailyGift(1);
+		DailyGift gift = LobbyScene.BuildDailyGift(1);
 		RunSeconds(0.5f);
 		Assert.True(tutorial.IsPlayMenuTutorial);
 		Assert.False(PlayerPrefs.HasKey("IsMenuTuto"));
@@ -73,7 +41,7 @@ public class LobbyTutorialTests : EngineTest
 		RunSeconds(0.5f);
 		Assert.False(PlayerPrefs.HasKey("IsMenuTuto"));
 
-		UI_UnlockAct unlock = new GameObject("UI_UnlockAct").AddComponent<UI_UnlockAct>();
+		UI_UnlockAct unlock = LobbyScene.BuildUnlockAct();
 		RunSeconds(0.5f);
 		Assert.False(PlayerPrefs.HasKey("IsMenuTuto"));
 		unlock.gameObject.SetActive(false);
@@ -97,10 +65,10 @@ public class LobbyTutorialTests : EngineTest
 	public void TheSkillStepLiftsTheSkillButtonUntilItIsTappedThenPutsItBackAndGoesOn()
 	{
 		PlayerPrefs.SetString("IsMenuTuto", "true");
-		MakeDialogAndGuide();
+		LobbyScene.BuildDialogAndGuide();
 		GameObject menu = new GameObject("Menu");
-		GameObject skillButton = LobbyHost.Child(menu, "Button_Skill");
-		MenuTutorialManager tutorial = MakeTutorial(null);
+		GameObject skillButton = LobbyScene.Child(menu, "Button_Skill");
+		MenuTutorialManager tutorial = LobbyScene.BuildMenuTutorial(null);
 		tutorial.mt_MENU_05_SKILL.m_Dialog_Arr = new[] { new NPCDialogControl { m_strText = "Skills!", m_bAutoDialog = true, m_fTextUpdateTime = 0.5f } };
 		tutorial.mt_MENU_05_SKILL.Skill_Btn = skillButton;
 		tutorial.mt_MENU_05_SKILL.InitSequence(tutorial);

@@ -29,7 +29,7 @@ public class PvpTests : EngineTest
 	static DDPlayerCharacter[] Lobby()
 	{
 		DDPlayerCharacter[] party = LobbyHost.MakeParty(501, 502, 503);
-		LobbyHost.MakeCharacterRoot();
+		LobbyScene.BuildCharacterRoot();
 		return party;
 	}
 
