@@ -17,7 +17,18 @@ public static class Scenes
 		InGameScene.Register();
 		PvpScene.Register();
 		LobbyScene.Register();
+		GameResultScene.Register();
+		Engine.RegisterScene("DownloadAssetBundle", BuildDownloadAssetBundle);
+		Engine.RegisterScene("PreIntro", BuildPreIntro);
+		// GameStart.startgame loads "game"; no code of src/ runs in it or looks for anything there.
+		Engine.RegisterScene("game", () => { });
 	}
+
+	/// <summary>
+	/// Where the additional-data download fetches its zip from (the scene's setting); by default the
+	/// game-server stand-in on this machine, which serves no zip.
+	/// </summary>
+	public static string AssetBundleZipUrl;
 
 	/// <summary>Adds a child named name under parent.</summary>
 	public static GameObject Child(GameObject parent, string name)
@@ -103,6 +114,46 @@ public static class Scenes
 		go.AddComponent<LoadingScene>();
 		Child(go, "NowLoading").AddComponent<UISlider>();
 		go.SetActive(true);
+	}
+
+	/// <summary>
+	/// The additional-data download: DDAssetBundleDownload with its progress bar and label, the
+	/// error screen (its message and the quit button) and the hidden button that goes on once the
+	/// download is complete.
+	/// </summary>
+	static void BuildDownloadAssetBundle()
+	{
+		GameObject go = new GameObject("DDAssetBundleDownload");
+		go.SetActive(false);
+		System.Type type = typeof(DDAssetBundle).Assembly.GetType("DDAssetBundleDownload");
+		MonoBehaviour download = (MonoBehaviour)go.AddComponent(type);
+		GameObject error = Child(go, "Error");
+		error.SetActive(false);
+		GameObject relaunch = Child(go, "Button_Relaunch");
+		relaunch.AddComponent<UIButton>().onClick.Add(new EventDelegate(download, "ClickDownloadCompleteButton"));
+		relaunch.SetActive(false);
+		Child(error, "Button_Quit").AddComponent<UIButton>().onClick.Add(new EventDelegate(download, "Cancel"));
+		type.GetField("m_ProgressBar").SetValue(download, Prefabs.Add<UIProgressBar>(go, "ProgressBar"));
+		type.GetField("m_DownloadTargetLabel").SetValue(download, Prefabs.Add<UILabel>(go, "Label"));
+		type.GetField("m_ErrorPivot").SetValue(download, error);
+		type.GetField("m_ErrorLabel").SetValue(download, Prefabs.Add<UILabel>(error, "Message"));
+		type.GetField("m_RelaunchButton").SetValue(download, relaunch);
+		type.GetField("m_strZipPath").SetValue(download, AssetBundleZipUrl ?? NetworkSetting.mServerUrl);
+		go.SetActive(true);
+	}
+
+	/// <summary>
+	/// The clean start the game goes back to after a download or a reset: the title's root
+	/// ("StartRoot", which the tutorial's start removes) with GameStart and its buttons to the
+	/// tutorial, the game and a battle.
+	/// </summary>
+	static void BuildPreIntro()
+	{
+		GameObject root = new GameObject("StartRoot");
+		GameStart start = root.AddComponent<GameStart>();
+		Child(root, "Button_Tutorial").AddComponent<UIButton>().onClick.Add(new EventDelegate(start, "startTutorial"));
+		Child(root, "Button_Start").AddComponent<UIButton>().onClick.Add(new EventDelegate(start, "startgame"));
+		Child(root, "Button_Battle").AddComponent<UIButton>().onClick.Add(new EventDelegate(start, "GotoBattle"));
 	}
 
 	static void BuildLoadingAd(GameObject go)
