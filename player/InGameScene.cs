@@ -80,6 +80,8 @@ public static class InGameScene
 					step.m_Dialog_Arr = new[] { new NPCDialogControl { m_strText = f.Name, m_bAutoDialog = true, m_fTextUpdateTime = 0.5f } };
 			Wire(tutorial);
 		}
+		// The music and effects player, for a run DDGame loads in place of the lobby.
+		Scenes.BuildSoundListener().transform.parent = Root.transform;
 		DDGameManager gm = Add<DDGameManager>(Root, "GameManager");
 		gm.m_bTutorial = bTutorial;
 		gm.m_Party = party;

@@ -64,7 +64,7 @@ public static class LobbyScene
 		UI_CharacterInfo info = BuildCharacterInfo();
 		UI_CharacterStory story = BuildCharacterStory();
 		UI_Inventory_Main inven = BuildInventoryMain();
-		UI_CharacterEquip equip = BuildCharacterEquip();
+		UI_CharacterEquip equip = _BuildCharacterEquip();
 		UI_Enchant enchant = BuildEnchant();
 		UI_Compose compose = BuildCompose();
 		Acting_BlackSmith forge = BuildBlackSmith();
@@ -85,18 +85,24 @@ public static class LobbyScene
 		BuildDailyGift();
 		BuildDialogAndGuide();
 
+		// The stage info's play button records the stage and opens the item shop before the run.
+		map.m_UI_StageInfo.transform.Find("Button_Play").GetComponent<UIButton>().onClick.Add(new EventDelegate(itemShop, "OpenIngameItemShop"));
+
 		// The menu's buttons, each opening its screen.
+		// The menu's buttons, each opening its screen (the hero screen on the party's leader).
 		GameObject menu = new GameObject("Menu");
 		GameObject characterButton = Open(menu, "Button_Character", select);
-		GameObject skillButton = Open(menu, "Button_Skill", equip);
+		Button(Open(menu, "Button_Equip", equip), equip, "UpdateCharacterList");
 		GameObject stageButton = Open(menu, "Button_Stage", map);
+		Open(menu, "Button_SelectStage", selectStage);
+		Open(menu, "Button_Friend", friend);
 		Open(menu, "Button_Gacha", gacha);
 		Open(menu, "Button_Pet", pet);
 		Button(menu, "Button_Quest", quest, "OpenQuest");
 		Open(menu, "Button_Mail", mail);
 		Open(menu, "Button_Option", option);
-		BuildMenuTutorial(characterButton, skillButton, stageButton, map.m_UI_StageInfo.transform.Find("Button_Play").gameObject,
-			itemShop.transform.Find("Button_Start").gameObject);
+		BuildMenuTutorial(characterButton, equip.transform.Find("Button_OpenSelectClassSkill").gameObject, stageButton,
+			map.m_UI_StageInfo.transform.Find("Button_Play").gameObject, itemShop.transform.Find("Button_Start").gameObject);
 
 		// The screens the lobby opens on demand start hidden.
 		foreach (Component screen in new Component[] { select, info, story, inven, equip, enchant, compose, gacha, pet, quest, mail,
@@ -311,6 +317,14 @@ public static class LobbyScene
 	/// beside it and its pooled hero icons; it wakes on the party's leader.</summary>
 	public static UI_CharacterEquip BuildCharacterEquip()
 	{
+		UI_CharacterEquip screen = _BuildCharacterEquip();
+		screen.UpdateCharacterList();
+		return screen;
+	}
+
+	/// <summary>The hero screen, showing no one until it is opened.</summary>
+	static UI_CharacterEquip _BuildCharacterEquip()
+	{
 		BuildFocusCamera();
 		UI_ClassSkill_Main skills = new GameObject("UI_ClassSkill_Main").AddComponent<UI_ClassSkill_Main>();
 		skills.m_SkillIconList = new UISprite[0];
@@ -330,7 +344,6 @@ public static class LobbyScene
 		foreach (string action in new[] { "OpenSelectClassSkill", "OpenInventoryMain", "OpenSWSInfo", "PrevPage", "NextPage" })
 			Button(root, "Button_" + action, screen, action);
 		root.SetActive(true);
-		screen.UpdateCharacterList();
 		return screen;
 	}
 
@@ -788,10 +801,13 @@ public static class LobbyScene
 	/// <summary>
 	/// The ranking panel, found as "RankingUI": its open/close tab, the backdrop, the two ranking
 	/// tabs, the header row "item1111", the row template "item" (the one drag-scroll child) in the
-	/// grid it clones its rows into, and the player's own rank; the panel slides in and out.
+	/// grid it clones its rows into, and the player's own rank; the panel slides in and out. Beside
+	/// it, the network controller (DRClickRanking) that fetches the boards.
 	/// </summary>
 	public static UpdateRanking BuildRanking()
 	{
+		// The ranking's network controller, which the panel asks for the boards.
+		new GameObject("Controller").AddComponent<DRClickRanking>();
 		GameObject root = new GameObject("RankingUI");
 		root.SetActive(false);
 		root.AddComponent<TweenPosition>().enabled = false;
@@ -971,8 +987,10 @@ public static class LobbyScene
 
 	/// <summary>
 	/// The menu tutorial: its shadows, the layer the lifted buttons go under, and the lobby buttons
-	/// its steps point at (the menu's character, skill and stage buttons, the stage info's play
-	/// and the item shop's start). Its dialogs' texts are the scene's, and none are known.
+	/// its steps point at (the menu's character button, the hero screen's class-skill button, the
+	/// menu's stage button, the stage info's play and the item shop's start). Its dialogs' texts
+	/// are the scene's, and none are known; nor are the character list's buy and join buttons
+	/// that the character step points at (the list's entries are pooled, made at run time).
 	/// </summary>
 	public static MenuTutorialManager BuildMenuTutorial(GameObject characterButton, GameObject skillButton = null,
 		GameObject stageButton = null, GameObject playButton = null, GameObject startButton = null)

@@ -1,0 +1,122 @@
+using System.IO;
+using System.IO.Compression;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The scene changes the game's own code makes, from the player's start: each goes through the
+/// loading scene (or straight) to the scene player/ builds for its name, with no error; and a
+/// lobby screen reached in the Lobby scene doing its job on its buttons' taps.
+/// </summary>
+public class SceneFlowTests : EngineTest
+{
+	public override void Dispose()
+	{
+		Singleton.DisposeAllSingletonObject();
+		base.Dispose();
+	}
+
+	static void RunUntilLoaded(string strScene)
+	{
+		for (int i = 0; i < 300 && Application.loadedLevelName != strScene; i++) Engine.Frame();
+		Assert.Equal(strScene, Application.loadedLevelName);
+		Engine.Frame();
+	}
+
+	[Fact]
+	public void LeavingAPvpMatchLandsInTheLobbyWithThePartyOnItsStand()
+	{
+		using (Program.Start())
+		{
+			MonoSingleton<DDPlayer>.instance.LoadBuyCharacterInfo();
+			DDPlayerCharacter[] party = LobbyHost.MakeParty(501, 502, 503);
+			MonoSingleton<DDGame>.instance.GameStart(DDGAMEMODE.PVP_, 0);
+			RunUntilLoaded("MainGamePVP");
+
+			MonoSingleton<DDGame>.instance.ReturnLobbyScene();
+			Application.LoadLevel("LoadScene");
+			RunUntilLoaded(LobbyScene.Name);
+			Assert.Same(party[0], MonoSingleton<CharacterRoot>.instance.m_CharacterList[0]);
+			Assert.Empty(Engine.Errors);
+		}
+	}
+
+	[Fact]
+	public void AStageRunsResultGoesToTheResultSceneAndItsStageButtonToTheLobby()
+	{
+		using (Program.Start())
+		{
+			InGameHost.MakeParty(501, 502, 503);
+			foreach (DDPlayerCharacter c in MonoSingleton<DDPlayer>.instance.characterList.Values) c.Purchase();
+			MonoSingleton<DDPlayer>.instance.LoadBuyCharacterInfo();
+			DDGame game = MonoSingleton<DDGame>.instance;
+			game.GameStart(DDGAMEMODE.STAGE_, 3);
+			game.EndProcessGameStart();
+			RunUntilLoaded("MainGame");
+			Object.FindObjectOfType<DDGameManager>().UIResumeGame();
+
+			// The run over, DDGame changes scene (a message, as the engine calls it by name).
+			game.SendMessage("SceneChange");
+			RunUntilLoaded(GameResultScene.Name);
+			UI_GameResult result = Object.FindObjectOfType<UI_GameResult>();
+			Assert.Same(result.m_CharacterPivot[0], MonoSingleton<DDPlayer>.instance.GetCharacter(501).transform.parent);
+			Assert.True(result.m_ToStageButton.gameObject.activeSelf);
+
+			LobbyHost.Click(result.m_ToStageButton);
+			RunUntilLoaded(LobbyScene.Name);
+			Assert.Same(MonoSingleton<DDPlayer>.instance.GetCharacter(501), MonoSingleton<CharacterRoot>.instance.m_CharacterList[0]);
+			Assert.Empty(Engine.Errors);
+		}
+	}
+
+	[Fact]
+	public void TheDownloadsCompleteButtonGoesOnToTheCleanStart()
+	{
+		string strServed = Path.Combine(PersistentDir, "served");
+		Directory.CreateDirectory(strServed);
+		// The additional data: the bundle list is empty, so its zip holds nothing.
+		new ZipArchive(File.Create(Path.Combine(strServed, "1.zip")), ZipArchiveMode.Create).Dispose();
+		using (ResourceServer resources = new ResourceServer(strServed))
+		{
+			Scenes.AssetBundleZipUrl = resources.Url;
+			try
+			{
+				using (Program.Start("DownloadAssetBundle"))
+				{
+					Transform download = GameObject.Find("DDAssetBundleDownload").transform;
+					GameObject relaunch = download.Find("Button_Relaunch").gameObject;
+					for (int i = 0; i < 1000 && !relaunch.activeSelf; i++) { Engine.Frame(); Thread.Sleep(5); }
+					Assert.Equal("Complete (0/0)", download.Find("Label").GetComponent<UILabel>().text);
+
+					LobbyHost.Click(relaunch);
+					RunUntilLoaded("PreIntro");
+					Assert.NotNull(GameObject.Find("StartRoot"));
+					Assert.Empty(Engine.Errors);
+				}
+			}
+			finally { Scenes.AssetBundleZipUrl = null; }
+		}
+	}
+
+	[Fact]
+	public void TheLobbysGachaDrawsAPieceOnItsButtonsTaps()
+	{
+		// The player's data as the login leaves it, then the player started on the lobby.
+		Scenes.Register();
+		MonoSingleton<DDPlayer>.instance.LoadBuyCharacterInfo();
+		LobbyHost.MakeParty(501, 502, 503);
+		MonoSingleton<DDPlayer>.instance.m_PlayerInfo.coin = 5000;
+		using (Program.Start(LobbyScene.Name))
+		{
+			Engine.Frame();
+			LobbyHost.Click(GameObject.Find("Menu/Button_Gacha"));
+			LobbyHost.Click(GameObject.Find("UI_Gacha/Button_Gacha0"));
+			LobbyHost.Click(GameObject.Find("MessageBoxController/Camera2D/Panel_Messagebox/Popup_GeneralMessagebox/OK"));
+			Assert.Equal(2000L, MonoSingleton<DDPlayer>.instance.m_PlayerInfo.coin);
+			Assert.Single(MonoSingleton<DDInventory>.instance.inven);
+			Assert.True(MonoSingleton<Acting_Gacha>.instance.m_ActCameraList[0].enabled);
+			Assert.Empty(Engine.Errors);
+		}
+	}
+}
