@@ -57,7 +57,7 @@ public static class Scenes
 		BuildFadeShadow();
 
 		// The logger the scripts report to, and the language the UI texts are read in.
-		new GameObject("CLogger").AddComponent<CLogger>();
+		BuildLogger();
 		new GameObject("LanguageController").AddComponent<LanguageController>();
 
 		GameObject go = new GameObject("GameInit");
@@ -75,6 +75,12 @@ public static class Scenes
 		init.defaultFont = new Font();
 		init.StartGameUnHideUI = new string[0];
 		go.SetActive(true);
+	}
+
+	/// <summary>The logger the scripts report to (CLogger.SpeakShort needs one awake).</summary>
+	public static CLogger BuildLogger()
+	{
+		return new GameObject("CLogger").AddComponent<CLogger>();
 	}
 
 	/// <summary>The music and effects player: the BGM source, the effects source, an empty slot per track.</summary>

@@ -282,7 +282,7 @@ public class LobbyBlacksmithTests : EngineTest
 		IEquip sword = LobbyHost.AddToInventory(30101, 1, 2);
 		IEquip coat = LobbyHost.AddToInventory(35321, 25, 3);
 		UI_Compose compose = MakeCompose();
-		new GameObject("CLogger").AddComponent<CLogger>();	// the boot scene's logger, which the compose's end reports to
+		Scenes.BuildLogger();	// the boot scene's logger, which the compose's end reports to
 		LobbyScene.BuildCharacterEquip();
 		Acting_BlackSmith forge = LobbyScene.BuildBlackSmith();
 		Engine.Frame();
@@ -322,7 +322,7 @@ public class LobbyBlacksmithTests : EngineTest
 		IEquip helm = LobbyHost.AddToInventory(31101, 10, 2);
 		UI_Compose compose = MakeCompose();
 		compose.gameObject.SetActive(false);
-		new GameObject("CLogger").AddComponent<CLogger>();
+		Scenes.BuildLogger();
 		LobbyScene.BuildCharacterEquip();
 		LobbyScene.BuildBlackSmith();
 		Engine.Frame();

@@ -42,7 +42,6 @@ public class LobbyStageTests : EngineTest
 	public void TappingAnOpenStageJumpsTheLeaderThereShowsItsInfoAndStartGoesIntoTheStage()
 	{
 		UI_ScrollStage map = MakeStageMap(5);
-		Engine.RegisterScene("LoadScene", () => new GameObject("Loading"));
 
 		// Stage 6 is the next to play, so the leader stands on its button.
 		Assert.Same(map.m_StageButton_Array[5], map.targetButton);

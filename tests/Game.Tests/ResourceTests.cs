@@ -378,20 +378,19 @@ public class ResourceTests : EngineTest
     public void LoadingScene_LoadsTheSceneNamedByTheButton_AfterTwoSeconds()
     {
         Scenes.Register();
-        Engine.RegisterScene("Lobby", () => new GameObject("LobbyRoot"));
         int succeeded = 0;
         LoadingScene.SuccedCallBack = () => succeeded++;
         LoadScene button = new GameObject("button").AddComponent<LoadScene>();
-        button.m_strSceneName = "Lobby";
+        button.m_strSceneName = "PreIntro";
 
         button.OnClick();
         RunSeconds(1.5f);
         Assert.Equal("LoadScene", Application.loadedLevelName);
         Assert.NotNull(GameObject.Find("LoadingADController(Clone)"));
-        Assert.Null(GameObject.Find("LobbyRoot"));
+        Assert.Null(GameObject.Find("StartRoot"));
 
         RunSeconds(1f);
-        Assert.NotNull(GameObject.Find("LobbyRoot"));
+        Assert.NotNull(GameObject.Find("StartRoot"));
         Assert.Null(GameObject.Find("LoadingScene"));
         Assert.Null(GameObject.Find("LoadingADController(Clone)"));
         Assert.Equal(1, succeeded);
@@ -402,15 +401,15 @@ public class ResourceTests : EngineTest
     [Fact]
     public void EnterLoadScene_LoadsItsSceneByName()
     {
-        Engine.RegisterScene("Stage", () => new GameObject("StageRoot"));
+        Scenes.Register();
         EnterLoadScene enter = new GameObject("enter").AddComponent<EnterLoadScene>();
         enter.m_SliderPercentage = new GameObject("bar").AddComponent<UISprite>();
-        enter.m_strSceneName = "Stage";
+        enter.m_strSceneName = "PreIntro";
 
         Engine.RunFrames(2);
 
-        Assert.Equal("Stage", Application.loadedLevelName);
-        Assert.NotNull(GameObject.Find("StageRoot"));
+        Assert.Equal("PreIntro", Application.loadedLevelName);
+        Assert.NotNull(GameObject.Find("StartRoot"));
         Assert.Null(GameObject.Find("enter"));
         Assert.Empty(Engine.Errors);
     }
