@@ -26,11 +26,10 @@ public static class GameResultScene
 		return list;
 	}
 
-	/// <summary>An object whose Animation holds the named clips.</summary>
-	static GameObject Animated(GameObject go, params string[] clips)
+	/// <summary>An object with the Animation the screen plays on it.</summary>
+	static GameObject Animated(GameObject go)
 	{
-		Animation ani = go.GetComponent<Animation>() ?? go.AddComponent<Animation>();
-		foreach (string clip in clips) ani.AddClip(new AnimationClip { name = clip }, clip);
+		if (go.GetComponent<Animation>() == null) go.AddComponent<Animation>();
 		return go;
 	}
 
@@ -57,14 +56,13 @@ public static class GameResultScene
 		{
 			result.m_CharacterPivot[i] = Child(go, "CharacterPivot" + i).transform;
 			result.m_Box2DPivot[i] = Child(go, "Box2DPivot" + i).transform;
-			result.m_RewardBox[i] = Animated(Child(go, "RewardBox" + i), "Open");
+			result.m_RewardBox[i] = Animated(Child(go, "RewardBox" + i));
 			// A tap on a box picks it.
 			int iBox = i;
 			result.m_RewardBoxCollider[i] = Add<BoxCollider>(go, "RewardBoxCollider" + i);
 			result.m_RewardBoxCollider[i].gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(() => result.OnBoxClick(iBox)));
 			result.m_RewardBoxCollider[i].gameObject.SetActive(false);
 			result.m_SmallEquipIcon[i] = LobbyScene.BuildItemIcon(go, "SmallEquipIcon" + i);
-			Animated(result.m_SmallEquipIcon[i].gameObject, "IconHighlight", "IconInBox");
 		}
 		result.m_BigEquipIcon = new Button_ItemIcon[2];
 		for (int i = 0; i < 2; i++)
@@ -73,8 +71,8 @@ public static class GameResultScene
 			result.m_BigEquipIcon[i].gameObject.AddComponent<TweenPosition>().enabled = false;
 			result.m_BigEquipIcon[i].gameObject.SetActive(false);
 		}
-		result.m_MixAniPivot = Animated(Child(go, "MixAniPivot"), "MixBox");
-		result.m_NPC = Animated(Child(go, "NPC"), "Npc_Idle", "Npc_NoBox", "com_success");
+		result.m_MixAniPivot = Animated(Child(go, "MixAniPivot"));
+		result.m_NPC = Animated(Child(go, "NPC"));
 		result.m_BasicRewardTweener = Add<TweenAlpha>(go, "BasicRewardTweener");
 		result.m_ReSelectRewardButton = LobbyScene.Button(go, "ReSelectRewardButton", result, "ClickReselectRewardButton");
 		result.m_Recommend_PetLevelUp_Popup = Add<Popup_Recommend_PetLevelUp>(go, "Popup_Recommend_PetLevelUp");
