@@ -13,7 +13,7 @@ public class LobbyClassSkillTests : EngineTest
 	public LobbyClassSkillTests()
 	{
 		Singleton.DisposeAllSingletonObject();
-		LobbyHost.RegisterPrefabs();
+		Scenes.Register();
 	}
 
 	public override void Dispose()
@@ -22,24 +22,11 @@ public class LobbyClassSkillTests : EngineTest
 		base.Dispose();
 	}
 
-	/// <summary>The picker as the character info window holds it: an icon, a lock and a mark a step.</summary>
-	static UI_SelectClassSkill MakePicker()
-	{
-		UI_SelectClassSkill picker = new GameObject("UI_CharacterInfo").AddComponent<UI_SelectClassSkill>();
-		LobbyHost.Widgets(picker);
-		for (int i = 0; i < picker.m_LockList.Length; i++)
-		{
-			picker.m_LockList[i] = LobbyHost.Child(picker.gameObject, "Lock" + i);
-			picker.m_SelectList[i] = LobbyHost.Child(picker.gameObject, "Select" + i);
-		}
-		return picker;
-	}
-
 	[Fact]
 	public void AHeroHasLearnedTheStepsItsLevelReachesAndPicksOneOfThemForItsSlot()
 	{
 		DDPlayerCharacter hero = LobbyHost.MakeParty(501, 502, 503)[0];
-		UI_CharacterEquip screen = LobbyHost.MakeCharacterEquip();
+		UI_CharacterEquip screen = LobbyScene.BuildCharacterEquip();
 
 		// At level 10 the first two steps (levels 1 and 6) are learned; the first slot is open
 		// and empty, the others closed.
@@ -49,7 +36,7 @@ public class LobbyClassSkillTests : EngineTest
 		Assert.Equal("Class_Might", window.m_SkillIconList[1].spriteName);
 		Assert.Equal(new[] { "EmptySprite", "", "", "" }, screen.m_ClassSkillIconList.Select(s => s.spriteName));
 
-		UI_SelectClassSkill picker = MakePicker();
+		UI_SelectClassSkill picker = LobbyScene.BuildCharacterInfo().GetComponent<UI_SelectClassSkill>();
 		picker.UpdateSkillWindow(hero);
 		int iAttack = hero.GetFinalStat(DDSTAT_.MeleeAttack);
 		picker.SelectSkill(2);

@@ -12,7 +12,7 @@ public class LobbyOrderTests : EngineTest
 	public LobbyOrderTests()
 	{
 		Singleton.DisposeAllSingletonObject();
-		LobbyHost.RegisterPrefabs();
+		Scenes.Register();
 	}
 
 	public override void Dispose()
@@ -20,40 +20,6 @@ public class LobbyOrderTests : EngineTest
 		if (MonoSingleton<UI_CharacterEquip>.isCreated) MonoSingleton<UI_CharacterEquip>.instance.gameObject.SetActive(false);
 		Singleton.DisposeAllSingletonObject();
 		base.Dispose();
-	}
-
-	/// <summary>The character list with its pooled entries and their action buttons.</summary>
-	static UI_CharacterSelect MakeCharacterList()
-	{
-		Engine.RegisterPrefab("Prefabs/UI/UIButton_CharacterSelect", go =>
-		{
-			UIButton_CharacterSelect entry = go.AddComponent<UIButton_CharacterSelect>();
-			entry.m_SkillToolTip = LobbyHost.Add<SkillToolTip>(go, "SkillTip");
-			entry.m_SkillToolTip.m_Label = LobbyHost.Add<UILabel>(go, "SkillTipLabel");
-			entry.m_AbilityToolTip = LobbyHost.Add<SkillToolTip>(go, "AbilityTip");
-			entry.m_AbilityToolTip.m_Label = LobbyHost.Add<UILabel>(go, "AbilityTipLabel");
-			entry.m_MainButton = LobbyHost.Add<UISprite>(go, "Main");
-			entry.m_MainButton.gameObject.AddComponent<UIButton>();
-			GameObject buttons = LobbyHost.Child(go, "Buttons");
-			entry.m_ButtonList = Enumerable.Range(0, (int)CHARSELECT_BUTTONSTATE_.COUNT).Select(i =>
-			{
-				UISprite spr = LobbyHost.Add<UISprite>(buttons, ((CHARSELECT_BUTTONSTATE_)i).ToString());
-				spr.gameObject.AddComponent<UIButton>();
-				LobbyHost.Add<UILabel>(spr.gameObject, "Label");
-				UIButton_CharFunc button = spr.gameObject.AddComponent<UIButton_CharFunc>();
-				button.m_Func = (CHARSELECT_BUTTONSTATE_)i;
-				return button;
-			}).ToArray();
-			LobbyHost.Widgets(entry);
-		});
-		ObjectSpawner.CreateObjectPool<UIButton_CharacterSelect>("Prefabs/UI/UIButton_CharacterSelect", 0, "UIButton_CharacterSelect");
-
-		GameObject root = new GameObject("UI_CharacterSelect");
-		root.SetActive(false);
-		UI_CharacterSelect list = root.AddComponent<UI_CharacterSelect>();
-		list.m_ButtonPivot = LobbyHost.Add<UIGrid>(LobbyHost.Add<UIScrollView>(root, "ScrollView").gameObject, "Grid");
-		root.SetActive(true);
-		return list;
 	}
 
 	static UIButton_CharFunc Shown(UI_CharacterSelect list, string strName)
@@ -73,20 +39,16 @@ public class LobbyOrderTests : EngineTest
 			DDPlayerCharacter smith = Singleton<DDGameDataParser>.instance.CreatePlayerCharacter(504, 1);
 			player.m_HoldsCharacterList.Add(504, smith);
 			player.m_PlayerInfo.level = 5;
-			MessageBoxController box = LobbyHost.MakeMessageBox();
+			MessageBoxController box = LobbyScene.BuildMessageBox();
 			UI_CashShop shop = box.m_CashShopUI;
 			shop.m_CrystalItemList = new[] { new LobbyShopButtonInfo { itemName = "Crystals", bonusDesc = "", iconName = "Icon_Crystal", paymentID = (int)CurrencyType.Cash, price = 6f, chargeCnt = 130, purchaseCode = "2001" } };
-			Button_LobbyShop row = LobbyHost.Add<Button_LobbyShop>(shop.gameObject, "Row0");
-			row.m_MainButton = row.gameObject.AddComponent<UIButton>();
-			row.m_MainButton.onClick.Add(new EventDelegate(row.BuyItem));
-			LobbyHost.Widgets(row);
-			shop.m_ButtonList = new[] { row };
-			UI_CharacterSelect list = MakeCharacterList();
+			Button_LobbyShop row = shop.m_ButtonList[0];
+			UI_CharacterSelect list = LobbyScene.BuildCharacterSelect();
 			Engine.Frame();
 			int iOrders = Billing.Orders.Length;
 
 			// The Smith is still locked at level 5, so it is offered at its cash price: 123 crystals, and the purse is empty.
-			Assert.Equal("BuyCash", Shown(list, "Smith").name);
+			Assert.Equal("Button_BuyCash", Shown(list, "Smith").name);
 			LobbyHost.Click(Shown(list, "Smith"));
 			Assert.False(box.m_MessageBoxPopup.activeSelf);
 			Assert.False(smith.isPurchased);
@@ -105,7 +67,7 @@ public class LobbyOrderTests : EngineTest
 			box.ClickOK();
 			Assert.True(smith.isPurchased);
 			Assert.Equal(7L, player.m_PlayerInfo.cash);
-			Assert.Equal("JoinParty", Shown(list, "Smith").name);
+			Assert.Equal("Button_Join", Shown(list, "Smith").name);
 			Assert.Equal(iOrders + 1, Billing.Orders.Length);
 			Assert.Empty(Engine.Errors);
 		}
@@ -132,19 +94,14 @@ public class LobbyOrderTests : EngineTest
 		SetQuest(4, false, false);
 		player.EventQuestList.AddRange(new uint[] { 1, 2, 4 });
 		player.ClearQuestList.Add(3);
-		Engine.RegisterPrefab("Prefabs/UI/Button_Quest", go => LobbyHost.Widgets(go.AddComponent<Button_Quest>()));
-		ObjectSpawner.CreateObjectPool<Button_Quest>("Prefabs/UI/Button_Quest", 0, "Button_Quest");
-		UI_Quest quest = new GameObject("UI_Quest").AddComponent<UI_Quest>();
-		LobbyHost.Widgets(quest);
-		quest.m_GridPivot = LobbyHost.Add<UIGrid>(quest.gameObject, "Grid");
-		quest.m_ScrollBar = LobbyHost.Add<UIScrollBar>(quest.gameObject, "ScrollBar");
-		quest.m_GetAllButtonPivot.AddComponent<UIButton>().onClick.Add(new EventDelegate(quest.ClickGetAll));
+		UI_Quest quest = LobbyScene.BuildQuest();
+		GameObject getAll = quest.transform.Find("Button_GetAll").gameObject;
 		quest.Close();
 		quest.OpenQuest();
 		Engine.Frame();
 
 		// Nothing is ready: get-all claims nothing.
-		LobbyHost.Click(quest.m_GetAllButtonPivot);
+		LobbyHost.Click(getAll);
 		Assert.Equal(100L, player.m_PlayerInfo.coin);
 		Assert.Equal(new[] { "First steps", "Coin collector", "Ogre hunter", "Regular" }, Titles(quest));
 
@@ -152,7 +109,7 @@ public class LobbyOrderTests : EngineTest
 		SetQuest(1, false, true);
 		SetQuest(4, false, true);
 		quest.UpdateQuestList();
-		LobbyHost.Click(quest.m_GetAllButtonPivot);
+		LobbyHost.Click(getAll);
 		Assert.Equal(1600L, player.m_PlayerInfo.coin);
 		Assert.True(player.DD_Quest_Data[1].IsCleared && player.DD_Quest_Data[4].IsCleared);
 		Assert.False(player.DD_Quest_Data[2].IsCleared);
@@ -169,9 +126,9 @@ public class LobbyOrderTests : EngineTest
 		LobbyHost.AddToInventory(35111, 1, 1);
 		LobbyHost.AddToInventory(35121, 1, 2);
 		LobbyHost.AddToInventory(35131, 1, 3);
-		UI_CharacterEquip screen = LobbyHost.MakeCharacterEquip();
+		UI_CharacterEquip screen = LobbyScene.BuildCharacterEquip();
 		UI_Inventory_ItemInfo info = inven.m_ItemInfoWindow;
-		info.m_MountSprite.gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(info.Mount));
+		GameObject mount = info.transform.Find("Button_Mount").gameObject;
 		Engine.Frame();
 		inven.SortDefault();
 
@@ -180,7 +137,7 @@ public class LobbyOrderTests : EngineTest
 		{
 			Assert.False(screen.m_SetItemPivot.activeSelf);
 			LobbyHost.Click(LobbyHost.InventoryIcons(inven).Single(icon => icon.m_EquipIconSpr.spriteName == strIcon));
-			LobbyHost.Click(info.m_MountSprite);
+			LobbyHost.Click(mount);
 		}
 		Assert.Equal(40001, knight.m_EquipSystem.m_SetAbility.m_AbilityInfo.id);
 		Assert.True(screen.m_SetItemPivot.activeSelf);
