@@ -88,7 +88,8 @@ public class Button_Quest : Actor {
 		BeginReward();
 		
 		SQLiteQuery Data = Singleton<GameDB>.instance.GetDBConnection(DDDBLIST_.Reference)
-			.GetQuary(GString.Append("SELECT reward_item, item_cnt FROM Quest_QuestList WHERE quest_id={0}", m_ID));
+			.GetQuary("SELECT reward_item, item_cnt FROM Quest_QuestList WHERE quest_id=?1");
+		Data.Bind((int)m_ID);
 		Data.Step();
 		CurrencyType reward = (CurrencyType)Data.GetInt32(0);
 		player.UpdateResources(reward, player.GetCurrencyValue(reward) + Data.GetInt32(1));

@@ -395,7 +395,8 @@ public class DDGameDataParser : Singleton<DDGameDataParser>
 
 	string _GetCurrencyColumn(CurrencyType currency, string strColumn)
 	{
-		SQLiteQuery query = referenceDB.GetQuary(GString.Append("SELECT * FROM Item_ItemList WHERE item_id={0}", (int)currency));
+		SQLiteQuery query = referenceDB.GetQuary("SELECT * FROM Item_ItemList WHERE item_id=?1");
+		query.Bind((int)currency);
 		string strValue = string.Empty;
 		if (query.Step())
 		{
@@ -464,7 +465,8 @@ public class DDGameDataParser : Singleton<DDGameDataParser>
 	/// </summary>
 	public void SetStageMonsterData(int iStageID)
 	{
-		SQLiteQuery query = referenceDB.GetQuary(GString.Append("SELECT * FROM Stage_MonsterData WHERE stage_id={0}", iStageID));
+		SQLiteQuery query = referenceDB.GetQuary("SELECT * FROM Stage_MonsterData WHERE stage_id=?1");
+		query.Bind(iStageID);
 		if (query.Step())
 		{
 			_ReadStageMonsterData(query);
@@ -498,7 +500,8 @@ public class DDGameDataParser : Singleton<DDGameDataParser>
 
 	public BossModeData GetBossModeData(int iID)
 	{
-		SQLiteQuery query = referenceDB.GetQuary(GString.Append("SELECT * FROM BossMode WHERE id={0}", iID));
+		SQLiteQuery query = referenceDB.GetQuary("SELECT * FROM BossMode WHERE id=?1");
+		query.Bind(iID);
 		if (!query.Step())
 		{
 			query.Close();
@@ -534,7 +537,8 @@ public class DDGameDataParser : Singleton<DDGameDataParser>
 	/// </summary>
 	public SQLiteQuery GetReaderFromReferenceTable(string strKey, int iValue, string strTable)
 	{
-		SQLiteQuery query = referenceDB.GetQuary(GString.Append("SELECT * FROM {0} WHERE {1}={2}", strTable, strKey, iValue));
+		SQLiteQuery query = referenceDB.GetQuary(GString.Append("SELECT * FROM {0} WHERE {1}=?1", strTable, strKey));
+		query.Bind(iValue);
 		query.Step();
 		return query;
 	}
@@ -592,7 +596,8 @@ public class DDGameDataParser : Singleton<DDGameDataParser>
 	/// </summary>
 	public DDAbility CreateAbility(int iSkillID, int iLevel, bool bInitAbility = true)
 	{
-		SQLiteQuery query = referenceDB.GetQuary(GString.Append("SELECT * FROM Skill_SkillList WHERE skill_id={0}", iSkillID));
+		SQLiteQuery query = referenceDB.GetQuary("SELECT * FROM Skill_SkillList WHERE skill_id=?1");
+		query.Bind(iSkillID);
 		if (!query.Step())
 		{
 			query.Close();
@@ -635,7 +640,8 @@ public class DDGameDataParser : Singleton<DDGameDataParser>
 	/// </summary>
 	public void LoadPassiveskills(DDPlayerCharacter character, int iSkillID)
 	{
-		SQLiteQuery query = referenceDB.GetQuary(GString.Append("SELECT * FROM Skill_PassiveSkill WHERE skill_id={0}", iSkillID));
+		SQLiteQuery query = referenceDB.GetQuary("SELECT * FROM Skill_PassiveSkill WHERE skill_id=?1");
+		query.Bind(iSkillID);
 		if (!query.Step())
 		{
 			query.Close();
@@ -724,7 +730,8 @@ public class DDGameDataParser : Singleton<DDGameDataParser>
 
 	SQLiteQuery _GetCharacterRow(uint iCharID)
 	{
-		SQLiteQuery query = referenceDB.GetQuary(GString.Append("SELECT * FROM Character_ChrList WHERE item_id={0}", (int)iCharID));
+		SQLiteQuery query = referenceDB.GetQuary("SELECT * FROM Character_ChrList WHERE item_id=?1");
+		query.Bind((int)iCharID);
 		if (!query.Step())
 		{
 			query.Close();
@@ -924,7 +931,8 @@ public class DDGameDataParser : Singleton<DDGameDataParser>
 	/// </summary>
 	public IEquip CreateEquipment(int iItemID, int iLevel, int iExp, int iEffectID, int iIndex, string strPrefabPath = "")
 	{
-		SQLiteQuery query = referenceDB.GetQuary(GString.Append("SELECT * FROM Item_Equipment WHERE item_id={0}", iItemID));
+		SQLiteQuery query = referenceDB.GetQuary("SELECT * FROM Item_Equipment WHERE item_id=?1");
+		query.Bind(iItemID);
 		if (!query.Step())
 		{
 			query.Close();
@@ -948,7 +956,8 @@ public class DDGameDataParser : Singleton<DDGameDataParser>
 	/// </summary>
 	public IEquip CreateEquipmentNew(int iItemID, int iLevel, int iExp, int iEffectID, int iIndex, string strPrefabPath, string strIconName, DDEQUIPPART_ part)
 	{
-		SQLiteQuery query = referenceDB.GetQuary(GString.Append("SELECT * FROM Item_Equipment WHERE item_id={0}", iItemID));
+		SQLiteQuery query = referenceDB.GetQuary("SELECT * FROM Item_Equipment WHERE item_id=?1");
+		query.Bind(iItemID);
 		DDEquipInfo info;
 		if (query.Step())
 		{

@@ -128,7 +128,8 @@ public class UI_Compose : MonoSingleton<UI_Compose>
 		IEquip target	= m_ComposeEquipList[0] ;
 
 		List<int> itemIDs	= new List<int>() ;
-		SQLiteQuery query	= Singleton<GameDB>.instance.GetDBConnection(DDDBLIST_.Reference).GetQuary(GString.Append("SELECT item_id FROM Item_Equipment WHERE grade={0}", target.m_EquipInfo.grade + 1)) ;
+		SQLiteQuery query	= Singleton<GameDB>.instance.GetDBConnection(DDDBLIST_.Reference).GetQuary("SELECT item_id FROM Item_Equipment WHERE grade=?1") ;
+		query.Bind(target.m_EquipInfo.grade + 1) ;
 		while( query.Step() )
 		{
 			itemIDs.Add(query.GetInt32(0)) ;

@@ -235,7 +235,9 @@ public class UI_Enchant : MonoSingleton<UI_Enchant>
 			iExp	+= Singleton<DDGameDataParser>.instance.GetExpectedExp(m_MaterialEquipList[i].m_EquipInfo.grade) ;
 		}
 
-		SQLiteQuery query	= Singleton<GameDB>.instance.GetDBConnection(DDDBLIST_.Reference).GetQuary(GString.Append("SELECT level FROM Item_Level WHERE grade={0} AND req_exp>{1} ORDER BY level", m_Target.m_EquipInfo.grade, iExp)) ;
+		SQLiteQuery query	= Singleton<GameDB>.instance.GetDBConnection(DDDBLIST_.Reference).GetQuary("SELECT level FROM Item_Level WHERE grade=?1 AND req_exp>?2 ORDER BY level") ;
+		query.Bind(m_Target.m_EquipInfo.grade) ;
+		query.Bind(iExp) ;
 		int iLevel	= query.Step() ? query.GetInt32(0) : Singleton<DDGameDataParser>.instance.GetItemMaxLevel(m_Target.m_EquipInfo.grade) ;
 		query.Close() ;
 

@@ -1,5 +1,5 @@
 // Stand-in for the game's SQLite plugin (SQLiteDB, SQLiteQuery), handed on to Microsoft.Data.Sqlite.
-// Only the members src/ calls: SQLiteDB.Open/Key/Rekey/Close and SQLiteQuery Step/GetOrdinal/
+// Only the members src/ calls: SQLiteDB.Open/Key/Rekey/Close and SQLiteQuery Bind/Step/GetOrdinal/
 // GetString/GetInt32/GetInt64/GetFloat/Release/Close. Column reads follow SQLite's own conversions
 // (sqlite3_column_*): a NULL value, or no current row, reads as null / 0.
 using System;
@@ -73,6 +73,12 @@ public class SQLiteQuery
 		m_Command = db.connection.CreateCommand();
 		m_Command.CommandText = strQuery;
 		m_Command.Prepare();
+	}
+
+	// Binds the statement's next parameter, ?1 first, then ?2 ...; called before the first Step.
+	public void Bind(int iValue)
+	{
+		m_Command.Parameters.AddWithValue("?" + (m_Command.Parameters.Count + 1), iValue);
 	}
 
 	// Runs the statement on the first call; each call moves to the next row. Returns false when no
