@@ -68,6 +68,7 @@ public class InGameStageTests : EngineTest
 		Engine.RunFrames(2);
 
 		Assert.Equal("Stage 3", m_Manager.m_MissionDescName.text);
+		Assert.Equal("Crusader", m_Manager.RoleNameLabel.text);
 		Assert.Equal(0f, Time.timeScale);
 		Assert.True(TimeController.isPause);
 		Assert.Equal(VIEWMODE__.FOWARD_, DDPartySystem.FSM.currentStateFlag);
