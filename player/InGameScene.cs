@@ -19,15 +19,24 @@ public static class InGameScene
 	static GameObject Child(GameObject parent, string strName) { return Scenes.Child(parent, strName); }
 	static T Wire<T>(T c) where T : Component { return Prefabs.Wire(c); }
 
+	/// <summary>A UI event camera that draws the named layer.</summary>
+	static void AddUICamera(GameObject go, string strLayer)
+	{
+		go.AddComponent<Camera>().cullingMask = 1 << LayerMask.NameToLayer(strLayer);
+		go.AddComponent<UICamera>();
+	}
+
 	/// <summary>Builds the battle scene of the stage DDGame holds (or the tutorial scene: the same with the tutorial's manager and NPC) and wakes it.</summary>
 	public static DDGameManager Build(bool bTutorial)
 	{
 		Root = new GameObject("MainBattleObject");
 		Root.SetActive(false);
 
-		// The lobby scene's 3D UI, which the damage numbers go under.
+		// The lobby scene's 3D UI, which the damage numbers go under, drawn by the camera of the Lua
+		// UI's layer; and the battle HUD's camera, of the 2D menus' layer.
 		GameObject ui3D = Child(new GameObject("MainObject"), "UI Root (3D)");
-		Child(ui3D, "UICamera").AddComponent<Camera>();
+		AddUICamera(Child(ui3D, "UICamera"), "UI");
+		AddUICamera(Child(Root, "HUDCamera"), "MainMenu_2D");
 
 		GameObject camera = Child(Child(Root, "CameraNode"), "Camera");
 		camera.AddComponent<Camera>();

@@ -20,12 +20,14 @@ public static class Prefabs
 		typeof(GameObject), typeof(Transform), typeof(UILabel), typeof(UISprite), typeof(UITexture), typeof(UISlider),
 		typeof(UIProgressBar), typeof(Animation), typeof(AudioSource), typeof(Camera), typeof(ParticleSystem),
 		typeof(TweenColor), typeof(TweenScale), typeof(TweenPosition), typeof(TweenAlpha), typeof(UIPanel), typeof(DoubleLabels),
+		typeof(UITweener),
 	};
 
 	/// <summary>
-	/// Gives each unset scene reference of a script (widgets, pivots, sounds, cameras, effects) an
-	/// object of its own under the script's object, as the scene wires them; each such object also
-	/// carries an Animation, which the scripts play on most of them. Returns the component.
+	/// Gives each unset scene reference of a script (widgets, pivots, sounds, cameras, effects, tweens)
+	/// an object of its own under the script's object, as the scene wires them; each such object also
+	/// carries an Animation, which the scripts play on most of them. A tween named only by its base
+	/// type is a scale tween, the plainest one. Returns the component.
 	/// </summary>
 	public static T Wire<T>(T c) where T : Component
 	{
@@ -59,7 +61,7 @@ public static class Prefabs
 		if (t == typeof(GameObject)) return go;
 		if (t == typeof(Transform)) return go.transform;
 		if (t == typeof(Animation)) return go.GetComponent<Animation>();
-		Component c = go.AddComponent(t);
+		Component c = go.AddComponent(t == typeof(UITweener) ? typeof(TweenScale) : t);
 		return c is DoubleLabels ? Wire(c) : c;
 	}
 
@@ -98,6 +100,17 @@ public static class Prefabs
 		// The dark mage's fireball, and the fire wall it leaves, are effects that carry their scripts.
 		Engine.RegisterPrefab("Prefabs/DynamicLoad/Effect/Ef_Fireball", go => { go.AddComponent<ParticleSystem>(); go.AddComponent<DarkMage_Fireball>(); });
 		Engine.RegisterPrefab("Prefabs/DynamicLoad/Effect/Ef_FireWall", go => { go.AddComponent<ParticleSystem>(); go.AddComponent<DarkMage_FireWall>(); });
+		// A monster's slash carries the trigger that hits the hero, on only while the swing lasts.
+		Engine.RegisterPrefab("Prefabs/DynamicLoad/Effect/Ef_MonsterSlash", go =>
+		{
+			go.AddComponent<ParticleSystem>();
+			MonsterAttackCollider attack = go.AddComponent<MonsterAttackCollider>();
+			BoxCollider box = go.AddComponent<BoxCollider>();
+			// The swing's reach around the monster.
+			box.size = new Vector3(3f, 2f, 4f);
+			box.enabled = false;
+			attack.m_Collider = box;
+		});
 		foreach (string strClass in new[] { "Knight", "Thief", "Elf", "Dwarf", "Magician" })
 		{
 			Engine.RegisterPrefab("Prefabs/Character/" + strClass, go =>
@@ -116,6 +129,8 @@ public static class Prefabs
 				Child(attack, "ItemCollider").AddComponent<BoxCollider>();
 				player.m_AttackCollider = attack.AddComponent<DDPlayerAttackCollider>();
 				Wire(player);
+				// The shield's effect shows only while a shield item is on.
+				player.m_ShieldEfMR.gameObject.SetActive(false);
 			});
 		}
 		Engine.RegisterPrefab("Prefabs/Ability/Ability_Stat", go => go.AddComponent<Ability_Stat>().m_AbilInfoList = new AbilityInfo[0]);
@@ -130,17 +145,7 @@ public static class Prefabs
 			pet.m_Body.AddComponent<Animation>();
 			pet.m_FlyAniPivot = Child(go, "Fly").AddComponent<Animation>();
 		});
-		foreach (string strTheme in new[] { "Town", "Forest", "Catacomb" })
-			foreach (string strLevel in new[] { "Lv_Foward", "Lv_Side", "Lv_SideBg1", "Lv_SideBg2", "Lv_Boss", "Lv_Boss_In", "Lv_Boss_Out",
-				"Lv_Helical_In", "Lv_Helical_Out", "Lv_Bridge_Down", "Lv_Bridge_Up" })
-				Engine.RegisterPrefab("Prefabs/Level/" + strTheme + "/" + strTheme + "_" + strLevel, go =>
-				{
-					// A piece of road 20 long, ending where the next piece starts.
-					LevelData data = go.AddComponent<LevelData>();
-					data.m_RoadEnd = Child(go, "RoadEnd").transform;
-					data.m_RoadEnd.localPosition = new Vector3(0, 0, 20);
-					Wire(data);
-				});
+		Levels.Register();
 		int[] coinValue = { 1, 5, 10, 30 };
 		string[] coinName = { "Bronze", "Silver", "Gold", "Pouch" };
 		for (int i = 0; i < coinName.Length; i++)
@@ -173,6 +178,7 @@ public static class Prefabs
 			Engine.RegisterPrefab("Prefabs/DynamicLoad/Bullet/" + t, go => { go.AddComponent<TrailRenderer>(); go.AddComponent<DDTrail>(); });
 		Monster<Monster_Normal>("Orc", DDMONSTER_TYPE_.Orc);
 		Monster<Monster_Normal>("Skeleton", DDMONSTER_TYPE_.Skeleton);
+		Monster<Monster_Normal>("Goblin", DDMONSTER_TYPE_.Goblin);
 		// The tutorial's targets.
 		Monster<Monster_Wanted>("SkeletonArcher", DDMONSTER_TYPE_.SkeletonArcher);
 		Monster<Monster_Wanted>("Gargoyle", DDMONSTER_TYPE_.Gargoyle);
@@ -214,7 +220,12 @@ public static class Prefabs
 		Prefab<Button_LobbyShop>("Prefabs/UI/Lobby/Button_LobbyShopItem");
 		Prefab<Baricate_Boss>("Prefabs/DynamicLoad/Prop/Town/Ogre_Baricate");
 		Prefab<Baricate_Boss>("Prefabs/DynamicLoad/Prop/Catacomb/Spector_Baricate");
-		Monster<Boss_Ogre>("Ogre", DDMONSTER_TYPE_.Ogre, ogre => ogre.m_OgreHammerList = new OgreHammer[0]);
+		// The town's ogre: its front rush swings the weapon part.
+		Monster<Boss_Ogre>("Ogre", DDMONSTER_TYPE_.Ogre, ogre =>
+		{
+			ogre.m_OgreHammerList = new OgreHammer[0];
+			ogre.m_WeaponCollider = BossAttackPart(ogre, "WeaponCollider").gameObject;
+		});
 		// The forest's troll, and the rocks it throws and bats: the goblin rock is a monster
 		// bullet, which the hero bats back at the troll.
 		Monster<Boss_Troll>("Troll", DDMONSTER_TYPE_.Troll);

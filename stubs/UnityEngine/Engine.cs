@@ -37,6 +37,8 @@ namespace UnityEngine
         public static void RegisterScene(string name, Action build) { s_Scenes[name] = build; }
         /// <summary>Registers what a prefab under Resources holds: the builder fills its root object.</summary>
         public static void RegisterPrefab(string path, Action<GameObject> build) { s_Prefabs[path] = build; s_PrefabCache.Remove(path); }
+        /// <summary>The paths of the registered prefabs.</summary>
+        internal static IEnumerable<string> PrefabPaths { get { return s_Prefabs.Keys; } }
 
         /// <summary>Destroys every object and forgets all state, for a new run.</summary>
         public static void Reset()

@@ -65,12 +65,14 @@ namespace UnityEngine
         }
         public static Object[] LoadAll(string path) { return LoadAll(path, typeof(Object)); }
         public static T[] LoadAll<T>(string path) where T : Object { return LoadAll(path, typeof(T)).Cast<T>().ToArray(); }
+        /// <summary>The assets directly in a folder under Assets/Resources: its files and the prefabs registered in it, by name.</summary>
         public static Object[] LoadAll(string path, Type type)
         {
             var dir = Path.Combine(Root, path);
-            if (!Directory.Exists(dir)) return new Object[0];
-            return Directory.GetFiles(dir).Select(f => Path.Combine(path, Path.GetFileNameWithoutExtension(f)))
-                .Distinct().Select(p => Load(p, type)).Where(o => o != null).ToArray();
+            var folder = path.TrimEnd('/');
+            var files = Directory.Exists(dir) ? Directory.GetFiles(dir).Select(f => Path.Combine(path, Path.GetFileNameWithoutExtension(f))) : Enumerable.Empty<string>();
+            var prefabs = Engine.PrefabPaths.Where(p => Path.GetDirectoryName(p) == folder).OrderBy(p => p, StringComparer.Ordinal);
+            return files.Concat(prefabs).Distinct().Select(p => Load(p, type)).Where(o => o != null).ToArray();
         }
         public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { isDone = true, progress = 1f }; }
         public static void UnloadAsset(Object asset) { }

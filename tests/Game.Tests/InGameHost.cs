@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -24,6 +26,63 @@ public static class InGameHost
 			player.LoadSkill(c, c.m_CharacterInfo.weaponSkillNumber);
 			player.m_charSlotNumber.Add(id);
 		}
+	}
+
+	// The touches between the party's colliders and the others at the end of the last frame, and the
+	// world's colliders that were there.
+	static HashSet<(Collider, Collider)> st_Touching = new HashSet<(Collider, Collider)>();
+	static HashSet<Collider> st_Present = new HashSet<Collider>();
+
+	/// <summary>
+	/// Runs a frame, then plays the physics engine's part: each touch that began between the party's
+	/// colliders and the world's (boxes overlapping, both on) sends OnTriggerEnter to both objects.
+	/// The party's attack trigger meets everything; its hero's item trigger meets only items. A collider
+	/// that has just appeared takes part from the next frame on, once its scripts have started and
+	/// updated, as in the engine's step.
+	/// </summary>
+	public static void Frame()
+	{
+		Engine.Frame();
+		DDPartySystem party = DDPartySystem.system;
+		if (party == null || party.activeCharacter == null)
+			return;
+		Collider attack = party.m_AttackCollider.collider, item = party.activeCharacter.m_ItemTrigger;
+		var touching = new HashSet<(Collider, Collider)>();
+		var present = new HashSet<Collider>();
+		foreach (Collider world in Object.FindObjectsOfType<Collider>())
+		{
+			if (!world.enabled || world.transform.IsChildOf(party.transform) || world.transform.IsChildOf(party.activeCharacter.transform))
+				continue;
+			present.Add(world);
+			if (!st_Present.Contains(world))
+				continue;
+			foreach (Collider mine in new[] { attack, item })
+			{
+				if (mine == null || !mine.enabled || !mine.gameObject.activeInHierarchy || !mine.bounds.Intersects(world.bounds))
+					continue;
+				if (mine == item && world.GetComponent<DDItem>() == null)
+					continue;
+				touching.Add((mine, world));
+				if (st_Touching.Contains((mine, world)))
+					continue;
+				world.SendMessage("OnTriggerEnter", mine, SendMessageOptions.DontRequireReceiver);
+				mine.SendMessage("OnTriggerEnter", world, SendMessageOptions.DontRequireReceiver);
+			}
+		}
+		st_Touching = touching;
+		st_Present = present;
+	}
+
+	/// <summary>Runs frames with the physics engine's part until the condition holds or the seconds of game time have passed.</summary>
+	public static bool RunUntil(System.Func<bool> condition, float fSeconds)
+	{
+		for (float t = 0; t < fSeconds && !Engine.QuitRequested; t += Engine.FrameStep)
+		{
+			if (condition())
+				return true;
+			Frame();
+		}
+		return condition();
 	}
 
 	/// <summary>Builds the battle scene of a stage (or the tutorial scene) and wakes it.</summary>
