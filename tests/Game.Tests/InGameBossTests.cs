@@ -47,7 +47,8 @@ public class InGameBossTests : EngineTest
 		m_Party = DDPartySystem.system;
 		Engine.RunFrames(2);
 		m_Manager.UIResumeGame();
-		RunSeconds(0.5f);
+		// The party runs onto the second piece of road, which lays the next one ahead.
+		InGameHost.RunUntil(() => false, 0.5f);
 		// Hits land exactly: no random spread around the attack.
 		MonoSingleton<DDGame>.instance.m_fDamageRandomRange = 0f;
 		m_Manager.OnChangeViewCondition();
@@ -71,26 +72,19 @@ public class InGameBossTests : EngineTest
 	float Distance(Component a, Component b) { return (a.transform.position - b.transform.position).magnitude; }
 
 	/// <summary>
-	/// Starts the stage and finishes its hunt; the party plays its mission-complete act, then
-	/// crosses the bridge into the next view (the test fires the bridge's view trigger), whose
-	/// target comes.
+	/// Starts the stage and finishes its hunt; the party plays its mission-complete act, then runs on
+	/// (the test playing its touches): the next piece it enters lays the bridge and the next view's
+	/// pieces from their level designs, and the bridge's triggers take it into the view, whose target
+	/// comes.
 	/// </summary>
 	T CrossBridgeInto<T>(int iStageID, VIEWMODE__ view) where T : Monster
 	{
+		// The player has had the Lua lobby's hint at the weapon skill, which the orcs felled on the way fill.
+		PlayerPrefs.SetInt("NewTaskStep_" + (int)PROTOCOL.GAME.NEW_TASK.P_USER_SKILL_USE_, 0);
 		StartStageAndFinishTheHunt(iStageID);
-		RunSeconds(2f);
+		InGameHost.RunUntil(() => false, 2f);
 		Assert.True(m_Party.bIsStateControlAnimation);
-		if (view == VIEWMODE__.HELICAL_)
-		{
-			// The spiral's piece past the bridge, placed as the spawner places one: its level designs
-			// load from a Resources folder, which holds no prefab files here.
-			LevelData piece = new GameObject("HelicalLevel").AddComponent<LevelData>();
-			piece.transform.position = m_Party.transform.position + new Vector3(0, 0, 5);
-			LevelSpawner.GetLevelSpawner().AddHelicalLevel(piece);
-		}
-		Trigger_ChangeViewMode bridge = new GameObject("Trigger_ChangeViewMode").AddComponent<Trigger_ChangeViewMode>();
-		bridge.m_ChangeViewMode = view;
-		bridge.SendMessage("OnTriggerEnter", m_Party.m_AttackCollider.collider);
+		Assert.True(InGameHost.RunUntil(() => ViewModeManager.GetManager().GetCurrentViewMode() == view, 20f));
 		Engine.Frame();
 		Assert.Equal(view, DDPartySystem.FSM.currentStateFlag);
 		return Assert.IsType<T>(HUD_BossStatePanel.instance.m_TargetMonster);

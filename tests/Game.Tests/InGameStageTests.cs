@@ -360,8 +360,6 @@ public class InGameStageTests : EngineTest
 		m_Manager = InGameHost.BuildStage(1, true);
 		m_Party = DDPartySystem.system;
 		TutorialManager tutorial = TutorialManager.instance;
-		// The skeleton the step sends, whose pool the tutorial's level design loads.
-		m_Manager.m_ObjectSpawner.LoadObject(DDOBJECT_TYPE__.SKELETON_);
 		RunSeconds(1.2f);
 		Assert.Equal(0, tutorial.sequenceIndex);
 		Assert.Equal("ts_03_Attack", NPCDialog.instance.m_BalloonLabel.text);
