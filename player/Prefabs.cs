@@ -196,6 +196,7 @@ public static class Prefabs
 				spector.m_State_IceMissile.m_MissilePointList[i] = Child(spector.gameObject, "MissilePoint" + i).transform;
 				GameObject missile = Child(spector.gameObject, "IceMissile" + i);
 				missile.AddComponent<BoxCollider>();
+				missile.AddComponent<Rigidbody>();
 				spector.m_State_IceMissile.m_MissileBulletList[i] = missile.AddComponent<MonsterBullet>();
 				missile.SetActive(false);
 			}
@@ -247,6 +248,7 @@ public static class Prefabs
 			imp.m_MeshRenderer = Child(imp.gameObject, "Body").AddComponent<SkinnedMeshRenderer>();
 			GameObject bullet = Child(imp.gameObject, "Bullet");
 			bullet.AddComponent<BoxCollider>();
+			bullet.AddComponent<Rigidbody>();
 			imp.m_Bullet = bullet.AddComponent<MonsterBullet>();
 			bullet.SetActive(false);
 		});

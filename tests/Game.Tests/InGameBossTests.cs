@@ -7,7 +7,8 @@ using Xunit;
 /// the stage whose data brings the boss (16: the forest's troll, whose rocks are the BossRocks;
 /// 31: the catacomb's spector; 2: the town's dark mage, in a side view where ballistas stand; 4:
 /// the town's burglar, in a helical view), plays the host as the stage tests do (it calls the
-/// collision callbacks where the engine would, and places what the level design would place), and
+/// collision callbacks where the engine would; the registered level designs lay the road, the
+/// bridges and the ballistas), and
 /// drives the fight until the boss reaches its end state.
 /// </summary>
 public class InGameBossTests : EngineTest
@@ -90,13 +91,17 @@ public class InGameBossTests : EngineTest
 		return Assert.IsType<T>(HUD_BossStatePanel.instance.m_TargetMonster);
 	}
 
-	/// <summary>The side level design's ballista, placed just ahead; the party runs up to it.</summary>
+	/// <summary>
+	/// The next ballista the side view's level design stands ahead; the party runs up to it (the test
+	/// playing its touches until just before the ballista's).
+	/// </summary>
 	Balista PlaceBallista()
 	{
-		PlacePoint point = new GameObject("PlacePoint").AddComponent<PlacePoint>();
-		point.m_PlaceObjectType = DDOBJECT_TYPE__.BALLISTA_;
-		point.transform.position = m_Party.transform.position + new Vector3(0, 0, 1);
-		Balista ballista = Assert.IsType<Balista>(point.PlaceObject(VIEWMODE__.SIDE_));
+		Balista ballista = null;
+		Assert.True(InGameHost.RunUntil(() => (ballista = Object.FindObjectsOfType<Balista>()
+			.Where(b => !b.m_bShot && b.transform.position.z > m_Party.transform.position.z + 2f)
+			.OrderBy(b => b.transform.position.z).FirstOrDefault()) != null, 20f));
+		InGameHost.RunUntil(() => ballista.transform.position.z - m_Party.transform.position.z < 1.5f, 20f);
 		while (m_Party.transform.position.z < ballista.transform.position.z)
 			Engine.Frame();
 		return ballista;
