@@ -8,8 +8,7 @@ using Xunit;
 /// 31: the catacomb's spector; 2: the town's dark mage, in a side view where ballistas stand; 4:
 /// the town's burglar, in a helical view), plays the host as the stage tests do (it calls the
 /// collision callbacks where the engine would; the registered level designs lay the road, the
-/// bridges and the ballistas), and
-/// drives the fight until the boss reaches its end state.
+/// bridges and the ballistas), and drives the fight until the boss reaches its end state.
 /// </summary>
 public class InGameBossTests : EngineTest
 {
