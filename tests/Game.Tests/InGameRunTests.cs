@@ -152,7 +152,7 @@ public class InGameRunTests : EngineTest
 	}
 
 	[Fact]
-	public void TheFirstPlayOfStageOneStopsOnTheBalloonOverTheBossHead()
+	public void TheFirstPlayOfStageOneStopsOnTheBalloonOverTheBossHeadUntilItCloses()
 	{
 		using (Program.Start())
 		{
@@ -163,6 +163,11 @@ public class InGameRunTests : EngineTest
 			Assert.True(UI.ResourceManager.MainUIState.LuaDoString("assert(NewTask.Show)"));
 			Assert.Equal(0, PlayerPrefs.GetInt("NewTaskStep_10", -1));
 			Assert.True(TimeController.GetController().isStop);
+
+			// The balloon's close resumes the run.
+			Assert.True(UI.ResourceManager.MainUIState.LuaDoString("ResumeGameByNewTask()"));
+			RunSeconds(1f);
+			Assert.True(DDPartySystem.system.transform.position.z > 1f);
 			Assert.Empty(Engine.Errors);
 		}
 	}
