@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using EquipEnum;
 using UnityEngine;
 using Xunit;
 
@@ -85,7 +84,7 @@ public class InGameRunTests : EngineTest
 	}
 
 	[Fact]
-	public void AnOrcsSwingHitsTheHeroForItsAttack()
+	public void AnOrcsSwingHitsTheHeroAsItCharges()
 	{
 		StartStage();
 		DDPlayerCharacter hero = DDPartySystem.system.activeCharacter;
@@ -109,7 +108,7 @@ public class InGameRunTests : EngineTest
 		StartStage();
 		DDPlayerCharacter hero = DDPartySystem.system.activeCharacter;
 
-		// Past the start's invulnerability.
+		// The bar's tween has played its first round out.
 		RunSeconds(4f);
 		Assert.False(PC_HPBar.instance.m_DamagedTween.enabled);
 
@@ -148,6 +147,7 @@ public class InGameRunTests : EngineTest
 
 		Assert.True(HUD_BossStatePanel.instance.m_CollectModePivot.activeSelf);
 		Assert.Equal("0/" + DDGameManager.instance.totalGoalQuantity, HUD_BossStatePanel.instance.m_CollectCountLabel.text);
+		// The stage's whole goal: the hunt's ten orcs and the boss.
 		Assert.Equal(11, DDGameManager.instance.totalGoalQuantity);
 	}
 
