@@ -41,7 +41,11 @@ public class SQLiteDB
 	{
 		using (SqliteCommand cmd = m_Connection.CreateCommand())
 		{
-			cmd.CommandText = "PRAGMA " + strName + " = '" + (strValue ?? string.Empty).Replace("'", "''") + "'";
+			// A PRAGMA takes no parameters, so SQLite quotes the bound value for it.
+			cmd.CommandText = "SELECT quote($value)";
+			cmd.Parameters.AddWithValue("$value", strValue ?? string.Empty);
+			cmd.CommandText = "PRAGMA " + strName + " = " + (string)cmd.ExecuteScalar();
+			cmd.Parameters.Clear();
 			cmd.ExecuteNonQuery();
 		}
 	}
