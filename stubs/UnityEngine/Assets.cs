@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine's asset types that the game's scripts touch (Material, Shader,
-// Texture, Texture2D, RenderTexture, Font, Mesh, AudioClip, AnimationClip,
+// Texture, Texture2D, RenderTexture, Font, Mesh, AudioClip, AnimationClip with its AnimationEvents,
 // RuntimeAnimatorController). There is no renderer, sound or animation engine: assets only keep
-// the values that scripts set and read. Each has a public parameterless constructor, because
+// the values that scripts set and read (an Animation that plays a clip fires the clip's events). Each has a public parameterless constructor, because
 // Resources.Load and AssetBundle make blank ones by Activator.CreateInstance.
 using System;
 using System.Collections.Generic;
@@ -188,10 +188,37 @@ namespace UnityEngine
 
     public class AnimationClip : Object
     {
+        List<AnimationEvent> m_Events = new List<AnimationEvent>();
+
         public AnimationClip() { }
         /// <summary>Seconds. A blank clip lasts 0, so playing it ends on the next frame.</summary>
         public float length { get; set; }
         public WrapMode wrapMode { get; set; }
+
+        /// <summary>A copy of the clip's events; setting it replaces them.</summary>
+        public AnimationEvent[] events
+        {
+            get { return m_Events.ToArray(); }
+            set { m_Events = new List<AnimationEvent>(value ?? new AnimationEvent[0]); }
+        }
+        public void AddEvent(AnimationEvent evt) { m_Events.Add(evt); }
+    }
+
+    /// <summary>
+    /// A call that a clip makes at a time of its playback: the method of that name on the scripts of
+    /// the playing object, with the parameter its one argument asks for (float, int, string, an
+    /// object, or the event itself), or none.
+    /// </summary>
+    public sealed class AnimationEvent
+    {
+        public AnimationEvent() { messageOptions = SendMessageOptions.RequireReceiver; }
+        public float time { get; set; }
+        public string functionName { get; set; }
+        public string stringParameter { get; set; }
+        public float floatParameter { get; set; }
+        public int intParameter { get; set; }
+        public Object objectReferenceParameter { get; set; }
+        public SendMessageOptions messageOptions { get; set; }
     }
 
     public class RuntimeAnimatorController : Object

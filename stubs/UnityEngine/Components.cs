@@ -3,7 +3,8 @@
 // AudioListener, Animation, Animator, ParticleSystem and NavMeshAgent, with LayerMask, Collision,
 // NavMeshPath and their enums. There is no physics, rendering, sound, navigation or animation
 // engine: components keep their state. Clips and particle systems that play keep time on the frame
-// loop, so they end when their length passes, as scripts that wait for them expect.
+// loop, so they end when their length passes, as scripts that wait for them expect; a clip that
+// plays sends its AnimationEvents to the object's scripts as its time passes them.
 using System;
 using System.Collections.Generic;
 
@@ -382,7 +383,9 @@ namespace UnityEngine
     /// <summary>
     /// Legacy animation player. A state exists for each clip added (AddClip, or the default clip)
     /// and is made on demand for any other name asked for, without a clip and of length 0. Playing
-    /// a state stops the others; there is no blending, so a cross-fade is a play.
+    /// a state stops the others; there is no blending, so a cross-fade is a play. As a state's time
+    /// passes an event of its clip (played forwards), the event's method is called on the object's
+    /// scripts, once per pass: a looping (or ping-pong) clip's on each round.
     /// </summary>
     public class Animation : Behaviour
     {
@@ -468,8 +471,15 @@ namespace UnityEngine
         internal void Tick(float dt)
         {
             bool playing = false;
-            foreach (var s in States.Values)
-                if (s.enabled) { s.Advance(dt); playing |= s.enabled; }
+            // An event's method may play another state, or ask for a new one.
+            foreach (var s in new List<AnimationState>(States.Values))
+            {
+                if (!s.enabled) continue;
+                float from = s.time;
+                FireEvents(s, from, from + dt * s.speed);
+                if (s.enabled && s.time == from) s.Advance(dt);
+                playing |= s.enabled;
+            }
             if (playing) return;
             AnimationState next = null;
             foreach (var s in States.Values)
@@ -478,6 +488,61 @@ namespace UnityEngine
             next.m_QueuedAt = 0;
             next.time = 0f;
             next.enabled = true;
+        }
+
+        /// <summary>
+        /// Sends the events of the state's clip whose time lies in (from, to] (at 0 too when the
+        /// state starts from 0), in time order; a clip that does not loop stops at its end. Stops
+        /// when a method stops the state or sets its time.
+        /// </summary>
+        void FireEvents(AnimationState s, float from, float to)
+        {
+            if (s.clip == null || to <= from) return;
+            AnimationEvent[] events = s.clip.events;
+            if (events.Length == 0) return;
+            float length = s.clip.length;
+            WrapMode mode = s.wrapMode == WrapMode.Default ? WrapMode.Once : s.wrapMode;
+            bool loop = (mode == WrapMode.Loop || mode == WrapMode.PingPong) && length > 0f;
+            if (!loop) to = Mathf.Min(to, length);
+            var due = new List<KeyValuePair<float, AnimationEvent>>();
+            for (int round = loop ? Mathf.FloorToInt(from / length) : 0; ; round++)
+            {
+                float start = round * length;
+                if (round > 0 && start > to) break;
+                foreach (AnimationEvent e in events)
+                {
+                    float at = start + e.time;
+                    if ((at > from || (at == 0f && from == 0f)) && at <= to) due.Add(new KeyValuePair<float, AnimationEvent>(at, e));
+                }
+                if (!loop) break;
+            }
+            due.Sort((a, b) => a.Key.CompareTo(b.Key));
+            foreach (var d in due)
+            {
+                s.time = d.Key;
+                Send(d.Value);
+                if (!s.enabled || s.time != d.Key) return;
+            }
+            s.time = from;
+        }
+
+        void Send(AnimationEvent e)
+        {
+            bool any = false;
+            foreach (MonoBehaviour mb in gameObject.GetComponents<MonoBehaviour>())
+            {
+                var m = Engine.FindMethod(mb.GetType(), e.functionName, 1);
+                object arg = null;
+                if (m != null)
+                {
+                    Type t = m.GetParameters()[0].ParameterType;
+                    arg = t == typeof(float) ? e.floatParameter : t == typeof(int) ? e.intParameter : t == typeof(string) ? e.stringParameter
+                        : t == typeof(AnimationEvent) ? (object)e : e.objectReferenceParameter;
+                }
+                any |= Engine.Call(mb, e.functionName, arg, m != null);
+            }
+            if (!any && e.messageOptions == SendMessageOptions.RequireReceiver)
+                Debug.LogError("AnimationEvent '" + e.functionName + "' on animation '" + name + "' has no receiver!");
         }
     }
 
