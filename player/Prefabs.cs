@@ -181,9 +181,10 @@ public static class Prefabs
 			Prefab<MonsterBullet>("Prefabs/DynamicLoad/Bullet/" + b);
 		foreach (string t in new[] { "Bow_Arrow_Trail", "Thief_Trail", "Balista_Spear_Trail" })
 			Engine.RegisterPrefab("Prefabs/DynamicLoad/Bullet/" + t, go => { go.AddComponent<TrailRenderer>(); go.AddComponent<DDTrail>(); });
-		Monster<Monster_Normal>("Orc", DDMONSTER_TYPE_.Orc);
-		Monster<Monster_Normal>("Skeleton", DDMONSTER_TYPE_.Skeleton);
-		Monster<Monster_Normal>("Goblin", DDMONSTER_TYPE_.Goblin);
+		// A hit monster's hit clip ends in its event, which sends it back to its idle and its attacks.
+		foreach (string strMonster in new[] { "Orc", "Skeleton", "Goblin" })
+			Monster<Monster_Normal>(strMonster, (DDMONSTER_TYPE_)Enum.Parse(typeof(DDMONSTER_TYPE_), strMonster),
+				mon => EventClip(mon.animation, "Hit", WrapMode.Once, null, "AniEvent_EndHitted"));
 		// The tutorial's targets.
 		Monster<Monster_Wanted>("SkeletonArcher", DDMONSTER_TYPE_.SkeletonArcher);
 		Monster<Monster_Wanted>("Gargoyle", DDMONSTER_TYPE_.Gargoyle);
@@ -205,6 +206,9 @@ public static class Prefabs
 				spector.m_State_IceMissile.m_MissileBulletList[i] = missile.AddComponent<MonsterBullet>();
 				missile.SetActive(false);
 			}
+			// Its block spawn: the ready clip's end turns to the spawn clip, which places the block.
+			EventClip(spector.animation, "ReadyBlockSpawn", WrapMode.Once, null, "AniEvent_ReadyBlockSpawnEnd");
+			EventClip(spector.animation, "Spawn", WrapMode.Once, "AniEvent_BlockSpawn");
 		});
 		// The side and helical views' props (the tutorial's town); the catapult's own script is
 		// not among src/, so a plain DDObject stands for it.
@@ -226,11 +230,24 @@ public static class Prefabs
 		Prefab<Button_LobbyShop>("Prefabs/UI/Lobby/Button_LobbyShopItem");
 		Prefab<Baricate_Boss>("Prefabs/DynamicLoad/Prop/Town/Ogre_Baricate");
 		Prefab<Baricate_Boss>("Prefabs/DynamicLoad/Prop/Catacomb/Spector_Baricate");
-		// The town's ogre: its front rush swings the weapon part.
+		// The town's ogre: its front rush swings the weapon part; its range attack's clip, a round
+		// a hammer, throws one of the hammers it holds at the middle and ends the attack at the end
+		// once all are thrown; its melee's ready clip plays the swish.
 		Monster<Boss_Ogre>("Ogre", DDMONSTER_TYPE_.Ogre, ogre =>
 		{
-			ogre.m_OgreHammerList = new OgreHammer[0];
+			ogre.m_OgreHammerList = new OgreHammer[3];
+			for (int i = 0; i < ogre.m_OgreHammerList.Length; i++)
+			{
+				ogre.m_OgreHammerList[i] = Add<OgreHammer>(ogre.gameObject, "Hammer" + i);
+				ogre.m_OgreHammerList[i].gameObject.SetActive(false);
+			}
+			// The hand it throws them from, up at its shoulder.
+			ogre.m_RightHandNode.localPosition = new Vector3(1f, 3f, 0f);
 			ogre.m_WeaponCollider = BossAttackPart(ogre, "WeaponCollider").gameObject;
+			// Its melee comes up to the hero, within its hammer's reach.
+			ogre.m_State_MeleeAttack.m_fZDistanceToHero = 1f;
+			EventClip(ogre.animation, "RangeAttack", WrapMode.Loop, "AniEvent_ShootHammer", "AniEvent_EndShootHammer");
+			EventClip(ogre.animation, "MeleeAttackReady", WrapMode.Loop, "AniEvent_HammerSwishSndPlay");
 		});
 		// The forest's troll, and the rocks it throws and bats: the goblin rock is a monster
 		// bullet, which the hero bats back at the troll.
@@ -265,6 +282,20 @@ public static class Prefabs
 			burglar.gameObject.tag = "BURGLAR";
 		});
 		Prefab<BoobyTrap>("Prefabs/DynamicLoad/Prop/BoobyTrap");
+	}
+
+	/// <summary>
+	/// Adds a clip of a second to the animation, which calls the script's method strMiddle at its
+	/// middle and strEnd at its end (either may be null), as the clip's animation events do.
+	/// </summary>
+	static void EventClip(Animation ani, string strName, WrapMode wrapMode, string strMiddle, string strEnd = null)
+	{
+		AnimationClip clip = new AnimationClip { name = strName, length = 1f, wrapMode = wrapMode };
+		if (strMiddle != null)
+			clip.AddEvent(new AnimationEvent { time = 0.5f, functionName = strMiddle });
+		if (strEnd != null)
+			clip.AddEvent(new AnimationEvent { time = 1f, functionName = strEnd });
+		ani.AddClip(clip, strName);
 	}
 
 	/// <summary>A boss's attack part: a trigger tagged as the boss's, off until its attack.</summary>

@@ -237,6 +237,11 @@ UPDATE Stage SET view_code = 'Helical', prefab_folder = 'Town/Helical', boss_id 
 -- and swings per attack (normal, rage), and rock, bat and swing speed rates (hundredths).
 UPDATE Stage SET Property0 = 1000, Property1 = 750, Property2 = 30, Property3 = 3, Property4 = 5, Property5 = 5, Property6 = 7,
 	Property7 = 2, Property8 = 3, Property9 = 100, Property10 = 100, Property11 = 100 WHERE boss_id = 110012;
+-- The ogre's properties: its attack pattern (2: blocks, then by chance hammers), the time between
+-- its blocks (hundredths of a second), its run speed while it sets them (percent), the chance of
+-- hammers after them (percent), the least and most blocks, the hammers a throw and its melee loops.
+UPDATE Stage SET Property0 = 2, Property1 = 150, Property2 = 80, Property3 = 50, Property4 = 3, Property5 = 5, Property6 = 3,
+	Property7 = 1 WHERE boss_id = 110006;
 
 CREATE TABLE Stage_ViewList (stage_id INTEGER, target_icon TEXT);
 INSERT INTO Stage_ViewList SELECT stage_id, target_icon FROM Stage ORDER BY rowid;
