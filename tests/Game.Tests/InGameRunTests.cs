@@ -215,22 +215,47 @@ public class InGameRunTests : EngineTest
 	}
 
 	[Fact]
-	public void ARunFromTheLobbyWhoseHeroRunsOutOfHpUnderTheOgresBlowEndsInAGameOver()
+	public void TheOgresRangeAttackClipThrowsItsHammersByItsEventsAndOneLandsOnTheHero()
 	{
 		using (Program.Start())
 		{
-			HuntToTheBoss();
-			// Worn down by the hunt to a last few points: the ogre, coming in at the party, strikes the
-			// hero, which the run's next tick then finishes.
+			Boss_Ogre ogre = HuntToTheBoss();
 			DDPlayerCharacter hero = DDPartySystem.system.activeCharacter;
-			hero.SetiHP = 12;
-			Assert.True(InGameHost.RunUntil(() => hero.iHP <= 7, 1f));
-			Assert.True(InGameHost.RunUntil(() => hero.isDead, 2f));
+			Assert.True(InGameHost.RunUntil(() => ogre.GetFSM().currentState == ogre.m_State_Idle && ogre.transform.position.z > hero.transform.position.z + 5f, 10f));
+			ogre.GetFSM().ChangeState(BOSSOGRESTATE_.RANGEATT_);
+			Assert.True(InGameHost.RunUntil(() => ogre.GetFSM().currentState == ogre.m_State_RangeAttack, 0.1f));
+			// Each round of the clip throws a hammer at its middle, which lands where the hero runs;
+			// the round after the stage's three ends the attack.
+			int iHits = 0, iLastHp = hero.iHP;
+			Assert.True(InGameHost.RunUntil(() =>
+			{
+				if (hero.iHP <= iLastHp - 5) iHits++;
+				iLastHp = hero.iHP;
+				return ogre.GetFSM().currentState == ogre.m_State_Idle;
+			}, 4f));
+			Assert.Equal(3, ogre.m_State_RangeAttack.m_iShootCount);
+			Assert.True(iHits > 0);
+			Assert.Empty(Engine.Errors);
+		}
+	}
+
+	[Fact]
+	public void ARunFromTheLobbyWhoseHeroRunsOutOfHpUnderTheMonstersSwingsEndsInAGameOver()
+	{
+		using (Program.Start())
+		{
+			// The town's hardest stage: its orcs outlast the hero's blows and swing at it, each hit
+			// taking its full damage, until one takes its last points.
+			EnterFromTheLobby(105).UIResumeGame();
+			DDPlayerCharacter hero = DDPartySystem.system.activeCharacter;
+			int iLastHp = hero.iHP;
+			Assert.True(InGameHost.RunUntil(() => { if (!hero.isDead) iLastHp = hero.iHP; return hero.isDead; }, 120f));
+			Assert.True(iLastHp > 10);
 			// The game over is played, its revive offer counts down unanswered, and the battle ends as lost.
 			RunSeconds(20f);
 			Assert.False(GameManager.getInstance().InBattleFlage);
 			Assert.False(GameManager.getInstance().isBattleSucced);
-			Assert.True(UI.ResourceManager.MainUIState.LuaDoString("assert(LastBattle.id == 3 and not LastBattle.succeeded)"));
+			Assert.True(UI.ResourceManager.MainUIState.LuaDoString("assert(LastBattle.id == 105 and not LastBattle.succeeded)"));
 			Assert.Empty(Engine.Errors);
 		}
 	}
