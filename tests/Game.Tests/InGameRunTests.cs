@@ -224,6 +224,9 @@ public class InGameRunTests : EngineTest
 			Assert.True(InGameHost.RunUntil(() => ogre.GetFSM().currentState == ogre.m_State_Idle && ogre.transform.position.z > hero.transform.position.z + 5f, 10f));
 			ogre.GetFSM().ChangeState(BOSSOGRESTATE_.RANGEATT_);
 			Assert.True(InGameHost.RunUntil(() => ogre.GetFSM().currentState == ogre.m_State_RangeAttack, 0.1f));
+			// The slots are random; the hero stands in the first one.
+			Vector3 vFirst = ogre.m_State_RangeAttack.m_ShootPos_Array[0];
+			ogre.m_State_RangeAttack.m_ShootPos_Array[0] = new Vector3(DDPartySystem.system.transform.position.x, vFirst.y, 0f);
 			// Each round of the clip throws a hammer at its middle, which lands where the hero runs;
 			// the round after the stage's three ends the attack.
 			int iHits = 0, iLastHp = hero.iHP;
