@@ -38,7 +38,8 @@ public static class GameResultScene
 	{
 		GameObject root = new GameObject("GameResultObject");
 		root.SetActive(false);
-		LobbyScene.BuildSoundListener().transform.parent = root.transform;
+		// The sound player is kept from the run; started on the result, the scene holds its own.
+		if (!MonoSingleton<SoundListener>.isCreated) LobbyScene.BuildSoundListener();
 		LobbyScene.BuildMessageBox().transform.parent = root.transform;
 
 		UI_GameResult result = Add<UI_GameResult>(root, "UI_GameResult");

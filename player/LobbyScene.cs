@@ -55,7 +55,8 @@ public static class LobbyScene
 	/// </summary>
 	public static void Build()
 	{
-		BuildSoundListener();
+		// The sound player and the fade are kept from the scenes before; started on the lobby, it holds its own.
+		if (!MonoSingleton<SoundListener>.isCreated) BuildSoundListener();
 		if (!MonoSingleton<FadeShadow>.isCreated) Scenes.BuildFadeShadow();
 		BuildCharacterRoot();
 		BuildMessageBox();

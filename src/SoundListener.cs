@@ -60,6 +60,7 @@ public class SoundListener : MonoSingleton<SoundListener> {
     protected override void Awake()
     {
         base.Awake();
+        DontDestroyOnLoad(this);
     }
 
     public void ImportBGM()

@@ -70,6 +70,48 @@ public class SceneFlowTests : EngineTest
 		}
 	}
 
+	/// <summary>From the player's start, a stage run of the party 501-503 over, its result, then its stage button to the lobby.</summary>
+	static void ToTheLobbyFromAStageResult()
+	{
+		InGameHost.MakeParty(501, 502, 503);
+		foreach (DDPlayerCharacter c in MonoSingleton<DDPlayer>.instance.characterList.Values) c.Purchase();
+		MonoSingleton<DDPlayer>.instance.LoadBuyCharacterInfo();
+		MonoSingleton<DDGame>.instance.GameStart(DDGAMEMODE.STAGE_, 3);
+		MonoSingleton<DDGame>.instance.EndProcessGameStart();
+		RunUntilLoaded("MainGame");
+		Object.FindObjectOfType<DDGameManager>().UIResumeGame();
+		MonoSingleton<DDGame>.instance.SendMessage("SceneChange");
+		RunUntilLoaded(GameResultScene.Name);
+		LobbyHost.Click(Object.FindObjectOfType<UI_GameResult>().m_ToStageButton);
+		RunUntilLoaded(LobbyScene.Name);
+	}
+
+	[Fact]
+	public void TheLobbysForgeGoesBackToTheMusicThatPlayedBeforeIt()
+	{
+		using (Program.Start())
+		{
+			ToTheLobbyFromAStageResult();
+			SoundListener sound = MonoSingleton<SoundListener>.instance;
+			AudioClip before = sound.m_BGMAudio.clip;
+			Assert.NotNull(before);
+			MonoSingleton<DDPlayer>.instance.m_PlayerInfo.coin = 5000;
+			IEquip sword = LobbyHost.AddToInventory(35131, 1, 1);
+			UI_Enchant enchant = MonoSingleton<UI_Enchant>.instance;
+			enchant.gameObject.SetActive(true);
+			enchant.UpdateEnchantUI(sword);
+			enchant.AddMaterial(LobbyHost.AddToInventory(31101, 1, 2));
+			LobbyHost.Click(GameObject.Find("UI_Enchant/Start"));
+			LobbyHost.Click(GameObject.Find("UI_Enchant/Confirm/OK"));
+			RunSeconds(7f);
+			Assert.Equal("BGM_Gacha", sound.m_BGMAudio.clip.name);
+
+			LobbyHost.Click(GameObject.Find("Acting_BlackSmith/OK"));
+			RunSeconds(1.5f);
+			Assert.Same(before, sound.m_BGMAudio.clip);
+		}
+	}
+
 	[Fact]
 	public void TheDownloadsCompleteButtonGoesOnToTheCleanStart()
 	{
