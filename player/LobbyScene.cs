@@ -103,7 +103,8 @@ public static class LobbyScene
 		Open(menu, "Button_Mail", mail);
 		Open(menu, "Button_Option", option);
 		BuildMenuTutorial(characterButton, equip.transform.Find("Button_OpenSelectClassSkill").gameObject, stageButton,
-			map.m_UI_StageInfo.transform.Find("Button_Play").gameObject, itemShop.transform.Find("Button_Start").gameObject);
+			map.m_UI_StageInfo.transform.Find("Button_Play").gameObject, itemShop.transform.Find("Button_Start").gameObject,
+			MonoSingleton<Background_Focus>.instance.m_SelectCharBoxCollider.Skip(1).Select(c => c.gameObject).ToArray());
 
 		// The screens the lobby opens on demand start hidden.
 		foreach (Component screen in new Component[] { select, info, story, inven, equip, enchant, compose, gacha, pet, quest, mail,
@@ -989,12 +990,15 @@ public static class LobbyScene
 	/// <summary>
 	/// The menu tutorial: its shadows, the layer the lifted buttons go under, and the lobby buttons
 	/// its steps point at (the menu's character button, the hero screen's class-skill button, the
-	/// menu's stage button, the stage info's play and the item shop's start). Its dialogs' texts
-	/// are the scene's, and none are known; nor are the character list's buy and join buttons
-	/// that the character step points at (the list's entries are pooled, made at run time).
+	/// menu's stage button, the stage info's play and the item shop's start), and the party slots the
+	/// character step puts the two characters it buys into (the leader holds the first). Its
+	/// dialogs' texts are the scene's, and none are known: the character step holds the five lines
+	/// it says (three, one, one, between its prompts), blank; the others none. The character list's
+	/// buy and join buttons that step points at are pooled entries, which hand themselves to its
+	/// two-button lists as the list fills at run time.
 	/// </summary>
 	public static MenuTutorialManager BuildMenuTutorial(GameObject characterButton, GameObject skillButton = null,
-		GameObject stageButton = null, GameObject playButton = null, GameObject startButton = null)
+		GameObject stageButton = null, GameObject playButton = null, GameObject startButton = null, GameObject[] characterSlots = null)
 	{
 		GameObject root = new GameObject("MenuTutorialManager");
 		root.SetActive(false);
@@ -1005,6 +1009,10 @@ public static class LobbyScene
 		foreach (MenuTutorialSequence sequence in new MenuTutorialSequence[] { tutorial.mt_MENU_01, tutorial.mt_MENU_02_BUY_CHARACTER,
 			tutorial.mt_MENU_05_SKILL, tutorial.mt_MENU_07_INTO_STAGE, tutorial.mt_MENU_08_INGAME_ITEMSHOP, tutorial.mt_MENU_09_SELECT_FRIEND })
 			sequence.m_Dialog_Arr = new NPCDialogControl[0];
+		tutorial.mt_MENU_02_BUY_CHARACTER.m_Dialog_Arr = Enumerable.Range(0, 5).Select(i => new NPCDialogControl()).ToArray();
+		tutorial.mt_MENU_02_BUY_CHARACTER.Buy_Btn = new GameObject[2];
+		tutorial.mt_MENU_02_BUY_CHARACTER.Join_Btn = new GameObject[2];
+		tutorial.mt_MENU_02_BUY_CHARACTER.Character_Slot = characterSlots;
 		tutorial.mt_MENU_01.Character_Btn = characterButton;
 		tutorial.mt_MENU_05_SKILL.Skill_Btn = skillButton;
 		tutorial.mt_MENU_07_INTO_STAGE.Stage_Btn = stageButton;

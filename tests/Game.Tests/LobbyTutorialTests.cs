@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -96,5 +97,43 @@ public class LobbyTutorialTests : EngineTest
 		RunSeconds(0.6f);
 		Assert.False(tutorial.m_Shadow_sub.activeSelf);
 		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void TheMenuTutorialTakesANewPlayerThroughItsStepsInTheLobbyOnTheTapsItAsksFor()
+	{
+		// A new player: the leader alone bought, the tutorial's two characters held, gold for both.
+		DDPlayer player = MonoSingleton<DDPlayer>.instance;
+		player.LoadBuyCharacterInfo();
+		LobbyHost.MakeParty(501);
+		foreach (uint id in new uint[] { 502, 503 }) player.m_HoldsCharacterList.Add(id, Singleton<DDGameDataParser>.instance.CreatePlayerCharacter(id, 1));
+		player.m_PlayerInfo.coin = 1000;
+		using (Program.Start(LobbyScene.Name))
+		{
+			RunSeconds(2f);
+			LobbyHost.Click(GameObject.Find("DailyGift/Stamp/Accept"));
+			LobbyHost.Click(GameObject.Find("DailyGift/Popup/Sprite_Accept"));
+			MenuTutorialManager tutorial = MonoSingleton<MenuTutorialManager>.instance;
+			GameObject box = Object.FindObjectOfType<MessageBoxController>().m_MessageBoxPopup;
+			System.Collections.Generic.List<string> tapped = new System.Collections.Generic.List<string>();
+			// The player taps each line the NPC says, OKs each purchase and taps each button the tutorial lifts.
+			for (int i = 0; i < 100 && !tapped.Contains("Button_Start"); i++)
+			{
+				RunSeconds(0.5f);
+				if (MonoSingleton<NPCDialog>.instance.m_DialogPivot.activeSelf) { Input.MouseDown.Add(0); Engine.Frame(); Input.MouseDown.Clear(); }
+				else if (box.activeSelf) LobbyHost.Click(box.transform.Find("OK"));
+				else if (tutorial.new_Parent.childCount > 0)
+				{
+					GameObject lifted = tutorial.new_Parent.GetChild(0).gameObject;
+					tapped.Add(lifted.name);
+					UICamera.lastHit = new RaycastHit { collider = lifted.GetComponent<Collider>() };
+					LobbyHost.Click(lifted);
+				}
+			}
+			Assert.Equal(new[] { "Button_Character", "Button_BuyGold", "Button_BuyGold", "Button_Join", "Slot1", "Button_Join", "Slot2",
+				"Button_OpenSelectClassSkill", "Button_Stage", "Button_Play", "Button_Start" }, tapped);
+			Assert.Equal(new uint[] { 501, 503, 502 }, player.m_charSlotNumber.Take(3));
+			Assert.Equal(1000 - 2 * 123, player.m_PlayerInfo.coin);
+		}
 	}
 }
