@@ -591,6 +591,8 @@ public static class LobbyScene
 		forge.m_NPC.AddComponent<Animation>();
 		forge.m_NPCHammer = Child(forge.m_NPC, "Hammer");
 		forge.m_OKButton = Button(root, "OK", forge, "ClickEndActing");
+		// The act's OK comes up only as the act ends.
+		forge.m_OKButton.gameObject.SetActive(false);
 		forge.m_EnchantResultLabel = Add<UILabel>(root, "Result");
 		forge.m_EnchantExpLabel = Add<UILabel>(root, "GotExp");
 		forge.m_EquipExpLabel = Add<UILabel>(root, "NeedExp");
@@ -625,6 +627,7 @@ public static class LobbyScene
 		act.FB_SHARE_GACHA = Add<UISprite>(root, "Share");
 		act.m_ExplosionEffect = Add<ParticleSystem>(root, "Explosion");
 		act.m_OKButton = Button(root, "OK", act, "EndActing");
+		act.m_OKButton.gameObject.SetActive(false);
 		act.m_CharacterPivot = Child(root, "CharacterPivot").transform;
 		root.SetActive(true);
 		return act;
