@@ -252,7 +252,7 @@ public class GameDataTests : EngineTest
 	public void MonstersTakeTheirStatsFromTheStagesMonsterData()
 	{
 		DDMONSTER_TYPE_ type = parser.GetMonsterType(110023);
-		Assert.Equal(DDMONSTER_TYPE_.SkeletonArcher, type);
+		Assert.Equal(DDMONSTER_TYPE_.Skeleton_Wanted_V2, type);
 		MonsterInfo info = parser.monsterInfoList[(int)type];
 		Assert.Equal(500, info.originalStats.GetStat(DDMONSTERSTAT_.Hp));
 

@@ -14,7 +14,7 @@ INSERT INTO ObjectPoolSize VALUES
 	('ORC_', 'Prefabs/DynamicLoad/Monster/Orc', 10),
 	('GOBLIN_', 'Prefabs/DynamicLoad/Monster/Goblin', 10),
 	('SKELETON_', 'Prefabs/DynamicLoad/Monster/Skeleton', 10),
-	('SKELETON_ARCHER_', 'Prefabs/DynamicLoad/Monster/SkeletonArcher', 5),
+	('SKELETON_WANTED_V2', 'Prefabs/DynamicLoad/Monster/SkeletonArcher', 5),
 	('GARGOYLE_', 'Prefabs/DynamicLoad/Monster/Gargoyle', 3),
 	('BAT_', 'Prefabs/DynamicLoad/Monster/Bat', 5),
 	('BOSS_OGRE_', 'Prefabs/DynamicLoad/Monster/Ogre', 1),

@@ -269,7 +269,7 @@ INSERT INTO Monster_MonsterList VALUES
 	(110015, 17, 'Gargoyle', 'wanted_Gagoyle01', 'Normal', 'wanted', 700, 25),
 	(110016, 16, 'Ghost Bat', 'wanted_Ghost03', 'Normal', 'wanted', 400, 20),
 	(110017, 19, 'Specter', 'wanted_Specter01', 'Boss', 'boss', 5000, 50),
-	(110023, 15, 'Skeleton Archer', 'wanted_SkeletonArcher01', 'Normal', 'wanted', 500, 22),
+	(110023, 46, 'Skeleton Archer', 'wanted_SkeletonArcher01', 'Normal', 'wanted', 500, 22),
 	(110053, 53, 'Raid Ogre', 'wanted_Ogre02', 'RaidBoss', 'raid', 20000, 80);
 
 -- The boss mode (one boss stage).
