@@ -83,6 +83,8 @@ public class TS_10_UseWeaponSkill : TutorialSequence
 
 		MonoSingleton<TutorialManager>.instance.ShadowOff();
 		MonoSingleton<TutorialManager>.instance.m_DragSkillUI.gameObject.SetActive(false);
+		UnityEngine.Time.timeScale = 1;
+		TimeController.GetController().controlTimeScale = true;
 
 		MonoSingleton<TutorialManager>.instance.NextSequence();
 
