@@ -76,17 +76,32 @@ public static class InGameScene
 		UI_SkillGage gage = Wire(Add<UI_SkillGage>(Root, "UI_SkillGage"));
 		gage.gameObject.AddComponent<Animation>();
 		// The skill button hands its click to DragChangeChar, which fires the hero's weapon skill.
-		gage.skillButton.AddComponent<UIButton>().onClick.Add(new EventDelegate(Add<DragChangeChar>(Root, "DragChangeChar"), "toUseWeaponSkill"));
+		DragChangeChar drag = Add<DragChangeChar>(Root, "DragChangeChar");
+		gage.skillButton.AddComponent<UIButton>().onClick.Add(new EventDelegate(drag, "toUseWeaponSkill"));
+		// The tag button hands its click to DragChangeChar too, which turns the party to the next character.
+		GameObject tagUI = Child(Root, "TagUI");
+		Child(tagUI, "TagButton").AddComponent<UIButton>().onClick.Add(new EventDelegate(drag, "toChangeCharacterDirection"));
 
 		if (bTutorial)
 		{
 			// The tutorial runs in the town; its scene sets the theme the stages take from their data.
 			MonoSingleton<ThemeInfo>.instance.m_Theme = LEVELTHEME__.Town;
 			Wire(Add<NPCDialog>(Root, "NPCDialog"));
-			Child(Root, "TutorialUI");
+			// The hand that shows where to tap.
+			Wire(Add<UserInputGuide>(Root, "UserInputGuide")).m_TouchGuide.SetActive(false);
 			TutorialManager tutorial = Add<TutorialManager>(Root, "TutorialManager");
+			// The tag button shows once the tutorial's tag step comes.
+			tutorial.m_TagUI = tagUI;
+			tagUI.SetActive(false);
 			// The arrow its target step shows over the target.
 			tutorial.ts_09_Target.m_ArrowObj = Child(Root, "TargetArrow");
+			// The tag hint: the hand under its panel, which holds the icons of the two tags it
+			// points at.
+			GameObject tagHint = Child(Child(Root, "TutorialUI"), "TagHint");
+			Child(tagHint, "SkIcon");
+			Child(tagHint, "SkIcon2");
+			tutorial.m_DragTagUI2 = Child(Child(tagHint, "Hand"), "m_DragTagUI2");
+			tutorial.m_DragTagUI2.AddComponent<Animation>();
 			tutorial.monsterPrefab = Resources.Load("Prefabs/DynamicLoad/Monster/Skeleton") as GameObject;
 			// Each step's NPC says one line, named after the step, that goes on by itself.
 			foreach (var f in typeof(TutorialManager).GetFields())

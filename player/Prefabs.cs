@@ -185,8 +185,7 @@ public static class Prefabs
 		Monster<Monster_Normal>("Skeleton", DDMONSTER_TYPE_.Skeleton);
 		Monster<Monster_Normal>("Goblin", DDMONSTER_TYPE_.Goblin);
 		// The tutorial's targets.
-		Monster<Monster_Wanted>("SkeletonArcher", DDMONSTER_TYPE_.SkeletonArcher);
-		Monster<Monster_Wanted>("Gargoyle", DDMONSTER_TYPE_.Gargoyle);
+		Monster<Monster_Wanted>("SkeletonArcher", DDMONSTER_TYPE_.Skeleton_Wanted_V2);
 		Monster<Monster_Wanted>("Bat", DDMONSTER_TYPE_.Bat);
 		// The catacomb's boss: its rush and whirlwind swing attack parts, and the ice missiles it
 		// holds at their points until it shoots them.
@@ -239,14 +238,17 @@ public static class Prefabs
 		Prefab<BossRock>("Prefabs/DynamicLoad/Bullet/GoblinRock", rock => rock.m_bMonsterBullet = true);
 		// The dark mage of the side view: a wanted boss of its stage though not a Boss script, hit
 		// through its main collider once it has appeared; and its town imps.
-		Monster<DarkMage>("DarkMage", DDMONSTER_TYPE_.Darkmage, mage =>
+		// The tutorial's gargoyle, which its side step takes for a dark mage, is one too.
+		Action<DarkMage> darkMage = mage =>
 		{
 			mage.m_bBoss = true;
 			mage.gameObject.tag = "DARKMAGE";
 			mage.m_MainCollider = mage.collider;
 			mage.m_State_Cast_Horizontal.m_strFireballEffName = "Ef_FireWall";
 			mage.m_State_Cast_Horizontal.m_strExplosiveEffName = "Ef_Explosion";
-		});
+		};
+		Monster("DarkMage", DDMONSTER_TYPE_.Darkmage, darkMage);
+		Monster("Gargoyle", DDMONSTER_TYPE_.Gargoyle, darkMage);
 		Monster<Familiar>("Imp", DDMONSTER_TYPE_.Imp, imp =>
 		{
 			imp.gameObject.tag = "MONSTER_SIDE";
