@@ -266,7 +266,7 @@ INSERT INTO Monster_MonsterList VALUES
 	(110012, 11, 'Troll', 'wanted_Troll01', 'Boss', 'boss', 4000, 45),
 	(110013, 12, 'Skeleton Chief', 'wanted_SkeletonChief01', 'Normal', 'wanted', 600, 25),
 	(110014, 14, 'Skeleton', 'wanted_Skeleton01', 'Normal', 'normal', 110, 12),
-	(110015, 17, 'Gargoyle', 'wanted_Gagoyle01', 'Normal', 'wanted', 700, 25),
+	(110015, 17, 'Gargoyle', 'wanted_Gagoyle01', 'Normal', 'normal', 700, 25),
 	(110016, 16, 'Ghost Bat', 'wanted_Ghost03', 'Normal', 'wanted', 400, 20),
 	(110017, 19, 'Specter', 'wanted_Specter01', 'Boss', 'boss', 5000, 50),
 	(110023, 46, 'Skeleton Archer', 'wanted_SkeletonArcher01', 'Normal', 'wanted', 500, 22),
