@@ -13,6 +13,9 @@ public static class Levels
 	/// <summary>The length of a piece of road; a forward or boss design spans two, a side design four.</summary>
 	const float RoadLength = 20f;
 
+	/// <summary>The height of a trigger across the road, up to which the party's double jump reaches.</summary>
+	const float SlabHeight = 30f;
+
 	/// <summary>The height a bridge climbs or drops from one view to the next.</summary>
 	const float BridgeHeight = 10f;
 
@@ -33,7 +36,7 @@ public static class Levels
 
 	static T Trigger<T>(GameObject parent, float fZ) where T : Component
 	{
-		return Trigger<T>(parent, new Vector3(0, 0, fZ), new Vector3(RoadLength, 4f, 1f));
+		return Trigger<T>(parent, new Vector3(0, 0, fZ), new Vector3(RoadLength, SlabHeight, 1f));
 	}
 
 	public static void Register()

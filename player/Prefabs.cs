@@ -216,6 +216,7 @@ public static class Prefabs
 			go.tag = "INSTALLWEAPON";
 			Balista balista = go.AddComponent<Balista>();
 			balista.m_Spear = Wire(Add<BalistaSpear>(go, "Spear"));
+			balista.m_Spear.gameObject.AddComponent<BoxCollider>();
 			// Its spear reaches the dark mage ahead of the party in the side view.
 			balista.m_Spear.m_fRange = 15f;
 			Wire(balista);

@@ -38,7 +38,8 @@ public static class InGameHost
 	/// colliders and the world's (boxes overlapping, both on) sends OnTriggerEnter to both objects.
 	/// The party's attack trigger meets everything; its hero's item trigger meets only items. A collider
 	/// that has just appeared takes part from the next frame on, once its scripts have started and
-	/// updated, as in the engine's step.
+	/// updated, as in the engine's step. The party's flying bullets (arrows, ballista spears) meet the
+	/// monsters.
 	/// </summary>
 	public static void Frame()
 	{
@@ -47,6 +48,7 @@ public static class InGameHost
 		if (party == null || party.activeCharacter == null)
 			return;
 		Collider attack = party.m_AttackCollider.collider, item = party.activeCharacter.m_ItemTrigger;
+		var bullets = Object.FindObjectsOfType<DDPlayerBullet>().Select(b => b.collider).Where(c => c != null).ToArray();
 		var touching = new HashSet<(Collider, Collider)>();
 		var present = new HashSet<Collider>();
 		foreach (Collider world in Object.FindObjectsOfType<Collider>())
@@ -56,11 +58,13 @@ public static class InGameHost
 			present.Add(world);
 			if (!st_Present.Contains(world))
 				continue;
-			foreach (Collider mine in new[] { attack, item })
+			foreach (Collider mine in bullets.Prepend(item).Prepend(attack))
 			{
-				if (mine == null || !mine.enabled || !mine.gameObject.activeInHierarchy || !mine.bounds.Intersects(world.bounds))
+				if (mine == null || mine == world || !mine.enabled || !mine.gameObject.activeInHierarchy || !mine.bounds.Intersects(world.bounds))
 					continue;
 				if (mine == item && world.GetComponent<DDItem>() == null)
+					continue;
+				if (mine != attack && mine != item && world.GetComponent<Monster>() == null)
 					continue;
 				touching.Add((mine, world));
 				if (st_Touching.Contains((mine, world)))
