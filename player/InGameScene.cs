@@ -108,6 +108,9 @@ public static class InGameScene
 				if (f.GetValue(tutorial) is TutorialSequence step)
 					step.m_Dialog_Arr = new[] { new NPCDialogControl { m_strText = f.Name, m_bAutoDialog = true, m_fTextUpdateTime = 0.5f } };
 			Wire(tutorial);
+			// The tag and skill hints show when their steps come.
+			tutorial.m_DragTagUI.SetActive(false);
+			tutorial.m_DragSkillUI.SetActive(false);
 		}
 		// The music and effects player, for a run DDGame loads in place of the lobby.
 		Scenes.BuildSoundListener().transform.parent = Root.transform;

@@ -3,7 +3,7 @@ using Xunit;
 
 /// <summary>
 /// The party in a run started as the player starts the game: the jump of the forward run, the
-/// weapon skill of a party made from the Lua lobby, and the tutorial's own party on a first start.
+/// weapon skill of a party made from the Lua lobby, and a first start's tutorial with its own party.
 /// </summary>
 public class InGamePartyTests : EngineTest
 {
@@ -80,8 +80,24 @@ public class InGamePartyTests : EngineTest
 		}
 	}
 
+	/// <summary>
+	/// What the player does in a frame of the tutorial: taps where the hand shows, clicks the tag
+	/// button when the tag hint shows, and the skill button once the gauge is full.
+	/// </summary>
+	static void PlayTutorialFrame(TutorialManager tutorial, UI_SkillGage gage)
+	{
+		Input.ClearFrame();
+		if (UserInputGuide.instance.m_TouchGuide.activeSelf)
+			Input.MouseDown.Add(0);
+		if (tutorial.m_DragTagUI.activeSelf)
+			tutorial.m_TagUI.GetComponentInChildren<UIButton>().SendMessage("OnClick");
+		if (DDPartySystem.system.activeCharacter.isSkillGageFull)
+			gage.skillButton.SendMessage("OnClick");
+		InGameHost.Frame();
+	}
+
 	[Fact]
-	public void AFirstStartsTutorialPlaysWithItsOwnPartyThroughItsFirstSteps()
+	public void AFirstStartsTutorialPlaysWithItsOwnPartyThroughItsStepsAsThePlayerFollowsItsHints()
 	{
 		using (Program.Start())
 		{
@@ -102,14 +118,20 @@ public class InGamePartyTests : EngineTest
 			Assert.Equal(35131, hero.m_EquipSystem.m_Weapon.m_EquipInfo.id);
 			Assert.Equal(10101, hero.m_SpecifyWeaponSkill.m_AbilityInfo.id);
 
-			// The skeleton the first step sends, whose pool the tutorial's level design loads.
-			Object.FindObjectOfType<DDGameManager>().m_ObjectSpawner.LoadObject(DDOBJECT_TYPE__.SKELETON_);
-			RunSeconds(3.2f);
-			Assert.Equal(0, tutorial.sequenceIndex);
-			foreach (Monster_Normal monster in Object.FindObjectsOfType<Monster_Normal>())
-				party.m_AttackCollider.SendMessage("OnTriggerEnter", monster.collider);
-			RunSeconds(0.5f);
-			Assert.Equal(1, tutorial.sequenceIndex);
+			// The forward run's steps: the skeletons, the items, the wanted skeleton the weapon
+			// skill fells, after which time runs again; the bridge, the side view's jumps and tags,
+			// and its gargoyle, which the ballistas' spears fell; then the next bridge into the spiral.
+			UI_SkillGage gage = Object.FindObjectOfType<UI_SkillGage>();
+			Assert.True(InGameHost.RunUntil(() => { PlayTutorialFrame(tutorial, gage); return tutorial.sequenceIndex == 8; }, 60f));
+			Assert.True(tutorial.m_TutorialTargetMonster is Monster_Wanted);
+			Assert.Equal(1f, Time.timeScale);
+			Assert.True(InGameHost.RunUntil(() => { PlayTutorialFrame(tutorial, gage); return tutorial.sequenceIndex == 11; }, 30f));
+			DarkMage gargoyle = (DarkMage)tutorial.m_TutorialTargetMonster;
+			Assert.Equal(VIEWMODE__.SIDE_, ViewModeManager.GetManager().GetCurrentViewMode());
+			Assert.True(InGameHost.RunUntil(() => { PlayTutorialFrame(tutorial, gage); return tutorial.sequenceIndex == 15; }, 60f));
+			Assert.True(gargoyle.IsDead());
+			Assert.NotSame(hero, party.activeCharacter);
+			Assert.True(InGameHost.RunUntil(() => { PlayTutorialFrame(tutorial, gage); return ViewModeManager.GetManager().GetCurrentViewMode() == VIEWMODE__.HELICAL_; }, 10f));
 			Assert.Empty(Engine.Errors);
 		}
 	}
