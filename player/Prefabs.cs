@@ -186,7 +186,6 @@ public static class Prefabs
 		Monster<Monster_Normal>("Goblin", DDMONSTER_TYPE_.Goblin);
 		// The tutorial's targets.
 		Monster<Monster_Wanted>("SkeletonArcher", DDMONSTER_TYPE_.Skeleton_Wanted_V2);
-		Monster<Monster_Wanted>("Bat", DDMONSTER_TYPE_.Bat);
 		// The catacomb's boss: its rush and whirlwind swing attack parts, and the ice missiles it
 		// holds at their points until it shoots them.
 		Monster<Boss_Spector>("Spector", DDMONSTER_TYPE_.Spector, spector =>
@@ -262,11 +261,14 @@ public static class Prefabs
 		});
 		// The burglar of the helical view, a wanted boss of its stage though not a Boss script, and
 		// the booby traps it sets.
-		Monster<Burglar>("Burglar", DDMONSTER_TYPE_.Burglar, burglar =>
+		// The tutorial's ghost, which its spiral spawns as its burglar, is one too.
+		Action<Burglar> burglarSetUp = burglar =>
 		{
 			burglar.m_bBoss = true;
 			burglar.gameObject.tag = "BURGLAR";
-		});
+		};
+		Monster("Burglar", DDMONSTER_TYPE_.Burglar, burglarSetUp);
+		Monster("Ghost", DDMONSTER_TYPE_.SkeletonBurglar, burglarSetUp);
 		Prefab<BoobyTrap>("Prefabs/DynamicLoad/Prop/BoobyTrap");
 	}
 

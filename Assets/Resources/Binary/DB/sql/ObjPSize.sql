@@ -16,7 +16,7 @@ INSERT INTO ObjectPoolSize VALUES
 	('SKELETON_', 'Prefabs/DynamicLoad/Monster/Skeleton', 10),
 	('SKELETON_WANTED_V2', 'Prefabs/DynamicLoad/Monster/SkeletonArcher', 5),
 	('GARGOYLE_', 'Prefabs/DynamicLoad/Monster/Gargoyle', 3),
-	('BAT_', 'Prefabs/DynamicLoad/Monster/Bat', 5),
+	('SKELETON_BURGLAR_', 'Prefabs/DynamicLoad/Monster/Ghost', 1),
 	('BOSS_OGRE_', 'Prefabs/DynamicLoad/Monster/Ogre', 1),
 	('BOSS_SPECTOR_', 'Prefabs/DynamicLoad/Monster/Spector', 1),
 	('BOSS_TROLL_', 'Prefabs/DynamicLoad/Monster/Troll', 1),

@@ -267,7 +267,7 @@ INSERT INTO Monster_MonsterList VALUES
 	(110013, 12, 'Skeleton Chief', 'wanted_SkeletonChief01', 'Normal', 'wanted', 600, 25),
 	(110014, 14, 'Skeleton', 'wanted_Skeleton01', 'Normal', 'normal', 110, 12),
 	(110015, 17, 'Gargoyle', 'wanted_Gagoyle01', 'Normal', 'normal', 700, 25),
-	(110016, 16, 'Ghost Bat', 'wanted_Ghost03', 'Normal', 'wanted', 400, 20),
+	(110016, 18, 'Ghost', 'wanted_Ghost03', 'Normal', 'wanted', 400, 20),
 	(110017, 19, 'Specter', 'wanted_Specter01', 'Boss', 'boss', 5000, 50),
 	(110023, 46, 'Skeleton Archer', 'wanted_SkeletonArcher01', 'Normal', 'wanted', 500, 22),
 	(110053, 53, 'Raid Ogre', 'wanted_Ogre02', 'RaidBoss', 'raid', 20000, 80);
