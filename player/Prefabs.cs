@@ -186,9 +186,7 @@ public static class Prefabs
 			Monster<Monster_Normal>(strMonster, (DDMONSTER_TYPE_)Enum.Parse(typeof(DDMONSTER_TYPE_), strMonster),
 				mon => EventClip(mon.animation, "Hit", WrapMode.Once, null, "AniEvent_EndHitted"));
 		// The tutorial's targets.
-		Monster<Monster_Wanted>("SkeletonArcher", DDMONSTER_TYPE_.SkeletonArcher);
-		Monster<Monster_Wanted>("Gargoyle", DDMONSTER_TYPE_.Gargoyle);
-		Monster<Monster_Wanted>("Bat", DDMONSTER_TYPE_.Bat);
+		Monster<Monster_Wanted>("SkeletonArcher", DDMONSTER_TYPE_.Skeleton_Wanted_V2);
 		// The catacomb's boss: its rush and whirlwind swing attack parts, and the ice missiles it
 		// holds at their points until it shoots them.
 		Monster<Boss_Spector>("Spector", DDMONSTER_TYPE_.Spector, spector =>
@@ -221,6 +219,7 @@ public static class Prefabs
 			go.tag = "INSTALLWEAPON";
 			Balista balista = go.AddComponent<Balista>();
 			balista.m_Spear = Wire(Add<BalistaSpear>(go, "Spear"));
+			balista.m_Spear.gameObject.AddComponent<BoxCollider>();
 			// Its spear reaches the dark mage ahead of the party in the side view.
 			balista.m_Spear.m_fRange = 15f;
 			Wire(balista);
@@ -256,14 +255,17 @@ public static class Prefabs
 		Prefab<BossRock>("Prefabs/DynamicLoad/Bullet/GoblinRock", rock => rock.m_bMonsterBullet = true);
 		// The dark mage of the side view: a wanted boss of its stage though not a Boss script, hit
 		// through its main collider once it has appeared; and its town imps.
-		Monster<DarkMage>("DarkMage", DDMONSTER_TYPE_.Darkmage, mage =>
+		// The tutorial's gargoyle, which its side step takes for a dark mage, is one too.
+		Action<DarkMage> darkMage = mage =>
 		{
 			mage.m_bBoss = true;
 			mage.gameObject.tag = "DARKMAGE";
 			mage.m_MainCollider = mage.collider;
 			mage.m_State_Cast_Horizontal.m_strFireballEffName = "Ef_FireWall";
 			mage.m_State_Cast_Horizontal.m_strExplosiveEffName = "Ef_Explosion";
-		});
+		};
+		Monster("DarkMage", DDMONSTER_TYPE_.Darkmage, darkMage);
+		Monster("Gargoyle", DDMONSTER_TYPE_.Gargoyle, darkMage);
 		Monster<Familiar>("Imp", DDMONSTER_TYPE_.Imp, imp =>
 		{
 			imp.gameObject.tag = "MONSTER_SIDE";
@@ -276,11 +278,14 @@ public static class Prefabs
 		});
 		// The burglar of the helical view, a wanted boss of its stage though not a Boss script, and
 		// the booby traps it sets.
-		Monster<Burglar>("Burglar", DDMONSTER_TYPE_.Burglar, burglar =>
+		// The tutorial's ghost, which its spiral spawns as its burglar, is one too.
+		Action<Burglar> burglarSetUp = burglar =>
 		{
 			burglar.m_bBoss = true;
 			burglar.gameObject.tag = "BURGLAR";
-		});
+		};
+		Monster("Burglar", DDMONSTER_TYPE_.Burglar, burglarSetUp);
+		Monster("Ghost", DDMONSTER_TYPE_.SkeletonBurglar, burglarSetUp);
 		Prefab<BoobyTrap>("Prefabs/DynamicLoad/Prop/BoobyTrap");
 	}
 
