@@ -76,7 +76,6 @@ public static class LobbyScene
 		UI_MailBox mail = BuildMailBox();
 		UI_Notice notice = BuildNotice();
 		UI_Option option = BuildOptions();
-		UpdateRanking ranking = BuildRanking();
 		UI_ScrollStage map = BuildStageMap();
 		UI_SelectStage selectStage = BuildSelectStage();
 		UI_SelectFriend friend = BuildSelectFriend();
@@ -114,7 +113,6 @@ public static class LobbyScene
 		notice.gameObject.SetActive(true);
 		forge.gameObject.SetActive(true);
 		gachaAct.gameObject.SetActive(true);
-		ranking.gameObject.SetActive(true);
 	}
 
 	/// <summary>A menu button that shows the screen.</summary>
@@ -800,45 +798,6 @@ public static class LobbyScene
 		Button_Notice row = Add<Button_Notice>(parent, "Button_Notice");
 		row.texture = Add<UITexture>(row.gameObject, "Picture");
 		row.loadingIcon = Child(row.gameObject, "Loading");
-		return row;
-	}
-
-	/// <summary>
-	/// The ranking panel, found as "RankingUI": its open/close tab, the backdrop, the two ranking
-	/// tabs, the header row "item1111", the row template "item" (the one drag-scroll child) in the
-	/// grid it clones its rows into, and the player's own rank; the panel slides in and out. Beside
-	/// it, the network controller (DRClickRanking) that fetches the boards.
-	/// </summary>
-	public static UpdateRanking BuildRanking()
-	{
-		// The ranking's network controller, which the panel asks for the boards.
-		new GameObject("Controller").AddComponent<DRClickRanking>();
-		GameObject root = new GameObject("RankingUI");
-		root.SetActive(false);
-		root.AddComponent<TweenPosition>().enabled = false;
-		Child(Child(root, "OPEN_CLOSE"), "Background").AddComponent<UISprite>();
-		Child(root, "imgBgCollise").AddComponent<TweenAlpha>().enabled = false;
-		GameObject top = Child(root, "imgTop");
-		Child(Child(top, "btn_wujin"), "Background");
-		Child(Child(top, "btn_guanqia"), "Background");
-		RankingRow(root, "item1111");
-		Add<UILabel>(Child(Child(root, "Down"), "RankBg"), "LabSelfRankingValue");
-		GameObject grid = Add<UIGrid>(Add<UIScrollView>(root, "ScrollView").gameObject, "Grid").gameObject;
-		RankingRow(grid, "item").AddComponent<UIDragScrollView>();
-		UpdateRanking ranking = root.AddComponent<UpdateRanking>();
-		root.SetActive(true);
-		return ranking;
-	}
-
-	static GameObject RankingRow(GameObject parent, string strName)
-	{
-		GameObject row = Child(parent, strName);
-		Add<UILabel>(Child(row, "imgNameBg"), "LabName");
-		Add<UILabel>(Child(row, "labBestScore"), "LabBestScoreValue");
-		Add<UILabel>(Child(row, "LabBestlevel"), "LabBestnum");
-		Add<UILabel>(row, "LabLevel");
-		Add<UILabel>(row, "BigLab");
-		Child(row, "Position");
 		return row;
 	}
 

@@ -59,6 +59,8 @@ public static class Scenes
 		// The logger the scripts report to, and the language the UI texts are read in.
 		BuildLogger();
 		new GameObject("LanguageController").AddComponent<LanguageController>();
+		// The ranking panel beside the Lua lobby, whose main UI and tutorial balloon it calls.
+		BuildRanking();
 
 		GameObject go = new GameObject("GameInit");
 		go.SetActive(false);
@@ -81,6 +83,44 @@ public static class Scenes
 	public static CLogger BuildLogger()
 	{
 		return new GameObject("CLogger").AddComponent<CLogger>();
+	}
+
+	/// <summary>
+	/// The ranking panel, found as "RankingUI": its open/close tab, the backdrop, the two ranking
+	/// tabs, the header row "item1111", the row template "item" (the one drag-scroll child) in the
+	/// grid it clones its rows into, and the player's own rank; the panel slides in and out. Beside
+	/// it, the network controller (DRClickRanking) that logs in and fetches the boards.
+	/// </summary>
+	public static UpdateRanking BuildRanking()
+	{
+		new GameObject("Controller").AddComponent<DRClickRanking>();
+		GameObject root = new GameObject("RankingUI");
+		root.SetActive(false);
+		root.AddComponent<TweenPosition>().enabled = false;
+		Child(Child(root, "OPEN_CLOSE"), "Background").AddComponent<UISprite>();
+		Child(root, "imgBgCollise").AddComponent<TweenAlpha>().enabled = false;
+		GameObject top = Child(root, "imgTop");
+		Child(Child(top, "btn_wujin"), "Background");
+		Child(Child(top, "btn_guanqia"), "Background");
+		RankingRow(root, "item1111");
+		Prefabs.Add<UILabel>(Child(Child(root, "Down"), "RankBg"), "LabSelfRankingValue");
+		GameObject grid = Prefabs.Add<UIGrid>(Prefabs.Add<UIScrollView>(root, "ScrollView").gameObject, "Grid").gameObject;
+		RankingRow(grid, "item").AddComponent<UIDragScrollView>();
+		UpdateRanking ranking = root.AddComponent<UpdateRanking>();
+		root.SetActive(true);
+		return ranking;
+	}
+
+	static GameObject RankingRow(GameObject parent, string strName)
+	{
+		GameObject row = Child(parent, strName);
+		Prefabs.Add<UILabel>(Child(row, "imgNameBg"), "LabName");
+		Prefabs.Add<UILabel>(Child(row, "labBestScore"), "LabBestScoreValue");
+		Prefabs.Add<UILabel>(Child(row, "LabBestlevel"), "LabBestnum");
+		Prefabs.Add<UILabel>(row, "LabLevel");
+		Prefabs.Add<UILabel>(row, "BigLab");
+		Child(row, "Position");
+		return row;
 	}
 
 	/// <summary>The music and effects player: the BGM source, the effects source, an empty slot per track.</summary>

@@ -309,7 +309,8 @@ public class DDGameDataParser : Singleton<DDGameDataParser>
 	/// <summary>
 	/// For a character of this grade at this level: the exp at which the level started (0 at level
 	/// 1), the exp at which the next one starts, and the level's stat growth in percent. A level
-	/// the table lacks gives 0 for all three.
+	/// the table lacks gives 0 for all three (the tutorial makes its party at level 90 before it
+	/// raises their grade to one that reaches it).
 	/// </summary>
 	public void GetCharacter_ReqExqNStatUpRate(out ObscuredInt iLastReqExp, out ObscuredInt iReqExp, out int iStatUpRate, int iGrade, int iLevel)
 	{
@@ -325,7 +326,7 @@ public class DDGameDataParser : Singleton<DDGameDataParser>
 		}
 		else
 		{
-			CLogger.LogError(GString.Append("DDGameDataParser] No character level {0} for grade {1}", iLevel, iGrade));
+			CLogger.LogWarning(GString.Append("DDGameDataParser] No character level {0} for grade {1}", iLevel, iGrade));
 		}
 
 		iLastReqExp = iLastReq;

@@ -196,17 +196,20 @@ public sealed class GameServer : IDisposable
         return new JsonObject { ["user"] = a.Id, ["nickName"] = a.Name, ["serviceTime"] = Now() };
     }
 
-    /// <summary>The city's board, best first (nearRanks), the asker's own line (weekRanks) and its place.</summary>
+    /// <summary>
+    /// The city's board, best first (nearRanks): every player, at 0 until its first score there;
+    /// the asker's own line (weekRanks) and its place.
+    /// </summary>
     JsonObject Ranks(Account asker, int city)
     {
-        var board = m_Accounts.Where(a => a.Best.ContainsKey(city))
-            .OrderByDescending(a => a.Best[city].Value).ThenBy(a => a.Best[city].Date).ToList();
+        Func<Account, Score> best = a => a.Best.TryGetValue(city, out Score s) ? s : new Score();
+        var board = m_Accounts.OrderByDescending(a => best(a).Value).ThenBy(a => best(a).Date).ToList();
         var near = new JsonArray();
         var mine = new JsonArray();
         for (int i = 0; i < board.Count; i++)
         {
             Account a = board[i];
-            Score s = a.Best[city];
+            Score s = best(a);
             near.Add(new JsonObject
             {
                 ["id"] = a.Id, ["name"] = a.Name, ["score"] = s.Value, ["level"] = s.Date.ToString("yyyy-MM-dd"),

@@ -1,7 +1,8 @@
 // Stand-in for the Unity player's frame loop (the Engine class is the stand-in's own, the host's
 // handle on it), with the engine's Time, Application, Debug, Input, Screen and SystemInfo. A frame
 // runs Start, FixedUpdate, Update, due Invokes, coroutines, LateUpdate, end-of-frame coroutines,
-// deferred Destroy, scene loads and, after Application.Quit, OnApplicationQuit and the PlayerPrefs write, with a fixed time step so runs repeat exactly.
+// deferred Destroy, scene loads and, after Application.Quit, OnApplicationQuit and the PlayerPrefs write, with a fixed time step so runs repeat exactly;
+// while a WWW request is in flight a frame lasts up to its step of real time, waiting for the reply.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -78,6 +79,7 @@ namespace UnityEngine
                 foreach (var o in list) DestroyNow(o);
             }
             if (s_PendingScene != null) DoSceneLoad();
+            WWW.WaitInFlight(FrameStep);
             if (QuitRequested && !s_QuitNotified)
             {
                 s_QuitNotified = true;

@@ -10,6 +10,7 @@ using System.IO.Compression;
 using System.Linq;
 using System.Net.Http;
 using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
 
 namespace UnityEngine
@@ -186,6 +187,7 @@ namespace UnityEngine
                 m_Done = true;
                 return;
             }
+            lock (s_InFlightLock) s_InFlight++;
             Task.Run(async () =>
             {
                 try
@@ -209,8 +211,24 @@ namespace UnityEngine
                     }
                 }
                 catch (Exception e) { error = e.InnerException?.Message ?? e.Message; }
-                finally { m_Done = true; }
+                finally
+                {
+                    m_Done = true;
+                    lock (s_InFlightLock) { s_InFlight--; Monitor.PulseAll(s_InFlightLock); }
+                }
             });
+        }
+        static readonly object s_InFlightLock = new object();
+        static int s_InFlight;
+        /// <summary>
+        /// A frame lasts its step of real time while a request is in flight, as the player's frames
+        /// do: the loop waits up to that long for the replies, which then reach the next frame.
+        /// </summary>
+        internal static void WaitInFlight(float fSeconds)
+        {
+            DateTime until = DateTime.UtcNow.AddSeconds(fSeconds);
+            lock (s_InFlightLock)
+                while (s_InFlight > 0 && until > DateTime.UtcNow && Monitor.Wait(s_InFlightLock, until - DateTime.UtcNow)) { }
         }
         /// <summary>The cached copy when this file name has been downloaded at this version, else a download that is cached once it succeeds.</summary>
         public static WWW LoadFromCacheOrDownload(string url, int version)

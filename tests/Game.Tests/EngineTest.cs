@@ -16,9 +16,12 @@ public abstract class EngineTest : IDisposable
         Application.persistentDataPath = PersistentDir;
         Directory.CreateDirectory(PersistentDir);
         Engine.Reset();
-        // A run of the game starts with no data singletons, no battle record and no cheat detected.
+        // A run of the game starts with no data singletons, no battle record, no cheat detected
+        // and no server reached.
         Singleton.DisposeAllSingletonObject();
         GameInit.IsDetected = false;
+        ConstData.Net = false;
+        ConstData.ID = -1;
         const System.Reflection.BindingFlags Static = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static;
         typeof(GameManager).GetField("st_Instance", Static).SetValue(null, null);
         // DDGameConfig counts its copies per process, as a game has one start.

@@ -144,10 +144,10 @@ public class NetworkTests : EngineTest
         NetRankPacket mine = Request<NetRankPacket>(other, h, 5, ConstData.ID, 1);
         Assert.Equal(ConstData.ID.ToString(), Assert.Single(mine.My).ID);
         Assert.Equal(1, mine.MyOffset);
-        NetRankPacket empty = Request<NetRankPacket>(other, h, 5, ConstData.ID, 7);
-        Assert.Empty(empty.rank);
-        Assert.Empty(empty.My);
-        Assert.Equal(0, empty.MyOffset);
+        // A city with no score yet ranks every player at 0.
+        NetRankPacket fresh = Request<NetRankPacket>(other, h, 5, ConstData.ID, 7);
+        Assert.Equal(new[] { "0", "0" }, Array.ConvertAll(fresh.rank, r => r.Score));
+        Assert.Equal(ConstData.ID.ToString(), Assert.Single(fresh.My).ID);
     }
 
     [Fact]

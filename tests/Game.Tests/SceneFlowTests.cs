@@ -161,4 +161,20 @@ public class SceneFlowTests : EngineTest
 			Assert.Empty(Engine.Errors);
 		}
 	}
+
+	[Fact]
+	public void TheRankingPanelBesideTheLuaLobbyShowsThePlayersPlaceOnTheServersBoard()
+	{
+		using (Program.Start())
+		{
+			// The lobby shows its board a few seconds in; then the player opens it.
+			RunSeconds(4f);
+			Transform ranking = GameObject.Find("RankingUI").transform;
+			LobbyHost.Click(ranking.Find("OPEN_CLOSE").gameObject);
+			RunSeconds(3f);
+			Assert.Equal("1", ranking.Find("Down/RankBg/LabSelfRankingValue").GetComponent<UILabel>().text);
+			Assert.Equal(ConstData.ID.ToString(), DRClickRanking.GetInstance().rank[0].ID);
+			Assert.Empty(Engine.Errors);
+		}
+	}
 }
