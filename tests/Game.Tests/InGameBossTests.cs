@@ -18,7 +18,7 @@ public class InGameBossTests : EngineTest
 	public InGameBossTests()
 	{
 		Singleton.DisposeAllSingletonObject();
-		ClearRunLists();
+		InGameHost.ClearRunLists();
 		InGameHost.RegisterPrefabs();
 		InGameHost.MakeParty(501, 502, 503);
 	}
@@ -26,18 +26,8 @@ public class InGameBossTests : EngineTest
 	public override void Dispose()
 	{
 		Singleton.DisposeAllSingletonObject();
-		ClearRunLists();
+		InGameHost.ClearRunLists();
 		base.Dispose();
-	}
-
-	// The static lists of a run's live objects, which the lobby empties as a battle starts or ends.
-	static void ClearRunLists()
-	{
-		Monster.ActiveMonsterList.Clear();
-		Baricate.activeBaricateList.Clear();
-		DDItem.activeItemList.Clear();
-		DDObject.baricateFallTriggerList.Clear();
-		D_Trap.ClearTrapList();
 	}
 
 	/// <summary>Starts the stage, lets the player close its mission window, and finishes its hunt.</summary>

@@ -33,6 +33,16 @@ public static class InGameHost
 	static HashSet<(Collider, Collider)> st_Touching = new HashSet<(Collider, Collider)>();
 	static HashSet<Collider> st_Present = new HashSet<Collider>();
 
+	// The static lists of a run's live objects, which the lobby empties as a battle starts or ends.
+	public static void ClearRunLists()
+	{
+		Monster.ActiveMonsterList.Clear();
+		Baricate.activeBaricateList.Clear();
+		DDItem.activeItemList.Clear();
+		DDObject.baricateFallTriggerList.Clear();
+		D_Trap.ClearTrapList();
+	}
+
 	/// <summary>
 	/// Runs a frame, then plays the physics engine's part: each touch that began between the party's
 	/// colliders and the world's (boxes overlapping, both on) sends OnTriggerEnter to both objects.

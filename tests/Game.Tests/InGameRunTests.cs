@@ -14,24 +14,14 @@ public class InGameRunTests : EngineTest
 	public InGameRunTests()
 	{
 		Singleton.DisposeAllSingletonObject();
-		ClearRunLists();
+		InGameHost.ClearRunLists();
 	}
 
 	public override void Dispose()
 	{
 		Singleton.DisposeAllSingletonObject();
-		ClearRunLists();
+		InGameHost.ClearRunLists();
 		base.Dispose();
-	}
-
-	// The static lists of a run's live objects, which the lobby empties as a battle starts or ends.
-	static void ClearRunLists()
-	{
-		Monster.ActiveMonsterList.Clear();
-		Baricate.activeBaricateList.Clear();
-		DDItem.activeItemList.Clear();
-		DDObject.baricateFallTriggerList.Clear();
-		D_Trap.ClearTrapList();
 	}
 
 	/// <summary>Builds stage 3 (Town: a hunt of ten orcs, then the ogre) with the party of three, and lets the player close its mission window.</summary>
