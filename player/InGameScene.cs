@@ -41,6 +41,12 @@ public static class InGameScene
 		GameObject camera = Child(Child(Root, "CameraNode"), "Camera");
 		camera.AddComponent<Camera>();
 		camera.AddComponent<MainCamera>();
+		// The camera's clips into the spiral: halfway the party takes to the spiral, at the end
+		// the view turns to it and the spiral starts to turn.
+		camera.AddComponent<CameraEvent>();
+		Animation cameraAni = camera.AddComponent<Animation>();
+		foreach (string strClip in new[] { "BridgeUpToHelical", "BridgeDownToHelical" })
+			Prefabs.EventClip(cameraAni, strClip, WrapMode.Once, "HelicalReadyEvent", "HelicalStartEvent");
 
 		DDPartySystem party = Add<DDPartySystem>(Root, "Party");
 		party.gameObject.AddComponent<CharacterController>();
@@ -60,7 +66,9 @@ public static class InGameScene
 		vmm.m_Party = party;
 		vmm.m_LevelSpawner = level;
 		vmm.m_Camera = camera.GetComponent<Camera>();
-		CameraControll cam = Wire(Add<CameraControll>(Root, "CameraControll"));
+		CameraControll cam = Add<CameraControll>(Root, "CameraControll");
+		cam.TargetCamera = camera.transform;
+		Wire(cam);
 		cam.target = party.transform;
 		ChaseXZNode chase = Wire(Add<ChaseXZNode>(Root, "ChaseNode"));
 		chase.m_Target = party.transform;

@@ -116,7 +116,7 @@ public static class Levels
 	/// <summary>
 	/// A bridge between two views, climbing (fDir 1) or dropping (-1): the party runs onto it from the
 	/// view it leaves and off it into the view it goes to, through the triggers BridgeOnEnable turns on
-	/// for the pending change; halfway the oldest piece behind is taken away. The down bridge's mesh
+	/// for the pending change (into the spiral, the camera's clip); halfway the oldest piece behind is taken away. The down bridge's mesh
 	/// is hidden while a spiral stands on it.
 	/// </summary>
 	static void Bridge(GameObject go, float fDir)
@@ -143,7 +143,12 @@ public static class Levels
 		Vector3 vOff = new Vector3(0, fDir * BridgeHeight, 0), vOffSize = new Vector3(RoadLength, 1f, RoadLength);
 		bridge.m_Trigger_BridgeToFoward = Change("BridgeToFoward", VIEWMODE__.FOWARD_, vOff, vOffSize);
 		bridge.m_Trigger_BridgeToSide = Change("BridgeToSide", VIEWMODE__.SIDE_, vOff, vOffSize);
-		bridge.m_Trigger_BridgeToHelical = Change("BridgeToHelical", VIEWMODE__.HELICAL_, vOff, vOffSize);
+		// Into the spiral no view change: the camera's clip into it, whose events turn the view.
+		Trigger_CameraAnimation toHelical = Trigger<Trigger_CameraAnimation>(go, vOff, vOffSize);
+		toHelical.name = "BridgeToHelical";
+		toHelical.m_CameraAnimation = fDir > 0 ? Trigger_CameraAnimation.CAM_ANI__.BRIDGEUP_HELICAL : Trigger_CameraAnimation.CAM_ANI__.BRIDGEDOWN_HELICAL;
+		toHelical.gameObject.SetActive(false);
+		bridge.m_Trigger_BridgeToHelical = toHelical.gameObject;
 		bridge.m_Trigger_BridgeToBoss = Change("BridgeToBoss", VIEWMODE__.BOSS_, vOff, vOffSize);
 		Trigger<Trigger_DeactiveLevel>(go, new Vector3(0, fDir * BridgeHeight / 2, 0), new Vector3(RoadLength, 1f, RoadLength));
 	}

@@ -293,7 +293,7 @@ public static class Prefabs
 	/// Adds a clip of a second to the animation, which calls the script's method strMiddle at its
 	/// middle and strEnd at its end (either may be null), as the clip's animation events do.
 	/// </summary>
-	static void EventClip(Animation ani, string strName, WrapMode wrapMode, string strMiddle, string strEnd = null)
+	public static void EventClip(Animation ani, string strName, WrapMode wrapMode, string strMiddle, string strEnd = null)
 	{
 		AnimationClip clip = new AnimationClip { name = strName, length = 1f, wrapMode = wrapMode };
 		if (strMiddle != null)
