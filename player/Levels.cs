@@ -16,6 +16,12 @@ public static class Levels
 	/// <summary>The height of a trigger across the road, up to which the party's double jump reaches.</summary>
 	const float SlabHeight = 30f;
 
+	/// <summary>How far the spiral's road lies from its axis.</summary>
+	const float HelicalRadius = 3f;
+
+	/// <summary>How high a piece of the spiral rises.</summary>
+	const float HelicalRise = 4f;
+
 	/// <summary>The height a bridge climbs or drops from one view to the next.</summary>
 	const float BridgeHeight = 10f;
 
@@ -58,12 +64,18 @@ public static class Levels
 			foreach (string strLevel in new[] { "Lv_SideBg1", "Lv_SideBg2" })
 				Engine.RegisterPrefab(strPrefix + strLevel, go => Piece(go, new Vector3(0, 0, RoadLength)));
 			// The pieces between views take the oldest piece away as the party crosses them.
-			foreach (string strLevel in new[] { "Lv_Boss_In", "Lv_Boss_Out", "Lv_Helical_In", "Lv_Helical_Out" })
+			foreach (string strLevel in new[] { "Lv_Boss_In", "Lv_Boss_Out", "Lv_Helical_Out" })
 				Engine.RegisterPrefab(strPrefix + strLevel, go =>
 				{
 					Piece(go, new Vector3(0, 0, RoadLength));
 					Trigger<Trigger_DeactiveLevel>(go, RoadLength / 2);
 				});
+			// The way into the spiral is short: the spiral's axis stands a few steps ahead of the party, whose road circles it.
+			Engine.RegisterPrefab(strPrefix + "Lv_Helical_In", go =>
+			{
+				Piece(go, new Vector3(0, 0, HelicalRadius));
+				Trigger<Trigger_DeactiveLevel>(go, HelicalRadius / 2);
+			});
 			Engine.RegisterPrefab(strPrefix + "Lv_Bridge_Down", go => Bridge(go, -1f));
 			Engine.RegisterPrefab(strPrefix + "Lv_Bridge_Up", go => Bridge(go, 1f));
 		}
@@ -88,6 +100,13 @@ public static class Levels
 		foreach (string strFolder in new[] { "Town/Helical/Town_Helical_", "Tutorial/Helical/Tutorial_Helical_" })
 			for (int i = 0; i < 2; i++)
 				Engine.RegisterPrefab("Prefabs/LevelDesign/" + strFolder + i.ToString("00"), Helical);
+		// The tutorial's spiral brings its target itself: an eighth of a turn in, the party comes upon
+		// it a quarter turn further on.
+		Engine.RegisterPrefab("Prefabs/LevelDesign/Tutorial/Helical/Tutorial_Helical_00", go =>
+		{
+			Helical(go);
+			SpiralTrigger<BurglarSpawn>(go, 45f).m_SpawnPoint = Child(go, "BurglarSpawnPoint", OnSpiral(135f)).transform;
+		});
 		// The bridges: a coin halfway up or down.
 		Design("BridgeUp/BridgeUp_00", VIEWMODE__.BRIDGE_UP_, batch => Point(batch, DDOBJECT_TYPE__.COIN_, new Vector3(0, BridgeHeight / 2, 0.5f)));
 		Design("BridgeDown/BridgeDown_00", VIEWMODE__.BRIDGE_DOWN_, batch => Point(batch, DDOBJECT_TYPE__.COIN_, new Vector3(0, -BridgeHeight / 2, 0.5f)));
@@ -143,8 +162,11 @@ public static class Levels
 		Vector3 vOff = new Vector3(0, fDir * BridgeHeight, 0), vOffSize = new Vector3(RoadLength, 1f, RoadLength);
 		bridge.m_Trigger_BridgeToFoward = Change("BridgeToFoward", VIEWMODE__.FOWARD_, vOff, vOffSize);
 		bridge.m_Trigger_BridgeToSide = Change("BridgeToSide", VIEWMODE__.SIDE_, vOff, vOffSize);
-		// Into the spiral no view change: the camera's clip into it, whose events turn the view.
-		Trigger_CameraAnimation toHelical = Trigger<Trigger_CameraAnimation>(go, vOff, vOffSize);
+		// Into the spiral no view change: the camera's clip into it, whose events turn the view. The
+		// party takes to the spiral halfway through the clip, having run on down or up the bridge
+		// (at 5 or 3 a second): the trigger stands where that brings it to the bridge's end.
+		float fRunOn = (fDir > 0 ? 3f : 5f) * 0.5f - 1f;
+		Trigger_CameraAnimation toHelical = Trigger<Trigger_CameraAnimation>(go, vOff - new Vector3(0, fDir * fRunOn, 0), vOffSize);
 		toHelical.name = "BridgeToHelical";
 		toHelical.m_CameraAnimation = fDir > 0 ? Trigger_CameraAnimation.CAM_ANI__.BRIDGEUP_HELICAL : Trigger_CameraAnimation.CAM_ANI__.BRIDGEDOWN_HELICAL;
 		toHelical.gameObject.SetActive(false);
@@ -153,15 +175,36 @@ public static class Levels
 		Trigger<Trigger_DeactiveLevel>(go, new Vector3(0, fDir * BridgeHeight / 2, 0), new Vector3(RoadLength, 1f, RoadLength));
 	}
 
-	/// <summary>A piece of the spiral, with its design: it turns on its main object, which holds the design and the next piece.</summary>
+	/// <summary>
+	/// Where the spiral's road passes, seen from a piece: the piece turns about its axis and sinks
+	/// half its rise a turn, so the point of its road that comes round to the party after fTurn
+	/// degrees of the turn lies fTurn back round the axis and as much higher, at the party's height.
+	/// </summary>
+	static Vector3 OnSpiral(float fTurn)
+	{
+		return Quaternion.Euler(0, -fTurn, 0) * new Vector3(0, 0, -HelicalRadius) + Vector3.up * (0.5f + HelicalRise / 2 * fTurn / 360f);
+	}
+
+	/// <summary>A trigger on the spiral's road, which meets the party after fTurn degrees of the turn.</summary>
+	static T SpiralTrigger<T>(GameObject parent, float fTurn) where T : Component
+	{
+		return Trigger<T>(parent, OnSpiral(fTurn), new Vector3(1f, 2f, 1f));
+	}
+
+	/// <summary>
+	/// A piece of the spiral, two turns high, with its design: it turns on its main object, which
+	/// holds the design and the next piece. A quarter turn in, the party lays the next piece above;
+	/// a turn and a quarter in, it takes the oldest away.
+	/// </summary>
 	static void Helical(GameObject go)
 	{
-		LevelData data = Piece(go, new Vector3(0, 4f, 0));
+		LevelData data = Piece(go, new Vector3(0, HelicalRise, 0));
 		data.m_MainObject = Child(go, "MainObject", Vector3.zero).transform;
 		data.m_LevelBatch = Scenes.Child(data.m_MainObject.gameObject, "LevelBatch").AddComponent<DDLevelBatch>();
 		data.m_LevelBatch.m_LevelType = VIEWMODE__.HELICAL_;
-		Point(data.m_LevelBatch, DDOBJECT_TYPE__.COIN_, new Vector3(0, 1f, -2f));
-		Trigger<Trigger_ActiveLevel>(go, 1f).m_ViewMode = LEVEL__.HELICAL_;
+		Point(data.m_LevelBatch, DDOBJECT_TYPE__.COIN_, OnSpiral(180f));
+		SpiralTrigger<Trigger_ActiveLevel>(go, 90f).m_ViewMode = LEVEL__.HELICAL_;
+		SpiralTrigger<Trigger_DeactiveLevel>(go, 450f);
 	}
 
 	/// <summary>A design registered under Prefabs/LevelDesign/: a DDLevelBatch of the view, filled by fill.</summary>
