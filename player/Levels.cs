@@ -64,7 +64,7 @@ public static class Levels
 			foreach (string strLevel in new[] { "Lv_SideBg1", "Lv_SideBg2" })
 				Engine.RegisterPrefab(strPrefix + strLevel, go => Piece(go, new Vector3(0, 0, RoadLength)));
 			// The pieces between views take the oldest piece away as the party crosses them.
-			foreach (string strLevel in new[] { "Lv_Boss_In", "Lv_Boss_Out", "Lv_Helical_Out" })
+			foreach (string strLevel in new[] { "Lv_Boss_In", "Lv_Boss_Out" })
 				Engine.RegisterPrefab(strPrefix + strLevel, go =>
 				{
 					Piece(go, new Vector3(0, 0, RoadLength));
@@ -75,6 +75,13 @@ public static class Levels
 			{
 				Piece(go, new Vector3(0, 0, HelicalRadius));
 				Trigger<Trigger_DeactiveLevel>(go, HelicalRadius / 2);
+			});
+			// The way out of the spiral turns on it: a quarter turn in, the party lets the spiral stop
+			// at the end of the turn, where the road leaves it at the party's feet.
+			Engine.RegisterPrefab(strPrefix + "Lv_Helical_Out", go =>
+			{
+				Piece(go, OnSpiral(360f) - new Vector3(0, 0.5f, 0));
+				SpiralTrigger<Trigger_HelicalLevelAniStopFlag>(go, 90f);
 			});
 			Engine.RegisterPrefab(strPrefix + "Lv_Bridge_Down", go => Bridge(go, -1f));
 			Engine.RegisterPrefab(strPrefix + "Lv_Bridge_Up", go => Bridge(go, 1f));
@@ -97,14 +104,17 @@ public static class Levels
 					Point(batch, i % 2 == 0 ? DDOBJECT_TYPE__.BALLISTA_ : DDOBJECT_TYPE__.COIN_, new Vector3(0, 0, i * RoadLength + 10f));
 			});
 		// The spirals: the first design links the bridge to the spiral, the others follow it in turn.
+		// The link lays no piece: the one above it is laid with it.
 		foreach (string strFolder in new[] { "Town/Helical/Town_Helical_", "Tutorial/Helical/Tutorial_Helical_" })
-			for (int i = 0; i < 2; i++)
-				Engine.RegisterPrefab("Prefabs/LevelDesign/" + strFolder + i.ToString("00"), Helical);
+		{
+			Engine.RegisterPrefab("Prefabs/LevelDesign/" + strFolder + "00", go => Helical(go, false));
+			Engine.RegisterPrefab("Prefabs/LevelDesign/" + strFolder + "01", go => Helical(go, true));
+		}
 		// The tutorial's spiral brings its target itself: an eighth of a turn in, the party comes upon
 		// it a quarter turn further on.
 		Engine.RegisterPrefab("Prefabs/LevelDesign/Tutorial/Helical/Tutorial_Helical_00", go =>
 		{
-			Helical(go);
+			Helical(go, false);
 			SpiralTrigger<BurglarSpawn>(go, 45f).m_SpawnPoint = Child(go, "BurglarSpawnPoint", OnSpiral(135f)).transform;
 		});
 		// The bridges: a coin halfway up or down.
@@ -188,23 +198,23 @@ public static class Levels
 	/// <summary>A trigger on the spiral's road, which meets the party after fTurn degrees of the turn.</summary>
 	static T SpiralTrigger<T>(GameObject parent, float fTurn) where T : Component
 	{
-		return Trigger<T>(parent, OnSpiral(fTurn), new Vector3(1f, 2f, 1f));
+		return Trigger<T>(parent, OnSpiral(fTurn), Vector3.one);
 	}
 
 	/// <summary>
 	/// A piece of the spiral, two turns high, with its design: it turns on its main object, which
-	/// holds the design and the next piece. A quarter turn in, the party lays the next piece above;
-	/// a turn and a quarter in, it takes the oldest away.
+	/// holds the design and the next piece. A quarter turn in, the party lays the next piece above
+	/// (bLay), which hangs on it; the pieces behind are taken away as the spiral starts and ends.
 	/// </summary>
-	static void Helical(GameObject go)
+	static void Helical(GameObject go, bool bLay)
 	{
 		LevelData data = Piece(go, new Vector3(0, HelicalRise, 0));
 		data.m_MainObject = Child(go, "MainObject", Vector3.zero).transform;
 		data.m_LevelBatch = Scenes.Child(data.m_MainObject.gameObject, "LevelBatch").AddComponent<DDLevelBatch>();
 		data.m_LevelBatch.m_LevelType = VIEWMODE__.HELICAL_;
 		Point(data.m_LevelBatch, DDOBJECT_TYPE__.COIN_, OnSpiral(180f));
-		SpiralTrigger<Trigger_ActiveLevel>(go, 90f).m_ViewMode = LEVEL__.HELICAL_;
-		SpiralTrigger<Trigger_DeactiveLevel>(go, 450f);
+		if (bLay)
+			SpiralTrigger<Trigger_ActiveLevel>(go, 90f).m_ViewMode = LEVEL__.HELICAL_;
 	}
 
 	/// <summary>A design registered under Prefabs/LevelDesign/: a DDLevelBatch of the view, filled by fill.</summary>

@@ -132,6 +132,28 @@ public class InGamePartyTests : EngineTest
 			Assert.True(gargoyle.IsDead());
 			Assert.NotSame(hero, party.activeCharacter);
 			Assert.True(InGameHost.RunUntil(() => { PlayTutorialFrame(tutorial, gage); return ViewModeManager.GetManager().GetCurrentViewMode() == VIEWMODE__.HELICAL_; }, 10f));
+
+			// The spiral turns; its first piece brings the ghost, which flees round it. The hero
+			// catches it (its attack trigger touching it, as the engine reports it) until it falls.
+			Assert.True(LevelSpawner.GetLevelSpawner().m_bHelicalRotate);
+			Burglar ghost = null;
+			Assert.True(InGameHost.RunUntil(() => { PlayTutorialFrame(tutorial, gage); return (ghost = Object.FindObjectOfType<Burglar>()) != null; }, 5f));
+			Assert.Equal(110016, ghost.m_MonsterInfo.id);
+			Assert.True(ghost.bRotateHelical);
+			for (int i = 0; i < 5 && !ghost.IsDead(); i++)
+			{
+				Assert.True(InGameHost.RunUntil(() => { PlayTutorialFrame(tutorial, gage); return ghost.bHitAvailable; }, 5f));
+				party.m_AttackCollider.SendMessage("OnTriggerEnter", ghost.collider);
+			}
+			Assert.True(ghost.IsDead());
+
+			// The spiral stops at the way out and a bridge takes the party into the boss view, where
+			// the last step brings the tutorial's last boss.
+			Assert.True(InGameHost.RunUntil(() => { PlayTutorialFrame(tutorial, gage); return ViewModeManager.GetManager().GetCurrentViewMode() == VIEWMODE__.BOSS_; }, 40f));
+			Assert.False(LevelSpawner.GetLevelSpawner().m_bHelicalRotate);
+			Assert.Equal(16, tutorial.sequenceIndex);
+			Assert.True(InGameHost.RunUntil(() => { PlayTutorialFrame(tutorial, gage); return tutorial.m_bTutorialLastBoss; }, 20f));
+			Assert.True(Boss_Spector.st_Boss.gameObject.activeSelf);
 			Assert.Empty(Engine.Errors);
 		}
 	}
