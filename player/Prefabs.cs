@@ -207,6 +207,8 @@ public static class Prefabs
 			// Its block spawn: the ready clip's end turns to the spawn clip, which places the block.
 			EventClip(spector.animation, "ReadyBlockSpawn", WrapMode.Once, null, "AniEvent_ReadyBlockSpawnEnd");
 			EventClip(spector.animation, "Spawn", WrapMode.Once, "AniEvent_BlockSpawn");
+			// Its ice burst, whose blocks it lays before the clip ends.
+			EventClip(spector.animation, "Burst", WrapMode.Once, null);
 		});
 		// The side and helical views' props (the tutorial's town); the catapult's own script is
 		// not among src/, so a plain DDObject stands for it.

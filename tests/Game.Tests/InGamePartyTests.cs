@@ -153,7 +153,11 @@ public class InGamePartyTests : EngineTest
 			Assert.False(LevelSpawner.GetLevelSpawner().m_bHelicalRotate);
 			Assert.Equal(16, tutorial.sequenceIndex);
 			Assert.True(InGameHost.RunUntil(() => { PlayTutorialFrame(tutorial, gage); return tutorial.m_bTutorialLastBoss; }, 20f));
-			Assert.True(Boss_Spector.st_Boss.gameObject.activeSelf);
+			Boss_Spector spector = Boss_Spector.st_Boss;
+			Assert.True(spector.gameObject.activeSelf);
+			// Its ice burst lays its blocks on the road ahead of the party.
+			Assert.True(InGameHost.RunUntil(() => { PlayTutorialFrame(tutorial, gage); return spector.FSM.currentStateFlag == BOSSSPECTORSTATE_.IceBurst; }, 15f));
+			Assert.True(InGameHost.RunUntil(() => { PlayTutorialFrame(tutorial, gage); return System.Array.FindAll(Object.FindObjectsOfType<Baricate_Boss>(), b => b.transform.position.z > party.transform.position.z).Length >= 5; }, 1f));
 			Assert.Empty(Engine.Errors);
 		}
 	}
