@@ -207,6 +207,8 @@ public static class Prefabs
 			// Its block spawn: the ready clip's end turns to the spawn clip, which places the block.
 			EventClip(spector.animation, "ReadyBlockSpawn", WrapMode.Once, null, "AniEvent_ReadyBlockSpawnEnd");
 			EventClip(spector.animation, "Spawn", WrapMode.Once, "AniEvent_BlockSpawn");
+			// Its ice burst, whose blocks it lays before the clip ends.
+			EventClip(spector.animation, "Burst", WrapMode.Once, null);
 		});
 		// The side and helical views' props (the tutorial's town); the catapult's own script is
 		// not among src/, so a plain DDObject stands for it.
@@ -293,7 +295,7 @@ public static class Prefabs
 	/// Adds a clip of a second to the animation, which calls the script's method strMiddle at its
 	/// middle and strEnd at its end (either may be null), as the clip's animation events do.
 	/// </summary>
-	static void EventClip(Animation ani, string strName, WrapMode wrapMode, string strMiddle, string strEnd = null)
+	public static void EventClip(Animation ani, string strName, WrapMode wrapMode, string strMiddle, string strEnd = null)
 	{
 		AnimationClip clip = new AnimationClip { name = strName, length = 1f, wrapMode = wrapMode };
 		if (strMiddle != null)
