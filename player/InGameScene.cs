@@ -120,8 +120,8 @@ public static class InGameScene
 			tutorial.m_DragTagUI.SetActive(false);
 			tutorial.m_DragSkillUI.SetActive(false);
 		}
-		// The music and effects player, for a run DDGame loads in place of the lobby.
-		Scenes.BuildSoundListener().transform.parent = Root.transform;
+		// The music and effects player is Main's, kept across loads; a run started without it has its own.
+		if (!MonoSingleton<SoundListener>.isCreated) Scenes.BuildSoundListener().transform.parent = Root.transform;
 		DDGameManager gm = Add<DDGameManager>(Root, "GameManager");
 		gm.m_bTutorial = bTutorial;
 		gm.m_Party = party;

@@ -72,8 +72,9 @@ public static class PvpScene
 		controller.playerParty = player;
 		controller.enemyParty = enemy;
 		Add<PVPUserInput>(Root, "PVPUserInput").targetParty = player;
-		// The music and effects player, which DDGame detaches when the match is left.
-		Scenes.BuildSoundListener().transform.parent = Root.transform;
+		// The music and effects player is Main's, kept across loads (DDGame detaches it when the match
+		// is left); a match started without it has its own.
+		if (!MonoSingleton<SoundListener>.isCreated) Scenes.BuildSoundListener().transform.parent = Root.transform;
 
 		Root.SetActive(true);
 		return controller;
