@@ -18,6 +18,7 @@ public static class InGameScene
 	static T Add<T>(GameObject parent, string strName) where T : Component { return Prefabs.Add<T>(parent, strName); }
 	static GameObject Child(GameObject parent, string strName) { return Scenes.Child(parent, strName); }
 	static T Wire<T>(T c) where T : Component { return Prefabs.Wire(c); }
+	static void Button(GameObject parent, string strName, MonoBehaviour target, string strMethod) { LobbyScene.Button(parent, strName, target, strMethod); }
 
 	/// <summary>A UI event camera that draws the named layer.</summary>
 	static void AddUICamera(GameObject go, string strLayer)
@@ -119,6 +120,12 @@ public static class InGameScene
 			// The tag and skill hints show when their steps come.
 			tutorial.m_DragTagUI.SetActive(false);
 			tutorial.m_DragSkillUI.SetActive(false);
+			// The skip prompt, with its Yes and No, and the button that opens it.
+			UI_SkipTutorial skip = Add<UI_SkipTutorial>(Root, "UI_SkipTutorial");
+			Button(skip.gameObject, "Button_Yes", skip, "ClickYesButton");
+			Button(skip.gameObject, "Button_No", skip, "ClickNoButton");
+			skip.gameObject.SetActive(false);
+			Child(Root, "Button_Skip").AddComponent<UIButton>().onClick.Add(new EventDelegate(() => skip.gameObject.SetActive(true)));
 		}
 		// The music and effects player is Main's, kept across loads; a run started without it has its own.
 		if (!MonoSingleton<SoundListener>.isCreated) Scenes.BuildSoundListener().transform.parent = Root.transform;
@@ -129,6 +136,16 @@ public static class InGameScene
 		gm.m_ObjectSpawner = spawner;
 		Wire(gm);
 		gm.m_MissionDescPivot.AddComponent<AnimationTimeScale>();
+		// The mission window's button starts the run; the game over's revive button pays for a revive.
+		Button(gm.m_MissionDescPivot, "Button_Start", gm, "UIResumeGame");
+		Button(gm.m_GameOverSprite.gameObject, "Button_Revive", gm, "Regame");
+		// The pause window, which the HUD's pause button opens, with its resume and return buttons.
+		IngameWindow_Pause pause = Add<IngameWindow_Pause>(Root, "IngameWindow_Pause");
+		pause.m_WindowPivot = Child(pause.gameObject, "WindowPivot");
+		Button(pause.m_WindowPivot, "Button_Resume", pause, "Resume");
+		Button(pause.m_WindowPivot, "Button_Lobby", pause, "ReturnLobby");
+		pause.m_WindowPivot.SetActive(false);
+		LobbyScene.Button(gm.m_PauseButton.gameObject, pause, "Pause");
 
 		Root.SetActive(true);
 		return gm;

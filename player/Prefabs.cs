@@ -107,7 +107,7 @@ public static class Prefabs
 			MonsterAttackCollider attack = go.AddComponent<MonsterAttackCollider>();
 			BoxCollider box = go.AddComponent<BoxCollider>();
 			// The swing's reach around the monster.
-			box.size = new Vector3(3f, 2f, 4f);
+			box.size = new Vector3(3f, 2f, 8f);
 			box.enabled = false;
 			attack.m_Collider = box;
 		});
@@ -181,10 +181,14 @@ public static class Prefabs
 			Prefab<MonsterBullet>("Prefabs/DynamicLoad/Bullet/" + b);
 		foreach (string t in new[] { "Bow_Arrow_Trail", "Thief_Trail", "Balista_Spear_Trail" })
 			Engine.RegisterPrefab("Prefabs/DynamicLoad/Bullet/" + t, go => { go.AddComponent<TrailRenderer>(); go.AddComponent<DDTrail>(); });
-		// A hit monster's hit clip ends in its event, which sends it back to its idle and its attacks.
+		// A hit monster's hit clip ends in its event, which sends it back to its idle and its attacks;
+		// its attack's ready clip times each back step it takes before it charges.
 		foreach (string strMonster in new[] { "Orc", "Skeleton", "Goblin" })
-			Monster<Monster_Normal>(strMonster, (DDMONSTER_TYPE_)Enum.Parse(typeof(DDMONSTER_TYPE_), strMonster),
-				mon => EventClip(mon.animation, "Hit", WrapMode.Once, null, "AniEvent_EndHitted"));
+			Monster<Monster_Normal>(strMonster, (DDMONSTER_TYPE_)Enum.Parse(typeof(DDMONSTER_TYPE_), strMonster), mon =>
+			{
+				EventClip(mon.animation, "Hit", WrapMode.Once, null, "AniEvent_EndHitted");
+				EventClip(mon.animation, "Common_AttackReady", WrapMode.Once, null);
+			});
 		// The tutorial's targets.
 		Monster<Monster_Wanted>("SkeletonArcher", DDMONSTER_TYPE_.Skeleton_Wanted_V2);
 		// The catacomb's boss: its rush and whirlwind swing attack parts, and the ice missiles it
@@ -324,7 +328,8 @@ public static class Prefabs
 		{
 			go.AddComponent<Animation>();
 			go.AddComponent<BoxCollider>();
-			go.AddComponent<Rigidbody>();
+			// A blow's push brings it to rest a few steps on, within the party's reach.
+			go.AddComponent<Rigidbody>().drag = 10f;
 			go.AddComponent<AudioSource>();
 			T mon = Wire(go.AddComponent<T>());
 			mon.m_MonsterType = type;

@@ -2,7 +2,7 @@
 // Rigidbody, CharacterController, Camera, Light, renderers, MeshFilter, GUIText, AudioSource,
 // AudioListener, Animation, Animator, ParticleSystem and NavMeshAgent, with LayerMask, Collision,
 // NavMeshPath and their enums. There is no physics, rendering, sound, navigation or animation
-// engine: components keep their state. Clips and particle systems that play keep time on the frame
+// engine: components keep their state, and a rigidbody moves by its velocity, slowed by its drag. Clips and particle systems that play keep time on the frame
 // loop, so they end when their length passes, as scripts that wait for them expect; a clip that
 // plays sends its AnimationEvents to the object's scripts as its time passes them.
 using System;
@@ -115,8 +115,18 @@ namespace UnityEngine
         Vector3 m_Velocity;
         bool m_Sleeping;
 
-        /// <summary>Kept, not integrated: nothing moves the body but its scripts.</summary>
+        /// <summary>Moves the body on each physics step (no gravity, no contacts).</summary>
         public Vector3 velocity { get { return m_Velocity; } set { m_Velocity = value; m_Sleeping = false; } }
+        /// <summary>Slows the body: each step keeps 1 - drag x step of its velocity.</summary>
+        public float drag { get; set; }
+
+        /// <summary>A physics step: the body moves by its velocity, which its drag slows.</summary>
+        internal void Step(float dt)
+        {
+            if (m_Sleeping || dt <= 0f) return;
+            m_Velocity *= Mathf.Max(0f, 1f - drag * dt);
+            transform.position += m_Velocity * dt;
+        }
 
         /// <summary>A force over one physics step (ForceMode.Force) on a body of mass 1: the velocity gains force x fixedDeltaTime.</summary>
         public void AddForce(Vector3 force) { velocity += force * Time.fixedDeltaTime; }

@@ -67,6 +67,8 @@ namespace UnityEngine
                     if (r is IEnumerator e) StartCoroutine(mb, e, "Start");
                 }
             foreach (var mb in Behaviours()) if (Runs(mb) && mb.m_Started) Call(mb, "FixedUpdate", null, false);
+            foreach (var go in s_Objects.ToArray()) if (!go.m_Destroyed && go.activeInHierarchy)
+                    foreach (var c in go.m_Components.ToArray()) if (c is Rigidbody rb && !rb.m_Destroyed) rb.Step(Time.deltaTime);
             foreach (var mb in Behaviours()) if (Runs(mb) && mb.m_Started) Call(mb, "Update", null, false);
             RunInvokes();
             StepCoroutines(false);

@@ -1,5 +1,3 @@
-using System.Collections.Generic;
-using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -28,11 +26,6 @@ public static class InGameHost
 		}
 	}
 
-	// The touches between the party's colliders and the others at the end of the last frame, and the
-	// world's colliders that were there.
-	static HashSet<(Collider, Collider)> st_Touching = new HashSet<(Collider, Collider)>();
-	static HashSet<Collider> st_Present = new HashSet<Collider>();
-
 	// The static lists of a run's live objects, which the lobby empties as a battle starts or ends.
 	public static void ClearRunLists()
 	{
@@ -43,49 +36,8 @@ public static class InGameHost
 		D_Trap.ClearTrapList();
 	}
 
-	/// <summary>
-	/// Runs a frame, then plays the physics engine's part: each touch that began between the party's
-	/// colliders and the world's (boxes overlapping, both on) sends OnTriggerEnter to both objects.
-	/// The party's attack trigger meets everything; its hero's item trigger meets only items. A collider
-	/// that has just appeared takes part from the next frame on, once its scripts have started and
-	/// updated, as in the engine's step. The party's flying bullets (arrows, ballista spears) meet the
-	/// monsters.
-	/// </summary>
-	public static void Frame()
-	{
-		Engine.Frame();
-		DDPartySystem party = DDPartySystem.system;
-		if (party == null || party.activeCharacter == null)
-			return;
-		Collider attack = party.m_AttackCollider.collider, item = party.activeCharacter.m_ItemTrigger;
-		var bullets = Object.FindObjectsOfType<DDPlayerBullet>().Select(b => b.collider).Where(c => c != null).ToArray();
-		var touching = new HashSet<(Collider, Collider)>();
-		var present = new HashSet<Collider>();
-		foreach (Collider world in Object.FindObjectsOfType<Collider>())
-		{
-			if (!world.enabled || world.transform.IsChildOf(party.transform) || world.transform.IsChildOf(party.activeCharacter.transform))
-				continue;
-			present.Add(world);
-			if (!st_Present.Contains(world))
-				continue;
-			foreach (Collider mine in bullets.Prepend(item).Prepend(attack))
-			{
-				if (mine == null || mine == world || !mine.enabled || !mine.gameObject.activeInHierarchy || !mine.bounds.Intersects(world.bounds))
-					continue;
-				if (mine == item && world.GetComponent<DDItem>() == null)
-					continue;
-				if (mine != attack && mine != item && world.GetComponent<Monster>() == null)
-					continue;
-				touching.Add((mine, world));
-				if (st_Touching.Contains((mine, world)))
-					continue;
-				world.SendMessage("OnTriggerEnter", mine, SendMessageOptions.DontRequireReceiver);
-				mine.SendMessage("OnTriggerEnter", world, SendMessageOptions.DontRequireReceiver);
-			}
-		}
-		st_Touching = touching;
-		st_Present = present;
-	}
+	/// <summary>Runs a frame of the player's loop, which then plays the physics engine's touches.</summary>
+	public static void Frame() { Program.Frame(); }
 
 	/// <summary>Runs frames with the physics engine's part until the condition holds or the seconds of game time have passed.</summary>
 	public static bool RunUntil(System.Func<bool> condition, float fSeconds)

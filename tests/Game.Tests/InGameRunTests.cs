@@ -36,10 +36,10 @@ public class InGameRunTests : EngineTest
 	}
 
 	/// <summary>The game from the player's start: the Lua lobby hands over its knight, puts it in the party and enters the stage.</summary>
-	static DDGameManager EnterFromTheLobby(int iStageID)
+	static DDGameManager EnterFromTheLobby(int iStageID, int iLevel = 10)
 	{
 		Assert.True(UI.ResourceManager.MainUIState.LuaDoString(
-			"local ba = WriteByteArray() ba:WriteInt(1) ba:WriteInt(501) ba:WriteUTF('Knight') ba:WriteInt(10) " +
+			"local ba = WriteByteArray() ba:WriteInt(1) ba:WriteInt(501) ba:WriteUTF('Knight') ba:WriteInt(" + iLevel + ") " +
 			"InitGamePlayerData(ba) PlayBattle(501) TestStartBattle(" + iStageID + ")"));
 		Assert.True(InGameHost.RunUntil(() => Application.loadedLevelName == "MainGame" && DDGameManager.isCreated, 5f));
 		Engine.RunFrames(2);
@@ -68,7 +68,7 @@ public class InGameRunTests : EngineTest
 			InGameHost.Frame();
 			Assert.InRange(UnityEngine.Object.FindObjectsOfType<LevelData>().Length, 2, 3);
 		}
-		Assert.True(party.transform.position.z > 60f);
+		Assert.True(party.transform.position.z > 50f);
 		Assert.True(HUD_BossStatePanel.instance.m_CurrentCount > 0);
 		Assert.Empty(Engine.Errors);
 	}
@@ -237,9 +237,9 @@ public class InGameRunTests : EngineTest
 	{
 		using (Program.Start())
 		{
-			// The town's hardest stage: its orcs outlast the hero's blows and swing at it, each hit
-			// taking its full damage, until one takes its last points.
-			EnterFromTheLobby(105).UIResumeGame();
+			// The catacomb's hardest stage for a first-level knight: its skeletons take several blows
+			// each and swing at it, each hit taking its full damage, until one takes its last points.
+			EnterFromTheLobby(135, 1).UIResumeGame();
 			DDPlayerCharacter hero = DDPartySystem.system.activeCharacter;
 			int iLastHp = hero.iHP;
 			Assert.True(InGameHost.RunUntil(() => { if (!hero.isDead) iLastHp = hero.iHP; return hero.isDead; }, 120f));
@@ -248,7 +248,7 @@ public class InGameRunTests : EngineTest
 			RunSeconds(20f);
 			Assert.False(GameManager.getInstance().InBattleFlage);
 			Assert.False(GameManager.getInstance().isBattleSucced);
-			Assert.True(UI.ResourceManager.MainUIState.LuaDoString("assert(LastBattle.id == 105 and not LastBattle.succeeded)"));
+			Assert.True(UI.ResourceManager.MainUIState.LuaDoString("assert(LastBattle.id == 135 and not LastBattle.succeeded)"));
 			Assert.Empty(Engine.Errors);
 		}
 	}

@@ -1,0 +1,156 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The game as its users run it in the player: typed lines (Hand) applied by Program's own loop,
+/// which plays the physics engine's touches after each frame.
+/// </summary>
+public class PlayerHandTests : EngineTest
+{
+	public PlayerHandTests() { Singleton.DisposeAllSingletonObject(); InGameHost.ClearRunLists(); }
+
+	public override void Dispose()
+	{
+		Singleton.DisposeAllSingletonObject();
+		InGameHost.ClearRunLists();
+		base.Dispose();
+	}
+
+	/// <summary>Runs the player's frames until the condition holds or the seconds of game time have passed.</summary>
+	static bool Play(Func<bool> condition, float fSeconds)
+	{
+		for (float t = 0; t < fSeconds && !Engine.QuitRequested; t += Engine.FrameStep)
+		{
+			if (condition())
+				return true;
+			Program.Frame();
+		}
+		return condition();
+	}
+
+	static void Type(string strLine) { Assert.True(Hand.Type(strLine)); }
+
+	static bool LastBattle(string strCheck) { return UI.ResourceManager.MainUIState.LuaDoString("assert(LastBattle and " + strCheck + ")"); }
+
+	/// <summary>The Lua lobby hands over its knight, puts it in the party and enters the stage; the player taps the mission window's button.</summary>
+	static void EnterStage(int iStageID)
+	{
+		Type("lua local ba = WriteByteArray() ba:WriteInt(1) ba:WriteInt(501) ba:WriteUTF('Knight') ba:WriteInt(10) " +
+			"InitGamePlayerData(ba) PlayBattle(501) TestStartBattle(" + iStageID + ")");
+		Assert.True(Play(() => Application.loadedLevelName == "MainGame" && DDGameManager.isCreated, 5f));
+		Play(() => false, 0.1f);
+		Assert.Equal(0f, Time.timeScale);
+		Type("click MainBattleObject/GameManager/m_MissionDescPivot/Button_Start");
+		Assert.True(Play(() => !TimeController.GetController().isStop, 0.1f));
+	}
+
+	[Fact]
+	public void StageThreeFromTheLuaLobbyIsHuntedAndItsOgreFelledByPlayToTheClear()
+	{
+		using (Program.Start())
+		{
+			EnterStage(3);
+			Assert.True(Play(() => HUD_BossStatePanel.instance.m_TargetMonster is Boss_Ogre, 40f));
+			Assert.True(HUD_BossStatePanel.instance.m_CurrentCount >= HUD_BossStatePanel.instance.m_TotalCount);
+			Assert.True(Play(() => MonoSingleton<DDGame>.instance.gameClear, 180f));
+			// Its death is played, then the battle ends as won and the lobby hears of it.
+			Play(() => false, 8f);
+			Assert.True(LastBattle("LastBattle.id == 3 and LastBattle.succeeded"));
+			Assert.Empty(Engine.Errors);
+		}
+	}
+
+	[Fact]
+	public void KnockedBackGoblinsComeToRestWithinReachAndStageTwentysHuntReachesItsGoal()
+	{
+		using (Program.Start())
+		{
+			EnterStage(20);
+			// A goblin takes more than one blow: each pushes it on ahead of the party, where it stops.
+			Monster goblin = null;
+			Assert.True(Play(() => (goblin = Monster.ActiveMonsterList.Find(m => m.m_iCurrentHp < m.m_MonsterInfo.stats.GetStat(DDMONSTERSTAT_.Hp) && !m.IsDead())) != null, 10f));
+			Assert.True(goblin.rigidbody.velocity.z > 0f);
+			Assert.True(Play(() => goblin.rigidbody.velocity.magnitude < 0.5f || goblin.IsDead(), 1f));
+			Assert.True(Play(() => HUD_BossStatePanel.instance.m_CurrentCount >= HUD_BossStatePanel.instance.m_TotalCount, 40f));
+			Assert.True(Play(() => ViewModeManager.GetManager().GetCurrentViewMode() == VIEWMODE__.BOSS_, 20f));
+			Assert.Empty(Engine.Errors);
+		}
+	}
+
+	[Fact]
+	public void TheHudsPauseStopsTheRunResumeGoesOnAndARefusedReviveReturnsTheResultToTheLuaLobby()
+	{
+		using (Program.Start())
+		{
+			EnterStage(3);
+			Type("click MainBattleObject/GameManager/m_PauseButton");
+			Assert.True(Play(() => TimeController.GetController().isStop, 0.1f));
+			Assert.NotNull(GameObject.Find("MainBattleObject/IngameWindow_Pause/WindowPivot"));
+			Type("click MainBattleObject/IngameWindow_Pause/WindowPivot/Button_Resume");
+			Assert.True(Play(() => !TimeController.GetController().isStop, 0.1f));
+			float z = DDPartySystem.system.transform.position.z;
+			Play(() => false, 1f);
+			Assert.True(DDPartySystem.system.transform.position.z > z);
+
+			// The party falls; the player, with no diamonds, asks for a revive during the countdown.
+			MonoSingleton<DDGame>.instance.GameOver();
+			Assert.True(Play(() => GameObject.Find("MainBattleObject/GameManager/m_GameOverSprite/Button_Revive") != null, 3f));
+			Play(() => false, 2f);
+			Type("click MainBattleObject/GameManager/m_GameOverSprite/Button_Revive");
+			Assert.True(Play(() => !GameManager.getInstance().InBattleFlage && LastBattle("LastBattle.id == 3"), 3f));
+			Assert.True(LastBattle("not LastBattle.succeeded"));
+			Assert.Equal(3, GameManager.getInstance().CaseNum);
+			Assert.Empty(Engine.Errors);
+		}
+	}
+
+	[Fact]
+	public void AFirstStartsTutorialIsSkippedByItsPromptIntoTheDownload()
+	{
+		using (Program.Start())
+		{
+			Engine.LoadScene("PreIntro");
+			Type("click StartRoot/Button_Tutorial");
+			Assert.True(Play(() => Application.loadedLevelName == "Tutorial" && TutorialManager.isCreated, 10f));
+			// No leaves the prompt and the tutorial as they were.
+			Type("click MainBattleObject/Button_Skip");
+			Type("click MainBattleObject/UI_SkipTutorial/Button_No");
+			Play(() => false, 0.2f);
+			Assert.Equal("Tutorial", Application.loadedLevelName);
+			Assert.Null(GameObject.Find("MainBattleObject/UI_SkipTutorial"));
+			Type("click MainBattleObject/Button_Skip");
+			Type("click MainBattleObject/UI_SkipTutorial/Button_Yes");
+			Assert.True(Play(() => Application.loadedLevelName == "DownloadAssetBundle", 5f));
+			Assert.Empty(Engine.Errors);
+		}
+	}
+
+	[Fact]
+	public void TypedSwipesMoveTheRunnerBetweenLanesAndTapsReachTheGame()
+	{
+		using (Program.Start())
+		{
+			EnterStage(3);
+			Play(() => false, 1f);
+			Transform hero = DDPartySystem.system.transform;
+			float x = hero.position.x;
+			Type("swipe left");
+			Play(() => false, 1f);
+			Assert.True(hero.position.x < x - 1f);
+			Type("swipe right");
+			Type("swipe right");
+			Play(() => false, 1.5f);
+			Assert.True(hero.position.x > x + 1f);
+			Assert.False(Hand.Type("poke"));
+			// A tap is a press for one frame, then its release.
+			Type("tap");
+			Program.Frame();
+			Assert.True(Input.GetMouseButtonDown(0));
+			Program.Frame();
+			Assert.False(Input.GetMouseButton(0));
+			Assert.True(Input.GetMouseButtonUp(0));
+			Assert.Empty(Engine.Errors);
+		}
+	}
+}
