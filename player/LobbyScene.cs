@@ -251,13 +251,17 @@ public static class LobbyScene
 		return inven;
 	}
 
-	/// <summary>The item panel: the piece's widgets and its mount, unmount, release, enchant and compose buttons.</summary>
+	/// <summary>The item panel: the piece's widgets; its mount, unmount, release, enchant and compose
+	/// buttons are the sprites it shows and hides.</summary>
 	public static UI_Inventory_ItemInfo BuildItemInfo(GameObject parent)
 	{
 		UI_Inventory_ItemInfo info = Add<UI_Inventory_ItemInfo>(parent, "ItemInfo");
 		Widgets(info);
-		foreach (string action in new[] { "Mount", "Unmount", "Release", "Enchant", "Compose" })
-			Button(info.gameObject, "Button_" + action, info, action);
+		Button(info.m_MountSprite.gameObject, info, "Mount");
+		Button(info.m_UnmountSprite.gameObject, info, "Unmount");
+		Button(info.m_DeleteSprite.gameObject, info, "Release");
+		Button(info.m_EnchantSprite.gameObject, info, "Enchant");
+		Button(info.m_ComposeSprite.gameObject, info, "Compose");
 		return info;
 	}
 

@@ -71,18 +71,18 @@ public class LobbyInventoryTests : EngineTest
 	}
 
 	[Fact]
-	public void TheItemPanelPutsThePieceOnTheShownCharacterAndTakesItOffAgain()
+	public void TheItemPanelPutsThePieceOnTheShownCharacterAndTakesItOffAgainButNotAnotherClasssPiece()
 	{
 		DDPlayerCharacter knight = LobbyHost.MakeParty(501)[0];
 		UI_Inventory_Main inven = LobbyHost.MakeInventoryMain(30);
 		IEquip helm = LobbyHost.AddToInventory(35121, 1, 1);
+		IEquip hood = LobbyHost.AddToInventory(35211, 1, 2);
 		UI_CharacterEquip screen = LobbyScene.BuildCharacterEquip();
 		Engine.Frame();
 		int iHp = knight.GetFinalStat(DDSTAT_.Hp);
 
 		UI_Inventory_ItemInfo info = OpenItemInfo(helm);
-		Assert.True(info.m_MountSprite.gameObject.activeSelf);
-		info.Mount();
+		LobbyHost.Click(info.m_MountSprite);
 		Assert.Same(knight, helm.mountCharacter);
 		Assert.Same(helm, knight.m_EquipSystem.m_Head);
 		Assert.Equal(iHp + 200, knight.GetFinalStat(DDSTAT_.Hp));
@@ -91,14 +91,21 @@ public class LobbyInventoryTests : EngineTest
 		Assert.True(LobbyHost.InventoryIcons(inven)[0].m_EquipLabel.gameObject.activeSelf);
 
 		// The panel stays open and now offers to take the piece off.
-		Assert.True(info.m_UnmountSprite.gameObject.activeSelf);
 		Assert.False(info.m_MountSprite.gameObject.activeSelf);
-		info.Unmount();
+		LobbyHost.Click(info.m_UnmountSprite);
 		Assert.Null(helm.mountCharacter);
 		Assert.Null(knight.m_EquipSystem.m_Head);
 		Assert.Equal(iHp, knight.GetFinalStat(DDSTAT_.Hp));
 		Assert.False(screen.m_HeadEquipIcon.gameObject.activeSelf);
 		Assert.True(info.m_MountSprite.gameObject.activeSelf);
+
+		// The Thief's hood shows mounting disabled: a tap where its mount button would be does nothing.
+		info.UpdateEquipInfo(hood, false);
+		Assert.True(info.m_MountDisableSprite.gameObject.activeSelf);
+		LobbyHost.Click(info.m_MountSprite);
+		LobbyHost.Click(info.m_MountDisableSprite);
+		Assert.Null(hood.mountCharacter);
+		Assert.Null(knight.m_EquipSystem.m_Head);
 		Assert.Empty(Engine.Errors);
 	}
 
