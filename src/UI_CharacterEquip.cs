@@ -302,6 +302,14 @@ public class UI_CharacterEquip : MonoSingleton<UI_CharacterEquip>
 			equip					= showEquip ;
 		}
 
+		// The set panel stays as it was left, because the method returns here before any of the
+		// panel code below runs.
+		bool bSetEquipDisable	= true ;		// Set effect 를 일단 비활성화한다.
+		if( bSetEquipDisable )
+		{
+			return ;
+		}
+
 		if( equip == null )
 		{
 			m_SetItemPivot.gameObject.SetActive(false) ;

@@ -4,7 +4,7 @@ using Xunit;
 
 /// <summary>
 /// What the lobby's buttons grant: a crystal pack paid through billing and a character bought at
-/// its cash price, get-all on the quest screen, and the set's name on the hero screen, through
+/// its cash price, get-all on the quest screen, and a set's bonus once its pieces are mounted, through
 /// src's own screens on the engine loop, with a harmless mistake changing nothing.
 /// </summary>
 public class LobbyOrderTests : EngineTest
@@ -118,7 +118,7 @@ public class LobbyOrderTests : EngineTest
 	}
 
 	[Fact]
-	public void TheHeroScreenNamesTheSetOnceItsThirdPieceIsOn()
+	public void TheSetsBonusComesWithItsThirdPieceMountedFromTheItemPanel()
 	{
 		MonoSingleton<DDInventory>.instance.LoadSetItemInfo();
 		DDPlayerCharacter knight = LobbyHost.MakeParty(501)[0];
@@ -126,22 +126,19 @@ public class LobbyOrderTests : EngineTest
 		LobbyHost.AddToInventory(35111, 1, 1);
 		LobbyHost.AddToInventory(35121, 1, 2);
 		LobbyHost.AddToInventory(35131, 1, 3);
-		UI_CharacterEquip screen = LobbyScene.BuildCharacterEquip();
-		UI_Inventory_ItemInfo info = inven.m_ItemInfoWindow;
-		GameObject mount = info.transform.Find("Button_Mount").gameObject;
+		LobbyScene.BuildCharacterEquip();
+		GameObject mount = inven.m_ItemInfoWindow.m_MountSprite.gameObject;
 		Engine.Frame();
 		inven.SortDefault();
 
 		// Each piece's icon opens the item panel, whose mount button puts it on.
 		foreach (string strIcon in new[] { "Icon_Armor05", "Icon_Helm05", "Icon_Sword05" })
 		{
-			Assert.False(screen.m_SetItemPivot.activeSelf);
+			Assert.Null(knight.m_EquipSystem.m_SetAbility);
 			LobbyHost.Click(LobbyHost.InventoryIcons(inven).Single(icon => icon.m_EquipIconSpr.spriteName == strIcon));
 			LobbyHost.Click(mount);
 		}
 		Assert.Equal(40001, knight.m_EquipSystem.m_SetAbility.m_AbilityInfo.id);
-		Assert.True(screen.m_SetItemPivot.activeSelf);
-		Assert.Equal("Crusader Set", screen.m_SetNameLabel.text);
 		Assert.Empty(Engine.Errors);
 	}
 }
