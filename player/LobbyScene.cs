@@ -422,6 +422,7 @@ public static class LobbyScene
 		entry.m_MainButton.gameObject.AddComponent<UIButton>();
 		entry.LockSprite = Child(go, "Lock");
 		entry.m_ButtonList = CharFuncs(go);
+		Button(go, "Button_Info", entry, "ClickInfoButton");
 	}
 
 	/// <summary>
@@ -459,7 +460,8 @@ public static class LobbyScene
 		return list;
 	}
 
-	/// <summary>The character panel (UI_CharacterInfo) with the class-skill picker beside it.</summary>
+	/// <summary>The character panel (UI_CharacterInfo) with the class-skill picker beside it, whose
+	/// icons pick their steps.</summary>
 	public static UI_CharacterInfo BuildCharacterInfo()
 	{
 		BuildFocusCamera();
@@ -477,6 +479,8 @@ public static class LobbyScene
 			picker.m_SkillIconList[i] = Add<UISprite>(root, "ClassSkill" + i);
 			picker.m_LockList[i] = Child(picker.m_SkillIconList[i].gameObject, "Lock");
 			picker.m_SelectList[i] = Child(picker.m_SkillIconList[i].gameObject, "Select");
+			int iStep = i + 1;
+			picker.m_SkillIconList[i].gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(() => picker.SelectSkill(iStep)));
 		}
 		root.SetActive(true);
 		return info;

@@ -324,7 +324,8 @@ public class UIButton_CharacterSelect : Actor
 
     public void ClickInfoButton()
     {
-
+        UI_CharacterInfo.instance.gameObject.SetActive(true);
+        UI_CharacterInfo.instance.UpdateInfo(m_Character);
     }
     #endregion
 }

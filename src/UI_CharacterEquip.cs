@@ -430,6 +430,9 @@ public class UI_CharacterEquip : MonoSingleton<UI_CharacterEquip>
 
 	public void OpenSelectClassSkill()
 	{
+		UI_CharacterInfo.instance.gameObject.SetActive(true) ;
+		UI_CharacterInfo.instance.UpdateInfo(m_TargetCharacter) ;
+		UI_CharacterInfo.instance.OpenSelectSkill() ;
 	}
 
 	/// <summary>

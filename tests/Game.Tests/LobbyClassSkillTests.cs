@@ -4,9 +4,9 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Class skills in the lobby, through src's own UI_CharacterEquip (its pick slots),
-/// UI_ClassSkill_Main (the learned and locked steps beside it) and UI_SelectClassSkill (the
-/// character info window's picker), on the engine loop.
+/// Class skills in the Lobby scene, through src's own UI_CharacterEquip (its class-skill button and
+/// pick slots), the character list's info buttons and UI_SelectClassSkill (the character info
+/// window's picker), by taps on the engine loop.
 /// </summary>
 public class LobbyClassSkillTests : EngineTest
 {
@@ -23,36 +23,49 @@ public class LobbyClassSkillTests : EngineTest
 	}
 
 	[Fact]
-	public void AHeroHasLearnedTheStepsItsLevelReachesAndPicksOneOfThemForItsSlot()
+	public void TheInfoAndClassSkillButtonsOpenTheCharacterPanelWhosePickerIconsPickTheLearnedSteps()
 	{
+		// The player's data as the login leaves it, then the player started on the lobby.
+		MonoSingleton<DDPlayer>.instance.LoadBuyCharacterInfo();
 		DDPlayerCharacter hero = LobbyHost.MakeParty(501, 502, 503)[0];
-		UI_CharacterEquip screen = LobbyScene.BuildCharacterEquip();
+		using (Program.Start(LobbyScene.Name))
+		{
+			Engine.Frame();
+			// A character entry's info button shows the panel on its character.
+			LobbyHost.Click(GameObject.Find("Menu/Button_Character"));
+			UIButton_CharacterSelect rogue = Object.FindObjectsOfType<UIButton_CharacterSelect>().Single(e => e.m_NameLabel.text == "Rogue");
+			LobbyHost.Click(rogue.transform.Find("Button_Info").gameObject);
+			UI_CharacterInfo info = MonoSingleton<UI_CharacterInfo>.instance;
+			Assert.True(info.gameObject.activeSelf);
+			Assert.Equal("Rogue", info.m_NameLabel.text);
 
-		// At level 10 the first two steps (levels 1 and 6) are learned; the first slot is open
-		// and empty, the others closed.
-		UI_ClassSkill_Main window = UI_ClassSkill_Main.instance;
-		Assert.Equal(2, hero.m_iClassSkillStep);
-		Assert.Equal(Enumerable.Range(0, 12).Select(i => i >= 2), window.m_LockList.Select(l => l.activeSelf));
-		Assert.Equal("Class_Might", window.m_SkillIconList[1].spriteName);
-		Assert.Equal(new[] { "EmptySprite", "", "", "" }, screen.m_ClassSkillIconList.Select(s => s.spriteName));
+			// The hero screen's class-skill button shows it on the leader with the picker open: at
+			// level 10 the first two steps (levels 1 and 6) are learned.
+			LobbyHost.Click(GameObject.Find("Menu/Button_Equip"));
+			UI_CharacterEquip screen = MonoSingleton<UI_CharacterEquip>.instance;
+			Assert.Equal(new[] { "EmptySprite", "", "", "" }, screen.m_ClassSkillIconList.Select(s => s.spriteName));
+			LobbyHost.Click(GameObject.Find("UI_CharacterEquip/Button_OpenSelectClassSkill"));
+			Assert.Equal("Crusader", info.m_NameLabel.text);
+			UI_SelectClassSkill picker = info.GetComponent<UI_SelectClassSkill>();
+			Assert.Equal(Enumerable.Range(0, 12).Select(i => i >= 2), picker.m_LockList.Select(l => l.activeSelf));
+			Assert.Equal("Class_Might", picker.m_SkillIconList[1].spriteName);
 
-		UI_SelectClassSkill picker = LobbyScene.BuildCharacterInfo().GetComponent<UI_SelectClassSkill>();
-		picker.UpdateSkillWindow(hero);
-		int iAttack = hero.GetFinalStat(DDSTAT_.MeleeAttack);
-		picker.SelectSkill(2);
-		Assert.Equal(2, hero.m_iActiveClassSkillNumber[0]);
-		Assert.True(picker.m_SelectList[1].activeSelf);
-		Assert.Equal((int)(iAttack * 1.05f), hero.GetFinalStat(DDSTAT_.MeleeAttack));
-		screen.UpdateClassSkill();
-		Assert.Equal("Class_Might", screen.m_ClassSkillIconList[0].spriteName);
+			int iAttack = hero.GetFinalStat(DDSTAT_.MeleeAttack);
+			LobbyHost.Click(picker.m_SkillIconList[1]);
+			Assert.Equal(2, hero.m_iActiveClassSkillNumber[0]);
+			Assert.True(picker.m_SelectList[1].activeSelf);
+			Assert.Equal((int)(iAttack * 1.05f), hero.GetFinalStat(DDSTAT_.MeleeAttack));
+			screen.UpdateClassSkill();
+			Assert.Equal("Class_Might", screen.m_ClassSkillIconList[0].spriteName);
 
-		// A step not learned yet changes nothing; the slot's other step replaces the pick.
-		picker.SelectSkill(3);
-		Assert.Equal(2, hero.m_iActiveClassSkillNumber[0]);
-		picker.SelectSkill(1);
-		Assert.Equal(1, hero.m_iActiveClassSkillNumber[0]);
-		Assert.False(picker.m_SelectList[1].activeSelf);
-		Assert.Equal(iAttack, hero.GetFinalStat(DDSTAT_.MeleeAttack));
-		Assert.Empty(Engine.Errors);
+			// A step not learned yet stays unpicked; the slot's other step replaces the pick.
+			LobbyHost.Click(picker.m_SkillIconList[2]);
+			Assert.Equal(2, hero.m_iActiveClassSkillNumber[0]);
+			LobbyHost.Click(picker.m_SkillIconList[0]);
+			Assert.Equal(1, hero.m_iActiveClassSkillNumber[0]);
+			Assert.False(picker.m_SelectList[1].activeSelf);
+			Assert.Equal(iAttack, hero.GetFinalStat(DDSTAT_.MeleeAttack));
+			Assert.Empty(Engine.Errors);
+		}
 	}
 }
