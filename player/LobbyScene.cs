@@ -133,8 +133,7 @@ public static class LobbyScene
 	}
 
 	/// <summary>The lobby's message box: the general box under Camera2D/Panel_Messagebox, the
-	/// friend info popup and the cash shop with its rows (what the shop sells is the scene's
-	/// setting; it lists nothing until given its items).</summary>
+	/// friend info popup and the cash shop with its rows and its goods.</summary>
 	public static MessageBoxController BuildMessageBox()
 	{
 		GameObject root = new GameObject("MessageBoxController");
@@ -166,10 +165,19 @@ public static class LobbyScene
 		Button(shop.gameObject, "Tab_Ticket", shop, "UpdateTicketItem");
 		shop.m_ButtonList = new Button_LobbyShop[4];
 		for (int i = 0; i < shop.m_ButtonList.Length; i++) shop.m_ButtonList[i] = BuildShopRow(shop.gameObject, i);
+		// Its goods, the plainest of each tab: gold for crystals, crystals for money (by purchase code), tickets for gold.
+		shop.m_GoldItemList = new[] { ShopItem("Gold x1000", CurrencyType.Gems, 10f, 1000, "UI_Icon_Gold", "") };
+		shop.m_CrystalItemList = new[] { ShopItem("Crystal x130", CurrencyType.Cash, 6f, 130, "UI_Icon_Crystal", "2001") };
+		shop.m_TicketItemList = new[] { ShopItem("Battery x5", CurrencyType.Gold, 500f, 5, "UI_Icon_Battery", "") };
 		shop.gameObject.SetActive(false);
 
 		root.SetActive(true);
 		return box;
+	}
+
+	static LobbyShopButtonInfo ShopItem(string strName, CurrencyType payment, float fPrice, int iCount, string strIcon, string strPurchaseCode)
+	{
+		return new LobbyShopButtonInfo { itemName = strName, bonusDesc = "", paymentID = (int)payment, price = fPrice, iconName = strIcon, chargeCnt = iCount, purchaseCode = strPurchaseCode };
 	}
 
 	static Button_LobbyShop BuildShopRow(GameObject parent, int i)

@@ -41,7 +41,6 @@ public class LobbyOrderTests : EngineTest
 			player.m_PlayerInfo.level = 5;
 			MessageBoxController box = LobbyScene.BuildMessageBox();
 			UI_CashShop shop = box.m_CashShopUI;
-			shop.m_CrystalItemList = new[] { new LobbyShopButtonInfo { itemName = "Crystals", bonusDesc = "", iconName = "Icon_Crystal", paymentID = (int)CurrencyType.Cash, price = 6f, chargeCnt = 130, purchaseCode = "2001" } };
 			Button_LobbyShop row = shop.m_ButtonList[0];
 			UI_CharacterSelect list = LobbyScene.BuildCharacterSelect();
 			Engine.Frame();
