@@ -506,7 +506,7 @@ public static class LobbyScene
 		return story;
 	}
 
-	/// <summary>The options screen: the sound switches, quit, the player's id and the notice panel.</summary>
+	/// <summary>The options screen: the sound switches, quit, the player's id, and the notice panel beside it.</summary>
 	public static UI_Option BuildOptions()
 	{
 		GameObject root = new GameObject("UI_Option");
@@ -516,7 +516,10 @@ public static class LobbyScene
 		option.SoundBtn = new[] { Button(option.SoundSpr[0].gameObject, option, "ClickBGM"), Button(option.SoundSpr[1].gameObject, option, "ClickEffect") };
 		option.ExitGameButton = Button(root, "Exit", option, "ClickExitGame").gameObject;
 		option.ID = Add<UILabel>(root, "ID");
-		option.tr_NoticePanel = Child(root, "Notice");
+		// The notice panel stands beside the options screen, which hides itself as it shows the panel.
+		GameObject notice = option.tr_NoticePanel = new GameObject("NoticePanel");
+		Child(notice, "Button_Close").AddComponent<UIButton>().onClick.Add(new EventDelegate(() => notice.SetActive(false)));
+		notice.SetActive(false);
 		Button(root, "Button_Notice", option, "ClickNotice");
 		Button(root, "Button_Close", option, "Close");
 		root.SetActive(true);

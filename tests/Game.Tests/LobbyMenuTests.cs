@@ -195,41 +195,46 @@ public class LobbyMenuTests : EngineTest
 	}
 
 	[Fact]
-	public void OpeningTheNoticesFromTheOptionsDownloadsEachNoticesPicture()
+	public void OpeningTheNoticesFromTheOptionsShowsTheirPanelAndDownloadsEachNoticesPicture()
 	{
-		LobbyScene.BuildMessageBox();
-		LobbyScene.BuildSoundListener();
-		UI_Option option = LobbyScene.BuildOptions();
+		Scenes.Register();
+		MonoSingleton<DDPlayer>.instance.LoadBuyCharacterInfo();
+		LobbyHost.MakeParty(501, 502, 503);
 		string strPicture = System.IO.Path.Combine(PersistentDir, "notice.png");
 		byte[] png = new byte[24];
 		new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }.CopyTo(png, 0);
 		png[19] = 4; png[23] = 2;
 		System.IO.File.WriteAllBytes(strPicture, png);
-		UI_Notice notice = LobbyScene.BuildNotice();
-		notice.m_PictureUrlList = new[] { "file://" + strPicture, "file://" + strPicture + ".missing" };
-		Engine.Frame();
+		using (Program.Start(LobbyScene.Name))
+		{
+			UI_Notice notice = MonoSingleton<UI_Notice>.instance;
+			notice.m_PictureUrlList = new[] { "file://" + strPicture, "file://" + strPicture + ".missing" };
+			Engine.Frame();
 
-		option.ClickNotice();
-		Assert.False(option.gameObject.activeSelf);
-		Assert.True(option.tr_NoticePanel.activeSelf);
-		Assert.True(notice.m_bNoticePanelOn);
+			LobbyHost.Click(GameObject.Find("Menu/Button_Option"));
+			LobbyHost.Click(GameObject.Find("UI_Option/Button_Notice"));
+			Assert.False(MonoSingleton<UI_Option>.instance.gameObject.activeSelf);
+			Assert.True(MonoSingleton<UI_Option>.instance.tr_NoticePanel.activeInHierarchy);
+			Assert.True(notice.m_bNoticePanelOn);
 
-		Engine.Frame();
-		Assert.True(notice.pictureData[0].IsDownLoadedComplete);
-		Assert.Equal(4, notice.pictureData[0].picture.width);
-		// A picture that cannot be had stays loading.
-		Assert.False(notice.pictureData[1].IsDownLoadedComplete);
+			Engine.Frame();
+			Assert.True(notice.pictureData[0].IsDownLoadedComplete);
+			Assert.Equal(4, notice.pictureData[0].picture.width);
+			// A picture that cannot be had stays loading.
+			Assert.False(notice.pictureData[1].IsDownLoadedComplete);
 
-		// Each notice row spins its loading icon until its own notice's picture is in, then shows it.
-		GameObject list = new GameObject("NoticeList");
-		Button_Notice[] rows = new Button_Notice[2];
-		for (int i = 0; i < 2; i++) rows[i] = LobbyScene.BuildNoticeRow(list);
-		Engine.Frame();
-		Engine.Frame();
-		Assert.False(rows[0].loadingIcon.activeSelf);
-		Assert.Same(notice.pictureData[0].picture, rows[0].texture.mainTexture);
-		Assert.True(rows[1].loadingIcon.activeSelf);
-		Assert.Null(rows[1].texture.mainTexture);
+			// Each notice row spins its loading icon until its own notice's picture is in, then shows it.
+			GameObject list = new GameObject("NoticeList");
+			Button_Notice[] rows = new Button_Notice[2];
+			for (int i = 0; i < 2; i++) rows[i] = LobbyScene.BuildNoticeRow(list);
+			Engine.Frame();
+			Engine.Frame();
+			Assert.False(rows[0].loadingIcon.activeSelf);
+			Assert.Same(notice.pictureData[0].picture, rows[0].texture.mainTexture);
+			Assert.True(rows[1].loadingIcon.activeSelf);
+			Assert.Null(rows[1].texture.mainTexture);
+			Assert.Empty(Engine.Errors);
+		}
 	}
 
 	[Fact]
