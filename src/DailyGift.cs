@@ -33,8 +33,8 @@ public class DailyGift : MonoSingleton<DailyGift>
     {
         base.Awake();
 
-        // Today's slot: the saved sign-in day count, 1 on the first day.
-        PutCnt = PlayerPrefs.GetInt("UIGAME_Daily_Date_SingDays", 1) - 1;
+        // Today's slot: the saved sign-in day count (1 on the first day), round the board's days.
+        PutCnt = (PlayerPrefs.GetInt("UIGAME_Daily_Date_SingDays", 1) - 1) % dailyItems_Arr.Length;
     }
 
     /// <summary>

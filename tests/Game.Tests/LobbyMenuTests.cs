@@ -2,9 +2,9 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The lobby's menus: the daily gift stamp, quests, the message box and the options (sound and
-/// language), run through src's own screens on the engine loop. Each test builds what the
-/// screen's prefab would hold.
+/// The lobby's menus: the daily gift stamp, quests, the message box and the options (sound,
+/// language and notices), run through src's own screens on the engine loop, in the Lobby scene
+/// or on what the screen's prefab would hold.
 /// </summary>
 public class LobbyMenuTests : EngineTest
 {
@@ -23,33 +23,39 @@ public class LobbyMenuTests : EngineTest
 	[Fact]
 	public void TheDailyGiftStampsTodaysSlotThenOffersAcceptAndClosingPutsTheStampAway()
 	{
-		// The second day signed in.
-		PlayerPrefs.SetInt("UIGAME_Daily_Date_SingDays", 2);
-		DailyGift gift = LobbyScene.BuildDailyGift(3);
-		GameObject[] checks = new GameObject[3];
-		for (int i = 0; i < 3; i++) checks[i] = gift.dailyItems_Arr[i].FindChild("Check").gameObject;
-		Engine.Frame();
+		// The ninth day signed in: the second day of the board's second week.
+		PlayerPrefs.SetInt("UIGAME_Daily_Date_SingDays", 9);
+		Scenes.Register();
+		MonoSingleton<DDPlayer>.instance.LoadBuyCharacterInfo();
+		LobbyHost.MakeParty(501, 502, 503);
+		using (Program.Start(LobbyScene.Name))
+		{
+			DailyGift gift = MonoSingleton<DailyGift>.instance;
+			GameObject[] checks = new GameObject[7];
+			for (int i = 0; i < 7; i++) checks[i] = gift.dailyItems_Arr[i].FindChild("Check").gameObject;
 
-		// Half a second in, the stamp comes down on the second day; Accept shows once it has landed.
-		RunSeconds(0.6f);
-		Assert.True(checks[1].activeSelf);
-		Assert.True(checks[1].GetComponent<Animation>().IsPlaying("StampCheck"));
-		Assert.False(checks[0].activeSelf);
-		Assert.False(gift.AcceptButton.activeSelf);
-		RunSeconds(1f);
-		Assert.True(gift.AcceptButton.activeSelf);
+			// Half a second in, the stamp comes down on the second day; Accept shows once it has landed.
+			RunSeconds(0.6f);
+			Assert.True(checks[1].activeSelf);
+			Assert.True(checks[1].GetComponent<Animation>().IsPlaying("StampCheck"));
+			Assert.False(checks[0].activeSelf);
+			Assert.False(gift.AcceptButton.activeSelf);
+			RunSeconds(1f);
+			Assert.True(gift.AcceptButton.activeSelf);
 
-		gift.StampAccept();
-		Assert.True(gift.ui_Popup.activeSelf);
-		Assert.False(gift.IsStampClose);
+			LobbyHost.Click(gift.AcceptButton);
+			Assert.True(gift.ui_Popup.activeSelf);
+			Assert.False(gift.IsStampClose);
 
-		gift.Close();
-		Assert.False(gift.ui_Popup.activeSelf);
-		Assert.False(gift.ui_stamp.activeSelf);
-		Assert.True(gift.IsStampClose);
-		// The accept button cannot be tapped again once the popup is closed.
-		Assert.False(gift.ui_Popup.transform.FindChild("Sprite_Accept").GetComponent<BoxCollider>().enabled);
-		Assert.Empty(Engine.Errors);
+			GameObject accept = gift.ui_Popup.transform.FindChild("Sprite_Accept").gameObject;
+			LobbyHost.Click(accept);
+			Assert.False(gift.ui_Popup.activeSelf);
+			Assert.False(gift.ui_stamp.activeSelf);
+			Assert.True(gift.IsStampClose);
+			// The accept button cannot be tapped again once the popup is closed.
+			Assert.False(accept.GetComponent<BoxCollider>().enabled);
+			Assert.Empty(Engine.Errors);
+		}
 	}
 
 	[Fact]
