@@ -75,6 +75,8 @@ public static class Scenes
 		init.unzipAndroid.jiankangsp = init.jiankangsp;
 		init.unzipAndroid.UnZipView.SetActive(false);
 		init.defaultFont = new Font();
+		// The sound switches are remembered (the "BGM" pref), so music toggles off and on.
+		init.isSaveSoundState = true;
 		init.StartGameUnHideUI = new string[0];
 		go.SetActive(true);
 	}

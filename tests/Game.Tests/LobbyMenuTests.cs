@@ -172,6 +172,27 @@ public class LobbyMenuTests : EngineTest
 	}
 
 	[Fact]
+	public void MainRemembersTheMusicSwitchSoTheLuaLobbysButtonTurnsItOffAndOnAgain()
+	{
+		using (Program.Start())
+		{
+			RunSeconds(1f);
+			SoundListener sound = MonoSingleton<SoundListener>.instance;
+			foreach (bool bOn in new[] { false, true, false })
+			{
+				Assert.True(UI.ResourceManager.MainUIState.LuaDoString("ClickBGM()"));
+				Assert.Equal(bOn ? 0.5f : 0f, sound.m_BGMAudio.volume);
+				Assert.Equal(bOn.ToString(), PlayerPrefs.GetString("BGM"));
+			}
+			// The next start of the sound player keeps music off.
+			SoundListener next = Scenes.BuildSoundListener();
+			Engine.Frame();
+			Assert.Equal(0f, next.m_BGMAudio.volume);
+			Assert.Empty(Engine.Errors);
+		}
+	}
+
+	[Fact]
 	public void MusicIsSavedOnlyWhenTheGameSavesTheSoundStateAndTheIconsFollowTheSavedValueOnReopen()
 	{
 		LobbyScene.BuildMessageBox();
