@@ -197,8 +197,9 @@ public sealed class GameServer : IDisposable
     }
 
     /// <summary>
-    /// The city's board, best first (nearRanks): every player, at 0 until its first score there;
-    /// the asker's own line (weekRanks) and its place.
+    /// The city's board as its caller reads it (nearRanks): the asker's own line first, then every
+    /// player best first, at 0 until its first score there; the asker's own line (weekRanks) and
+    /// its place on the board.
     /// </summary>
     JsonObject Ranks(Account asker, int city)
     {
@@ -217,6 +218,7 @@ public sealed class GameServer : IDisposable
             });
             if (a == asker) mine.Add(near[i].DeepClone());
         }
+        if (mine.Count > 0) near.Insert(0, mine[0].DeepClone());
         var result = new JsonObject { ["nearRanks"] = near, ["weekRanks"] = mine };
         if (asker != null && board.Contains(asker)) result["myOffset"] = board.IndexOf(asker);
         return result;

@@ -134,11 +134,12 @@ public class NetworkTests : EngineTest
         Answered(() => ranking.NetNewScore(300, 1, 4)); // lower than Ann's best: the board keeps 500
         Answered(() => ranking.NetRank(1));
 
-        Assert.Equal(new[] { "Bob", "Ann" }, Array.ConvertAll(ranking.rank, r => r.Name));
-        Assert.Equal(new[] { "800", "500" }, Array.ConvertAll(ranking.rank, r => r.Score));
-        Assert.Equal(new[] { "1", "2" }, Array.ConvertAll(ranking.rank, r => r.Rank));
-        Assert.Equal(3, ranking.rank[1].MapLevel);
-        Assert.Equal(1, ranking.rank[1].Cityid);
+        // The asker's own line first, as the ranking panel reads it, then the board.
+        Assert.Equal(new[] { "Ann", "Bob", "Ann" }, Array.ConvertAll(ranking.rank, r => r.Name));
+        Assert.Equal(new[] { "500", "800", "500" }, Array.ConvertAll(ranking.rank, r => r.Score));
+        Assert.Equal(new[] { "2", "1", "2" }, Array.ConvertAll(ranking.rank, r => r.Rank));
+        Assert.Equal(3, ranking.rank[2].MapLevel);
+        Assert.Equal(1, ranking.rank[2].Cityid);
 
         // What the player's own line and place come back as.
         NetRankPacket mine = Request<NetRankPacket>(other, h, 5, ConstData.ID, 1);
@@ -146,7 +147,7 @@ public class NetworkTests : EngineTest
         Assert.Equal(1, mine.MyOffset);
         // A city with no score yet ranks every player at 0.
         NetRankPacket fresh = Request<NetRankPacket>(other, h, 5, ConstData.ID, 7);
-        Assert.Equal(new[] { "0", "0" }, Array.ConvertAll(fresh.rank, r => r.Score));
+        Assert.Equal(new[] { "0", "0", "0" }, Array.ConvertAll(fresh.rank, r => r.Score));
         Assert.Equal(ConstData.ID.ToString(), Assert.Single(fresh.My).ID);
     }
 
