@@ -59,8 +59,9 @@ public static class Scenes
 		// The logger the scripts report to, and the language the UI texts are read in.
 		BuildLogger();
 		new GameObject("LanguageController").AddComponent<LanguageController>();
-		// The ranking panel beside the Lua lobby, whose main UI and tutorial balloon it calls.
+		// The ranking panel beside the Lua lobby, whose main UI and tutorial balloon it calls, and the name screen.
 		BuildRanking();
+		BuildNetName();
 
 		GameObject go = new GameObject("GameInit");
 		go.SetActive(false);
@@ -111,6 +112,43 @@ public static class Scenes
 		UpdateRanking ranking = root.AddComponent<UpdateRanking>();
 		root.SetActive(true);
 		return ranking;
+	}
+
+	/// <summary>
+	/// The name screen (NetName) at the paths its Start finds: the nickname's input and change
+	/// button, the redeem-code button, and its popups, hidden: the message (erji), the code's input
+	/// with its OK and close buttons (erji2) and the code's answer (erji3).
+	/// </summary>
+	public static NetName BuildNetName()
+	{
+		GameObject root = new GameObject("NetName");
+		root.SetActive(false);
+		GameObject obj = Child(root, "obj");
+		TextInput(obj);
+		GameObject center = Child(obj, "AnchorCenter");
+		Prefabs.Add<BoxCollider>(Child(center, "BottomPos"), "btnExit111");
+		Prefabs.Add<BoxCollider>(Child(center, "Bottonduihuanma"), "btnExit111");
+		GameObject erji = Child(obj, "erji"), erji2 = Child(obj, "erji2"), erji3 = Child(obj, "erji3");
+		Child(erji, "btnClose");
+		Prefabs.Add<UILabel>(erji, "Label");
+		TextInput(erji2);
+		Child(erji2, "btn");
+		Child(erji2, "btn2");
+		Child(erji3, "btn3");
+		Prefabs.Add<UILabel>(erji3, "Label");
+		erji.SetActive(false);
+		erji2.SetActive(false);
+		erji3.SetActive(false);
+		NetName name = root.AddComponent<NetName>();
+		root.SetActive(true);
+		return name;
+	}
+
+	static UIInput TextInput(GameObject parent)
+	{
+		UIInput input = Prefabs.Add<UIInput>(parent, "Input");
+		input.label = Prefabs.Add<UILabel>(input.gameObject, "Label");
+		return input;
 	}
 
 	static GameObject RankingRow(GameObject parent, string strName)

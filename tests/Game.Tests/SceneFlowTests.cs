@@ -163,16 +163,43 @@ public class SceneFlowTests : EngineTest
 	}
 
 	[Fact]
-	public void TheRankingPanelBesideTheLuaLobbyShowsThePlayersPlaceOnTheServersBoard()
+	public void TheNameScreenRenamesThePlayerWhomTheRankingPanelShowsAsItsOwnLineAndFirstOnTheBoard()
 	{
 		using (Program.Start())
 		{
-			// The lobby shows its board a few seconds in; then the player opens it.
+			// The lobby shows its board a few seconds in.
 			RunSeconds(4f);
+			Transform name = GameObject.Find("NetName/obj").transform;
+			UILabel message = name.Find("erji3/Label").GetComponent<UILabel>();
+
+			// A code of the wrong length is refused without asking the server.
+			string strCode = ConstData.NiceCode;
+			LobbyHost.Click(name.Find("AnchorCenter/Bottonduihuanma/btnExit111").gameObject);
+			name.Find("erji2/Input").GetComponent<UIInput>().value = "ABC";
+			LobbyHost.Click(name.Find("erji2/btn").gameObject);
+			RunSeconds(1.5f);
+			Assert.Equal("请输入正确长度的兑换码。", message.text);
+			Assert.Equal(strCode, ConstData.NiceCode);
+
+			// A name with a word of the list is starred out and kept back; a plain one is sent.
+			UIInput input = name.Find("Input").GetComponent<UIInput>();
+			GameObject change = name.Find("AnchorCenter/BottomPos/btnExit111").gameObject;
+			input.value = "damn";
+			LobbyHost.Click(change);
+			Assert.Equal("存在敏感词，请重新输入！", name.Find("erji/Label").GetComponent<UILabel>().text);
+			input.value = "Ann";
+			LobbyHost.Click(change);
+			Assert.Equal("修改成功！", name.Find("erji/Label").GetComponent<UILabel>().text);
+			RunSeconds(1f);
+
+			// The player opens the board: its own line on top, and first on the board below.
 			Transform ranking = GameObject.Find("RankingUI").transform;
 			LobbyHost.Click(ranking.Find("OPEN_CLOSE").gameObject);
 			RunSeconds(3f);
 			Assert.Equal("1", ranking.Find("Down/RankBg/LabSelfRankingValue").GetComponent<UILabel>().text);
+			Assert.Equal("Ann", ranking.Find("item1111/imgNameBg/LabName").GetComponent<UILabel>().text);
+			Assert.Equal("Ann", ranking.Find("ScrollView/Grid/item0/imgNameBg/LabName").GetComponent<UILabel>().text);
+			Assert.Equal("待定", ranking.Find("ScrollView/Grid/item1/imgNameBg/LabName").GetComponent<UILabel>().text);
 			Assert.Equal(ConstData.ID.ToString(), DRClickRanking.GetInstance().rank[0].ID);
 			Assert.Empty(Engine.Errors);
 		}
