@@ -133,8 +133,7 @@ public static class LobbyScene
 	}
 
 	/// <summary>The lobby's message box: the general box under Camera2D/Panel_Messagebox, the
-	/// friend info popup and the cash shop with its rows (what the shop sells is the scene's
-	/// setting; it lists nothing until given its items).</summary>
+	/// friend info popup and the cash shop with its rows and its goods.</summary>
 	public static MessageBoxController BuildMessageBox()
 	{
 		GameObject root = new GameObject("MessageBoxController");
@@ -166,10 +165,19 @@ public static class LobbyScene
 		Button(shop.gameObject, "Tab_Ticket", shop, "UpdateTicketItem");
 		shop.m_ButtonList = new Button_LobbyShop[4];
 		for (int i = 0; i < shop.m_ButtonList.Length; i++) shop.m_ButtonList[i] = BuildShopRow(shop.gameObject, i);
+		// Its goods, the plainest of each tab: gold for crystals, crystals for money (by purchase code), tickets for gold.
+		shop.m_GoldItemList = new[] { ShopItem("Gold x1000", CurrencyType.Gems, 10f, 1000, "UI_Icon_Gold", "") };
+		shop.m_CrystalItemList = new[] { ShopItem("Crystal x130", CurrencyType.Cash, 6f, 130, "UI_Icon_Crystal", "2001") };
+		shop.m_TicketItemList = new[] { ShopItem("Battery x5", CurrencyType.Gold, 500f, 5, "UI_Icon_Battery", "") };
 		shop.gameObject.SetActive(false);
 
 		root.SetActive(true);
 		return box;
+	}
+
+	static LobbyShopButtonInfo ShopItem(string strName, CurrencyType payment, float fPrice, int iCount, string strIcon, string strPurchaseCode)
+	{
+		return new LobbyShopButtonInfo { itemName = strName, bonusDesc = "", paymentID = (int)payment, price = fPrice, iconName = strIcon, chargeCnt = iCount, purchaseCode = strPurchaseCode };
 	}
 
 	static Button_LobbyShop BuildShopRow(GameObject parent, int i)
@@ -251,13 +259,17 @@ public static class LobbyScene
 		return inven;
 	}
 
-	/// <summary>The item panel: the piece's widgets and its mount, unmount, release, enchant and compose buttons.</summary>
+	/// <summary>The item panel: the piece's widgets; its mount, unmount, release, enchant and compose
+	/// buttons are the sprites it shows and hides.</summary>
 	public static UI_Inventory_ItemInfo BuildItemInfo(GameObject parent)
 	{
 		UI_Inventory_ItemInfo info = Add<UI_Inventory_ItemInfo>(parent, "ItemInfo");
 		Widgets(info);
-		foreach (string action in new[] { "Mount", "Unmount", "Release", "Enchant", "Compose" })
-			Button(info.gameObject, "Button_" + action, info, action);
+		Button(info.m_MountSprite.gameObject, info, "Mount");
+		Button(info.m_UnmountSprite.gameObject, info, "Unmount");
+		Button(info.m_DeleteSprite.gameObject, info, "Release");
+		Button(info.m_EnchantSprite.gameObject, info, "Enchant");
+		Button(info.m_ComposeSprite.gameObject, info, "Compose");
 		return info;
 	}
 
@@ -418,6 +430,7 @@ public static class LobbyScene
 		entry.m_MainButton.gameObject.AddComponent<UIButton>();
 		entry.LockSprite = Child(go, "Lock");
 		entry.m_ButtonList = CharFuncs(go);
+		Button(go, "Button_Info", entry, "ClickInfoButton");
 	}
 
 	/// <summary>
@@ -455,7 +468,8 @@ public static class LobbyScene
 		return list;
 	}
 
-	/// <summary>The character panel (UI_CharacterInfo) with the class-skill picker beside it.</summary>
+	/// <summary>The character panel (UI_CharacterInfo) with the class-skill picker beside it, whose
+	/// icons pick their steps.</summary>
 	public static UI_CharacterInfo BuildCharacterInfo()
 	{
 		BuildFocusCamera();
@@ -473,6 +487,8 @@ public static class LobbyScene
 			picker.m_SkillIconList[i] = Add<UISprite>(root, "ClassSkill" + i);
 			picker.m_LockList[i] = Child(picker.m_SkillIconList[i].gameObject, "Lock");
 			picker.m_SelectList[i] = Child(picker.m_SkillIconList[i].gameObject, "Select");
+			int iStep = i + 1;
+			picker.m_SkillIconList[i].gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(() => picker.SelectSkill(iStep)));
 		}
 		root.SetActive(true);
 		return info;
@@ -490,7 +506,7 @@ public static class LobbyScene
 		return story;
 	}
 
-	/// <summary>The options screen: the sound switches, quit, the player's id and the notice panel.</summary>
+	/// <summary>The options screen: the sound switches, quit, the player's id, and the notice panel beside it.</summary>
 	public static UI_Option BuildOptions()
 	{
 		GameObject root = new GameObject("UI_Option");
@@ -500,7 +516,10 @@ public static class LobbyScene
 		option.SoundBtn = new[] { Button(option.SoundSpr[0].gameObject, option, "ClickBGM"), Button(option.SoundSpr[1].gameObject, option, "ClickEffect") };
 		option.ExitGameButton = Button(root, "Exit", option, "ClickExitGame").gameObject;
 		option.ID = Add<UILabel>(root, "ID");
-		option.tr_NoticePanel = Child(root, "Notice");
+		// The notice panel stands beside the options screen, which hides itself as it shows the panel.
+		GameObject notice = option.tr_NoticePanel = new GameObject("NoticePanel");
+		Child(notice, "Button_Close").AddComponent<UIButton>().onClick.Add(new EventDelegate(() => notice.SetActive(false)));
+		notice.SetActive(false);
 		Button(root, "Button_Notice", option, "ClickNotice");
 		Button(root, "Button_Close", option, "Close");
 		root.SetActive(true);

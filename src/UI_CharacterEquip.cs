@@ -302,6 +302,14 @@ public class UI_CharacterEquip : MonoSingleton<UI_CharacterEquip>
 			equip					= showEquip ;
 		}
 
+		// The set panel stays as it was left, because the method returns here before any of the
+		// panel code below runs.
+		bool bSetEquipDisable	= true ;		// Set effect 를 일단 비활성화한다.
+		if( bSetEquipDisable )
+		{
+			return ;
+		}
+
 		if( equip == null )
 		{
 			m_SetItemPivot.gameObject.SetActive(false) ;
@@ -422,6 +430,9 @@ public class UI_CharacterEquip : MonoSingleton<UI_CharacterEquip>
 
 	public void OpenSelectClassSkill()
 	{
+		UI_CharacterInfo.instance.gameObject.SetActive(true) ;
+		UI_CharacterInfo.instance.UpdateInfo(m_TargetCharacter) ;
+		UI_CharacterInfo.instance.OpenSelectSkill() ;
 	}
 
 	/// <summary>

@@ -2,9 +2,9 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The lobby's menus: the daily gift stamp, quests, the message box and the options (sound and
-/// language), run through src's own screens on the engine loop. Each test builds what the
-/// screen's prefab would hold.
+/// The lobby's menus: the daily gift stamp, quests, the message box and the options (sound,
+/// language and notices), run through src's own screens on the engine loop, in the Lobby scene
+/// or on what the screen's prefab would hold.
 /// </summary>
 public class LobbyMenuTests : EngineTest
 {
@@ -23,33 +23,39 @@ public class LobbyMenuTests : EngineTest
 	[Fact]
 	public void TheDailyGiftStampsTodaysSlotThenOffersAcceptAndClosingPutsTheStampAway()
 	{
-		// The second day signed in.
-		PlayerPrefs.SetInt("UIGAME_Daily_Date_SingDays", 2);
-		DailyGift gift = LobbyScene.BuildDailyGift(3);
-		GameObject[] checks = new GameObject[3];
-		for (int i = 0; i < 3; i++) checks[i] = gift.dailyItems_Arr[i].FindChild("Check").gameObject;
-		Engine.Frame();
+		// The ninth day signed in: the second day of the board's second week.
+		PlayerPrefs.SetInt("UIGAME_Daily_Date_SingDays", 9);
+		Scenes.Register();
+		MonoSingleton<DDPlayer>.instance.LoadBuyCharacterInfo();
+		LobbyHost.MakeParty(501, 502, 503);
+		using (Program.Start(LobbyScene.Name))
+		{
+			DailyGift gift = MonoSingleton<DailyGift>.instance;
+			GameObject[] checks = new GameObject[7];
+			for (int i = 0; i < 7; i++) checks[i] = gift.dailyItems_Arr[i].FindChild("Check").gameObject;
 
-		// Half a second in, the stamp comes down on the second day; Accept shows once it has landed.
-		RunSeconds(0.6f);
-		Assert.True(checks[1].activeSelf);
-		Assert.True(checks[1].GetComponent<Animation>().IsPlaying("StampCheck"));
-		Assert.False(checks[0].activeSelf);
-		Assert.False(gift.AcceptButton.activeSelf);
-		RunSeconds(1f);
-		Assert.True(gift.AcceptButton.activeSelf);
+			// Half a second in, the stamp comes down on the second day; Accept shows once it has landed.
+			RunSeconds(0.6f);
+			Assert.True(checks[1].activeSelf);
+			Assert.True(checks[1].GetComponent<Animation>().IsPlaying("StampCheck"));
+			Assert.False(checks[0].activeSelf);
+			Assert.False(gift.AcceptButton.activeSelf);
+			RunSeconds(1f);
+			Assert.True(gift.AcceptButton.activeSelf);
 
-		gift.StampAccept();
-		Assert.True(gift.ui_Popup.activeSelf);
-		Assert.False(gift.IsStampClose);
+			LobbyHost.Click(gift.AcceptButton);
+			Assert.True(gift.ui_Popup.activeSelf);
+			Assert.False(gift.IsStampClose);
 
-		gift.Close();
-		Assert.False(gift.ui_Popup.activeSelf);
-		Assert.False(gift.ui_stamp.activeSelf);
-		Assert.True(gift.IsStampClose);
-		// The accept button cannot be tapped again once the popup is closed.
-		Assert.False(gift.ui_Popup.transform.FindChild("Sprite_Accept").GetComponent<BoxCollider>().enabled);
-		Assert.Empty(Engine.Errors);
+			GameObject accept = gift.ui_Popup.transform.FindChild("Sprite_Accept").gameObject;
+			LobbyHost.Click(accept);
+			Assert.False(gift.ui_Popup.activeSelf);
+			Assert.False(gift.ui_stamp.activeSelf);
+			Assert.True(gift.IsStampClose);
+			// The accept button cannot be tapped again once the popup is closed.
+			Assert.False(accept.GetComponent<BoxCollider>().enabled);
+			Assert.Empty(Engine.Errors);
+		}
 	}
 
 	[Fact]
@@ -166,6 +172,27 @@ public class LobbyMenuTests : EngineTest
 	}
 
 	[Fact]
+	public void MainRemembersTheMusicSwitchSoTheLuaLobbysButtonTurnsItOffAndOnAgain()
+	{
+		using (Program.Start())
+		{
+			RunSeconds(1f);
+			SoundListener sound = MonoSingleton<SoundListener>.instance;
+			foreach (bool bOn in new[] { false, true, false })
+			{
+				Assert.True(UI.ResourceManager.MainUIState.LuaDoString("ClickBGM()"));
+				Assert.Equal(bOn ? 0.5f : 0f, sound.m_BGMAudio.volume);
+				Assert.Equal(bOn.ToString(), PlayerPrefs.GetString("BGM"));
+			}
+			// The next start of the sound player keeps music off.
+			SoundListener next = Scenes.BuildSoundListener();
+			Engine.Frame();
+			Assert.Equal(0f, next.m_BGMAudio.volume);
+			Assert.Empty(Engine.Errors);
+		}
+	}
+
+	[Fact]
 	public void MusicIsSavedOnlyWhenTheGameSavesTheSoundStateAndTheIconsFollowTheSavedValueOnReopen()
 	{
 		LobbyScene.BuildMessageBox();
@@ -195,41 +222,46 @@ public class LobbyMenuTests : EngineTest
 	}
 
 	[Fact]
-	public void OpeningTheNoticesFromTheOptionsDownloadsEachNoticesPicture()
+	public void OpeningTheNoticesFromTheOptionsShowsTheirPanelAndDownloadsEachNoticesPicture()
 	{
-		LobbyScene.BuildMessageBox();
-		LobbyScene.BuildSoundListener();
-		UI_Option option = LobbyScene.BuildOptions();
+		Scenes.Register();
+		MonoSingleton<DDPlayer>.instance.LoadBuyCharacterInfo();
+		LobbyHost.MakeParty(501, 502, 503);
 		string strPicture = System.IO.Path.Combine(PersistentDir, "notice.png");
 		byte[] png = new byte[24];
 		new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }.CopyTo(png, 0);
 		png[19] = 4; png[23] = 2;
 		System.IO.File.WriteAllBytes(strPicture, png);
-		UI_Notice notice = LobbyScene.BuildNotice();
-		notice.m_PictureUrlList = new[] { "file://" + strPicture, "file://" + strPicture + ".missing" };
-		Engine.Frame();
+		using (Program.Start(LobbyScene.Name))
+		{
+			UI_Notice notice = MonoSingleton<UI_Notice>.instance;
+			notice.m_PictureUrlList = new[] { "file://" + strPicture, "file://" + strPicture + ".missing" };
+			Engine.Frame();
 
-		option.ClickNotice();
-		Assert.False(option.gameObject.activeSelf);
-		Assert.True(option.tr_NoticePanel.activeSelf);
-		Assert.True(notice.m_bNoticePanelOn);
+			LobbyHost.Click(GameObject.Find("Menu/Button_Option"));
+			LobbyHost.Click(GameObject.Find("UI_Option/Button_Notice"));
+			Assert.False(MonoSingleton<UI_Option>.instance.gameObject.activeSelf);
+			Assert.True(MonoSingleton<UI_Option>.instance.tr_NoticePanel.activeInHierarchy);
+			Assert.True(notice.m_bNoticePanelOn);
 
-		Engine.Frame();
-		Assert.True(notice.pictureData[0].IsDownLoadedComplete);
-		Assert.Equal(4, notice.pictureData[0].picture.width);
-		// A picture that cannot be had stays loading.
-		Assert.False(notice.pictureData[1].IsDownLoadedComplete);
+			Engine.Frame();
+			Assert.True(notice.pictureData[0].IsDownLoadedComplete);
+			Assert.Equal(4, notice.pictureData[0].picture.width);
+			// A picture that cannot be had stays loading.
+			Assert.False(notice.pictureData[1].IsDownLoadedComplete);
 
-		// Each notice row spins its loading icon until its own notice's picture is in, then shows it.
-		GameObject list = new GameObject("NoticeList");
-		Button_Notice[] rows = new Button_Notice[2];
-		for (int i = 0; i < 2; i++) rows[i] = LobbyScene.BuildNoticeRow(list);
-		Engine.Frame();
-		Engine.Frame();
-		Assert.False(rows[0].loadingIcon.activeSelf);
-		Assert.Same(notice.pictureData[0].picture, rows[0].texture.mainTexture);
-		Assert.True(rows[1].loadingIcon.activeSelf);
-		Assert.Null(rows[1].texture.mainTexture);
+			// Each notice row spins its loading icon until its own notice's picture is in, then shows it.
+			GameObject list = new GameObject("NoticeList");
+			Button_Notice[] rows = new Button_Notice[2];
+			for (int i = 0; i < 2; i++) rows[i] = LobbyScene.BuildNoticeRow(list);
+			Engine.Frame();
+			Engine.Frame();
+			Assert.False(rows[0].loadingIcon.activeSelf);
+			Assert.Same(notice.pictureData[0].picture, rows[0].texture.mainTexture);
+			Assert.True(rows[1].loadingIcon.activeSelf);
+			Assert.Null(rows[1].texture.mainTexture);
+			Assert.Empty(Engine.Errors);
+		}
 	}
 
 	[Fact]
