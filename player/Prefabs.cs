@@ -128,6 +128,10 @@ public static class Prefabs
 				attack.AddComponent<BoxCollider>();
 				Child(attack, "ItemCollider").AddComponent<BoxCollider>();
 				player.m_AttackCollider = attack.AddComponent<DDPlayerAttackCollider>();
+				// The whirlwind's trigger, on only while a whirlwind turns.
+				player.m_WhirlWindTrigger = Add<DDPlayerAttackCollider>(go, "WhirlWindTrigger");
+				player.m_WhirlWindTrigger.gameObject.AddComponent<BoxCollider>().size = new Vector3(3f, 2f, 3f);
+				player.m_WhirlWindTrigger.gameObject.SetActive(false);
 				Wire(player);
 				// The shield's effect shows only while a shield item is on.
 				player.m_ShieldEfMR.gameObject.SetActive(false);
@@ -135,6 +139,7 @@ public static class Prefabs
 		}
 		Engine.RegisterPrefab("Prefabs/Ability/Ability_Stat", go => go.AddComponent<Ability_Stat>().m_AbilInfoList = new AbilityInfo[0]);
 		Engine.RegisterPrefab("Prefabs/Ability/Ability_WeaponSkill", go => go.AddComponent<Ability_WeaponSkill>().m_AbilInfoList = new AbilityInfo[0]);
+		Abilities();
 		Engine.RegisterPrefab("Prefabs/Equip/Weapon", go => go.AddComponent<DDWeapon>());
 		Engine.RegisterPrefab("Prefabs/Equip/Head", go => go.AddComponent<DDEquip>());
 		Engine.RegisterPrefab("Prefabs/Equip/Body", go => go.AddComponent<DDEquip>());
@@ -175,8 +180,9 @@ public static class Prefabs
 		}
 		for (int i = 1; i <= 5; i++)
 			Prefab<DDPlayerBullet>("Prefabs/DynamicLoad/Bullet/Archer_Weapon_Arrow_0" + i);
+		// The party's bullets fly far enough to reach a boss held ten ahead.
 		foreach (string b in new[] { "Bow_Arrow", "Bow_Arrow_Big", "Penetrate_Arrow", "Grenade_Arrow", "Hungering_Arrow", "Guided_Arrow", "Thief_Knife", "Pet_Spear" })
-			Prefab<DDPlayerBullet>("Prefabs/DynamicLoad/Bullet/" + b);
+			Prefab<DDPlayerBullet>("Prefabs/DynamicLoad/Bullet/" + b, bullet => bullet.m_fRange = 15f);
 		foreach (string b in new[] { "Spear_Monster", "Spear_Monster_2" })
 			Prefab<MonsterBullet>("Prefabs/DynamicLoad/Bullet/" + b);
 		foreach (string t in new[] { "Bow_Arrow_Trail", "Thief_Trail", "Balista_Spear_Trail" })
@@ -289,6 +295,117 @@ public static class Prefabs
 		Monster("Burglar", DDMONSTER_TYPE_.Burglar, burglarSetUp);
 		Monster("Ghost", DDMONSTER_TYPE_.SkeletonBurglar, burglarSetUp);
 		Prefab<BoobyTrap>("Prefabs/DynamicLoad/Prop/BoobyTrap");
+	}
+
+	static AbilityInfo On(ABILITY_EVENT_ e, ABIL_EVENT_CHAR_STATE_ state = ABIL_EVENT_CHAR_STATE_.ACTIVE_)
+	{
+		return new AbilityInfo { m_Event = e, m_EventType = state };
+	}
+
+	/// <summary>An ability's prefab: its script, with the events its handlers _OnEvent0, 1 ... answer, in order.</summary>
+	static void Ability<T>(string strName, Action<T> setUp, params AbilityInfo[] events) where T : DDAbility
+	{
+		Engine.RegisterPrefab("Prefabs/Ability/" + strName, go =>
+		{
+			T ability = go.AddComponent<T>();
+			ability.m_AbilInfoList = events;
+			setUp?.Invoke(ability);
+		});
+	}
+
+	/// <summary>A bullet the game plays as an effect: it flies from where it is played, far enough to reach a boss held ten ahead.</summary>
+	static void BulletEffect(string strName, Action<DDPlayerBullet> setUp = null)
+	{
+		Engine.RegisterPrefab("Prefabs/DynamicLoad/Effect/" + strName, go =>
+		{
+			go.AddComponent<ParticleSystem>();
+			go.AddComponent<BoxCollider>();
+			DDPlayerBullet bullet = go.AddComponent<DDPlayerBullet>();
+			bullet.m_fRange = 15f;
+			setUp?.Invoke(bullet);
+		});
+	}
+
+	/// <summary>
+	/// The abilities the skill data names: the ranged classes' attacks, the weapon skills and the
+	/// abilities that answer the party's events, and the bullets and effects they load by name.
+	/// </summary>
+	static void Abilities()
+	{
+		var ACTIVE = ABIL_EVENT_CHAR_STATE_.ACTIVE_;
+		// The ranged attack shoots on the party's update (a fellow's on its move), and while a dash lasts and as it ends.
+		AbilityInfo[] rangeEvents = { On(ABILITY_EVENT_.PASSIVE_UPDATE_), On(ABILITY_EVENT_.EVENT_MOVE_ENEMY, ACTIVE), On(ABILITY_EVENT_.NONE_),
+			On(ABILITY_EVENT_.DASH_UPDATE_), On(ABILITY_EVENT_.DASH_END_) };
+		// The Hunter's arrows; the Sage's magic flies as the slash effects.
+		Ability<Ability_RangeAttack>("Ability_RangeAttack_Arrow", a => { a.m_bIsBulletEffect = false; a.m_BulletObjectType = DDOBJECT_TYPE__.BOW_ARROW_; }, rangeEvents);
+		Ability<Ability_RangeAttack>("Ability_RangeAttack_Magic", null, rangeEvents);
+		foreach (string e in new[] { "Ef_Slash1Skill", "Ef_Slash2Skill", "Ef_Slash3Skill", "Ef_Slash3Skill_Final", "Ef_Meteor" })
+			BulletEffect(e, b => b.m_bPenentrate = true);
+		// The wind blade's tornado stays a while, then comes back, striking what is around it.
+		BulletEffect("Ef_Tonado", b =>
+		{
+			b.m_bPenentrate = true;
+			b.gameObject.AddComponent<Trigger_PullMonster>();
+			b.gameObject.AddComponent<DDBulletRangeDamage>().m_fRange = 2f;
+		});
+		// The weapon skills, fired by the skill button; they answer no event.
+		Ability<Ability_SonicBlade>("Ability_SonicBlade", null);
+		Ability<Ability_TheBackstabbing>("Ability_TheBackstabbing", null);
+		Ability<Ability_FireRain>("Ability_FireRain", a => a.m_strFireEffName = "Ef_ShotArow");
+		Ability<Ability_HungerArrow>("Ability_HungerArrow", a => a.m_strFireEffName = "Ef_ShotArow");
+		Ability<Ability_ShootingSpree>("Ability_ShootingSpree", a => a.m_strFireEffName = "Ef_ShotArow");
+		Ability<Ability_ThrowKnife>("Ability_ThrowKnife", null);
+		Ability<Ability_CritOrDamage>("Ability_CritOrDamage", null);
+		Ability<Ability_NewMeteor>("Ability_NewMeteor", null);
+		// The giant's blow: a trigger round the grown hero, on while the skill acts.
+		Ability<Ability_GiantGrowth>("Ability_GiantGrowth", a =>
+		{
+			a.m_GrowthAttackCollider = Add<DDPlayerAttackCollider>(a.gameObject, "GrowthAttackCollider");
+			a.m_GrowthAttackCollider.gameObject.AddComponent<BoxCollider>().size = new Vector3(4f, 4f, 4f);
+			a.m_GrowthAttackCollider.gameObject.SetActive(false);
+		});
+		// Three familiars, each at its pivot beside the hero.
+		Ability<Ability_SummonFamiliar>("Ability_SummonFamiliar", a =>
+		{
+			a.m_FamArr = new DDPCFamiliar[3];
+			a.m_FamPivotArr = new Transform[3];
+			for (int i = 0; i < 3; i++)
+			{
+				a.m_FamPivotArr[i] = Child(a.gameObject, "FamiliarPivot" + i).transform;
+				a.m_FamPivotArr[i].localPosition = new Vector3(i - 1f, 2f, -1f);
+				a.m_FamArr[i] = Add<DDPCFamiliar>(a.gameObject, "Familiar" + i);
+				a.m_FamArr[i].gameObject.AddComponent<Animation>();
+				a.m_FamArr[i].m_strSummonEffName = "Ef_summons";
+				a.m_FamArr[i].m_strBodyCheckEffName = "Ef_PowerHit";
+				a.m_FamArr[i].m_strExplosionEffName = "Ef_Explosion";
+				a.m_FamArr[i].gameObject.SetActive(false);
+			}
+		});
+		// The storm and the wind blade strike with a lightning of their own.
+		Action<GameObject, Action<Ability_Lightning>> lightning = (go, set) =>
+		{
+			Ability_Lightning l = Add<Ability_Lightning>(go, "Lightning");
+			l.m_AbilInfoList = new[] { On(ABILITY_EVENT_.NONE_) };
+			l.m_strHitEffName = "Ef_SlashHitSmall";
+			set(l);
+		};
+		Ability<Ability_RageStorm>("Ability_RageStorm", a => { a.m_strWhirlWindEffName = "Ef_Whilrwind"; lightning(a.gameObject, l => a.m_LightningAbility = l); });
+		Ability<Ability_WindBlade>("Ability_WindBlade", a => lightning(a.gameObject, l => a.m_LightningAbility = l));
+		// The abilities that answer the party's events.
+		Ability<Ability_AimUnder>("Ability_AimUnder", null, On(ABILITY_EVENT_.RANGEATTACK_));
+		Ability<Ability_Backstabbing>("Ability_Backstabbing", null, On(ABILITY_EVENT_.MELEEATTACK_));
+		Ability<Ability_Charge>("Ability_Charge", null, On(ABILITY_EVENT_.MELEEATTACK_));
+		Ability<Ability_Dodge>("Ability_Dodge", a => a.m_bPermanent = false, On(ABILITY_EVENT_.PASSIVE_UPDATE_), On(ABILITY_EVENT_.PASSIVE_UPDATE_));
+		Ability<Ability_DoubleJump>("Ability_DoubleJump", null);
+		Ability<Ability_Expose>("Ability_Expose", null, On(ABILITY_EVENT_.PASSIVE_UPDATE_), On(ABILITY_EVENT_.MELEEATTACK_));
+		Ability<Ability_KickOff>("Ability_KickOff", null, On(ABILITY_EVENT_.MELEEATTACK_));
+		Ability<Ability_Lightning>("Ability_Lightning", a => a.m_strHitEffName = "Ef_SlashHitSmall", On(ABILITY_EVENT_.MELEEATTACK_));
+		Ability<Ability_Lucky>("Ability_Lucky", null, On(ABILITY_EVENT_.MONSTER_DEAD_), On(ABILITY_EVENT_.RANGEATTACK_HIT_), On(ABILITY_EVENT_.CRITICAL_RANGE_), On(ABILITY_EVENT_.HIT_));
+		Ability<Ability_QuickFiring>("Ability_QuickFiring", null);
+		Ability<Ability_Smash>("Ability_Smash", null, On(ABILITY_EVENT_.DASH_END_), On(ABILITY_EVENT_.PASSIVE_UPDATE_));
+		Ability<Ability_SuperArmor>("Ability_SuperArmor", a => a.m_bPermanent = false, On(ABILITY_EVENT_.PASSIVE_UPDATE_), On(ABILITY_EVENT_.PASSIVE_UPDATE_));
+		// The whirlwind turns as a dash starts, as the blows' combo ends and as the hero lands.
+		Ability<Ability_WhirlWind>("Ability_WhirlWind", null, On(ABILITY_EVENT_.DASH_START_), On(ABILITY_EVENT_.END_COMBO_), On(ABILITY_EVENT_.LANDING_));
 	}
 
 	/// <summary>

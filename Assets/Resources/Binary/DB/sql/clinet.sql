@@ -40,11 +40,11 @@ INSERT INTO Character_ChrList VALUES
 		0, 0, 30101, 1000, 100, 80, 20, 5, 3, 10, 5, 0, 0, 0, 'He swore to guard the town.'),
 	(502, 'Rogue', 'Rogue', 'Thief', 3, 'Prefabs/Character/Thief', 'Icon_Thief', 20201, 10301, 2.5,
 		0, 0, 30201, 800, 110, 70, 10, 12, 8, 15, 5, 0, 0, 0, 'She steals from thieves.'),
-	(503, 'Hunter', 'Hunter', 'Elf', 3, 'Prefabs/Character/Elf', 'Icon_Elf', 20301, 10203, 2.2,
+	(503, 'Hunter', 'Hunter', 'Elf', 3, 'Prefabs/Character/Elf', 'Icon_Elf', 20302, 10203, 2.2,
 		0, 0, 30301, 850, 95, 100, 12, 8, 6, 12, 5, 0, 0, 0, 'He hunts in the forest.'),
 	(504, 'Smith', 'Smith', 'Dwarf', 2, 'Prefabs/Character/Dwarf', 'Icon_Dwarf', 20401, 0, 1.8,
 		0, 0, 30401, 1200, 90, 60, 30, 3, 2, 8, 8, 0, 0, 0, 'He forges by day and fights by night.'),
-	(505, 'Sage', 'Sage', 'Magician', 2, 'Prefabs/Character/Magician', 'Icon_Magician', 20501, 0, 2.0,
+	(505, 'Sage', 'Sage', 'Magician', 2, 'Prefabs/Character/Magician', 'Icon_Magician', 20502, 0, 2.0,
 		0, 0, 30501, 700, 80, 130, 8, 6, 4, 10, 6, 0, 0, 0, 'She reads the stars.');
 
 -- The icon and name shown for the character that starts a run.
@@ -113,7 +113,8 @@ INSERT INTO Item_Grade VALUES (1, 50), (2, 100), (3, 200), (4, 400), (5, 800), (
 
 -- Skills and abilities. type is Ability or Skill; stat_type a DDSTAT_ number (47: none);
 -- star1_stat to star5_stat the stat value at levels 1 to 5. Stat abilities sit on
--- Prefabs/Ability/Ability_Stat, weapon skills on Prefabs/Ability/Ability_WeaponSkill.
+-- Prefabs/Ability/Ability_Stat, weapon skills on Prefabs/Ability/Ability_WeaponSkill, the
+-- ranged classes' attacks on Prefabs/Ability/Ability_RangeAttack_<Arrow or Magic>.
 CREATE TABLE Skill_SkillList (skill_id INTEGER PRIMARY KEY, name TEXT, type TEXT, prefab_path TEXT, icon_sprite_name TEXT,
 	tooltip TEXT, priority INTEGER, show_icon INTEGER, rage_skill INTEGER, skill_type_id INTEGER, stat_type INTEGER,
 	party_stat INTEGER, star1_stat REAL, star2_stat REAL, star3_stat REAL, star4_stat REAL, star5_stat REAL);
@@ -129,6 +130,11 @@ INSERT INTO Skill_SkillList VALUES
 	(40001, 'Crusader Oath', 'Ability', 'Prefabs/Ability/Ability_Stat', 'Set_Crusader', 'Melee attack +{0}%', 2, 1, 0, 3, 1, 0, 10, 20, 30, 40, 50),
 	(40002, 'Rogue Luck', 'Ability', 'Prefabs/Ability/Ability_Stat', 'Set_Rogue', 'Critical +{0}', 2, 1, 0, 3, 4, 0, 5, 10, 15, 20, 25),
 	(50001, 'Sharp Edge', 'Ability', 'Prefabs/Ability/Ability_Stat', 'Effect_Sharp', 'Critical +{0}', 3, 1, 0, 4, 4, 0, 3, 4, 5, 6, 7);
+
+-- The ranged classes' own skill, their attack: the Hunter's arrows, the Sage's magic.
+INSERT INTO Skill_SkillList VALUES
+	(20302, 'Bow Shot', 'Ability', 'Prefabs/Ability/Ability_RangeAttack_Arrow', 'Skill_BowShot', 'Shoots arrows', 1, 1, 0, 1, 47, 0, 0, 0, 0, 0, 0),
+	(20502, 'Magic Bolt', 'Ability', 'Prefabs/Ability/Ability_RangeAttack_Magic', 'Skill_MagicBolt', 'Casts magic bolts', 1, 1, 0, 1, 47, 0, 0, 0, 0, 0, 0);
 
 -- Class skills (DDPlayerCharacter.m_ClassSkillList): twelve steps, the same for every class, each a
 -- stat skill of Skill_SkillList (skill_type_id 5). A character has learned the steps whose
