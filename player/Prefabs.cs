@@ -339,8 +339,18 @@ public static class Prefabs
 		// The Hunter's arrows; the Sage's magic flies as the slash effects.
 		Ability<Ability_RangeAttack>("Ability_RangeAttack_Arrow", a => { a.m_bIsBulletEffect = false; a.m_BulletObjectType = DDOBJECT_TYPE__.BOW_ARROW_; }, rangeEvents);
 		Ability<Ability_RangeAttack>("Ability_RangeAttack_Magic", null, rangeEvents);
-		foreach (string e in new[] { "Ef_Slash1Skill", "Ef_Slash2Skill", "Ef_Slash3Skill", "Ef_Slash3Skill_Final", "Ef_Meteor" })
+		foreach (string e in new[] { "Ef_Slash1Skill", "Ef_Slash2Skill", "Ef_Slash3Skill", "Ef_Slash3Skill_Final" })
 			BulletEffect(e, b => b.m_bPenentrate = true);
+		// A meteor, played five above the party, falls onto the road some five ahead of it.
+		BulletEffect("Ef_Meteor", b =>
+		{
+			b.m_bPenentrate = true;
+			b.m_bUseGravity = true;
+			b.m_fSpeed = 15f;
+			b.m_fForwardStartYForce = b.m_fBossStartYForce = 0f;
+			b.m_fForwardGravityForce = b.m_fBossGravityForce = 20f;
+			b.GetComponent<BoxCollider>().size = new Vector3(2f, 2f, 2f);
+		});
 		// The wind blade's tornado stays a while, then comes back, striking what is around it.
 		BulletEffect("Ef_Tonado", b =>
 		{
@@ -350,7 +360,14 @@ public static class Prefabs
 		});
 		// The weapon skills, fired by the skill button; they answer no event.
 		Ability<Ability_SonicBlade>("Ability_SonicBlade", null);
-		Ability<Ability_TheBackstabbing>("Ability_TheBackstabbing", null);
+		// The backstab holds the hero at a pivot three ahead, from which it dashes at the monsters round it.
+		Ability<Ability_TheBackstabbing>("Ability_TheBackstabbing", a =>
+		{
+			a.m_bHoldPosition = true;
+			a.m_fRange = 4f;
+			for (int i = 0; i < a.m_vCharacteHoldOffset_Arr.Length; i++)
+				a.m_vCharacteHoldOffset_Arr[i] = new Vector3(0f, 0f, 3f);
+		});
 		Ability<Ability_FireRain>("Ability_FireRain", a => a.m_strFireEffName = "Ef_ShotArow");
 		Ability<Ability_HungerArrow>("Ability_HungerArrow", a => a.m_strFireEffName = "Ef_ShotArow");
 		Ability<Ability_ShootingSpree>("Ability_ShootingSpree", a => a.m_strFireEffName = "Ef_ShotArow");

@@ -558,7 +558,7 @@ public class DDPlayer : MonoSingleton<DDPlayer>
 
     public DDAbility LoadSkill(DDPlayerCharacter character, int iSkillID)
     {
-        DDAbility ability = Singleton<DDGameDataParser>.instance.CreateAbility(iSkillID, 1, false);
+        DDAbility ability = Singleton<DDGameDataParser>.instance.CreateAbility(iSkillID, 1);
         ability.transform.parent = character.transform;
         character.SetSkill(ability);
 

@@ -1,3 +1,4 @@
+using EquipEnum;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -50,5 +51,91 @@ public class InGameAbilityTests : EngineTest
 			Assert.True(MonoSingleton<DDGame>.instance.gameClear);
 			Assert.Empty(Engine.Errors);
 		}
+	}
+
+	/// <summary>Stage 3 with the Crusader, the Rogue and the Hunter, its mission window closed; hits land exactly.</summary>
+	static DDPlayerCharacter StartStage()
+	{
+		Singleton.DisposeAllSingletonObject();
+		InGameHost.ClearRunLists();
+		InGameHost.RegisterPrefabs();
+		InGameHost.MakeParty(501, 502, 503);
+		// The boot's part: the system parameters and the item drop tables (a critical blow drops an item).
+		MonoSingleton<DDGame>.instance.LoadSystemParam();
+		DDGameManager manager = InGameHost.BuildStage(3);
+		Engine.RunFrames(2);
+		manager.UIResumeGame();
+		RunSeconds(0.5f);
+		MonoSingleton<DDGame>.instance.m_fDamageRandomRange = 0f;
+		manager.m_ObjectSpawner.LoadObject(DDOBJECT_TYPE__.ORC_);
+		return DDPartySystem.system.activeCharacter;
+	}
+
+	/// <summary>An orc of much HP that keeps five ahead of the party, out of its blows' reach.</summary>
+	static Monster OrcAhead()
+	{
+		Monster orc = (Monster)DDObjectSpawner.PlaceObject(DDOBJECT_TYPE__.ORC_, DDPartySystem.system.transform, new Vector3(0, 0, 5f), VIEWMODE__.FOWARD_);
+		orc.m_iCurrentHp = 1000000;
+		return orc;
+	}
+
+	/// <summary>The hero's weapon skill, mounted from its row as the lobby mounts it, fired by the full gauge.</summary>
+	static Ability_WeaponSkill Fire(DDPlayerCharacter hero, int iSkillID)
+	{
+		Ability_WeaponSkill skill = Assert.IsAssignableFrom<Ability_WeaponSkill>(MonoSingleton<DDPlayer>.instance.LoadSkill(hero, iSkillID));
+		hero.SkillGageFull();
+		hero.UseWeaponSkill();
+		Assert.True(skill.activateSkill);
+		return skill;
+	}
+
+	[Fact]
+	public void EachWeaponSkillThatShootsOrStrikesHurtsAMonsterAheadWhileItActs()
+	{
+		DDPlayerCharacter hero = StartStage();
+		Transform party = DDPartySystem.system.transform;
+		foreach (int id in new[] { 10101, 10203, 10202, 10204, 10302, 10301, 10501, 10502, 10503, 10504 })
+		{
+			// The last skill's bullets have landed or gone.
+			Assert.True(InGameHost.RunUntil(() => Object.FindObjectsOfType<DDPlayerBullet>().Length == 0, 5f));
+			Monster orc = OrcAhead();
+			Ability_WeaponSkill skill = Fire(hero, id);
+			Assert.True(InGameHost.RunUntil(() => { orc.transform.position = party.position + new Vector3(0, 0, 5f); return orc.hp < 1000000; }, 8f), skill.GetType().Name);
+			Assert.True(InGameHost.RunUntil(() => !skill.activateSkill, 10f));
+			orc.gameObject.SetActive(false);
+			Assert.Empty(Engine.Errors);
+		}
+	}
+
+	[Fact]
+	public void TheGiantGrowsAndStrikesWithItsBodyAndTheCritOrDamageSkillMakesTheHerosBlowsCrit()
+	{
+		DDPlayerCharacter hero = StartStage();
+		Monster orc = OrcAhead();
+		Ability_GiantGrowth giant = (Ability_GiantGrowth)Fire(hero, 10401);
+		Collider body = giant.m_GrowthAttackCollider.collider;
+		Assert.True(InGameHost.RunUntil(() => body.gameObject.activeInHierarchy, 5f));
+		Assert.True(InGameHost.RunUntil(() => hero.transform.localScale.x == 2f, 2f));
+		// The grown body touches the orc, as the engine reports it.
+		body.SendMessage("OnTriggerEnter", orc.collider);
+		Assert.True(orc.hp < 1000000);
+		Assert.True(InGameHost.RunUntil(() => !giant.activateSkill, 10f));
+		Assert.False(body.gameObject.activeInHierarchy);
+		RunSeconds(1f);
+		Assert.Equal(1f, hero.transform.localScale.x);
+
+		// While the skill acts, the hero's blows crit (or, failing, would cost it HP): the orc takes double.
+		int iAttack = hero.GetFinalStat(DDSTAT_.MeleeAttack);
+		System.Func<int> blow = () =>
+		{
+			orc.m_iCurrentHp = 1000000;
+			DDPartySystem.system.m_AttackCollider.SendMessage("OnTriggerEnter", orc.collider);
+			return 1000000 - orc.hp;
+		};
+		Assert.Equal(iAttack, blow());
+		Ability_WeaponSkill crit = Fire(hero, 10102);
+		Assert.True(InGameHost.RunUntil(() => blow() == 2 * iAttack, 6f));
+		Assert.True(InGameHost.RunUntil(() => !crit.activateSkill, 10f));
+		Assert.Empty(Engine.Errors);
 	}
 }

@@ -42,9 +42,9 @@ INSERT INTO Character_ChrList VALUES
 		0, 0, 30201, 800, 110, 70, 10, 12, 8, 15, 5, 0, 0, 0, 'She steals from thieves.'),
 	(503, 'Hunter', 'Hunter', 'Elf', 3, 'Prefabs/Character/Elf', 'Icon_Elf', 20302, 10203, 2.2,
 		0, 0, 30301, 850, 95, 100, 12, 8, 6, 12, 5, 0, 0, 0, 'He hunts in the forest.'),
-	(504, 'Smith', 'Smith', 'Dwarf', 2, 'Prefabs/Character/Dwarf', 'Icon_Dwarf', 20401, 0, 1.8,
+	(504, 'Smith', 'Smith', 'Dwarf', 2, 'Prefabs/Character/Dwarf', 'Icon_Dwarf', 20401, 10401, 1.8,
 		0, 0, 30401, 1200, 90, 60, 30, 3, 2, 8, 8, 0, 0, 0, 'He forges by day and fights by night.'),
-	(505, 'Sage', 'Sage', 'Magician', 2, 'Prefabs/Character/Magician', 'Icon_Magician', 20502, 0, 2.0,
+	(505, 'Sage', 'Sage', 'Magician', 2, 'Prefabs/Character/Magician', 'Icon_Magician', 20502, 10501, 2.0,
 		0, 0, 30501, 700, 80, 130, 8, 6, 4, 10, 6, 0, 0, 0, 'She reads the stars.');
 
 -- The icon and name shown for the character that starts a run.
@@ -113,8 +113,8 @@ INSERT INTO Item_Grade VALUES (1, 50), (2, 100), (3, 200), (4, 400), (5, 800), (
 
 -- Skills and abilities. type is Ability or Skill; stat_type a DDSTAT_ number (47: none);
 -- star1_stat to star5_stat the stat value at levels 1 to 5. Stat abilities sit on
--- Prefabs/Ability/Ability_Stat, weapon skills on Prefabs/Ability/Ability_WeaponSkill, the
--- ranged classes' attacks on Prefabs/Ability/Ability_RangeAttack_<Arrow or Magic>.
+-- Prefabs/Ability/Ability_Stat, the ranged classes' attacks on Prefabs/Ability/Ability_RangeAttack_<Arrow or
+-- Magic>, every other ability on the prefab of its class (Prefabs/Ability/Ability_<Class>).
 CREATE TABLE Skill_SkillList (skill_id INTEGER PRIMARY KEY, name TEXT, type TEXT, prefab_path TEXT, icon_sprite_name TEXT,
 	tooltip TEXT, priority INTEGER, show_icon INTEGER, rage_skill INTEGER, skill_type_id INTEGER, stat_type INTEGER,
 	party_stat INTEGER, star1_stat REAL, star2_stat REAL, star3_stat REAL, star4_stat REAL, star5_stat REAL);
@@ -124,9 +124,9 @@ INSERT INTO Skill_SkillList VALUES
 	(20301, 'Focus', 'Ability', 'Prefabs/Ability/Ability_Stat', 'Skill_Focus', 'Skill attack +{0}%', 1, 1, 0, 1, 2, 0, 10, 15, 20, 25, 30),
 	(20401, 'Iron Body', 'Ability', 'Prefabs/Ability/Ability_Stat', 'Skill_IronBody', 'Hp +{0}%', 1, 1, 0, 1, 0, 0, 10, 15, 20, 25, 30),
 	(20501, 'Wisdom', 'Ability', 'Prefabs/Ability/Ability_Stat', 'Skill_Wisdom', 'Party skill attack +{0}%', 1, 1, 0, 1, 2, 1, 5, 8, 11, 14, 17),
-	(10101, 'Holy Slash', 'Skill', 'Prefabs/Ability/Ability_WeaponSkill', 'Skill_HolySlash', 'A holy slash for {0}% damage', 5, 1, 1, 2, 47, 0, 150, 175, 200, 225, 250),
-	(10203, 'Arrow Rain', 'Skill', 'Prefabs/Ability/Ability_WeaponSkill', 'Skill_ArrowRain', 'A rain of arrows for {0}% damage', 5, 1, 1, 2, 47, 0, 120, 140, 160, 180, 200),
-	(10301, 'Shadow Blade', 'Skill', 'Prefabs/Ability/Ability_WeaponSkill', 'Skill_ShadowBlade', 'A blade from the shadows for {0}% damage', 5, 1, 1, 2, 47, 0, 130, 150, 170, 190, 210),
+	(10101, 'Holy Slash', 'Skill', 'Prefabs/Ability/Ability_SonicBlade', 'Skill_HolySlash', 'A holy slash for {0}% damage', 5, 1, 1, 2, 47, 0, 150, 175, 200, 225, 250),
+	(10203, 'Arrow Rain', 'Skill', 'Prefabs/Ability/Ability_FireRain', 'Skill_ArrowRain', 'A rain of arrows for {0}% damage', 5, 1, 1, 2, 47, 0, 120, 140, 160, 180, 200),
+	(10301, 'Shadow Blade', 'Skill', 'Prefabs/Ability/Ability_TheBackstabbing', 'Skill_ShadowBlade', 'A blade from the shadows for {0}% damage', 5, 1, 1, 2, 47, 0, 130, 150, 170, 190, 210),
 	(40001, 'Crusader Oath', 'Ability', 'Prefabs/Ability/Ability_Stat', 'Set_Crusader', 'Melee attack +{0}%', 2, 1, 0, 3, 1, 0, 10, 20, 30, 40, 50),
 	(40002, 'Rogue Luck', 'Ability', 'Prefabs/Ability/Ability_Stat', 'Set_Rogue', 'Critical +{0}', 2, 1, 0, 3, 4, 0, 5, 10, 15, 20, 25),
 	(50001, 'Sharp Edge', 'Ability', 'Prefabs/Ability/Ability_Stat', 'Effect_Sharp', 'Critical +{0}', 3, 1, 0, 4, 4, 0, 3, 4, 5, 6, 7);
@@ -135,6 +135,34 @@ INSERT INTO Skill_SkillList VALUES
 INSERT INTO Skill_SkillList VALUES
 	(20302, 'Bow Shot', 'Ability', 'Prefabs/Ability/Ability_RangeAttack_Arrow', 'Skill_BowShot', 'Shoots arrows', 1, 1, 0, 1, 47, 0, 0, 0, 0, 0, 0),
 	(20502, 'Magic Bolt', 'Ability', 'Prefabs/Ability/Ability_RangeAttack_Magic', 'Skill_MagicBolt', 'Casts magic bolts', 1, 1, 0, 1, 47, 0, 0, 0, 0, 0, 0);
+
+-- Weapon skills: the Smith's and the Sage's, and those no character's row names yet.
+INSERT INTO Skill_SkillList VALUES
+	(10401, 'Giant Growth', 'Skill', 'Prefabs/Ability/Ability_GiantGrowth', 'Skill_GiantGrowth', 'Grows a giant and strikes for {0}% damage', 5, 1, 1, 2, 47, 0, 150, 175, 200, 225, 250),
+	(10501, 'Meteor', 'Skill', 'Prefabs/Ability/Ability_NewMeteor', 'Skill_Meteor', 'Calls meteors for {0}% damage', 5, 1, 1, 2, 47, 0, 150, 175, 200, 225, 250),
+	(10102, 'Crit or Damage', 'Skill', 'Prefabs/Ability/Ability_CritOrDamage', 'Skill_CritOrDamage', 'Each blow crits or deals {0}% more', 5, 1, 1, 2, 47, 0, 12, 14, 16, 18, 20),
+	(10202, 'Hunger Arrow', 'Skill', 'Prefabs/Ability/Ability_HungerArrow', 'Skill_HungerArrow', 'Seeking arrows for {0}% damage', 5, 1, 1, 2, 47, 0, 120, 140, 160, 180, 200),
+	(10204, 'Shooting Spree', 'Skill', 'Prefabs/Ability/Ability_ShootingSpree', 'Skill_ShootingSpree', 'A spree of arrows for {0}% damage', 5, 1, 1, 2, 47, 0, 120, 140, 160, 180, 200),
+	(10302, 'Throw Knife', 'Skill', 'Prefabs/Ability/Ability_ThrowKnife', 'Skill_ThrowKnife', 'A storm of knives for {0}% damage', 5, 1, 1, 2, 47, 0, 100, 120, 140, 160, 180),
+	(10502, 'Rage Storm', 'Skill', 'Prefabs/Ability/Ability_RageStorm', 'Skill_RageStorm', 'A storm of lightning for {0}% damage', 5, 1, 1, 2, 47, 0, 100, 120, 140, 160, 180),
+	(10503, 'Wind Blade', 'Skill', 'Prefabs/Ability/Ability_WindBlade', 'Skill_WindBlade', 'Tornadoes for {0}% damage', 5, 1, 1, 2, 47, 0, 40, 50, 60, 70, 80),
+	(10504, 'Summon Familiar', 'Skill', 'Prefabs/Ability/Ability_SummonFamiliar', 'Skill_SummonFamiliar', 'Familiars strike for {0}% damage', 5, 1, 1, 2, 47, 0, 100, 120, 140, 160, 180);
+
+-- Equipment effects that answer the party's events (CreateEquipment's effect).
+INSERT INTO Skill_SkillList VALUES
+	(50002, 'Aim Under', 'Ability', 'Prefabs/Ability/Ability_AimUnder', 'Effect_AimUnder', 'Critical range +10%', 3, 1, 0, 4, 47, 0, 0, 0, 0, 0, 0),
+	(50003, 'Backstab', 'Ability', 'Prefabs/Ability/Ability_Backstabbing', 'Effect_Backstab', 'Blows while dashing deal 150%', 3, 1, 0, 4, 47, 0, 0, 0, 0, 0, 0),
+	(50004, 'Charge', 'Ability', 'Prefabs/Ability/Ability_Charge', 'Effect_Charge', 'A blow as invincibility ends charges on', 3, 1, 0, 4, 47, 0, 0, 0, 0, 0, 0),
+	(50005, 'Dodge', 'Ability', 'Prefabs/Ability/Ability_Dodge', 'Effect_Dodge', 'Dodges a hit every 5 s', 3, 1, 0, 4, 47, 0, 0, 0, 0, 0, 0),
+	(50006, 'Double Jump', 'Ability', 'Prefabs/Ability/Ability_DoubleJump', 'Effect_DoubleJump', 'Jumps again in the air', 3, 1, 0, 4, 47, 0, 0, 0, 0, 0, 0),
+	(50007, 'Expose', 'Ability', 'Prefabs/Ability/Ability_Expose', 'Effect_Expose', 'Critical +30% every 3 s', 3, 1, 0, 4, 47, 0, 0, 0, 0, 0, 0),
+	(50008, 'Kick Off', 'Ability', 'Prefabs/Ability/Ability_KickOff', 'Effect_KickOff', 'Blows deal 50% more', 3, 1, 0, 4, 47, 0, 0, 0, 0, 0, 0),
+	(50009, 'Lightning', 'Ability', 'Prefabs/Ability/Ability_Lightning', 'Effect_Lightning', 'Blows call chain lightning', 3, 1, 0, 4, 47, 0, 0, 0, 0, 0, 0),
+	(50010, 'Lucky', 'Ability', 'Prefabs/Ability/Ability_Lucky', 'Effect_Lucky', 'Heals, draws coins or shields by luck', 3, 1, 0, 4, 47, 0, 0, 0, 0, 0, 0),
+	(50011, 'Quick Firing', 'Ability', 'Prefabs/Ability/Ability_QuickFiring', 'Effect_QuickFiring', 'Shoots 15% faster', 3, 1, 0, 4, 47, 0, 0, 0, 0, 0, 0),
+	(50012, 'Smash', 'Ability', 'Prefabs/Ability/Ability_Smash', 'Effect_Smash', 'A dash ends in a smash every 3 s', 3, 1, 0, 4, 47, 0, 0, 0, 0, 0, 0),
+	(50013, 'Super Armor', 'Ability', 'Prefabs/Ability/Ability_SuperArmor', 'Effect_SuperArmor', 'Hits do not slow, every 5 s', 3, 1, 0, 4, 47, 0, 0, 0, 0, 0, 0),
+	(50014, 'Whirlwind', 'Ability', 'Prefabs/Ability/Ability_WhirlWind', 'Effect_Whirlwind', 'Whirls on dash, combo end and landing', 3, 1, 0, 4, 47, 0, 0, 0, 0, 0, 0);
 
 -- Class skills (DDPlayerCharacter.m_ClassSkillList): twelve steps, the same for every class, each a
 -- stat skill of Skill_SkillList (skill_type_id 5). A character has learned the steps whose
