@@ -54,12 +54,12 @@ public class InGameAbilityTests : EngineTest
 	}
 
 	/// <summary>Stage 3 with the Crusader, the Rogue and the Hunter, its mission window closed; hits land exactly.</summary>
-	static DDPlayerCharacter StartStage()
+	static DDPlayerCharacter StartStage(params uint[] party)
 	{
 		Singleton.DisposeAllSingletonObject();
 		InGameHost.ClearRunLists();
 		InGameHost.RegisterPrefabs();
-		InGameHost.MakeParty(501, 502, 503);
+		InGameHost.MakeParty(party.Length == 0 ? new uint[] { 501, 502, 503 } : party);
 		// The boot's part: the system parameters and the item drop tables (a critical blow drops an item).
 		MonoSingleton<DDGame>.instance.LoadSystemParam();
 		DDGameManager manager = InGameHost.BuildStage(3);
@@ -136,6 +136,161 @@ public class InGameAbilityTests : EngineTest
 		Ability_WeaponSkill crit = Fire(hero, 10102);
 		Assert.True(InGameHost.RunUntil(() => blow() == 2 * iAttack, 6f));
 		Assert.True(InGameHost.RunUntil(() => !crit.activateSkill, 10f));
+		Assert.Empty(Engine.Errors);
+	}
+
+	/// <summary>A helm whose effect is the ability of the row, worn by the hero (its last helm, and that helm's ability, come off).</summary>
+	static DDAbility Wear(DDPlayerCharacter hero, int iEffectID)
+	{
+		IEquip helm = Singleton<DDGameDataParser>.instance.CreateEquipment(31101, 1, 0, iEffectID, -1);
+		helm.Mount(hero);
+		Assert.True(helm.m_Ability.mounted);
+		return helm.m_Ability;
+	}
+
+	/// <summary>The hero's blow on the monster (its attack trigger touching it, as the engine reports it): the damage dealt.</summary>
+	static int Blow(Monster mon)
+	{
+		mon.m_iCurrentHp = 1000000;
+		DDPartySystem.system.m_AttackCollider.SendMessage("OnTriggerEnter", mon.collider);
+		return 1000000 - mon.hp;
+	}
+
+	/// <summary>
+	/// The abilities on the hero's blows (MELEEATTACK_, DASH_END_ and the update): the kick-off adds
+	/// half, the backstab a half on the blows of a dash, the smash a half on the blow after a dash
+	/// ends, the exposure a critical bonus, the lightning strikes another monster, the charge
+	/// carries the hero's invincibility on when its end is near.
+	/// </summary>
+	[Fact]
+	public void TheAbilitiesOnTheHerosBlowsChangeWhatTheBlowsDo()
+	{
+		DDPlayerCharacter hero = StartStage();
+		hero.m_CharacterInfo.originalStats.SetStat(DDSTAT_.Critical, -10000);
+		hero.m_CharacterInfo.originalStats.SetStat(DDSTAT_.Fatal, -10000);
+		hero.AccureStats();
+		Monster orc = OrcAhead();
+		int iAttack = hero.GetFinalStat(DDSTAT_.MeleeAttack);
+		Assert.Equal(iAttack, Blow(orc));
+
+		Wear(hero, 50008);
+		Assert.Equal(iAttack * 3 / 2, Blow(orc));
+		Assert.Equal(iAttack * 3 / 2, Blow(orc));
+
+		Wear(hero, 50003);
+		Assert.Equal(iAttack, Blow(orc));
+		hero.UseSpeedItem();
+		Assert.True(hero.isActiveDash);
+		Blow(orc);
+		Assert.Equal(iAttack * 3 / 2, Blow(orc));
+		RunSeconds(2.5f);
+		// The last blow of the dash readied a half for the next.
+		Assert.Equal(iAttack * 3 / 2, Blow(orc));
+
+		Wear(hero, 50012);
+		Assert.Equal(iAttack, Blow(orc));
+		hero.UseSpeedItem();
+		RunSeconds(1.1f);
+		Assert.False(hero.isActiveDash);
+		Assert.Equal(iAttack * 3 / 2, Blow(orc));
+		Assert.Equal(iAttack, Blow(orc));
+
+		Wear(hero, 50007);
+		Assert.Equal(0f, hero.addCriticalPercetage);
+		Blow(orc);
+		Assert.Equal(0.3f, hero.addCriticalPercetage, 3);
+
+		Wear(hero, 50009);
+		Monster other = OrcAhead();
+		other.transform.position += new Vector3(1f, 0f, 1f);
+		other.m_iCurrentHp = 1000000;
+		Blow(orc);
+		Assert.True(other.hp < 1000000);
+
+		Wear(hero, 50004);
+		hero.StartUltimate(0.4f);
+		Engine.Frame();
+		Blow(orc);
+		RunSeconds(0.45f);
+		Assert.True(hero.bUltimate);
+		Assert.True(DDPartySystem.system.m_State_Foward.m_fSpeedScale > 1f);
+		Assert.Empty(Engine.Errors);
+	}
+
+	/// <summary>
+	/// The abilities against hits (the update, HIT_): the dodge takes a hit, then comes back five
+	/// seconds on; under the super armor a hit does not slow the hero; luck, on a hit, heals, draws
+	/// coins or shields.
+	/// </summary>
+	[Fact]
+	public void TheAbilitiesAgainstHitsDodgeShrugOffTheSlowOrBringLuck()
+	{
+		DDPlayerCharacter hero = StartStage();
+		StatePC_Foward run = DDPartySystem.system.m_State_Foward;
+		Wear(hero, 50005);
+		Assert.True(hero.dodgeReady);
+		int iHp = hero.iHP;
+		hero.Hitted(100);
+		Assert.Equal(iHp, hero.iHP);
+		// Charged since it was worn, it is ready again at once; then it charges for five seconds.
+		Engine.Frame();
+		hero.Hitted(100);
+		Assert.Equal(iHp, hero.iHP);
+		Engine.Frame();
+		Assert.False(hero.dodgeReady);
+		hero.Hitted(100);
+		Assert.True(hero.iHP < iHp);
+		Assert.True(run.m_fSpeedScale < 1f);
+		RunSeconds(4.5f);
+		Assert.False(hero.dodgeReady);
+		RunSeconds(0.6f);
+		Assert.True(hero.dodgeReady);
+
+		Wear(hero, 50013);
+		RunSeconds(2.5f);
+		Assert.True(hero.dontSpeedDown);
+		run.ResetSpeed();
+		iHp = hero.iHP;
+		hero.Hitted(100);
+		Assert.True(hero.iHP < iHp);
+		Assert.Equal(1f, run.m_fSpeedScale);
+
+		Wear(hero, 50010);
+		RunSeconds(2.5f);
+		iHp = hero.iHP;
+		hero.Hitted(100);
+		RunSeconds(0.5f);
+		Assert.True(hero.iHP >= iHp || hero.magnetItemActivate || hero.m_ShieldEfMR.gameObject.activeSelf);
+		Assert.Empty(Engine.Errors);
+	}
+
+	/// <summary>
+	/// The abilities on moves and shots, with the Hunter leading: the double jump and the quick
+	/// firing while worn; the aim under on each shot (RANGEATTACK_); the whirlwind as a dash starts.
+	/// </summary>
+	[Fact]
+	public void TheAbilitiesOnMovesAndShotsJumpTwiceShootFasterAimLowerAndWhirl()
+	{
+		DDPlayerCharacter hero = StartStage(503, 501, 502);
+		hero.m_CharacterInfo.doubleJumpHeight = 0f;
+		Wear(hero, 50006);
+		Assert.Equal(0.65f, hero.m_CharacterInfo.doubleJumpHeight);
+		float fRate = hero.fireRate;
+		Wear(hero, 50011);
+		Assert.Equal(0f, hero.m_CharacterInfo.doubleJumpHeight);
+		Assert.Equal(fRate - 0.15f, hero.fireRate, 3);
+
+		Wear(hero, 50002);
+		var range = typeof(DDPlayerCharacter).GetField("m_fAddRangeCritical", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+		Assert.Equal(0f, (float)range.GetValue(hero));
+		Assert.True(InGameHost.RunUntil(() => (float)range.GetValue(hero) > 0f, 2f));
+		Assert.Equal(fRate, hero.fireRate, 3);
+
+		Wear(hero, 50014);
+		hero.SkillGageFull();
+		Assert.False(hero.m_WhirlWindTrigger.gameObject.activeSelf);
+		hero.UseSpeedItem();
+		Assert.True(hero.m_WhirlWindTrigger.gameObject.activeSelf);
 		Assert.Empty(Engine.Errors);
 	}
 }
