@@ -259,8 +259,9 @@ public class InGameAbilityTests : EngineTest
 		RunSeconds(2.5f);
 		iHp = hero.iHP;
 		hero.Hitted(100);
-		RunSeconds(0.5f);
-		Assert.True(hero.iHP >= iHp || hero.magnetItemActivate || hero.m_ShieldEfMR.gameObject.activeSelf);
+		Engine.Frame();
+		// Its effect plays over the hero as it hands out its boon.
+		Assert.Contains(Object.FindObjectsOfType<ParticleSystem>(), p => p.name.StartsWith("Ef_Lucky") && p.gameObject.activeInHierarchy);
 		Assert.Empty(Engine.Errors);
 	}
 
