@@ -137,8 +137,8 @@ public static class Prefabs
 				player.m_ShieldEfMR.gameObject.SetActive(false);
 			});
 		}
-		Engine.RegisterPrefab("Prefabs/Ability/Ability_Stat", go => go.AddComponent<Ability_Stat>().m_AbilInfoList = new AbilityInfo[0]);
-		Engine.RegisterPrefab("Prefabs/Ability/Ability_WeaponSkill", go => go.AddComponent<Ability_WeaponSkill>().m_AbilInfoList = new AbilityInfo[0]);
+		Ability<Ability_Stat>("Ability_Stat", null);
+		Ability<Ability_WeaponSkill>("Ability_WeaponSkill", null);
 		Abilities();
 		Engine.RegisterPrefab("Prefabs/Equip/Weapon", go => go.AddComponent<DDWeapon>());
 		Engine.RegisterPrefab("Prefabs/Equip/Head", go => go.AddComponent<DDEquip>());

@@ -9,20 +9,6 @@ using Xunit;
 /// </summary>
 public class InGameAbilityTests : EngineTest
 {
-	/// <summary>The Lua lobby hands over the characters (id, prefab, level), puts them in the party and starts the stage.</summary>
-	static DDGameManager EnterStage(int iStageID, int iLevel, params (int id, string prefab)[] party)
-	{
-		string strLua = string.Join(" ", party.Select(c =>
-			$"do local ba = WriteByteArray() ba:WriteInt(1) ba:WriteInt({c.id}) ba:WriteUTF('{c.prefab}') ba:WriteInt({iLevel}) InitGamePlayerData(ba) PlayBattle({c.id}) end"));
-		Assert.True(UI.ResourceManager.MainUIState.LuaDoString(strLua + $" TestStartBattle({iStageID})"));
-		for (int i = 0; i < 300 && Application.loadedLevelName != "MainGame"; i++)
-			Engine.Frame();
-		Engine.RunFrames(2);
-		DDGameManager stage = Object.FindObjectOfType<DDGameManager>();
-		stage.UIResumeGame();
-		return stage;
-	}
-
 	static VIEWMODE__ View() { return ViewModeManager.GetManager().GetCurrentViewMode(); }
 
 	/// <summary>
@@ -35,7 +21,7 @@ public class InGameAbilityTests : EngineTest
 	{
 		using (Program.Start())
 		{
-			EnterStage(31, 70, (505, "Magician"), (503, "Elf"), (501, "Knight"));
+			InGameHost.EnterFromTheLobby(31, 70, (505, "Magician"), (503, "Elf"), (501, "Knight")).UIResumeGame();
 			DDPartySystem party = DDPartySystem.system;
 			DDPlayerCharacter sage = party.activeCharacter;
 			Assert.Equal("Prefabs/Ability/Ability_RangeAttack_Magic", Assert.IsType<Ability_RangeAttack>(sage.m_Skill).m_AbilityInfo.prefabPath);

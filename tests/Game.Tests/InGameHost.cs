@@ -1,4 +1,6 @@
+using System.Linq;
 using UnityEngine;
+using Xunit;
 
 /// <summary>
 /// Plays the host for the in-game tests: the lobby's part (the party, the stage chosen, the sound
@@ -49,6 +51,22 @@ public static class InGameHost
 			Frame();
 		}
 		return condition();
+	}
+
+	/// <summary>
+	/// The game from the player's start: the Lua lobby hands over its characters (id, prefab; the
+	/// Crusader if none is named) at the level, puts them in the party and enters the stage. Returns
+	/// the stage's manager, its mission window still open.
+	/// </summary>
+	public static DDGameManager EnterFromTheLobby(int iStageID, int iLevel, params (int id, string prefab)[] party)
+	{
+		if (party.Length == 0) party = new[] { (501, "Knight") };
+		string strLua = string.Join(" ", party.Select(c =>
+			$"do local ba = WriteByteArray() ba:WriteInt(1) ba:WriteInt({c.id}) ba:WriteUTF('{c.prefab}') ba:WriteInt({iLevel}) InitGamePlayerData(ba) PlayBattle({c.id}) end"));
+		Assert.True(UI.ResourceManager.MainUIState.LuaDoString(strLua + $" TestStartBattle({iStageID})"));
+		Assert.True(RunUntil(() => Application.loadedLevelName == "MainGame" && DDGameManager.isCreated, 10f));
+		Engine.RunFrames(2);
+		return DDGameManager.instance;
 	}
 
 	/// <summary>Builds the battle scene of a stage (or the tutorial scene) and wakes it.</summary>

@@ -10,13 +10,7 @@ public class InGamePartyTests : EngineTest
 	/// <summary>The Lua lobby hands over the Crusader, puts it in the party and starts stage 3; the mission window closes.</summary>
 	static DDGameManager EnterStage()
 	{
-		Assert.True(UI.ResourceManager.MainUIState.LuaDoString(
-			"local ba = WriteByteArray() ba:WriteInt(1) ba:WriteInt(501) ba:WriteUTF('Knight') ba:WriteInt(10) " +
-			"InitGamePlayerData(ba) PlayBattle(501) TestStartBattle(3)"));
-		for (int i = 0; i < 300 && Application.loadedLevelName != "MainGame"; i++)
-			Engine.Frame();
-		Engine.RunFrames(2);
-		DDGameManager stage = Object.FindObjectOfType<DDGameManager>();
+		DDGameManager stage = InGameHost.EnterFromTheLobby(3, 10);
 		stage.UIResumeGame();
 		RunSeconds(0.5f);
 		return stage;

@@ -35,17 +35,6 @@ public class InGameRunTests : EngineTest
 		return manager;
 	}
 
-	/// <summary>The game from the player's start: the Lua lobby hands over its knight, puts it in the party and enters the stage.</summary>
-	static DDGameManager EnterFromTheLobby(int iStageID, int iLevel = 10)
-	{
-		Assert.True(UI.ResourceManager.MainUIState.LuaDoString(
-			"local ba = WriteByteArray() ba:WriteInt(1) ba:WriteInt(501) ba:WriteUTF('Knight') ba:WriteInt(" + iLevel + ") " +
-			"InitGamePlayerData(ba) PlayBattle(501) TestStartBattle(" + iStageID + ")"));
-		Assert.True(InGameHost.RunUntil(() => Application.loadedLevelName == "MainGame" && DDGameManager.isCreated, 5f));
-		Engine.RunFrames(2);
-		return DDGameManager.instance;
-	}
-
 	[Fact]
 	public void TheRoadIsLaidAheadPieceByPieceEachWithItsPartOfTheDesignAndThePiecesBehindAreTakenAway()
 	{
@@ -146,7 +135,7 @@ public class InGameRunTests : EngineTest
 	{
 		using (Program.Start())
 		{
-			DDGameManager manager = EnterFromTheLobby(1);
+			DDGameManager manager = InGameHost.EnterFromTheLobby(1, 10);
 
 			manager.UIResumeGame();
 
@@ -170,7 +159,7 @@ public class InGameRunTests : EngineTest
 	/// </summary>
 	static Boss_Ogre HuntToTheBoss()
 	{
-		EnterFromTheLobby(3).UIResumeGame();
+		InGameHost.EnterFromTheLobby(3, 10).UIResumeGame();
 		DDPlayerCharacter hero = DDPartySystem.system.activeCharacter;
 		int iHits = 0, iLastHp = hero.iHP;
 		Assert.True(InGameHost.RunUntil(() =>
@@ -239,7 +228,7 @@ public class InGameRunTests : EngineTest
 		{
 			// The catacomb's hardest stage for a first-level knight: its skeletons take several blows
 			// each and swing at it, each hit taking its full damage, until one takes its last points.
-			EnterFromTheLobby(135, 1).UIResumeGame();
+			InGameHost.EnterFromTheLobby(135, 1).UIResumeGame();
 			DDPlayerCharacter hero = DDPartySystem.system.activeCharacter;
 			int iLastHp = hero.iHP;
 			Assert.True(InGameHost.RunUntil(() => { if (!hero.isDead) iLastHp = hero.iHP; return hero.isDead; }, 120f));
