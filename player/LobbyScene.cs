@@ -101,7 +101,10 @@ public static class LobbyScene
 		Button(menu, "Button_Quest", quest, "OpenQuest");
 		Open(menu, "Button_Mail", mail);
 		Open(menu, "Button_Option", option);
-		BuildMenuTutorial(characterButton, equip.transform.Find("Button_OpenSelectClassSkill").gameObject, stageButton,
+		// The character entries' info buttons open the character panel with its picker; the menu
+		// tutorial's skill step points at the first's.
+		GameObject[] infoButtons = select.GetComponentsInChildren<UIButton_CharacterSelect>().Select(e => Button(e.transform.Find("Button_Info").gameObject, info, "OpenSelectSkill").gameObject).ToArray();
+		BuildMenuTutorial(characterButton, infoButtons.FirstOrDefault(), stageButton,
 			map.m_UI_StageInfo.transform.Find("Button_Play").gameObject, itemShop.transform.Find("Button_Start").gameObject,
 			MonoSingleton<Background_Focus>.instance.m_SelectCharBoxCollider.Skip(1).Select(c => c.gameObject).ToArray());
 
@@ -353,6 +356,8 @@ public static class LobbyScene
 		screen.m_WeaponEquipIcon = BuildItemIcon(root, "Weapon");
 		screen.m_DragCharacter = Add<Lobby_DragCharacter>(root, "Drag");
 		Widgets(screen);
+		// The set panel is held hidden, as the code that turned the set effect off leaves it.
+		screen.m_SetItemPivot.SetActive(false);
 		foreach (string action in new[] { "OpenSelectClassSkill", "OpenInventoryMain", "OpenSWSInfo", "PrevPage", "NextPage" })
 			Button(root, "Button_" + action, screen, action);
 		root.SetActive(true);
@@ -970,7 +975,7 @@ public static class LobbyScene
 
 	/// <summary>
 	/// The menu tutorial: its shadows, the layer the lifted buttons go under, and the lobby buttons
-	/// its steps point at (the menu's character button, the hero screen's class-skill button, the
+	/// its steps point at (the menu's character button, a character entry's info button, the
 	/// menu's stage button, the stage info's play and the item shop's start), and the party slots the
 	/// character step puts the two characters it buys into (the leader holds the first). Its
 	/// dialogs' texts are the scene's, and none are known: the character step holds the five lines

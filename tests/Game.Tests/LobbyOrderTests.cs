@@ -4,7 +4,8 @@ using Xunit;
 
 /// <summary>
 /// What the lobby's buttons grant: a crystal pack paid through billing and a character bought at
-/// its cash price, get-all on the quest screen, and a set's bonus once its pieces are mounted, through
+/// its cash price, get-all on the quest screen, and a set's bonus once its pieces are mounted (the hero
+/// screen's set panel held hidden), through
 /// src's own screens on the engine loop, with a harmless mistake changing nothing.
 /// </summary>
 public class LobbyOrderTests : EngineTest
@@ -139,5 +140,21 @@ public class LobbyOrderTests : EngineTest
 		}
 		Assert.Equal(40001, knight.m_EquipSystem.m_SetAbility.m_AbilityInfo.id);
 		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void TheHeroScreenOpensOnTheLeaderWithTheSetPanelHidden()
+	{
+		MonoSingleton<DDPlayer>.instance.LoadBuyCharacterInfo();
+		LobbyHost.MakeParty(501, 502, 503);
+		using (Program.Start(LobbyScene.Name))
+		{
+			Engine.Frame();
+			LobbyHost.Click(GameObject.Find("Menu/Button_Equip"));
+			UI_CharacterEquip screen = MonoSingleton<UI_CharacterEquip>.instance;
+			Assert.Equal("Crusader", screen.m_NameLabel.text);
+			Assert.False(screen.m_SetItemPivot.activeSelf);
+			Assert.Empty(Engine.Errors);
+		}
 	}
 }

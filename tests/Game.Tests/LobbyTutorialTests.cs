@@ -128,12 +128,19 @@ public class LobbyTutorialTests : EngineTest
 					tapped.Add(lifted.name);
 					UICamera.lastHit = new RaycastHit { collider = lifted.GetComponent<Collider>() };
 					LobbyHost.Click(lifted);
+					if (lifted.name != "Button_Info") continue;
+					// The skill step's tap shows the character panel on the leader, its picker on his two learned steps (level 10).
+					UI_CharacterInfo info = MonoSingleton<UI_CharacterInfo>.instance;
+					Assert.True(info.gameObject.activeSelf);
+					Assert.Equal("Crusader", info.m_NameLabel.text);
+					Assert.Equal(Enumerable.Range(0, 12).Select(i => i >= 2), info.GetComponent<UI_SelectClassSkill>().m_LockList.Select(l => l.activeSelf));
 				}
 			}
 			Assert.Equal(new[] { "Button_Character", "Button_BuyGold", "Button_BuyGold", "Button_Join", "Slot1", "Button_Join", "Slot2",
-				"Button_OpenSelectClassSkill", "Button_Stage", "Button_Play", "Button_Start" }, tapped);
+				"Button_Info", "Button_Stage", "Button_Play", "Button_Start" }, tapped);
 			Assert.Equal(new uint[] { 501, 503, 502 }, player.m_charSlotNumber.Take(3));
 			Assert.Equal(1000 - 2 * 123, player.m_PlayerInfo.coin);
+			Assert.Empty(Engine.Errors);
 		}
 	}
 }
