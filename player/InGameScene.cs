@@ -139,6 +139,9 @@ public static class InGameScene
 		// The mission window's button starts the run; the game over's revive button pays for a revive.
 		Button(gm.m_MissionDescPivot, "Button_Start", gm, "UIResumeGame");
 		Button(gm.m_GameOverSprite.gameObject, "Button_Revive", gm, "Regame");
+		// The game over's logos show at a game over.
+		gm.m_GameOverSprite.gameObject.SetActive(false);
+		gm.m_GameOverSprite1.gameObject.SetActive(false);
 		// The pause window, which the HUD's pause button opens, with its resume and return buttons.
 		IngameWindow_Pause pause = Add<IngameWindow_Pause>(Root, "IngameWindow_Pause");
 		pause.m_WindowPivot = Child(pause.gameObject, "WindowPivot");

@@ -261,10 +261,10 @@ public static class Prefabs
 			EventClip(ogre.animation, "MeleeAttackReady", WrapMode.Loop, "AniEvent_HammerSwishSndPlay");
 		});
 		// The forest's troll, and the rocks it throws and bats: the goblin rock is a monster
-		// bullet, which the hero bats back at the troll.
+		// bullet, which the hero bats back at the troll, a ball two wide.
 		Monster<Boss_Troll>("Troll", DDMONSTER_TYPE_.Troll);
 		Prefab<BossRock>("Prefabs/DynamicLoad/Bullet/TrollRock");
-		Prefab<BossRock>("Prefabs/DynamicLoad/Bullet/GoblinRock", rock => rock.m_bMonsterBullet = true);
+		Prefab<BossRock>("Prefabs/DynamicLoad/Bullet/GoblinRock", rock => { rock.m_bMonsterBullet = true; rock.GetComponent<BoxCollider>().size = new Vector3(2f, 2f, 2f); });
 		// The dark mage of the side view: a wanted boss of its stage though not a Boss script, hit
 		// through its main collider once it has appeared; and its town imps.
 		// The tutorial's gargoyle, which its side step takes for a dark mage, is one too.

@@ -4,7 +4,8 @@ using UnityEngine;
 
 /// <summary>
 /// The physics engine's touches, which the engine stand-in does not find: after each frame the
-/// player plays those between the party's colliders and the world's.
+/// player plays those between the party's colliders and the world's, and between the world's
+/// moving bodies.
 /// </summary>
 public static class Touches
 {
@@ -18,7 +19,9 @@ public static class Touches
 	/// on) sends OnTriggerEnter to both objects. The party's attack trigger meets everything; its
 	/// hero's item trigger meets only items. A collider that has just appeared takes part from the
 	/// next frame on, once its scripts have started and updated, as in the engine's step. The party's
-	/// flying bullets (arrows, ballista spears) meet the monsters.
+	/// flying bullets (arrows, ballista spears) meet the monsters. The world's other colliders that
+	/// move with a rigidbody (monsters, their bullets, rocks, props) meet each other's, those of
+	/// another body.
 	/// </summary>
 	public static void Play()
 	{
@@ -29,6 +32,7 @@ public static class Touches
 		var bullets = Object.FindObjectsOfType<DDPlayerBullet>().Select(b => b.collider).Where(c => c != null).ToArray();
 		var touching = new HashSet<(Collider, Collider)>();
 		var present = new HashSet<Collider>();
+		var bodies = new List<(Collider, Rigidbody)>();
 		foreach (Collider world in Object.FindObjectsOfType<Collider>())
 		{
 			if (!world.enabled || world.transform.IsChildOf(party.transform) || world.transform.IsChildOf(party.activeCharacter.transform))
@@ -36,6 +40,9 @@ public static class Touches
 			present.Add(world);
 			if (!st_Present.Contains(world))
 				continue;
+			Rigidbody body = world.GetComponentInParent<Rigidbody>();
+			if (body != null && !bullets.Contains(world))
+				bodies.Add((world, body));
 			foreach (Collider mine in bullets.Prepend(item).Prepend(attack))
 			{
 				if (mine == null || mine == world || !mine.enabled || !mine.gameObject.activeInHierarchy || !mine.bounds.Intersects(world.bounds))
@@ -51,6 +58,16 @@ public static class Touches
 				mine.SendMessage("OnTriggerEnter", world, SendMessageOptions.DontRequireReceiver);
 			}
 		}
+		for (int i = 0; i < bodies.Count; i++)
+			for (int j = i + 1; j < bodies.Count; j++)
+			{
+				var (a, aBody) = bodies[i];
+				var (b, bBody) = bodies[j];
+				if (aBody == bBody || !a.bounds.Intersects(b.bounds) || !touching.Add((a, b)) || st_Touching.Contains((a, b)))
+					continue;
+				a.SendMessage("OnTriggerEnter", b, SendMessageOptions.DontRequireReceiver);
+				b.SendMessage("OnTriggerEnter", a, SendMessageOptions.DontRequireReceiver);
+			}
 		st_Touching = touching;
 		st_Present = present;
 	}

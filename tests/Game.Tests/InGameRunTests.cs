@@ -226,10 +226,12 @@ public class InGameRunTests : EngineTest
 	{
 		using (Program.Start())
 		{
-			// The catacomb's hardest stage for a first-level knight: its skeletons take several blows
-			// each and swing at it, each hit taking its full damage, until one takes its last points.
+			// The catacomb's hardest stage for a first-level knight with little HP left: its skeletons
+			// take several blows each and swing at it, each hit taking its full damage, until one takes
+			// its last points.
 			InGameHost.EnterFromTheLobby(135, 1).UIResumeGame();
 			DDPlayerCharacter hero = DDPartySystem.system.activeCharacter;
+			hero.SetiHP = 200;
 			int iLastHp = hero.iHP;
 			Assert.True(InGameHost.RunUntil(() => { if (!hero.isDead) iLastHp = hero.iHP; return hero.isDead; }, 120f));
 			Assert.True(iLastHp > 10);

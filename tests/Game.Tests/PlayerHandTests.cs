@@ -34,9 +34,9 @@ public class PlayerHandTests : EngineTest
 	static bool LastBattle(string strCheck) { return UI.ResourceManager.MainUIState.LuaDoString("assert(LastBattle and " + strCheck + ")"); }
 
 	/// <summary>The Lua lobby hands over its knight, puts it in the party and enters the stage; the player taps the mission window's button.</summary>
-	static void EnterStage(int iStageID)
+	static void EnterStage(int iStageID, int iLevel = 10)
 	{
-		Type("lua local ba = WriteByteArray() ba:WriteInt(1) ba:WriteInt(501) ba:WriteUTF('Knight') ba:WriteInt(10) " +
+		Type("lua local ba = WriteByteArray() ba:WriteInt(1) ba:WriteInt(501) ba:WriteUTF('Knight') ba:WriteInt(" + iLevel + ") " +
 			"InitGamePlayerData(ba) PlayBattle(501) TestStartBattle(" + iStageID + ")");
 		Assert.True(Play(() => Application.loadedLevelName == "MainGame" && DDGameManager.isCreated, 5f));
 		Play(() => false, 0.1f);
@@ -54,9 +54,10 @@ public class PlayerHandTests : EngineTest
 			Assert.True(Play(() => HUD_BossStatePanel.instance.m_TargetMonster is Boss_Ogre, 40f));
 			Assert.True(HUD_BossStatePanel.instance.m_CurrentCount >= HUD_BossStatePanel.instance.m_TotalCount);
 			Assert.True(Play(() => MonoSingleton<DDGame>.instance.gameClear, 180f));
-			// Its death is played, then the battle ends as won and the lobby hears of it.
+			// Its death is played, then the battle ends as won, the lobby hears of it and takes the battle away.
 			Play(() => false, 8f);
 			Assert.True(LastBattle("LastBattle.id == 3 and LastBattle.succeeded"));
+			Assert.Null(GameObject.Find("MainBattleObject"));
 			Assert.Empty(Engine.Errors);
 		}
 	}
@@ -79,6 +80,33 @@ public class PlayerHandTests : EngineTest
 	}
 
 	[Fact]
+	public void StageTwentysTrollFallsToTheGoblinRocksItsKnightBatsBackByPlay()
+	{
+		using (Program.Start())
+		{
+			EnterStage(20, 70);
+			Assert.True(Play(() => HUD_BossStatePanel.instance.m_TargetMonster is Boss_Troll, 60f));
+			Boss_Troll troll = (Boss_Troll)HUD_BossStatePanel.instance.m_TargetMonster;
+			// The knight steps into the lane of each goblin rock the troll is about to bat at it.
+			BossRock held = null;
+			Assert.True(Play(() =>
+			{
+				BossRock rock = troll.m_ThrowGoblinRock;
+				if (rock != null && held == null)
+				{
+					float dx = rock.transform.position.x - DDPartySystem.system.transform.position.x;
+					for (int i = 0; i < Mathf.RoundToInt(Mathf.Abs(dx) / 3f); i++)
+						Type(dx > 0 ? "swipe right" : "swipe left");
+				}
+				held = rock;
+				return troll.IsDead();
+			}, 400f));
+			Assert.True(MonoSingleton<DDGame>.instance.gameClear);
+			Assert.Empty(Engine.Errors);
+		}
+	}
+
+	[Fact]
 	public void TheHudsPauseStopsTheRunResumeGoesOnAndARefusedReviveReturnsTheResultToTheLuaLobby()
 	{
 		using (Program.Start())
@@ -92,6 +120,8 @@ public class PlayerHandTests : EngineTest
 			float z = DDPartySystem.system.transform.position.z;
 			Play(() => false, 1f);
 			Assert.True(DDPartySystem.system.transform.position.z > z);
+			// The game over's revive button is not there while the hero lives.
+			Assert.Null(GameObject.Find("MainBattleObject/GameManager/m_GameOverSprite/Button_Revive"));
 
 			// The party falls; the player, with no diamonds, asks for a revive during the countdown.
 			MonoSingleton<DDGame>.instance.GameOver();
@@ -101,6 +131,23 @@ public class PlayerHandTests : EngineTest
 			Assert.True(Play(() => !GameManager.getInstance().InBattleFlage && LastBattle("LastBattle.id == 3"), 3f));
 			Assert.True(LastBattle("not LastBattle.succeeded"));
 			Assert.Equal(3, GameManager.getInstance().CaseNum);
+			Assert.Null(GameObject.Find("MainBattleObject"));
+			Assert.Empty(Engine.Errors);
+		}
+	}
+
+	[Fact]
+	public void ThePauseWindowsLobbyButtonEndsTheBattleAsLostAndTheLobbyTakesItAway()
+	{
+		using (Program.Start())
+		{
+			EnterStage(3);
+			Play(() => false, 2f);
+			Type("click MainBattleObject/GameManager/m_PauseButton");
+			Type("click MainBattleObject/IngameWindow_Pause/WindowPivot/Button_Lobby");
+			Assert.True(Play(() => GameObject.Find("MainBattleObject") == null, 1f));
+			Assert.True(LastBattle("LastBattle.id == 3 and not LastBattle.succeeded"));
+			Play(() => false, 2f);
 			Assert.Empty(Engine.Errors);
 		}
 	}

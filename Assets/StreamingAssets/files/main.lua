@@ -101,8 +101,10 @@ function FirstCharge_GetCDKPackage()
 	MainGameFileSave()
 end
 
+-- A battle ended: keep its record, and take the battle away.
 function Game_BattleResult(battleId, succeeded, score, maxCombo, maxHitless, clearTime)
 	LastBattle = { id = battleId, succeeded = succeeded, score = score, combo = maxCombo, hitless = maxHitless, time = clearTime }
+	DeleteBattle()
 end
 
 -- A run ended in a game over: keep the revive offer (price, revives left) C# shows.

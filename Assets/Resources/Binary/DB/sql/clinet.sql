@@ -269,7 +269,7 @@ UPDATE Stage SET view_code = 'Helical', prefab_folder = 'Town/Helical', boss_id 
 	WHERE stage_id = 4 AND view_code = 'Boss';
 -- The troll's properties: attack delays (hundredths of a second), rage below 30% HP, throws, bats
 -- and swings per attack (normal, rage), and rock, bat and swing speed rates (hundredths).
-UPDATE Stage SET Property0 = 1000, Property1 = 750, Property2 = 30, Property3 = 3, Property4 = 5, Property5 = 5, Property6 = 7,
+UPDATE Stage SET Property0 = 300, Property1 = 200, Property2 = 30, Property3 = 3, Property4 = 5, Property5 = 5, Property6 = 7,
 	Property7 = 2, Property8 = 3, Property9 = 100, Property10 = 100, Property11 = 100 WHERE boss_id = 110012;
 -- The ogre's properties: its attack pattern (2: blocks, then by chance hammers), the time between
 -- its blocks (hundredths of a second), its run speed while it sets them (percent), the chance of
