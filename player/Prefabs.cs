@@ -340,20 +340,21 @@ public static class Prefabs
 		// The ranged attack shoots on the party's update (a fellow's on its move), and while a dash lasts and as it ends.
 		AbilityInfo[] rangeEvents = { On(ABILITY_EVENT_.PASSIVE_UPDATE_), On(ABILITY_EVENT_.EVENT_MOVE_ENEMY, ACTIVE), On(ABILITY_EVENT_.NONE_),
 			On(ABILITY_EVENT_.DASH_UPDATE_), On(ABILITY_EVENT_.DASH_END_) };
-		// The Hunter's arrows; the Sage's magic flies as the slash effects.
-		Ability<Ability_RangeAttack>("Ability_RangeAttack_Arrow", a => { a.m_bIsBulletEffect = false; a.m_BulletObjectType = DDOBJECT_TYPE__.BOW_ARROW_; }, rangeEvents);
-		Ability<Ability_RangeAttack>("Ability_RangeAttack_Magic", null, rangeEvents);
+		// The Hunter's arrows; the Sage's magic flies as the slash effects. Their hits fill the skill gauge, as the melee blows do.
+		Ability<Ability_RangeAttack>("Ability_RangeAttack_Arrow", a => { a.m_bIsBulletEffect = false; a.m_BulletObjectType = DDOBJECT_TYPE__.BOW_ARROW_; a.m_bAddSkillGage = true; }, rangeEvents);
+		Ability<Ability_RangeAttack>("Ability_RangeAttack_Magic", a => a.m_bAddSkillGage = true, rangeEvents);
 		foreach (string e in new[] { "Ef_Slash1Skill", "Ef_Slash2Skill", "Ef_Slash3Skill", "Ef_Slash3Skill_Final" })
 			BulletEffect(e, b => b.m_bPenentrate = true);
-		// A meteor, played five above the party, falls onto the road some five ahead of it.
+		// A meteor, played five above the party, streaks straight down onto the road some ten ahead of
+		// it, within its reach; its blast strikes the monsters in its way from some four ahead on.
 		BulletEffect("Ef_Meteor", b =>
 		{
 			b.m_bPenentrate = true;
 			b.m_bUseGravity = true;
-			b.m_fSpeed = 15f;
-			b.m_fForwardStartYForce = b.m_fBossStartYForce = 0f;
-			b.m_fForwardGravityForce = b.m_fBossGravityForce = 20f;
-			b.GetComponent<BoxCollider>().size = new Vector3(2f, 2f, 2f);
+			b.m_fSpeed = 30f;
+			b.m_fForwardStartYForce = b.m_fBossStartYForce = -11f;
+			b.m_fForwardGravityForce = b.m_fBossGravityForce = 0f;
+			b.GetComponent<BoxCollider>().size = new Vector3(3f, 3f, 3f);
 		});
 		// The wind blade's tornado stays a while, then comes back, striking what is around it.
 		BulletEffect("Ef_Tonado", b =>

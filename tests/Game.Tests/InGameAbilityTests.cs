@@ -280,4 +280,50 @@ public class InGameAbilityTests : EngineTest
 		Assert.True(hero.m_WhirlWindTrigger.gameObject.activeSelf);
 		Assert.Empty(Engine.Errors);
 	}
+
+	/// <summary>
+	/// The character alone enters the stage from the Lua lobby; the player taps the mission window's
+	/// start, plays until the character's own hits have filled its gauge, then taps the HUD's skill
+	/// button. Returns its weapon skill, acting.
+	/// </summary>
+	static Ability_WeaponSkill FillTheGaugeAndTapTheSkill(int iStageID, (int, string) character)
+	{
+		InGameHost.EnterFromTheLobby(iStageID, 10, character);
+		Assert.True(Hand.Type("click MainBattleObject/GameManager/m_MissionDescPivot/Button_Start"));
+		DDPlayerCharacter hero = DDPartySystem.system.activeCharacter;
+		Assert.True(InGameHost.RunUntil(() => hero.isSkillGageFull, 20f), "gauge " + hero.skillGage);
+		Assert.True(Hand.Type("click MainBattleObject/UI_SkillGage/skillButton"));
+		Ability_WeaponSkill skill = (Ability_WeaponSkill)hero.m_SpecifyWeaponSkill;
+		Assert.True(InGameHost.RunUntil(() => skill.activateSkill, 1f));
+		return skill;
+	}
+
+	/// <summary>On stage 31's hunt the Hunter's arrows fill its gauge; the skill button fires Arrow Rain, whose arrows fly.</summary>
+	[Fact]
+	public void AHuntersArrowsFillItsGaugeAndTheSkillButtonFiresArrowRain()
+	{
+		using (Program.Start())
+		{
+			Ability_WeaponSkill rain = Assert.IsType<Ability_FireRain>(FillTheGaugeAndTapTheSkill(31, (503, "Elf")));
+			Assert.True(InGameHost.RunUntil(() => Object.FindObjectsOfType<DDPlayerBullet>().Any(b => b.name.StartsWith("Grenade_Arrow")), 5f));
+			Assert.True(InGameHost.RunUntil(() => !rain.activateSkill, 10f));
+			Assert.Empty(Engine.Errors);
+		}
+	}
+
+	/// <summary>
+	/// On stage 3 the Sage's meteors come down among the orcs ahead: one is struck within half a
+	/// second of the first meteor's fall (the meteors' hits are the only ones no character's attack deals).
+	/// </summary>
+	[Fact]
+	public void ASagesMagicFillsItsGaugeAndTheSkillButtonsMeteorsStrikeTheMonstersAhead()
+	{
+		using (Program.Start())
+		{
+			Assert.IsType<Ability_NewMeteor>(FillTheGaugeAndTapTheSkill(3, (505, "Magician")));
+			Assert.True(InGameHost.RunUntil(() => Object.FindObjectsOfType<DDPlayerBullet>().Any(b => b.name.StartsWith("Ef_Meteor")), 5f));
+			Assert.True(InGameHost.RunUntil(() => Object.FindObjectsOfType<Monster>().Any(m => m.m_attData.iDamage > 0 && !m.m_attData.bCharacterAttack), 0.5f));
+			Assert.Empty(Engine.Errors);
+		}
+	}
 }
