@@ -171,7 +171,9 @@ public static class Levels
 		bridge.m_Trigger_BossToBridge = Change("BossToBridge", bridgeView, vOn, vOnSize);
 		Vector3 vOff = new Vector3(0, fDir * BridgeHeight, 0), vOffSize = new Vector3(RoadLength, 1f, RoadLength);
 		bridge.m_Trigger_BridgeToFoward = Change("BridgeToFoward", VIEWMODE__.FOWARD_, vOff, vOffSize);
-		bridge.m_Trigger_BridgeToSide = Change("BridgeToSide", VIEWMODE__.SIDE_, vOff, vOffSize);
+		// Into the side view the slab ends where the side road starts, so the side view's jumps land
+		// past it, not back in it (which would begin the side view again, sending its monsters away).
+		bridge.m_Trigger_BridgeToSide = Change("BridgeToSide", VIEWMODE__.SIDE_, vOff - new Vector3(0, 0, RoadLength / 2), vOffSize);
 		// Into the spiral no view change: the camera's clip into it, whose events turn the view. The
 		// party takes to the spiral halfway through the clip, having run on down or up the bridge
 		// (at 5 or 3 a second): the trigger stands where that brings it to the bridge's end.
@@ -204,7 +206,8 @@ public static class Levels
 	/// <summary>
 	/// A piece of the spiral, two turns high, with its design: it turns on its main object, which
 	/// holds the design and the next piece. A quarter turn in, the party lays the next piece above
-	/// (bLay), which hangs on it; the pieces behind are taken away as the spiral starts and ends.
+	/// (bLay), which hangs on it, and takes the oldest away, so the pool's pieces come round again
+	/// for as long as the spiral lasts; the pieces before it are taken away as the spiral starts.
 	/// </summary>
 	static void Helical(GameObject go, bool bLay)
 	{
@@ -214,7 +217,10 @@ public static class Levels
 		data.m_LevelBatch.m_LevelType = VIEWMODE__.HELICAL_;
 		Point(data.m_LevelBatch, DDOBJECT_TYPE__.COIN_, OnSpiral(180f));
 		if (bLay)
+		{
 			SpiralTrigger<Trigger_ActiveLevel>(go, 90f).m_ViewMode = LEVEL__.HELICAL_;
+			SpiralTrigger<Trigger_DeactiveLevel>(go, 90f);
+		}
 	}
 
 	/// <summary>A design registered under Prefabs/LevelDesign/: a DDLevelBatch of the view, filled by fill.</summary>

@@ -153,4 +153,50 @@ public class PlayerHandTests : EngineTest
 			Assert.Empty(Engine.Errors);
 		}
 	}
+
+	/// <summary>
+	/// Runs the player's frames as the player follows the tutorial's hints: a tap as the tap hand
+	/// shows, the tag and skill buttons while their hints show; in the spiral it jumps the ghost's
+	/// traps as they come, a tap and another as the party falls.
+	/// </summary>
+	static bool FollowTheTutorial(Func<bool> condition, float fSeconds)
+	{
+		TutorialManager tutorial = TutorialManager.instance;
+		StatePC_Helical jump = DDPartySystem.system.m_State_Helical;
+		int iFrame = 0, iTap = -4;
+		bool bHandShown = false;
+		return Play(() =>
+		{
+			iFrame++;
+			bool bHand = UserInputGuide.instance.m_TouchGuide.activeSelf;
+			bool bTrap = ViewModeManager.GetManager().GetCurrentViewMode() == VIEWMODE__.HELICAL_ && (jump.IsGround() || jump.ySpeed < 0) &&
+				Array.Exists(UnityEngine.Object.FindObjectsOfType<BoobyTrap>(), b =>
+				{
+					Vector3 v = b.transform.position - DDPartySystem.system.transform.position;
+					return new Vector2(v.x, v.z).magnitude < (jump.IsGround() ? 2f : 2.5f);
+				});
+			if ((bTrap && iFrame >= iTap + 4) || (bHand && !bHandShown)) { Type("tap"); iTap = iFrame; }
+			else if (iFrame % 6 == 0 && tutorial.m_DragTagUI.activeSelf) Type("click MainBattleObject/TagUI/TagButton");
+			else if (iFrame % 6 == 0 && tutorial.m_DragSkillUI.activeSelf) Type("click MainBattleObject/UI_SkillGage/skillButton");
+			bHandShown = bHand;
+			return condition();
+		}, fSeconds);
+	}
+
+	[Fact]
+	public void AFirstStartsTutorialFollowedByItsHintsPlaysPastTheGargoyleAndOutOfTheSpiralIntoTheBossView()
+	{
+		using (Program.Start())
+		{
+			Engine.LoadScene("PreIntro");
+			Type("click StartRoot/Button_Tutorial");
+			Assert.True(Play(() => Application.loadedLevelName == "Tutorial" && TutorialManager.isCreated, 10f));
+			// The side view's jumps leave its gargoyle in place: it falls, and the side view ends (TS_17).
+			Assert.True(FollowTheTutorial(() => TutorialManager.instance.sequenceIndex == 15, 180f));
+			// The ghost the spiral brings is caught, and the spiral's way out leads into the boss view.
+			Assert.True(FollowTheTutorial(() => ViewModeManager.GetManager().GetCurrentViewMode() == VIEWMODE__.BOSS_, 90f));
+			Assert.True(Burglar.burglar.IsDead());
+			Assert.Empty(Engine.Errors);
+		}
+	}
 }
