@@ -45,6 +45,14 @@ public class PlayerHandTests : EngineTest
 		Assert.True(Play(() => !TimeController.GetController().isStop, 0.1f));
 	}
 
+	/// <summary>After Main's boot the title scene is loaded and the player taps its tutorial button.</summary>
+	static void StartTheTutorial()
+	{
+		Engine.LoadScene("PreIntro");
+		Type("click StartRoot/Button_Tutorial");
+		Assert.True(Play(() => Application.loadedLevelName == "Tutorial" && TutorialManager.isCreated, 10f));
+	}
+
 	[Fact]
 	public void StageThreeFromTheLuaLobbyIsHuntedAndItsOgreFelledByPlayToTheClear()
 	{
@@ -157,9 +165,7 @@ public class PlayerHandTests : EngineTest
 	{
 		using (Program.Start())
 		{
-			Engine.LoadScene("PreIntro");
-			Type("click StartRoot/Button_Tutorial");
-			Assert.True(Play(() => Application.loadedLevelName == "Tutorial" && TutorialManager.isCreated, 10f));
+			StartTheTutorial();
 			// No leaves the prompt and the tutorial as they were.
 			Type("click MainBattleObject/Button_Skip");
 			Type("click MainBattleObject/UI_SkipTutorial/Button_No");
@@ -235,9 +241,7 @@ public class PlayerHandTests : EngineTest
 	{
 		using (Program.Start())
 		{
-			Engine.LoadScene("PreIntro");
-			Type("click StartRoot/Button_Tutorial");
-			Assert.True(Play(() => Application.loadedLevelName == "Tutorial" && TutorialManager.isCreated, 10f));
+			StartTheTutorial();
 			// The side view's jumps leave its gargoyle in place: it falls, and the side view ends (TS_17).
 			Assert.True(FollowTheTutorial(() => TutorialManager.instance.sequenceIndex == 15, 180f));
 			// The ghost the spiral brings is caught, and the spiral's way out leads into the boss view.
