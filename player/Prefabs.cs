@@ -260,9 +260,10 @@ public static class Prefabs
 			EventClip(ogre.animation, "RangeAttack", WrapMode.Loop, "AniEvent_ShootHammer", "AniEvent_EndShootHammer");
 			EventClip(ogre.animation, "MeleeAttackReady", WrapMode.Loop, "AniEvent_HammerSwishSndPlay");
 		});
-		// The forest's troll, and the rocks it throws and bats: the goblin rock is a monster
+		// The forest's troll, a body three deep, which the hero's blows reach as it swings its hammer
+		// from its melee distance; and the rocks it throws and bats: the goblin rock is a monster
 		// bullet, which the hero bats back at the troll, a ball two wide.
-		Monster<Boss_Troll>("Troll", DDMONSTER_TYPE_.Troll);
+		Monster<Boss_Troll>("Troll", DDMONSTER_TYPE_.Troll, troll => troll.GetComponent<BoxCollider>().size = new Vector3(1f, 1f, 3f));
 		Prefab<BossRock>("Prefabs/DynamicLoad/Bullet/TrollRock");
 		Prefab<BossRock>("Prefabs/DynamicLoad/Bullet/GoblinRock", rock => { rock.m_bMonsterBullet = true; rock.GetComponent<BoxCollider>().size = new Vector3(2f, 2f, 2f); });
 		// The dark mage of the side view: a wanted boss of its stage though not a Boss script, hit

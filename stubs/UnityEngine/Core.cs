@@ -52,7 +52,7 @@ namespace UnityEngine
         public static void DontDestroyOnLoad(Object target)
         {
             var go = target as GameObject ?? (target as Component)?.gameObject;
-            if (go != null) go.transform.root.gameObject.m_DontDestroy = true;
+            if (go != null) go.m_DontDestroy = true;
         }
 
         public static Object Instantiate(Object original) { return Engine.Instantiate(original, null, null); }

@@ -95,20 +95,33 @@ public class PlayerHandTests : EngineTest
 			EnterStage(20, 70);
 			Assert.True(Play(() => HUD_BossStatePanel.instance.m_TargetMonster is Boss_Troll, 60f));
 			Boss_Troll troll = (Boss_Troll)HUD_BossStatePanel.instance.m_TargetMonster;
-			// The knight steps into the lane of each goblin rock the troll is about to bat at it.
-			BossRock held = null;
+			// The knight watches the goblin rock in the troll's hand and in its flight at the party, and
+			// steps into its lane whenever it sees it in another, once it stands still after its last step;
+			// with no rock in sight it steps into the lane of the troll that swings its hammer before it.
+			// Each rock that flies at it is batted back: none flies past.
+			Transform hero = DDPartySystem.system.transform;
+			float fLastX = hero.position.x;
+			int iFrame = 0, iSwiped = -10, iPassed = 0;
+			BossRock seen = null;
 			Assert.True(Play(() =>
 			{
-				BossRock rock = troll.m_ThrowGoblinRock;
-				if (rock != null && held == null)
+				iFrame++;
+				bool bStill = Mathf.Abs(hero.position.x - fLastX) < 0.01f;
+				fLastX = hero.position.x;
+				BossRock rock = Array.Find(UnityEngine.Object.FindObjectsOfType<BossRock>(), r => r.m_bMonsterBullet && !r.m_bStartReturnBoss);
+				if (seen != null && seen != rock && !seen.m_bStartReturnBoss && seen.gameObject.activeSelf)
+					iPassed++;
+				seen = rock;
+				Transform target = rock != null ? rock.transform : troll.FSM.currentState != null && troll.FSM.currentStateFlag == BOSSTROLLSTATE_.MeleeAttack ? troll.transform : hero;
+				float dx = target.position.x - hero.position.x;
+				if (Mathf.Abs(dx) > 1.5f && bStill && iFrame >= iSwiped + 5)
 				{
-					float dx = rock.transform.position.x - DDPartySystem.system.transform.position.x;
-					for (int i = 0; i < Mathf.RoundToInt(Mathf.Abs(dx) / 3f); i++)
-						Type(dx > 0 ? "swipe right" : "swipe left");
+					Type(dx > 0 ? "swipe right" : "swipe left");
+					iSwiped = iFrame;
 				}
-				held = rock;
 				return troll.IsDead();
 			}, 400f));
+			Assert.Equal(0, iPassed);
 			Assert.True(MonoSingleton<DDGame>.instance.gameClear);
 			Assert.Empty(Engine.Errors);
 		}
@@ -175,6 +188,25 @@ public class PlayerHandTests : EngineTest
 			Type("click MainBattleObject/Button_Skip");
 			Type("click MainBattleObject/UI_SkipTutorial/Button_Yes");
 			Assert.True(Play(() => Application.loadedLevelName == "DownloadAssetBundle", 5f));
+			Assert.Empty(Engine.Errors);
+		}
+	}
+
+	[Fact]
+	public void TheTutorialsSkipInTheSpiralLeavesNoneOfTheBattleInTheDownload()
+	{
+		using (Program.Start())
+		{
+			StartTheTutorial();
+			Assert.True(FollowTheTutorial(() => ViewModeManager.GetManager().GetCurrentViewMode() == VIEWMODE__.HELICAL_ && Burglar.burglar != null, 240f));
+			Play(() => false, 2f);
+			Type("click MainBattleObject/Button_Skip");
+			Type("click MainBattleObject/UI_SkipTutorial/Button_Yes");
+			Assert.True(Play(() => Application.loadedLevelName == "DownloadAssetBundle", 5f));
+			// The load takes the battle away with all it holds; what it kept across goes on without it.
+			Play(() => false, 3f);
+			Assert.Null(GameObject.Find("MainBattleObject"));
+			Assert.Empty(UnityEngine.Object.FindObjectsOfType<Monster>());
 			Assert.Empty(Engine.Errors);
 		}
 	}
