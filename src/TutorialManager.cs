@@ -136,7 +136,7 @@ public class TutorialManager : MonoSingleton<TutorialManager>
 	}
 
 	// Fades the shadow sprite to white over 2 real seconds, holds half a second, then leaves the
-	// tutorial the way its skip button does.
+	// tutorial the way its skip button does, its battle's clear ended.
 	IEnumerator _EndTutorial()
 	{
 		m_ShadowSprite.gameObject.SetActive(true);
@@ -160,6 +160,12 @@ public class TutorialManager : MonoSingleton<TutorialManager>
 		if (DDEffectPool.isCreate)
 		{
 			DDEffectPool.GetEffectPool().SceneChange();
+		}
+		// The clear that the last boss's fall started (DDGame, kept across loads) ends with the
+		// battle that the load takes away.
+		if (MonoSingleton<DDGame>.isCreated)
+		{
+			MonoSingleton<DDGame>.instance.StopAllCoroutines();
 		}
 		Application.LoadLevel(m_strNextScene);
 	}

@@ -252,6 +252,8 @@ public class PlayerHandTests : EngineTest
 		bool bHandShown = false;
 		return Play(() =>
 		{
+			if (condition())
+				return true;
 			iFrame++;
 			bool bHand = UserInputGuide.instance.m_TouchGuide.activeSelf;
 			bool bTrap = ViewModeManager.GetManager().GetCurrentViewMode() == VIEWMODE__.HELICAL_ && (jump.IsGround() || jump.ySpeed < 0) &&
@@ -264,12 +266,12 @@ public class PlayerHandTests : EngineTest
 			else if (iFrame % 6 == 0 && tutorial.m_DragTagUI.activeSelf) Type("click MainBattleObject/TagUI/TagButton");
 			else if (iFrame % 6 == 0 && tutorial.m_DragSkillUI.activeSelf) Type("click MainBattleObject/UI_SkillGage/skillButton");
 			bHandShown = bHand;
-			return condition();
+			return false;
 		}, fSeconds);
 	}
 
 	[Fact]
-	public void AFirstStartsTutorialFollowedByItsHintsPlaysPastTheGargoyleAndOutOfTheSpiralIntoTheBossView()
+	public void AFirstStartsTutorialFollowedByItsHintsPlaysPastTheGargoyleAndOutOfTheSpiralIntoTheBossViewWhoseFallLeadsOnToTheDownload()
 	{
 		using (Program.Start())
 		{
@@ -279,6 +281,11 @@ public class PlayerHandTests : EngineTest
 			// The ghost the spiral brings is caught, and the spiral's way out leads into the boss view.
 			Assert.True(FollowTheTutorial(() => ViewModeManager.GetManager().GetCurrentViewMode() == VIEWMODE__.BOSS_, 90f));
 			Assert.True(Burglar.burglar.IsDead());
+			// The last boss falls to the Hunter's arrows and skill, and the tutorial goes on to the
+			// download by itself, its battle gone with the clear it had begun.
+			Assert.True(FollowTheTutorial(() => Application.loadedLevelName == "DownloadAssetBundle", 600f));
+			Play(() => false, 8f);
+			Assert.Null(GameObject.Find("MainBattleObject"));
 			Assert.Empty(Engine.Errors);
 		}
 	}
