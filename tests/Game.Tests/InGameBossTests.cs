@@ -150,8 +150,9 @@ public class InGameBossTests : EngineTest
 	[Fact]
 	public void AGoblinRockTheTrollBatsAtTheHeroIsBattedBackAndHitsTheTroll()
 	{
-		Random.seed = 3;
 		Boss_Troll troll = StartBossView<Boss_Troll>(16);
+		// Seeded after the stage's manager, which seeds it by the clock as it wakes.
+		Random.seed = 3;
 		int iAttack = m_Party.activeCharacter.m_CharacterInfo.stats.GetStat(EquipEnum.DDSTAT_.MeleeAttack);
 
 		// The troll throws and bats rocks in turn; now and then it bats a goblin rock.
