@@ -4,12 +4,12 @@ using System.Threading;
 using UnityEngine;
 
 /// <summary>
-/// The start, doing what the Unity player does for this game: it starts the game-server stand-in
-/// and points the game at it, registers what each scene and prefab holds, loads the first scene
-/// (the one holding GameInit; or the scene named on the command line, as the editor plays any
-/// scene) and runs frames of the engine loop, a frame to each step of real time, until the game
-/// quits or the frame count given on the command line is reached. The lines typed on standard
-/// input are the user's hand (see Hand). The game's log goes to the console.
+/// The start, doing what the Unity player does for this game: it starts the game-server and
+/// resource-server stand-ins and points the game at them, registers what each scene and prefab
+/// holds, loads the first scene (the one holding GameInit; or the scene named on the command line,
+/// as the editor plays any scene) and runs frames of the engine loop, a frame to each step of real
+/// time, until the game quits or the frame count given on the command line is reached. The lines
+/// typed on standard input are the user's hand (see Hand). The game's log goes to the console.
 /// </summary>
 public static class Program
 {
@@ -35,11 +35,16 @@ public static class Program
 		return 0;
 	}
 
+	/// <summary>The resource-server stand-in over the files the player serves (the additional data's zip), started once.</summary>
+	static ResourceServer s_Resources;
+
 	/// <summary>Starts the game as the player does, from the first scene or the one named; the caller runs the frames and stops the server.</summary>
 	public static GameServer Start(string strScene = Scenes.First)
 	{
 		GameServer server = new GameServer();
 		NetworkSetting.mServerUrl = server.Url;
+		s_Resources = s_Resources ?? new ResourceServer(System.IO.Path.Combine(AppContext.BaseDirectory, "ResourceServer"));
+		Scenes.AssetBundleZipUrl = s_Resources.Url;
 		Hand.Clear();
 		Scenes.Register();
 		Engine.LoadScene(strScene);

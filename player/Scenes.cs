@@ -24,10 +24,7 @@ public static class Scenes
 		Engine.RegisterScene("game", () => { });
 	}
 
-	/// <summary>
-	/// Where the additional-data download fetches its zip from (the scene's setting); by default the
-	/// game-server stand-in on this machine, which serves no zip.
-	/// </summary>
+	/// <summary>Where the additional-data download fetches its zip from (the scene's setting): the resource-server stand-in the player starts.</summary>
 	public static string AssetBundleZipUrl;
 
 	/// <summary>Adds a child named name under parent.</summary>
@@ -50,9 +47,7 @@ public static class Scenes
 		Child(uiRoot, "UICamera").AddComponent<Camera>();
 		Child(uiRoot, "UIEffects");
 		new GameObject("ChannelObject").AddComponent<IAPManager>();
-		// The assets ship inside the game (Resources), not as downloaded bundles.
-		new GameObject("DDGameConfig").AddComponent<DDGameConfig>().m_bFullAssetMode = true;
-
+		BuildGameConfig();
 		BuildSoundListener();
 		BuildFadeShadow();
 
@@ -80,6 +75,15 @@ public static class Scenes
 		init.isSaveSoundState = true;
 		init.StartGameUnHideUI = new string[0];
 		go.SetActive(true);
+	}
+
+	/// <summary>
+	/// The game's settings, which each start scene holds: the assets ship inside the game
+	/// (Resources), not as downloaded bundles. A copy met where one is kept destroys itself.
+	/// </summary>
+	static void BuildGameConfig()
+	{
+		new GameObject("DDGameConfig").AddComponent<DDGameConfig>().m_bFullAssetMode = true;
 	}
 
 	/// <summary>The logger the scripts report to (CLogger.SpeakShort needs one awake).</summary>
@@ -224,17 +228,33 @@ public static class Scenes
 		type.GetField("m_ErrorPivot").SetValue(download, error);
 		type.GetField("m_ErrorLabel").SetValue(download, Prefabs.Add<UILabel>(error, "Message"));
 		type.GetField("m_RelaunchButton").SetValue(download, relaunch);
-		type.GetField("m_strZipPath").SetValue(download, AssetBundleZipUrl ?? NetworkSetting.mServerUrl);
+		type.GetField("m_strZipPath").SetValue(download, AssetBundleZipUrl);
 		go.SetActive(true);
 	}
 
 	/// <summary>
-	/// The clean start the game goes back to after a download or a reset: the title's root
-	/// ("StartRoot", which the tutorial's start removes) with GameStart and its buttons to the
-	/// tutorial, the game and a battle.
+	/// The clean start the game goes back to after a download or a reset: the game's settings and
+	/// the title's root ("StartRoot", which the tutorial's start removes) with GameStart and its
+	/// buttons to the tutorial, the game and a battle. Started straight, with nothing of Main's boot
+	/// kept, it loads the game's data as that boot does (GameInit.InitGameData, on a GameInit that
+	/// does not wake), with the music player it plays the title's music on; back from the download,
+	/// which takes DDGame away, it loads DDGame's part of that data again.
 	/// </summary>
 	static void BuildPreIntro()
 	{
+		BuildGameConfig();
+		if (!MonoSingleton<DDInventory>.isCreated)
+		{
+			BuildSoundListener();
+			GameObject boot = new GameObject("GameData");
+			boot.SetActive(false);
+			boot.AddComponent<GameInit>().InitGameData();
+			Object.Destroy(boot);
+		}
+		else if (!MonoSingleton<DDGame>.isCreated)
+		{
+			MonoSingleton<DDGame>.instance.LoadSystemParam();
+		}
 		GameObject root = new GameObject("StartRoot");
 		GameStart start = root.AddComponent<GameStart>();
 		Child(root, "Button_Tutorial").AddComponent<UIButton>().onClick.Add(new EventDelegate(start, "startTutorial"));

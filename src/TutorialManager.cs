@@ -162,11 +162,12 @@ public class TutorialManager : MonoSingleton<TutorialManager>
 			DDEffectPool.GetEffectPool().SceneChange();
 		}
 		// The clear that the last boss's fall started (DDGame, kept across loads) ends with the
-		// battle that the load takes away.
+		// battle that the load takes away; the party is handed back to DDPlayer, which is kept.
 		if (MonoSingleton<DDGame>.isCreated)
 		{
 			MonoSingleton<DDGame>.instance.StopAllCoroutines();
 		}
+		DDPartySystem.system.SceneChange();
 		Application.LoadLevel(m_strNextScene);
 	}
 

@@ -16,6 +16,7 @@ public class UI_SkipTutorial : MonoBehaviour
 		m_bYesClick = true;
         // Effect Pool 해제
         if(DDEffectPool.isCreate)  DDEffectPool.GetEffectPool().SceneChange();
+        DDPartySystem.system.SceneChange();
         Application.LoadLevel("DownloadAssetBundle");
     }
     

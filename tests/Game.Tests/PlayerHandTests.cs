@@ -45,10 +45,9 @@ public class PlayerHandTests : EngineTest
 		Assert.True(Play(() => !TimeController.GetController().isStop, 0.1f));
 	}
 
-	/// <summary>After Main's boot the title scene is loaded and the player taps its tutorial button.</summary>
+	/// <summary>On the title scene (PreIntro) the player taps its tutorial button.</summary>
 	static void StartTheTutorial()
 	{
-		Engine.LoadScene("PreIntro");
 		Type("click StartRoot/Button_Tutorial");
 		Assert.True(Play(() => Application.loadedLevelName == "Tutorial" && TutorialManager.isCreated, 10f));
 	}
@@ -178,6 +177,8 @@ public class PlayerHandTests : EngineTest
 	{
 		using (Program.Start())
 		{
+			// After Main's boot, which loads no title scene itself.
+			Engine.LoadScene("PreIntro");
 			StartTheTutorial();
 			// No leaves the prompt and the tutorial as they were.
 			Type("click MainBattleObject/Button_Skip");
@@ -192,10 +193,18 @@ public class PlayerHandTests : EngineTest
 		}
 	}
 
-	[Fact]
-	public void TheTutorialsSkipInTheSpiralLeavesNoneOfTheBattleInTheDownload()
+	/// <summary>The download after the tutorial, its zip served by the player's resource server, completes; its button goes on to the title.</summary>
+	static void DownloadToTheTitle()
 	{
-		using (Program.Start())
+		Assert.True(Play(() => GameObject.Find("DDAssetBundleDownload/Button_Relaunch") != null, 10f));
+		Type("click DDAssetBundleDownload/Button_Relaunch");
+		Assert.True(Play(() => Application.loadedLevelName == "PreIntro" && GameObject.Find("StartRoot") != null, 10f));
+	}
+
+	[Fact]
+	public void TheTutorialsSkipInTheSpiralLeavesNoneOfTheBattleInTheDownloadAndItsPartyPlaysTheTitlesBattle()
+	{
+		using (Program.Start("PreIntro"))
 		{
 			StartTheTutorial();
 			Assert.True(FollowTheTutorial(() => ViewModeManager.GetManager().GetCurrentViewMode() == VIEWMODE__.HELICAL_ && Burglar.burglar != null, 240f));
@@ -207,6 +216,18 @@ public class PlayerHandTests : EngineTest
 			Play(() => false, 3f);
 			Assert.Null(GameObject.Find("MainBattleObject"));
 			Assert.Empty(UnityEngine.Object.FindObjectsOfType<Monster>());
+			Assert.Empty(Engine.Errors);
+
+			// The tutorial's party, kept, plays the title's battle: the Crusader runs and fells the hunt's monsters.
+			DownloadToTheTitle();
+			Type("click StartRoot/Button_Battle");
+			Assert.True(Play(() => Application.loadedLevelName == "MainGame" && DDGameManager.isCreated, 10f));
+			Play(() => false, 0.1f);
+			Type("click MainBattleObject/GameManager/m_MissionDescPivot/Button_Start");
+			Assert.Equal(501u, DDPartySystem.system.activeCharacter.m_iCharID);
+			float z = DDPartySystem.system.transform.position.z;
+			Assert.True(Play(() => HUD_BossStatePanel.instance.m_CurrentCount > 0, 20f));
+			Assert.True(DDPartySystem.system.transform.position.z > z + 10f);
 			Assert.Empty(Engine.Errors);
 		}
 	}
@@ -273,7 +294,7 @@ public class PlayerHandTests : EngineTest
 	[Fact]
 	public void AFirstStartsTutorialFollowedByItsHintsPlaysPastTheGargoyleAndOutOfTheSpiralIntoTheBossViewWhoseFallLeadsOnToTheDownload()
 	{
-		using (Program.Start())
+		using (Program.Start("PreIntro"))
 		{
 			StartTheTutorial();
 			// The side view's jumps leave its gargoyle in place: it falls, and the side view ends (TS_17).
@@ -286,6 +307,12 @@ public class PlayerHandTests : EngineTest
 			Assert.True(FollowTheTutorial(() => Application.loadedLevelName == "DownloadAssetBundle", 600f));
 			Play(() => false, 8f);
 			Assert.Null(GameObject.Find("MainBattleObject"));
+			Assert.Empty(Engine.Errors);
+
+			// From the title, the tutorial plays again from its first step with the party it kept.
+			DownloadToTheTitle();
+			StartTheTutorial();
+			Assert.True(FollowTheTutorial(() => TutorialManager.instance.sequenceIndex == 1, 60f));
 			Assert.Empty(Engine.Errors);
 		}
 	}

@@ -1,5 +1,3 @@
-using System.IO;
-using System.IO.Compression;
 using System.Threading;
 using UnityEngine;
 using Xunit;
@@ -115,29 +113,18 @@ public class SceneFlowTests : EngineTest
 	[Fact]
 	public void TheDownloadsCompleteButtonGoesOnToTheCleanStart()
 	{
-		string strServed = Path.Combine(PersistentDir, "served");
-		Directory.CreateDirectory(strServed);
-		// The additional data: the bundle list is empty, so its zip holds nothing.
-		new ZipArchive(File.Create(Path.Combine(strServed, "1.zip")), ZipArchiveMode.Create).Dispose();
-		using (ResourceServer resources = new ResourceServer(strServed))
+		// The additional data's zip comes from the player's resource server: the bundle list is empty, so it holds nothing.
+		using (Program.Start("DownloadAssetBundle"))
 		{
-			Scenes.AssetBundleZipUrl = resources.Url;
-			try
-			{
-				using (Program.Start("DownloadAssetBundle"))
-				{
-					Transform download = GameObject.Find("DDAssetBundleDownload").transform;
-					GameObject relaunch = download.Find("Button_Relaunch").gameObject;
-					for (int i = 0; i < 1000 && !relaunch.activeSelf; i++) { Engine.Frame(); Thread.Sleep(5); }
-					Assert.Equal("Complete (0/0)", download.Find("Label").GetComponent<UILabel>().text);
+			Transform download = GameObject.Find("DDAssetBundleDownload").transform;
+			GameObject relaunch = download.Find("Button_Relaunch").gameObject;
+			for (int i = 0; i < 1000 && !relaunch.activeSelf; i++) { Engine.Frame(); Thread.Sleep(5); }
+			Assert.Equal("Complete (0/0)", download.Find("Label").GetComponent<UILabel>().text);
 
-					LobbyHost.Click(relaunch);
-					RunUntilLoaded("PreIntro");
-					Assert.NotNull(GameObject.Find("StartRoot"));
-					Assert.Empty(Engine.Errors);
-				}
-			}
-			finally { Scenes.AssetBundleZipUrl = null; }
+			LobbyHost.Click(relaunch);
+			RunUntilLoaded("PreIntro");
+			Assert.NotNull(GameObject.Find("StartRoot"));
+			Assert.Empty(Engine.Errors);
 		}
 	}
 
