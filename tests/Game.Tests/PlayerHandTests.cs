@@ -38,6 +38,12 @@ public class PlayerHandTests : EngineTest
 	{
 		Type("lua local ba = WriteByteArray() ba:WriteInt(1) ba:WriteInt(501) ba:WriteUTF('Knight') ba:WriteInt(" + iLevel + ") " +
 			"InitGamePlayerData(ba) PlayBattle(501) TestStartBattle(" + iStageID + ")");
+		StartTheMission();
+	}
+
+	/// <summary>The stage loaded, the player taps the mission window's button, which starts the run.</summary>
+	static void StartTheMission()
+	{
 		Assert.True(Play(() => Application.loadedLevelName == "MainGame" && DDGameManager.isCreated, 5f));
 		Play(() => false, 0.1f);
 		Assert.Equal(0f, Time.timeScale);
@@ -221,9 +227,7 @@ public class PlayerHandTests : EngineTest
 			// The tutorial's party, kept, plays the title's battle: the Crusader runs and fells the hunt's monsters.
 			DownloadToTheTitle();
 			Type("click StartRoot/Button_Battle");
-			Assert.True(Play(() => Application.loadedLevelName == "MainGame" && DDGameManager.isCreated, 10f));
-			Play(() => false, 0.1f);
-			Type("click MainBattleObject/GameManager/m_MissionDescPivot/Button_Start");
+			StartTheMission();
 			Assert.Equal(501u, DDPartySystem.system.activeCharacter.m_iCharID);
 			float z = DDPartySystem.system.transform.position.z;
 			Assert.True(Play(() => HUD_BossStatePanel.instance.m_CurrentCount > 0, 20f));
