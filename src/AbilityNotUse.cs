@@ -26,8 +26,8 @@ public class AbilityContainer
 			return;
 		}
 		
-		// Event index 0 is always passed, whatever index the ability was added with.
-		m_AbilList[0].LaunchEvent(0);
+		// The first ability is told which of its own info entries this event stands for.
+		m_AbilList[0].LaunchEvent(m_AbilEventNumberList[0]);
 	}
 
 	public void AddAbility(DDAbility ability, int iEventIndex)
