@@ -25,7 +25,7 @@ public class Ability_CritOrDamage : Ability_WeaponSkill
 
 	protected override void _OnActionSkill()
 	{
-		m_Player.SetCritOrDamage( true, m_fCritRate, 0.12f );	
+		m_Player.SetCritOrDamage( true, m_fCritRate, m_fDamageRate );	
 	}
 
 
@@ -39,7 +39,7 @@ public class Ability_CritOrDamage : Ability_WeaponSkill
 	protected override void _OnEndSkill()
 	{
 		// Must mirror the arguments of the enable call so the same mode is removed.
-		m_Player.SetCritOrDamage( false, m_fCritRate, 0.12f );	
+		m_Player.SetCritOrDamage( false, m_fCritRate, m_fDamageRate );	
 	}
 
 
