@@ -149,9 +149,9 @@ public class Ability_NewMeteor : Ability_WeaponSkill
 
 		// Meteors fall relative to the party, not the player.
 		Vector3 vPosition =  DDPartySystem.system.transform.position;
-		if( ViewModeManager.GetManager().GetCurrentViewMode() != VIEWMODE__.HELICAL_ )
+		if( ViewModeManager.GetManager().GetCurrentViewMode() == VIEWMODE__.HELICAL_ )
 		{
-			// Outside the helical view the x position follows the chase node.
+			// In the helical view the x position follows the chase node.
 			vPosition.x = ChaseXZNode.GetChaseNode().transform.position.x;		// 나선일때 주인공의 x 보다 카메라 X 기준으로 작용하기 때문에.
 		}
 		vPosition += m_vMeteorOffset + vOffset;
