@@ -38,10 +38,12 @@ public class Ability_ThrowKnife : Ability_WeaponSkill
 		// Scaled time, so pause and slow motion slow the throws. The timer is not reset between
 		// uses.
 		m_fDTime += Time.deltaTime;
-		if (m_fDTime >= m_fShootDelay)
+		while (m_fDTime >= m_fShootDelay)
 		{
 			Fire();
-			m_fDTime = 0;
+			m_fDTime -= m_fShootDelay;
+			if (m_fShootDelay <= 0f)
+				break;
 		}
 	}
 
