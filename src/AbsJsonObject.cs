@@ -238,13 +238,14 @@ public abstract class AbsJsonObject
 	}
 	
 	/// <summary>
-	/// The given text is treated as an object body and wrapped in braces.
+	/// The given text is treated as an object body and wrapped in braces. A null text is written as a bare null.
 	/// </summary>
 	public static string AddObjAttr(string aBody, string aName, string aParam){
-		if (string.IsNullOrEmpty(aParam)){
+		if (aParam == null){
 			aParam = "null";
+		}else{
+			aParam = AddObjMark(aParam);
 		}
-		aParam = AddObjMark(aParam);
 		
 		if (string.IsNullOrEmpty(aBody)){
 			return "\"" + aName + "\":" + aParam;
