@@ -118,7 +118,7 @@ public class Boss_Ogre : Boss
             //20 percent
             if (fHpPercent < 0.2f)
             {
-                m_bFrontHide = true;
+                m_bFrontHide2 = true;
                 return true;
             }
             return false;

@@ -182,6 +182,14 @@ public class InGameRunTests : EngineTest
 		using (Program.Start())
 		{
 			Boss_Ogre ogre = HuntToTheBoss();
+			// It hides to the front once below half its HP, once more below a fifth, and no more.
+			int iMaxHp = ogre.m_MonsterInfo.stats.GetStat(DDMONSTERSTAT_.Hp);
+			ogre.m_iCurrentHp = iMaxHp * 2 / 5;
+			Assert.True(ogre.CheckFrontHide());
+			Assert.False(ogre.CheckFrontHide());
+			ogre.m_iCurrentHp = iMaxHp / 10;
+			Assert.True(ogre.CheckFrontHide());
+			Assert.False(ogre.CheckFrontHide());
 			// Worn down to its last point: the hero's next blow that lands fells it.
 			Assert.True(InGameHost.RunUntil(() => { ogre.m_iCurrentHp = Math.Min(ogre.m_iCurrentHp, 1); return ogre.IsDead(); }, 60f));
 			Assert.True(MonoSingleton<DDGame>.instance.gameClear);
