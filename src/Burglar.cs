@@ -201,9 +201,9 @@ public class Burglar : Monster
 		// Resets spiral, trap timer and coin state for reuse from the pool.
 		bRotateHelical = false;
 		m_bHelicalEnd = false;
-		// 10 matches the default m_iMaxCoin, so no coins drop until StartCoinDrop starts a new
+		// Matching m_iMaxCoin means no coins drop until StartCoinDrop starts a new
 		// drop.
-		m_iCoinCount = 10;
+		m_iCoinCount = m_iMaxCoin;
 
 		m_fBoobyDTime = 0;
 
