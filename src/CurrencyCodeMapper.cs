@@ -14,7 +14,7 @@ public static class CurrencyCodeMapper
         RegionInfo[] regioninfo = new RegionInfo[cultures.Length];
 
         for (int i = 0; i < regioninfo.Length; ++i)
-            regioninfo[i] = new RegionInfo(cultures[i].LCID);
+            regioninfo[i] = new RegionInfo(cultures[i].Name);
 
         // Many regions share one code; the first region found sets the symbol.
         foreach (var region in regioninfo)
