@@ -394,7 +394,7 @@ class DDAssetBundleDownload : MonoBehaviour
 			CLogger.Log(strZipPath);
 		}
 
-		string strWWWPath = "file:///" + strZipFolderPath + "/";
+		string strWWWPath = "File:///" + Application.temporaryCachePath + "/DD_AdditionalData/" + strPlatform + "/";
 
 		// 에셋번들 다운로드.
 		SQLiteQuery countQr = assetBundleDB.GetQuary("SELECT count(*) FROM FileList");
