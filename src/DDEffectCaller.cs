@@ -46,6 +46,7 @@ public class DDEffectCaller
 		m_EffectPool = DDEffectPool.GetEffectPool();
 		m_CallType = callType;
 		m_TargetTransform = targetTransform;
+		m_bRotate = bRotate;
 		// This only makes sure the container exists. Instances are fetched on each Play call.
 		m_bInit = RequestEffectPool();
 			
@@ -111,11 +112,8 @@ public class DDEffectCaller
 			CLogger.LogWarning("DDEffectCaller::Play() Has not been initialized.");
 			return;
 		}
-		// Every Play call takes a fresh instance from the pool. m_Effect is then the most recent
-		// one, and it is what Stop acts on.
-		if (!_GetEffectFromPool())
-			return;
-
+		// Every Play call takes a fresh instance from the pool (the overload called below fetches it).
+		// m_Effect is then the most recent one, and it is what Stop acts on.
 		if (m_CallType == EFFECTCALLTYPE_.FOLLOW_)
 		{
 			Play(m_TargetTransform);
