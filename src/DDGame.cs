@@ -763,6 +763,7 @@ public class DDGame : MonoSingleton<DDGame>
 
     public void GameOver()
     {
+        _GameOver();
         StartCoroutine(ProcessActing_GameOver());        
     }
 
@@ -1122,7 +1123,7 @@ public class DDGame : MonoSingleton<DDGame>
     public TICKET UpdateKeyChargeTime(UILabel ticketLabel = null)
     {
         #region 티켓 회복 갱신
-        // At most one ticket is added per call, so a long absence is caught up one call at a time.
+        // Every interval that has fully elapsed adds a ticket, up to the cap.
         if (_player.m_PlayerInfo.playToken < m_MaxKey_Cnt)
         {
             
@@ -1131,9 +1132,15 @@ public class DDGame : MonoSingleton<DDGame>
             if (RemainTime.Ticks <= 0)
             {
                 _player.m_PlayerInfo.playToken++;
-                // The new interval starts from the current time rather than the time the ticket
-                // was due, so time past the due moment is not carried over.
-                _player.m_PlayerInfo.tokenSpawnTime = DateTime.UtcNow.Ticks;
+                // The new interval starts from the time the ticket was due, so time past the due
+                // moment is carried over.
+                DateTime spawnTime = ResultTime;
+                while (_player.m_PlayerInfo.playToken < m_MaxKey_Cnt && DateTime.UtcNow >= spawnTime.AddMinutes(KeyChargeTime))
+                {
+                    spawnTime = spawnTime.AddMinutes(KeyChargeTime);
+                    _player.m_PlayerInfo.playToken++;
+                }
+                _player.m_PlayerInfo.tokenSpawnTime = spawnTime.Ticks;
 
                 ResultTime = new DateTime(_player.m_PlayerInfo.tokenSpawnTime, DateTimeKind.Utc);
                 ResultTime = ResultTime.AddMinutes(KeyChargeTime);
