@@ -809,7 +809,7 @@ public class DDGameManager : MonoSingleton<DDGameManager>
 			fResult = fCurrentBossHp / fTotalBossHp;
 			break;
 		default:
-			float fCurrentGoalQuantity = m_iMissionTargetCount;
+			float fCurrentGoalQuantity = (int)m_iMissionTargetCount - (currentGoalQuantity - (int)currentStageViewInfo.goalQuantity);
 			float fTotalGoalQuantity = currentStageViewInfo.goalQuantity;
 			fResult = fCurrentGoalQuantity / fTotalGoalQuantity;
 			break;
@@ -1257,7 +1257,7 @@ public class DDGameManager : MonoSingleton<DDGameManager>
 			monsterHP = (int)_calcRet;	
 
 
-			switch (currentStageMissionType)
+			switch (m_stageInfoList[i].missionType)
 			{
 			case DD_Stage_Mission_Type_.Wanted_:
 			case DD_Stage_Mission_Type_.Boss_:
