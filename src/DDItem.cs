@@ -640,9 +640,9 @@ public abstract class DDItem : DDObject
 		
 		// Magnet range is scaled by 1.2/100 and by a further 0.85 in forward view; e.g. range 100
 		// gives 1.2 units, 1.02 in forward view.
-		Vector3 vItemBounds = transform.position + collider.bounds.center ;
+		Vector3 vItemBounds = collider.bounds.center ;
 		
-		Vector3 vMagnetPos = DDPartySystem.system.activeCharacter.m_ItemTrigger.transform.position + DDPartySystem.system.activeCharacter.m_ItemTrigger.bounds.center ;
+		Vector3 vMagnetPos = DDPartySystem.system.activeCharacter.m_ItemTrigger.bounds.center ;
 		
 		
 		Vector3	vDistance = vMagnetPos - vItemBounds ;
