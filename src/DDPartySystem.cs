@@ -947,6 +947,7 @@ public class DDPartySystem : MonoBehaviour
     /// </summary>
     private System.Collections.IEnumerator _TagCoroutine(float fTagTime)
     {
+        int iTagId = ++m_iTagCoroutineId;
         m_bTagEnable = false;
         PC_HPBar.instance.m_TagSprite.animation.Play("ingame_TagIconOff");
 
@@ -954,12 +955,16 @@ public class DDPartySystem : MonoBehaviour
             yield break;
 
         yield return new WaitForSeconds(fTagTime - 3f);
+        if (iTagId != m_iTagCoroutineId)
+            yield break;
         
         PC_HPBar.instance.m_TagSprite.animation.Play("ingame_TagIconReady");
         PC_HPBar.instance.m_TagSprite.GetComponent<TweenColor>().enabled = true;
         PC_HPBar.instance.m_TagSprite.GetComponent<TweenColor>().PlayForward();
 
         yield return new WaitForSeconds(3f);
+        if (iTagId != m_iTagCoroutineId)
+            yield break;
         MonoSingleton<DDGameManager>.instance.ShowTagOn();
         m_bTagEnable = true;
 
@@ -1168,6 +1173,7 @@ public class DDPartySystem : MonoBehaviour
     private float m_fRecoveryTick = 1.0f;
 
     private Boolean m_bTagEnable                    = true;
+    private int m_iTagCoroutineId                   = 0;
     private Boolean m_bFowardXMoveAvailable         = true;
     private Boolean m_bSideYMoveAvailable           = true;
 
