@@ -233,10 +233,10 @@ public class DDPlayer : MonoSingleton<DDPlayer>
             m_AccountInfo.level = (int)m_PlayerInfo.level;
             m_AccountInfo.cash  = (long)m_PlayerInfo.cash;
 
-            // Throws when m_charSlotNumber is empty, since index 0 is read whenever the list is
-            // non-null. The first deployed slot is taken as the leader, and a leader id of 0
+            // A null or empty m_charSlotNumber gives leader id 0. The first deployed slot is taken
+            // as the leader, and a leader id of 0
             // stores leader level 0.
-            m_AccountInfo.leader_id = (uint)(m_charSlotNumber == null ? 0 : m_charSlotNumber[0]);
+            m_AccountInfo.leader_id = (uint)(m_charSlotNumber == null || m_charSlotNumber.Count == 0 ? 0 : m_charSlotNumber[0]);
             if (m_AccountInfo.leader_id != 0)
             {
                 DDPlayerCharacter charInfo = GetCharacter(m_AccountInfo.leader_id);
@@ -632,7 +632,7 @@ public class DDPlayer : MonoSingleton<DDPlayer>
         if(petId != 0)
         {
             if(m_Pet == null)
-                m_Pet = Singleton<DDGameDataParser>.instance.CreatePet((int)m_charSlotNumber[3]);
+                m_Pet = Singleton<DDGameDataParser>.instance.CreatePet(petId);
             m_Pet.ShowInLobby();
         }
     }
