@@ -727,7 +727,7 @@ public class DDPlayerBullet : DDObject
 
 	private void _AttachTrail()
 	{
-		if (m_bUseTrail)
+		if (m_bUseTrail && m_Trail == null)
 		{
 			DDTrail component = DDObjectSpawner.PlaceObject(m_TrailType, m_TrailTarget, m_DeactiveMode) as DDTrail;
 			component.m_TargetTransform = m_TrailTarget;
