@@ -1385,15 +1385,14 @@ public class DDPlayerCharacter : MonoBehaviour, IPrisonable
             {
                 Vector3 monPos = mon.gameObject.transform.position;
                 // Splash reaches monsters within a squared distance of 10 (about 3.16 units) for
-                // 40% damage. The target itself is within range too, so it is hit by the splash
-                // and then again by the main hit. ad.iDamage stays at the splash value for that
-                // main hit.
-                if ((hitPos - monPos).sqrMagnitude < 10)
+                // 40% damage. The target itself is skipped, and the main hit keeps full damage.
+                if (mon != target && (hitPos - monPos).sqrMagnitude < 10)
                 {
                     ad.iDamage = (int)(iDamage * 0.4);
                     mon.Hit(ad);
                 }
             }
+            ad.iDamage = iDamage;
         }
 
         int iHitDamage = target.Hit(ad);
