@@ -82,8 +82,6 @@ public class DDTrail : DDObject {
 
 	protected override void _OnDeactive ()
 	{
-		base._OnDeactive ();
-
 		m_TargetTransform = null;
 
 		// Shrinks the trail length almost to zero so the old streak vanishes; the real
