@@ -575,7 +575,7 @@ public class DarkMage : Monster
                     iRand = 3;
                 }
                 else if (iRand == 2
-                    &&  m_iNumberOfSpawnImp == m_SpawnFamList.Count)
+                    &&  m_State_Spawn.m_iNumberOfSpawnImp == m_SpawnFamList.Count)
                 {
                     if (m_bUseHorizontalAttack && m_iHorizontalAttackRate < UnityEngine.Random.Range(0, 100))
                     {
