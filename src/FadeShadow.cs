@@ -54,8 +54,8 @@ public class FadeShadow : MonoSingleton<FadeShadow>
         m_bActive = true;
         m_Tweener.duration = fTime;
         m_EndEvent = EndEvent;
-        // Ends in _EndEvent, so the sprite, camera and collider stay enabled after a fade in.
-        StartCoroutine(_DelayEvent(_EndEvent, fTime));
+        // Ends in _EndEventReverse, which disables the sprite, camera and collider after a fade in.
+        StartCoroutine(_DelayEvent(_EndEventReverse, fTime));
         m_Tweener.PlayReverse();
     }
 
