@@ -113,7 +113,7 @@ namespace Game
 
             if (eventDic.ContainsKey(evt_id))
             {
-                var task_list = eventDic[evt_id];
+                var task_list = eventDic[evt_id].ToArray();
 
                 // isServerNet is checked first, so a task with both flags set takes the
                 // one-argument path.
@@ -269,6 +269,7 @@ namespace Game
         {
             // Held tasks go to the end of the queue, behind anything already waiting, in their
             // original order.
+            lock (taskList)
             for (int i = 0,count = cacheBattleList.Count; i <  count; i++)
             {
                 FetchTask task = cacheBattleList[i];
@@ -318,9 +319,10 @@ namespace Game
         {
             // Countdowns advance first, before any time callback runs.
             UpdateCountDown();
-            for (int i = 0, count = timeEventList.Count; i < count; i++)
+            EventTask[] timeEvents = timeEventList.ToArray();
+            for (int i = 0, count = timeEvents.Length; i < count; i++)
             {
-                EventTask item = timeEventList[i];
+                EventTask item = timeEvents[i];
                 // Each callback gets this frame's Time.deltaTime as its only argument.
                 LuaState.PushArg(Time.deltaTime, item.LuaState);
                 LuaState.CallFunc(item.method, item.LuaState, 1);
