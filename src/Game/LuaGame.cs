@@ -1273,6 +1273,7 @@ namespace Game
                 lua.lua_pushnumber(L, goobj.transform.position.x);
                 lua.lua_pushnumber(L, goobj.transform.position.y);
                 lua.lua_pushnumber(L, goobj.layer);
+                v = 3;
                 // The local position is set before reparenting. Setting transform.parent keeps the
                 // world position, so the local values then change relative to the new parent.
                 goobj.transform.localPosition = new Vector3(x, y, 0f);
@@ -2493,11 +2494,13 @@ namespace Game
             if(database == null)
             {
                 CLogger.LogError("database  is null===>");
+                return 0;
             }
             Table table = database.GetTable(tableName);
             if(table == null)
             {
                 CLogger.LogError("table  is null===>");
+                return 0;
             }
             List<object> list = new List<object>();
             // Row values are stored in argument order and must line up with the column order given
@@ -2629,11 +2632,13 @@ namespace Game
             if (database == null)
             {
                 CLogger.LogError("database  is null===>");
+                return 0;
             }
             Table table = database.GetTable(tableName);
             if (table == null)
             {
                 CLogger.LogError("table  is null===>");
+                return 0;
             }
             lua.lua_pushnumber(L, table.RowCount);
             return 1;
@@ -2651,11 +2656,13 @@ namespace Game
             if (database == null)
             {
                 CLogger.LogError("database  is null===>");
+                return 0;
             }
             Table table = database.GetTable(tableName);
             if (table == null)
             {
                 CLogger.LogError("table  is null===>");
+                return 0;
             }
             Row row = table.GetRow(rowIndex);
             // The row comes back as a table keyed by column name. For example, columns id and name
@@ -2681,6 +2688,10 @@ namespace Game
                 {
                     lua.lua_pushstring(L, value.ToString());
                 }
+                else
+                {
+                    lua.lua_pushnil(L);
+                }
                 lua.lua_settable(L, -3);
 
             }
@@ -2699,11 +2710,13 @@ namespace Game
             if (database == null)
             {
                 CLogger.LogError("database  is null===>");
+                return 0;
             }
             Table table = database.GetTable(tableName);
             if (table == null)
             {
                 CLogger.LogError("table  is null===>");
+                return 0;
             }
             IRowFilter filter = new AreEqualsFilter(table.GetColumnPosition(columnName), indexValue);
 
@@ -2724,11 +2737,13 @@ namespace Game
             if (database == null)
             {
                 CLogger.LogError("database  is null===>");
+                return 0;
             }
             Table table = database.GetTable(tableName);
             if (table == null)
             {
                 CLogger.LogError("table  is null===>");
+                return 0;
             }
             PushRows(L, table.GetRows());
          
@@ -2766,6 +2781,10 @@ namespace Game
                     {
                         lua.lua_pushstring(L, value.ToString());
                     }
+                    else
+                    {
+                        lua.lua_pushnil(L);
+                    }
                     lua.lua_settable(L, -3);
 
                 }
@@ -2789,11 +2808,13 @@ namespace Game
             if (database == null)
             {
                 CLogger.LogError("database  is null===>");
+                return 0;
             }
             Table table = database.GetTable(tableName);
             if (table == null)
             {
                 CLogger.LogError("table  is null===>");
+                return 0;
             }
             Row row = table.GetRow(rowIndex);
             row[columnName] = value;
@@ -2840,11 +2861,13 @@ namespace Game
             if (database == null)
             {
                 CLogger.LogError("database  is null===>");
+                return 0;
             }
             Table table = database.GetTable(tableName);
             if (table == null)
             {
                 CLogger.LogError("table  is null===>");
+                return 0;
             }
             IRowFilter filter = new AreEqualsFilter(table.GetColumnPosition(columnName), indexValue);
 
@@ -2870,11 +2893,13 @@ namespace Game
             if (database == null)
             {
                 CLogger.LogError("database  is null===>");
+                return 0;
             }
             Table table = database.GetTable(tableName);
             if (table == null)
             {
                 CLogger.LogError("table  is null===>");
+                return 0;
             }
             if (lua.lua_isnumber(L, 3) != 0)
             {
@@ -2906,11 +2931,13 @@ namespace Game
             if (database == null)
             {
                 CLogger.LogError("database  is null===>");
+                return 0;
             }
             Table table = database.GetTable(tableName);
             if (table == null)
             {
                 CLogger.LogError("table  is null===>");
+                return 0;
             }
             // All rows whose columnName equals the value from argument 4 are removed.
             IRowFilter filter = new AreEqualsFilter(table.GetColumnPosition(columnName), value);
@@ -2935,6 +2962,7 @@ namespace Game
             if (database == null)
             {
                 CLogger.LogError("database  is null===>");
+                return 0;
             }
             database.RemoveTable(tableName);
             return 0;

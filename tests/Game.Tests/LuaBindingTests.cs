@@ -222,7 +222,8 @@ public class LuaBindingTests : EngineTest
         Assert.False(PlayerPrefs.HasKey("lives"));
         Assert.Equal("false", Text("ok2"));
         Assert.Contains("IndexOutOfRangeException", Text("e2"));
-        Assert.Contains("NullReferenceException", Text("e3"));
+        // A missing database is logged and gives nothing.
+        Assert.Equal("true", Text("ok3"));
         Assert.Contains("database  is null===>", errors);
 
         // The state keeps its stack and runs on.
