@@ -114,10 +114,17 @@ namespace Game
             String text1 = lua.IntPtr2String(lua.lua_tostring(L, 1));
             UI.UIGroup ui = UI.ResourceManager.GetInstance().FindGroup(text1);
 
-            // The handle wraps the group itself, not a luaData, and a null group is wrapped as
-            // well. The accessors that cast handle.Target to luaData expect the luaData form that
-            // UIFindGroup pushes.
-            GCHandle gh = GCHandle.Alloc(ui);
+            // The handle wraps a luaData, in the same form that UIFindGroup pushes, and a null
+            // group pushes nil.
+            if (ui == null)
+            {
+                lua.lua_pushnil(L);
+                return 1;
+            }
+            luaData dataHash = new luaData();
+            dataHash.obj = ui;
+            dataHash.calssName = ui.GetType().ToString();
+            GCHandle gh = GCHandle.Alloc(dataHash);
             System.IntPtr pthis = GCHandle.ToIntPtr(gh);
             lua.lua_newuserdata_ptr(L, System.IntPtr.Size, ref pthis);
             lua.luaL_getmetatable(L, "View");
