@@ -26,11 +26,11 @@ namespace Game
             // a type test, so the cast below relies on calssName matching obj.
             if (dataHash.calssName.Contains("GameObject") == true)
             {
-                // The flag goes straight into SetActive, so true shows the object and false hides
+                // The flag is inverted before SetActive, so true hides the object and false shows
                 // it.
                 bool hide = (lua.lua_toboolean(L, 2) == 0 ? false : true);
                 GameObject obj = (GameObject)dataHash.obj;
-                obj.SetActive(hide);
+                obj.SetActive(!hide);
             }
             else
             {
