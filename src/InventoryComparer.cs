@@ -32,7 +32,7 @@ public class InventoryComparer : IComparer<IEquip>
         {
             if (one.m_EquipInfo.equipClass == m_SortClass)
                 cNumber = -1;
-            else
+            else if (two.m_EquipInfo.equipClass == m_SortClass)
                 cNumber = 1;
         }
 
