@@ -6,6 +6,7 @@ using System.Collections;
 public class StateDarkMage_Casting : IState< DarkMage, DARKMAGESTATE_ >
 {
     private float m_fCastDTime = 0.0f;
+    private bool m_bCasting = false;
     [NonSerialized]
     public float m_fCastTime = 2.0f;
 
@@ -40,9 +41,9 @@ public class StateDarkMage_Casting : IState< DarkMage, DARKMAGESTATE_ >
 
     public override void BeginState()
     {
-		// Re-entering from HITTED_ only restarts the animation; the target, timer, charge effect
+		// Re-entering from HITTED_ during an unfinished cast only restarts the animation; the target, timer, charge effect
 		// and warning are kept from before the hit, so the cast resumes where it stopped.
-		if( m_Entity.GetFSM().GetCurrentStateFlag() == DARKMAGESTATE_.HITTED_ )
+		if( m_Entity.GetFSM().GetCurrentStateFlag() == DARKMAGESTATE_.HITTED_ && m_bCasting )
 		{
 			m_Entity.animation.CrossFade( "Cast", 0.2f );
 			
@@ -59,6 +60,7 @@ public class StateDarkMage_Casting : IState< DarkMage, DARKMAGESTATE_ >
         m_Entity.animation.CrossFade("Cast", 0.2f);
 
         m_fCastDTime = 0.0f;
+        m_bCasting = true;
         m_CastEffectCaller.Play();
         m_Entity.StartWarningEffect();
     }
@@ -80,6 +82,7 @@ public class StateDarkMage_Casting : IState< DarkMage, DARKMAGESTATE_ >
 		// after the hit state returns here.
 		if( m_Entity.GetFSM().GetNewStateFlag() != DARKMAGESTATE_.HITTED_ )
 		{
+			m_bCasting = false;
 	        m_CastEffectCaller.Stop();
             m_Entity.StopWarningEffect();
 			m_Entity.StopAllCoroutines();
@@ -205,7 +208,7 @@ public class StateDarkMage_Hitted : IState< DarkMage, DARKMAGESTATE_ >
                 break;
         }
 
-        // A hit during FIRE_ returns to CASTING_, which re-enters with the HITTED_ shortcut and
+        // A hit during FIRE_ returns to CASTING_, which starts a new cast and
         // fires again once the cast timer passes m_fCastTime.
         if (m_LastState == DARKMAGESTATE_.FIRE_)
             m_LastState = DARKMAGESTATE_.CASTING_;
