@@ -32,17 +32,13 @@ public class StateVMM_Boss : IState<ViewModeManager, VIEWMODE__>
 	{
 		CameraControll.GetCamControl().m_bYAxisChase = true;
 
-		// Only the ogre instance is null-checked; the spector instance is dereferenced below
-		// without a check.
-		if (Boss_Ogre.st_boss == null)
-			return;
-
-		if (Boss_Ogre.st_boss.gameObject.activeSelf)
+		// Each boss instance is null-checked before its clear state is entered.
+		if (Boss_Ogre.st_boss != null && Boss_Ogre.st_boss.gameObject.activeSelf)
 		{
 			Boss_Ogre.st_boss.m_FSM.ChangeState(BOSSOGRESTATE_.CLEAR_);
 		}
 
-		if (Boss_Spector.st_Boss.gameObject.activeSelf)
+		if (Boss_Spector.st_Boss != null && Boss_Spector.st_Boss.gameObject.activeSelf)
 		{
 			Boss_Spector.st_Boss.FSM.ChangeState(BOSSSPECTORSTATE_.Clear);
 		}
@@ -268,12 +264,12 @@ public class StateVMM_Helical : IState<ViewModeManager, VIEWMODE__>
     }
 
     /// <summary>
-    /// Ends slow mode once the burglar is inactive for more than 0.5 s, or when its origin is more
+    /// Ends slow mode once the burglar is absent or inactive for more than 0.5 s, or when its origin is more
     /// than 2 units above the party's ground height.
     /// </summary>
     private void _CheckSlowDistance()
     {
-        if (Burglar.burglar != null && !Burglar.burglar.gameObject.activeSelf)
+        if (Burglar.burglar == null || !Burglar.burglar.gameObject.activeSelf)
         {
             m_fStunSlowTime += Time.deltaTime;
 
