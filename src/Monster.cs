@@ -676,7 +676,7 @@ public override void PlaceObj(Transform refTransform, Vector3 vOffset, VIEWMODE_
 
 			data.gold--;
 			data.silver += iSilverByGold;
-			data.bronze = iBronzeByGold;
+			data.bronze += iBronzeByGold;
 
 			if( data.pouch + data.gold + data.silver + data.bronze > m_iMaxDropCoinByType )
 			{
