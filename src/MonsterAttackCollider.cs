@@ -61,8 +61,8 @@ public class MonWtd_JumpTrigger : MonoBehaviour {
 			// Only a barricade in the direction of travel is distance checked; one behind triggers
 			// a jump at once. Example: a small barricade ahead jumps only within 0.5 + 0.4 = 0.9
 			// units.
-			if( ( t_bLeftDir == true && t_bBaricateLeft == false ) ||
-				( t_bLeftDir == false && t_bBaricateLeft == true ) )
+			if( ( t_bLeftDir == true && t_bBaricateLeft == true ) ||
+				( t_bLeftDir == false && t_bBaricateLeft == false ) )
 			{
 				if( t_fDistance > yy )
 				{
