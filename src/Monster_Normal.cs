@@ -657,6 +657,8 @@ public class Monster_Normal : Monster
 
     private void MonsterPoisoning()
     {
+        if (m_iCurrentHp <= 0)
+            poisoningtime = 0;
         if (poisoningtime > 0)
         {
             poisoningtime -= Time.deltaTime;
