@@ -73,12 +73,15 @@ namespace OBVATO
 
             // Calls go through a copy, so callbacks may Follow or Unfollow while the message is
             // sent.
-            this.callbackListTemp.Clear();
-            this.callbackListTemp.AddRange(callbackList);
-            foreach (Callback callback in this.callbackListTemp)
+            List<Callback> callbackListCopy = this.callbackListTemp;
+            this.callbackListTemp = new List<Callback>();
+            callbackListCopy.Clear();
+            callbackListCopy.AddRange(callbackList);
+            foreach (Callback callback in callbackListCopy)
             {
                 callback(msgType, data);
             }
+            this.callbackListTemp = callbackListCopy;
         }
     }
 }
