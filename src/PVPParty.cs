@@ -219,7 +219,7 @@ public class PVPParty : MonoBehaviour
 	
 	void OnDestroy()
 	{
-		// Destroys the characters; any null entry here throws.
+		// Destroys the characters; null or already destroyed entries are skipped.
 		OnEndGame();
 	}
 	
@@ -282,7 +282,8 @@ public class PVPParty : MonoBehaviour
 	{
 		for(int i=0; i<mCharacterArr.Length; i++)
 		{
-			Destroy(mCharacterArr[i].gameObject);
+			if(mCharacterArr[i] != null)
+				Destroy(mCharacterArr[i].gameObject);
 		}
 	}
 	
