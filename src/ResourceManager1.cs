@@ -191,6 +191,7 @@ public class ResourceManager1 : MonoBehaviour
             return null;
         }
         WWW w = new WWW(aStreamPath);
+        while (!w.isDone) { }
         return w;
     }
 
@@ -201,11 +202,16 @@ public class ResourceManager1 : MonoBehaviour
             return null;
         }
         WWW www = WWW.LoadFromCacheOrDownload(aStreamPath, 0);
+        while (!www.isDone) { }
         AssetBundle bundle = www.assetBundle;
         if (bundle != null)
         {
-            return bundle.Load(aName);
+            UnityEngine.Object obj = bundle.Load(aName);
+            bundle.Unload(false);
+            www.Dispose();
+            return obj;
         }
+        www.Dispose();
         return null;
     }
 
@@ -220,11 +226,16 @@ public class ResourceManager1 : MonoBehaviour
         if (packet != null)
         {
             WWW www = WWW.LoadFromCacheOrDownload(packet.UrlName, packet.Ver);
+            while (!www.isDone) { }
             AssetBundle bundle = www.assetBundle;
             if (bundle != null)
             {
-                return bundle.Load(aName);
+                UnityEngine.Object obj = bundle.Load(aName);
+                bundle.Unload(false);
+                www.Dispose();
+                return obj;
             }
+            www.Dispose();
             return null;
         }
         return null;
