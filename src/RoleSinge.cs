@@ -237,7 +237,7 @@ public class RoleSinge : AbsJsonObject
 	/// Fills the record from a JSON object and does nothing on any other input. Money and Cash go
 	/// through their setters, so the disguised fields stay consistent.
 	/// </summary>
-	public virtual void ReadJson(JsonData aData)
+	public override void ReadJson(JsonData aData)
 	{
 		if (false == IsObject(aData)) return;
 		Level = ReadInt("level", aData);
