@@ -130,9 +130,6 @@ public class SoundListener : MonoSingleton<SoundListener> {
 
     public void StopLoop(AudioSource source)
     {
-        if (isPlaySndEffect == false)
-            return;
-
         if (!source.isPlaying)
             return;
 
@@ -396,6 +393,9 @@ public class SoundListener : MonoSingleton<SoundListener> {
     public void ReturnLastBGM()
     {
         // Swaps current and last, so two calls in a row toggle between the same two tracks.
+        if (m_LastBGMFLAG == BGMLIST_.BGM_MAX_)
+            return;
+
         BGMLIST_ temp = m_LastBGMFLAG;
         m_LastBGMFLAG = m_BGMFLAG;
         m_BGMFLAG = temp;
