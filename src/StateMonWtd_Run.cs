@@ -85,7 +85,7 @@ public class StateMonWtd_Run : IState<Monster_Wanted, MONSTERWTDSTATE_>
         t_fZMoveScale = m_fZMoveSpeed / m_fZModifiedZMoveSpeed;
         // When the z speed is above the base speed, for example 0 / 0 at the start or a faster z
         // speed, the ratio is capped, so x speed never goes above m_fXMoveSpeed.
-        if (t_fZMoveScale > 1.0f)
+        if (t_fZMoveScale > 1.0f || float.IsNaN(t_fZMoveScale))
             t_fZMoveScale = 1.0f;
         t_vMoveAmount.x *= t_fZMoveScale;
 
