@@ -560,6 +560,7 @@ public class StatePC_Foward : IState<DDPartySystem, VIEWMODE__> {
     {
         m_fSpeedUpTime = fSpeedUpTime;
         m_fSpeedScale = m_fMaxSpeed;
+        m_fDTime = 0f;
         m_iSpeedScaleState = 2;
         DeathSpeed = isDeadSpeed;
     }
@@ -582,6 +583,8 @@ public class StatePC_Foward : IState<DDPartySystem, VIEWMODE__> {
     {
         // Linear recovery to 1 over m_fSlowTime seconds; with min 0.2 and 2 s it gains 0.4 per
         // second. A slow time of zero divides by zero.
+        if (m_Entity.activeCharacter.isDead == true)
+            return;
         m_fSpeedScale += Time.deltaTime * ((1f - m_fMinSpeed) / m_fSlowTime);
         if(m_fSpeedScale > 1f)
         {
@@ -685,8 +688,8 @@ public class StatePC_Foward : IState<DDPartySystem, VIEWMODE__> {
                 break;
         }
 
-        // Death forces scale 0 in the slow state; StateSlow then begins raising it back toward 1
-        // next frame unless death keeps resetting it.
+        // Death forces scale 0 in the slow state; StateSlow leaves it there while the character
+        // stays dead.
         if(m_Entity.activeCharacter.isDead == true)
         {
             m_iSpeedScaleState = 1;
@@ -702,6 +705,7 @@ public class StatePC_Foward : IState<DDPartySystem, VIEWMODE__> {
         _UpdateSpeedScale();
         _CalculateSideMaxDistance();
         _MoveHorizontal();
+        _Bounce();
         // A jump rises and falls from the road the party ran on.
         if (m_bIsGround)
             m_fGroundHeight = m_Entity.transform.position.y;
