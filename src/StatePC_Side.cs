@@ -318,6 +318,7 @@ public class StatePC_Side : IState<DDPartySystem, VIEWMODE__>
     {
         m_fSpeedUpTime = fSpeedUpTime;
         m_fSpeedScale = m_fMaxSpeed;
+        m_fDTime = 0.0f;
         m_iSpeedScaleState = 2;
         isDeadSpeed = isDeathSpeed;
     }
@@ -362,8 +363,8 @@ public class StatePC_Side : IState<DDPartySystem, VIEWMODE__>
     {
 
         m_fSpeedScale = m_fMaxSpeed;
-        // m_fDTime is reset only when the boost runs out, so a boost cut short by ResetSpeed or
-        // SpeedDown leaves time already counted toward the next one.
+        // m_fDTime is reset when the boost runs out and when a new boost starts, so a boost cut
+        // short by ResetSpeed or SpeedDown leaves no time counted toward the next one.
         m_fDTime += Time.deltaTime;
         if (m_fDTime > m_fSpeedUpTime)
         {
