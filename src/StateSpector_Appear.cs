@@ -9,7 +9,7 @@ public class StateSpector_Appear : IState<Boss_Spector,BOSSSPECTORSTATE_> {
 	
 	public override void BeginState() {
 		m_Entity.animation.CrossFade("Run");
-		m_Entity.SetHitEnable(true);
+		m_Entity.SetHitEnable(false);
 	}
 	
 	public override void State() {
