@@ -7,6 +7,7 @@ public class StateSpector_IceMissile : IState<Boss_Spector, BOSSSPECTORSTATE_> {
 	public MonsterBullet[] m_MissileBulletList;
 	
 	private int m_iRegenCount;
+	private IEnumerator m_ShootRoutine;
 	private DDEffectCaller m_EffCaller = new DDEffectCaller();
 	public float m_fDelay = 0.2f;
 	
@@ -68,7 +69,8 @@ public class StateSpector_IceMissile : IState<Boss_Spector, BOSSSPECTORSTATE_> {
 		SoundListener.Play2D(m_CastSnd);
 		m_Entity.animation.CrossFade("Run",0.2f);
 		m_iRegenCount = 0;
-		m_Entity.StartCoroutine(ShootIceMissile());
+		m_ShootRoutine = ShootIceMissile();
+		m_Entity.StartCoroutine(m_ShootRoutine);
 		// First summon effect plays at once; State plays the rest one per m_fDelay, starting again
 		// at index 0, so the first point gets it twice.
 		m_EffCaller.Play(m_MissilePointList[0].transform);
@@ -93,5 +95,9 @@ public class StateSpector_IceMissile : IState<Boss_Spector, BOSSSPECTORSTATE_> {
 	}
 	
 	public override void EndState() {
+		if(m_ShootRoutine != null) {
+			m_Entity.StopCoroutine(m_ShootRoutine);
+			m_ShootRoutine = null;
+		}
 	}
 }
