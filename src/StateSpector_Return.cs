@@ -52,14 +52,14 @@ public class StateSpector_Return : IState<Boss_Spector, BOSSSPECTORSTATE_> {
 	}
 	
 	private void _NextAction() {
-		// In phase 4 ChangeState may be called twice here, once below as well, when m_NextState is
-		// set.
+		// In phase 4 the next state is chosen here and no further change follows.
 		if(m_Entity.iPhase == 4) {
 			if(m_NextState == BOSSSPECTORSTATE_.State_Max) {
 				m_Entity.FSM.ChangeState( BOSSSPECTORSTATE_.MeleeRush );
 			} else {
 				m_Entity.FSM.ChangeState( m_NextState );
 			}
+			return;
 		}
 		if(m_Entity.iPhase == 3) {
 			// Phase 3 cycles IceBurst, IceMissile, MeleeRush, Idle, one step per Return.
