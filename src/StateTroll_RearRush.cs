@@ -69,6 +69,14 @@ public class StateTroll_RearRush : IState<Boss_Troll, BOSSTROLLSTATE_>
 	public override void EndState () {
 		m_Entity.ControlRageEff(false);
 		m_Entity.StopAllCoroutines();
+		if( m_bReadyRush ) {
+			m_Entity.AttachPositionToHero( false );
+			m_bReadyRush = false;
+		}
+		if( !m_bDashWarningOff ) {
+			ChaseXZNode.GetChaseNode().DashWarning( false, m_Entity.transform.position );
+			m_bDashWarningOff = true;
+		}
 		m_Entity.SetHitEnable( true );
 		m_Entity.m_bAttackMonster = false;
 	}
