@@ -50,7 +50,9 @@ public class StateTroll_Return : IState<Boss_Troll, BOSSTROLLSTATE_>
 		m_fDTime += Time.deltaTime;
 		if( m_fDTime > m_fReturnTime ) {
 			m_fDTime = m_fReturnTime;
+			m_Entity.transform.localPosition = t_vTargetLocalPos;
 			m_Entity.FSM.ChangeState( m_NextState );
+			return;
 		}
 		t_fT = m_fDTime / m_fReturnTime;
 		// The square-root easing covers most of the distance early. At t = 0.25 the troll is
