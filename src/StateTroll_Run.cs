@@ -30,9 +30,9 @@ public class StateTroll_Run : IState<Boss_Troll, BOSSTROLLSTATE_>
 		m_fXCenter = DDPartySystem.system.m_State_Boss.m_fXCenterPoint;
 		m_fXMaxDistance = DDPartySystem.system.m_fBossSideMaxDistance;
 		m_fZMoveSpeed = DDPartySystem.system.m_State_Boss.m_fRunSpeed;
-		// The starting z speed comes from m_fXMoveSpeed (1.2) times 0.6 to 1.4, not from the run
-		// speed. Below the 0.8x band it is raised by the band logic.
-		m_fZModifiedMoveSpeed = m_fXMoveSpeed * Random.Range(0.6f, 1.4f);
+		// The starting z speed is the run speed times 0.6 to 1.4.
+		// Below the 0.8x band it is raised by the band logic.
+		m_fZModifiedMoveSpeed = m_fZMoveSpeed * Random.Range(0.6f, 1.4f);
 		m_Entity.animation.Stop();
 		m_Entity.animation.CrossFade( "Run", 0.2f );
 		m_Entity.m_bAttackMonster = true;
