@@ -799,7 +799,8 @@ public class UI_Inventory_Main : MonoSingleton<UI_Inventory_Main>
 
     public void SortBody_Acending(bool bChangeAcendingFlag = true)
     {
-        this.ChangeEquipSort(EQUIPSORT_.Body, MonoSingleton<UI_CharacterEquip>.instance.m_TargetCharacter.m_CharacterInfo.charClass, true, true);
+        bool bChangeAcending = bChangeAcendingFlag;
+        this.ChangeEquipSort(EQUIPSORT_.Body, DDCHARACTERCLASS_.COMMON_, false, bChangeAcending);
         this.SortEffect();
     }
 
