@@ -118,11 +118,12 @@ public class UIAnimation
         if (model >= 100)
         {
             DDPlayerCharacter pPlayerCha = MonoSingleton<DDPlayer>.instance.GetCharacterAll((uint)model);
-            DDPlayerShader.self.setUIShader(0, pPlayerCha.gameObject);
             if (pPlayerCha == null)
             {
                 CLogger.LogError("没有找到这个人物===>" + model);
+                return;
             }
+            DDPlayerShader.self.setUIShader(0, pPlayerCha.gameObject);
             pObj = pPlayerCha.gameObject;
 
         }
@@ -167,6 +168,8 @@ public class UIAnimation
 
             pObj = pPlayerCha.gameObject;
         }
+        if (pObj == null)
+            return;
         NGUITools.SetActive(pObj, true);
         // These are saved after activation but before the display rotation, so ResetAnimation
         // restores the values from before the menu.
