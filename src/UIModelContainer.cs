@@ -108,7 +108,7 @@ public class UIModelContainer:UITexture {
 			//1. 先分配RenderTexture 可以从其他上面继承
 			//2. 保存旧模型根目录坐标位置 把这个模型摆在重设的位置上
 			if (modelManager.GetRenderTexture() == null) {
-				RenderTexture rt = renderTexture.Pop ();
+				RenderTexture rt = renderTexture.Count > 0 ? renderTexture.Pop () : new RenderTexture (512, 512, 24, UnityEngine.RenderTextureFormat.ARGB32);
 				modelManager.SetRenderTexture (rt);
 				InitTexture ();
 			}
@@ -142,7 +142,7 @@ public class UIModelContainer:UITexture {
 			//1. 先分配RenderTexture 可以从其他上面继承
 			//2. 保存旧模型根目录坐标位置 把这个模型摆在重设的位置上
 			if (modelManager.GetRenderTexture() == null) {
-				RenderTexture rt = renderTexture.Pop ();
+				RenderTexture rt = renderTexture.Count > 0 ? renderTexture.Pop () : new RenderTexture (512, 512, 24, UnityEngine.RenderTextureFormat.ARGB32);
 				modelManager.SetRenderTexture (rt);
 				InitTexture ();
 			}
