@@ -175,6 +175,7 @@ public class UI_CharacterInfo : MonoSingleton<UI_CharacterInfo>
             SQLiteQuery specifySkillInfo = Singleton<GameDB>.instance.GetDBConnection(DDDBLIST_.Reference).GetQuary(GString.Append("SELECT * FROM Skill_SkillList WHERE skill_id = {0}", m_Character.m_CharacterInfo.weaponSkillNumber));
             specifySkillInfo.Step();
 
+            m_AbilitySpr.gameObject.SetActive(true);
             m_AbilitySpr.spriteName = specifySkillInfo.GetString(specifySkillInfo.GetOrdinal("icon_sprite_name"));
             m_AbilityToolTip.text = specifySkillInfo.GetString(specifySkillInfo.GetOrdinal("tooltip"));
             m_AbilityToolTip.gameObject.SetActive(true);
