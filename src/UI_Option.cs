@@ -264,9 +264,10 @@ public class UI_Option : MonoSingleton<UI_Option>
 	public void ClickBGM()
 	{
 		// With no saved key, the current state is taken as on, so the first click turns music off.
-		if (PlayerPrefs.HasKey("BGM"))
+		// When the state is not saved, the current icon gives the current state.
+		if (!GameInit.Self.isSaveSoundState || PlayerPrefs.HasKey("BGM"))
 		{
-			if (bool.Parse(PlayerPrefs.GetString("BGM")))
+			if (GameInit.Self.isSaveSoundState ? bool.Parse(PlayerPrefs.GetString("BGM")) : this.SoundSpr[0].spriteName == this.str_SoundSprite[0])
 			{
 				MonoSingleton<SoundListener>.instance.m_fBGMVolume = 0f;
 				MonoSingleton<SoundListener>.instance.m_BGMAudio.volume = 0f;
