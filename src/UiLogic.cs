@@ -47,7 +47,7 @@ public class UiLogic
         }
         else if (func == "name")
         {
-            GameObject temp = (GameObject)t_obj.obj;
+            GameObject temp = t_obj.obj as GameObject;
             if (temp != null)
             {
                 lua.lua_pushstring(L, temp.name);
@@ -104,7 +104,11 @@ public class UiLogic
     /// </summary>
     static void PusProView(System.IntPtr L, object value)
     {
-        if (value is int)
+        if (value == null)
+        {
+            lua.lua_pushnil(L);
+        }
+        else if (value is int)
         {
             int temp = (int)value;
             lua.lua_pushnumber(L, temp);
@@ -167,7 +171,11 @@ public class UiLogic
         else
         {
             object ret = fieldInfo.GetValue(t_obj.obj);
-            if (ret is int)
+            if (ret == null)
+            {
+                lua.lua_pushnil(L);
+            }
+            else if (ret is int)
             {
                 lua.lua_pushnumber(L, (int)ret);
             }
@@ -309,8 +317,8 @@ public class UiLogic
         {
             object pvalue = null;
             Type ptype = null;
-            // Other Lua types add a null value and a null type, which still count toward the
-            // argument count.
+            // Other Lua types add a null value and are looked up as object, which still count
+            // toward the argument count.
             if (func_par_type == (int)lua.lua_TType.LUA_TNUMBER)  // number
             {
                 pvalue = lua.lua_tonumber( L, top);
@@ -323,7 +331,7 @@ public class UiLogic
             }
             else if (func_par_type == (int)lua.lua_TType.LUA_TBOOLEAN)
             {
-                pvalue = (lua.lua_tonumber(L, top) == 1);
+                pvalue = (lua.lua_toboolean(L, top) != 0);
                 ptype = typeof(bool);
             }
             else if (func_par_type == (int)lua.lua_TType.LUA_TUSERDATA)      // user data
@@ -343,7 +351,7 @@ public class UiLogic
                     ptype = System.Type.GetType(tempstr);
                 }
             }
-            parTyList.Add(ptype);
+            parTyList.Add(ptype ?? typeof(object));
             parList.Add(pvalue);
 
             top++;
@@ -351,7 +359,7 @@ public class UiLogic
 
         MethodInfo methodInfo = null;
         // 函数键值
-        string key = type.Name + "|" + g_Domethod + "|" + parTyList.Count;
+        string key = type.Name + "|" + g_Domethod + "|" + parTyList.Count + "|" + string.Join(",", parTyList.ConvertAll(t => t.FullName).ToArray());
         if (MethodMap.ContainsKey(key))
         {
             methodInfo = MethodMap[key];
@@ -606,7 +614,7 @@ public class UiLogic
         }
         else if (func == "name")
         {
-            GameObject temp = (GameObject)t_obj.obj;
+            GameObject temp = t_obj.obj as GameObject;
             if (temp != null)
             {
                 int propertyType = lua.lua_type(L, 3);
@@ -741,7 +749,12 @@ public class UiLogic
                 lua.lua_topointer_ptr(L, 3, ref vptr);
                 GCHandle vgch = GCHandle.FromIntPtr(vptr);
                 object temp_obj = vgch.Target;
-                // The handle target is assigned as it is, without unwrapping luaData.
+                // A userdata that wraps luaData assigns the wrapped object; any other handle
+                // target is assigned directly.
+                if (temp_obj is luaData)
+                {
+                    temp_obj = ((luaData)temp_obj).obj;
+                }
                 fieldInfo.SetValue(t_obj.obj, temp_obj);
             }
             return 1;

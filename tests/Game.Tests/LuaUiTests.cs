@@ -130,6 +130,9 @@ public class LuaUiTests : EngineTest
 		Assert.Equal(64, sprite.width);
 		Assert.Equal(new Vector3(10, 20, 0), sprite.transform.localPosition);
 		Assert.False(sprite.gameObject.activeSelf);
+		// A method of the object's own takes a Lua boolean as it is.
+		Run("MainUI_phb:SetActive(true)");
+		Assert.True(sprite.gameObject.activeSelf);
 		Assert.Equal(10, Number("MainUI_phb:GetLocalPositionX()"));
 		Run("child = MainUI_phb:GetComponent('UISprite')");
 		Assert.Equal("phb", Text("child.spriteName"));
