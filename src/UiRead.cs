@@ -66,6 +66,8 @@ public class UiRead
 
 	private static int child = 0;
 
+	private static List<object> rootContainList = null;
+
 	private class PackFieldInfo
 	{
 		public Type comType;
@@ -257,7 +259,7 @@ public class UiRead
 		if (uixml != null)
 		{
 			GameObject gameObject = rootRead(uixml, superUI);
-			readOneGameObject(uixml, gameObject, gameObject.name, null);
+			readOneGameObject(uixml, gameObject, gameObject.name, rootContainList);
 			readBasic(uixml, gameObject);
 			return gameObject;
 		}
@@ -651,7 +653,7 @@ public class UiRead
 										}
 										else if (text == "RichText")
 										{
-											propertyInfo.SetValue(component, ResourceManager.GetInstance().GetUIAtlas(text9), null);
+											propertyInfo.SetValue(component, ResourceManager.GetInstance().GetUIAtlas(text9).atlas, null);
 											continue;
 										}
 									}
@@ -887,7 +889,7 @@ public class UiRead
 
 	/// <summary>
 	/// Creates the root under gsuper and fills its components. The reference list built here is
-	/// local to this method and is not passed on.
+	/// kept so that startRead can resolve it against the root's children.
 	/// </summary>
 	public static GameObject rootRead(SecurityElement uixml, GameObject gsuper)
 	{
@@ -897,6 +899,7 @@ public class UiRead
 		setLuaPath(gameObject, text, "UnityEngine.GameObject");
 		List<object> list = new List<object>();
 		SetProperties(uixml, gameObject, text, ref list);
+		rootContainList = list;
 		return gameObject;
 	}
 

@@ -82,6 +82,13 @@ public class LuaUiTests : EngineTest
 		Assert.Equal(1280, Number("UI.ScreenWidth()"));
 		Assert.Equal(80, Number("select(3, UI.GetWidgetInfo(MainUI_phb))"));
 
+		// A downloaded view whose root's button names a child of its own as its target gets that child.
+		Directory.CreateDirectory(Application.persistentDataPath + "/files/ui");
+		File.WriteAllText(Application.persistentDataPath + "/files/ui/Tip.xml", "<UI name=\"Tip\" x=\"0\" y=\"0\" active=\"1\">"
+			+ "<Component cname=\"UIButton\" tweenTarget=\"Label\" /><gameObjects name=\"Label\" x=\"0\" y=\"0\" active=\"1\" /></UI>");
+		Run("UI.LoadGroup('Tip')");
+		Assert.Same(Find("Tip/Label"), Find("Tip").GetComponent<UIButton>().tweenTarget);
+
 		Run("function Moved() moved = true end UI.MoveTo(MainUI_phb, 0, 0, 100, 50, 0.5, 0, 0, 0, 'Moved')");
 		RunSeconds(1f);
 		Assert.Equal(new Vector3(100, 50, 0), Find("MainUI/phb").transform.localPosition);
