@@ -407,7 +407,16 @@ public class UnZipAndroid : MonoBehaviour
     {
         mStaPercent = 0;
         CLogger.Log("资源读取成功!!");
-        Unzip(persistentDataPath + "/Unzip.zip", persistentDataPath + "/");
+        try
+        {
+            Unzip(persistentDataPath + "/Unzip.zip", persistentDataPath + "/");
+        }
+        catch (Exception e)
+        {
+            mUnzipState = -1;
+
+            CLogger.LogError("unzip error: e=" + e.ToString());
+        }
         // The archive is deleted once Unzip returns, whether the unpacking succeeded or failed.
         File.Delete(persistentDataPath + "/Unzip.zip");
     }
