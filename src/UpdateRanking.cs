@@ -53,7 +53,9 @@ public class UpdateRanking : MonoBehaviour {
 		Invoke("yanching", 2f);
 		for (int i = 0; i < 50; i++)
 		{
-			itemparetent.transform.Find("item" + i.ToString()).Find("LabBestlevel").gameObject.SetActive(true);
+			Transform row = itemparetent.transform.Find("item" + i.ToString());
+			if (row == null) continue;
+			row.Find("LabBestlevel").gameObject.SetActive(true);
 		}
 		gameObject.transform.Find("item1111/LabBestlevel").gameObject.SetActive(true);
 		
@@ -70,7 +72,9 @@ public class UpdateRanking : MonoBehaviour {
 		Invoke("yanching", 2f);
 		for (int i = 0; i < 50; i++)
 		{
-			itemparetent.transform.Find("item" + i.ToString()).Find("LabBestlevel").gameObject.SetActive(false);
+			Transform row = itemparetent.transform.Find("item" + i.ToString());
+			if (row == null) continue;
+			row.Find("LabBestlevel").gameObject.SetActive(false);
 		}
 		gameObject.transform.Find("item1111/LabBestlevel").gameObject.SetActive(false);
 	}
