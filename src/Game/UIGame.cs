@@ -758,11 +758,12 @@ namespace  Game
         [MonoPInvokeCallbackAttribute(typeof(lua_CFunction))]
         public static int ClickBGM(System.IntPtr L)
         {
-            if (PlayerPrefs.HasKey("BGM"))
+            // When the state is not saved, the current volume gives the current state.
+            if (!GameInit.Self.isSaveSoundState || PlayerPrefs.HasKey("BGM"))
             {
                 // The stored string is "True" or "False". A missing key is treated as on, so the
                 // first click turns music off.
-                if (bool.Parse(PlayerPrefs.GetString("BGM")))
+                if (GameInit.Self.isSaveSoundState ? bool.Parse(PlayerPrefs.GetString("BGM")) : SoundListener.instance.m_fBGMVolume > 0)
                 {
                     SoundListener.instance.m_fBGMVolume = 0;
                     SoundListener.instance.m_BGMAudio.volume = 0;
