@@ -786,8 +786,7 @@ public class UI_Inventory_Main : MonoSingleton<UI_Inventory_Main>
 
     public void SortHead_Acending(bool bChangeAcendingFlag = true)
     {
-        bool bChangeAcending = bChangeAcendingFlag;
-        this.ChangeEquipSort(EQUIPSORT_.Head, DDCHARACTERCLASS_.COMMON_, false, bChangeAcending);
+        this.ChangeEquipSort(EQUIPSORT_.Head, DDCHARACTERCLASS_.COMMON_, false, bChangeAcendingFlag);
         this.SortEffect();
     }
 
@@ -799,8 +798,7 @@ public class UI_Inventory_Main : MonoSingleton<UI_Inventory_Main>
 
     public void SortBody_Acending(bool bChangeAcendingFlag = true)
     {
-        bool bChangeAcending = bChangeAcendingFlag;
-        this.ChangeEquipSort(EQUIPSORT_.Body, DDCHARACTERCLASS_.COMMON_, false, bChangeAcending);
+        this.ChangeEquipSort(EQUIPSORT_.Body, DDCHARACTERCLASS_.COMMON_, false, bChangeAcendingFlag);
         this.SortEffect();
     }
 
@@ -812,8 +810,7 @@ public class UI_Inventory_Main : MonoSingleton<UI_Inventory_Main>
 
     public void SortWeapon_Acending(bool bChangeAcendingFlag = true)
     {
-        bool bChangeAcending = bChangeAcendingFlag;
-        this.ChangeEquipSort(EQUIPSORT_.Weapon, DDCHARACTERCLASS_.COMMON_, false, bChangeAcending);
+        this.ChangeEquipSort(EQUIPSORT_.Weapon, DDCHARACTERCLASS_.COMMON_, false, bChangeAcendingFlag);
         this.SortEffect();
     }
 
