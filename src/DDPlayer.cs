@@ -234,8 +234,7 @@ public class DDPlayer : MonoSingleton<DDPlayer>
             m_AccountInfo.cash  = (long)m_PlayerInfo.cash;
 
             // A null or empty m_charSlotNumber gives leader id 0. The first deployed slot is taken
-            // as the leader, and a leader id of 0
-            // stores leader level 0.
+            // as the leader, and a leader id of 0 stores leader level 0.
             m_AccountInfo.leader_id = (uint)(m_charSlotNumber == null || m_charSlotNumber.Count == 0 ? 0 : m_charSlotNumber[0]);
             if (m_AccountInfo.leader_id != 0)
             {
