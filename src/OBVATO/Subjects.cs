@@ -10,12 +10,10 @@ namespace OBVATO
         public delegate void Callback(MessageType msgType, object data);
 
         public Dictionary<MessageType, List<Callback>> msgMap;
-        private List<Callback> callbackListTemp;
 
         public Subjects()
         {
             this.msgMap = new Dictionary<MessageType, List<Callback>>();
-            this.callbackListTemp = new List<Callback>();
         }
 
         /// <summary>
@@ -73,15 +71,10 @@ namespace OBVATO
 
             // Calls go through a copy, so callbacks may Follow or Unfollow while the message is
             // sent.
-            List<Callback> callbackListCopy = this.callbackListTemp;
-            this.callbackListTemp = new List<Callback>();
-            callbackListCopy.Clear();
-            callbackListCopy.AddRange(callbackList);
-            foreach (Callback callback in callbackListCopy)
+            foreach (Callback callback in callbackList.ToArray())
             {
                 callback(msgType, data);
             }
-            this.callbackListTemp = callbackListCopy;
         }
     }
 }
