@@ -81,8 +81,14 @@ public abstract class AbsJsonObject
 	}
 	
 	/// <summary>
-	/// A null string is written as a bare null. Any other value is put between quotes exactly as
-	/// given.
+	/// Escapes the quote, the backslash and the line breaks, which JSON text can't hold as they are.
+	/// </summary>
+	static string EscapeString(string aParam){
+		return aParam.Replace("\\", "\\\\").Replace("\"", "\\\"").Replace("\n", "\\n").Replace("\r", "\\r");
+	}
+	
+	/// <summary>
+	/// A null string is written as a bare null. Any other value is put between quotes, escaped.
 	/// </summary>
 	public static string AddAttr(string aBody, string aName, string aParam){
 		if (aParam == null){
@@ -93,9 +99,9 @@ public abstract class AbsJsonObject
 			}
 		}else{
 			if (string.IsNullOrEmpty(aBody)){
-				return "\"" + aName + "\":\"" + aParam + "\"";
+				return "\"" + aName + "\":\"" + EscapeString(aParam) + "\"";
 			}else{
-				return aBody + ",\"" + aName + "\":\"" + aParam + "\"";
+				return aBody + ",\"" + aName + "\":\"" + EscapeString(aParam) + "\"";
 			}
 
 		}
@@ -190,7 +196,7 @@ public abstract class AbsJsonObject
 					}else if (aParam[i] is long){
 						a += ((long)aParam[i]).ToString();
 					}else if (aParam[i] is string){
-						a += "\"" + (string)aParam[i] + "\"";
+						a += "\"" + EscapeString((string)aParam[i]) + "\"";
 					}else if (aParam[i] is AbsJsonObject){
 						a += ((AbsJsonObject)aParam[i]).GetJsonBody();
 					}else if (aParam[i] is Array){

@@ -104,6 +104,11 @@ public class NetworkTests : EngineTest
         Answered(() => ranking.NetLogin("DEVICE_ID_PLACEHOLDER"));
         Assert.Equal(id, ConstData.ID);
         Assert.Equal("Ann", ConstData.NiceName);
+        // A name with a quote and a backslash goes out as valid JSON and comes back whole.
+        Answered(() => ranking.NetNewName("Ann \"A\\B\""));
+        ConstData.NiceName = "?";
+        Answered(() => ranking.NetLogin("DEVICE_ID_PLACEHOLDER"));
+        Assert.Equal("Ann \"A\\B\"", ConstData.NiceName);
 
         Answered(() => ranking.NetNewCode("ABCDEF123456"));
         Assert.Equal("True", ConstData.NiceCode);
