@@ -203,6 +203,7 @@ public class StatePC_Foward : IState<DDPartySystem, VIEWMODE__> {
                                 currentPositionX = Screen.width /2;
                             }
                             activeInput = false;
+                            _TurnCharacter();
                         }
                     }
                     else if (Input.mousePosition.x - currentPos.x < -20)
@@ -229,6 +230,7 @@ public class StatePC_Foward : IState<DDPartySystem, VIEWMODE__> {
                                 currentPositionX = Screen.width / 2;
                             }
                             activeInput = false;
+                            _TurnCharacter();
                         }
                     }
                     else if (Input.mousePosition.y - currentPos.y > 20)
@@ -254,8 +256,6 @@ public class StatePC_Foward : IState<DDPartySystem, VIEWMODE__> {
                 {
                     activeInput = false;
                 }
-                // Runs every frame that input is read, whether or not a swipe occurred.
-                _TurnCharacter();
             }
 
             // Targets within 20 px of either screen edge skip refreshing vPos this frame.

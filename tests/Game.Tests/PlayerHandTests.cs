@@ -245,6 +245,10 @@ public class PlayerHandTests : EngineTest
 			Play(() => false, 1f);
 			Transform hero = DDPartySystem.system.transform;
 			float x = hero.position.x;
+			// With no swipe, the runner faces the same way from frame to frame.
+			bool bRight = DDPartySystem.system.bIsSideDirRight;
+			Program.Frame();
+			Assert.Equal(bRight, DDPartySystem.system.bIsSideDirRight);
 			Type("swipe left");
 			Play(() => false, 1f);
 			Assert.True(hero.position.x < x - 1f);
