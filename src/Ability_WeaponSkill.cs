@@ -170,11 +170,16 @@ public class Ability_WeaponSkill : DDAbility
 		if(TimeController.GetController().controlTimeScale == false)
 			TimeController.GetController().controlTimeScale = true;
 
+		if(m_bCutIn)
+			TimeController.GetController().EndSkillConcentrateAct();
+
 		if(m_bHoldPosition)
 		{
 			// This runs on the game manager, so the hold release does not depend on this
 			// component's coroutines.
 			MonoSingleton<DDGameManager>.instance.StartCoroutine(_EndHoldPosition());
+
+			DDPartySystem.system.bIsStateControlAnimation = true;
 		}
 
 		if(m_bAttackAble == false)
