@@ -162,7 +162,7 @@ public class Ability_ShootingSpree : Ability_WeaponSkill
 	}
 
 	/// <summary>
-	/// The big arrow uses m_fDamageRate, the same rate as normal arrows.
+	/// The big arrow uses its own rate, m_fFinalDamageRate.
 	/// </summary>
 	public void FireFinal()
 	{
@@ -181,7 +181,7 @@ public class Ability_ShootingSpree : Ability_WeaponSkill
 		
 		SoundListener.Play2D(m_FireSnd);
 
-		PlayerBullet.m_fDamageRate = m_fDamageRate;
+		PlayerBullet.m_fDamageRate = m_fFinalDamageRate;
 		PlayerBullet.m_Player = m_Player;
 		PlayerBullet.UpdateAttackData();
 	}

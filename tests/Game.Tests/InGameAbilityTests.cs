@@ -91,6 +91,12 @@ public class InGameAbilityTests : EngineTest
 			orc.gameObject.SetActive(false);
 			Assert.Empty(Engine.Errors);
 		}
+
+		// The spree's last, big arrow strikes at the skill's own final rate.
+		Ability_ShootingSpree spree = Assert.IsType<Ability_ShootingSpree>(Fire(hero, 10204));
+		DDPlayerBullet big = null;
+		Assert.True(InGameHost.RunUntil(() => (big = Object.FindObjectsOfType<DDPlayerBullet>().FirstOrDefault(b => b.name.StartsWith("Bow_Arrow_Big"))) != null, 10f));
+		Assert.Equal(spree.m_fFinalDamageRate, big.m_fDamageRate);
 	}
 
 	[Fact]
