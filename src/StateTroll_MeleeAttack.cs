@@ -69,11 +69,10 @@ public class StateTroll_MeleeAttack : IState<Boss_Troll, BOSSTROLLSTATE_>
 		m_iShootMaxCount = ( m_Entity.isRage )? m_iRageShootCount : m_iNormalShootCount;
 		m_fShootTime = (m_Entity.isRage) ? 1.0f : 1.5f;
 		m_fShootTime *= m_fAttackSpeedRate;
-		m_Entity.StartCoroutine( Attack() );
-		// This is set after the coroutine starts. The first ready time is still read correctly,
-		// because the coroutine runs on to its first yield before the assignment and reads this
-		// value only inside that first iteration.
+		// This is set before the coroutine starts, as the coroutine runs on to its first yield
+		// at once and reads it there.
 		m_fSwingReadyTime = (m_Entity.isRage) ? 1.0f : 2.0f;
+		m_Entity.StartCoroutine( Attack() );
 		m_Entity.superArmor = true;
 	}
 	private IEnumerator Attack() {
