@@ -88,12 +88,12 @@ public class InGameUIController : MonoBehaviour
 	}
 
 	public void EndCombo() {
-		m_iComboCount = 0;
-		m_fComboTime = 0.0f;
-
 		if (m_bShowCombo) {
 			_EndComboUI();
 		}
+
+		m_iComboCount = 0;
+		m_fComboTime = 0.0f;
 	}
     
     private void Update()
