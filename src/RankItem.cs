@@ -23,9 +23,7 @@ public class RankItem : AbsJsonObject
 		// Date is taken from the "level" key.
 		Date = ReadString("level",aData);
 		Rank  = ReadString("rank",aData);
-		// The key begins with a non-breaking space, so it only matches a key spelled exactly that
-		// way.
-		Cityid = ReadInt("\u00A0cityid", aData);
+		Cityid = ReadInt("cityid", aData);
 		MapLevel = ReadInt("Maplevel", aData);
 	}
 }

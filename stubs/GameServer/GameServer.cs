@@ -214,7 +214,7 @@ public sealed class GameServer : IDisposable
             near.Add(new JsonObject
             {
                 ["id"] = a.Id, ["name"] = a.Name, ["score"] = s.Value, ["level"] = s.Date.ToString("yyyy-MM-dd"),
-                ["rank"] = i + 1, ["\u00A0cityid"] = city, ["Maplevel"] = s.MapLevel,
+                ["rank"] = i + 1, ["cityid"] = city, ["Maplevel"] = s.MapLevel,
             });
             if (a == asker) mine.Add(near[i].DeepClone());
         }
