@@ -220,8 +220,10 @@ public class UiLogic
     public static void GetNumType(ref object obj, ref Type type)
     {
         double num = (double)obj;
+        // A negative number carries its tag on its magnitude: -1.5002 is the float -1.5.
+        double sign = num < 0 ? -1.0 : 1.0;
         // 进行精度补偿, 保证不产生精度误差
-        num = num + 0.00005;
+        num = sign * num + 0.00005;
         // Converting to long before the modulo keeps the whole scaled value. Only the tag digit is
         // kept, so values with more than four decimals do not carry a reliable tag.
         int temp = (int)((long)(num * 10000) % 10);
@@ -229,34 +231,34 @@ public class UiLogic
         {
             case 1:
                 type = typeof(int);
-                obj = (int)(num);
+                obj = (int)(sign * num);
                 break;
             case 2:
                 type = typeof(float);
                 // Removes the tag 0.0002 that 0.00005 was added to. For example, 1.5002 becomes
                 // 1.50025, and subtracting 0.0002 gives about 1.50005 as a float.
-                obj = (float)(num - 0.0002);
+                obj = (float)(sign * (num - 0.0002));
                 break;
             case 3:
                 type = typeof(double);
                 // Removes the tag together with the added compensation, because 0.0003 + 0.00005 =
                 // 0.00035.
-                obj = (double)(num - 0.00035);
+                obj = (double)(sign * (num - 0.00035));
                 break;
             case 4:
                 type = typeof(short);
-                obj = (short)(num);
+                obj = (short)(sign * num);
                 break;
             case 5:
                 // The type is recorded as Enum itself, and that type is then used for the
                 // method-signature lookup in lua_Method.
                 type = typeof(Enum);
-                int n = (int)(num);
+                int n = (int)(sign * num);
                 obj = n;
                 break;
             default:
                 type = typeof(int);
-                obj = (int)(num);
+                obj = (int)(sign * num);
                 break;
         }
     }

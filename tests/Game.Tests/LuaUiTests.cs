@@ -141,6 +141,9 @@ public class LuaUiTests : EngineTest
 		Run("MainUI_phb:SetActive(true)");
 		Assert.True(sprite.gameObject.activeSelf);
 		Assert.Equal(10, Number("MainUI_phb:GetLocalPositionX()"));
+		// A number tagged as a float (the fourth decimal 2) keeps its sign and fraction.
+		Run("MainUI_phb.transform:Translate(-1.5002, 0.0002, 0.0002)");
+		Assert.Equal(8.5f, sprite.transform.localPosition.x, 3);
 		Run("child = MainUI_phb:GetComponent('UISprite')");
 		Assert.Equal("phb", Text("child.spriteName"));
 
