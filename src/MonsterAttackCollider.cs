@@ -348,9 +348,9 @@ public class MonsterBullet : DDObject
 	{
 		m_fGuidedTypeSpeed += Time.deltaTime * m_fAcceleration;
 
-		// Speed grows by m_fAcceleration per second and is applied per frame, not scaled by time.
-		// Example: with 3.0, after 1 s the bullet moves about 3 units each frame.
-		transform.localPosition += transform.forward * m_fGuidedTypeSpeed;
+		// Speed grows by m_fAcceleration per second and is applied per second of frame time.
+		// Example: with 3.0, after 1 s the bullet moves about 3 units a second.
+		transform.localPosition += transform.forward * m_fGuidedTypeSpeed * Time.deltaTime;
 	}
 
 	void _GuideRotate()
