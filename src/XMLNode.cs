@@ -17,10 +17,11 @@ public class XMLNode : Hashtable
         object _oTemp = GetObject(path);
 
         XMLNode node = _oTemp as XMLNode;
-        if (node == null)
+        XMLNodeList list = _oTemp as XMLNodeList;
+        if (node == null && list != null && list.Count > 0)
         {
-            // A path ending at a list pops its last node, which removes it from the tree.
-            node = (_oTemp as XMLNodeList).Pop() as XMLNode;
+            // A path ending at a list gives its last node, which stays in the tree.
+            node = list[list.Count - 1] as XMLNode;
         }
 
         return node;
