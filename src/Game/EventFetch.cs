@@ -177,6 +177,8 @@ namespace Game
             FetchTask fetch = new FetchTask();
             fetch.eventId = eventId;
             fetch.isServerNet = isserver;
+            // A server event hands its callbacks the bytes, as SendNetEvent does.
+            fetch.netData = (isserver && ba != null) ? ba.m_Stream.ToArray() : null;
             if (ba == null)
             {
                 fetch.ba = ba;
