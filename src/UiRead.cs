@@ -1065,6 +1065,10 @@ public class UiRead
 				CLogger.LogError(lua.geterror(luathread.L), null);
 			}
 		}
+		else
+		{
+			lua.lua_pop(luathread.L, 1);
+		}
 	}
 
 	/// <summary>
