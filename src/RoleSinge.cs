@@ -254,7 +254,7 @@ public class RoleSinge : AbsJsonObject
 	/// <summary>
 	/// Writes the same keys ReadJson reads, with Money and Cash decoded to their plain values.
 	/// </summary>
-	public virtual string GetJsonBody()
+	public override string GetJsonBody()
 	{
 		string iReturn = string.Empty;
 		iReturn = AddAttr(iReturn, "level", Level);
